@@ -1,0 +1,12 @@
+namespace ObveRia.Models.Local
+{
+	/// <summary>
+	/// Has no members, so an instance carries no data.
+	/// </summary>
+	public class forgotpassword
+	{
+		public forgotpassword()
+		{
+		}
+	}
+}

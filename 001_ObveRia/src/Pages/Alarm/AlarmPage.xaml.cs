@@ -1,0 +1,687 @@
+using ObveRia.Helpers;
+using ObveRia.Models.Local;
+using ObveRia.Pages.PopupPages;
+using ObveRia.Services.LocalNotificationService;
+using Microsoft.CSharp.RuntimeBinder;
+using Newtonsoft.Json;
+using Plugin.LocalNotification;
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Resources;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace ObveRia.Pages.Alarm
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class AlarmPage : ContentPage
+    {
+        public bool sunon;
+        public bool monon;
+        public bool tueon;
+        public bool wedon;
+        public bool thuon;
+        public bool frion;
+        public bool saton;
+        public bool monupdate;
+        public bool tueupdate;
+        public bool wedupdate;
+        public bool thuupdate;
+        public bool friupdate;
+        public bool satupdate;
+        public bool sunupdate;
+        public TimeSpan pickerdatetime = DateTime.Now.TimeOfDay;
+        string SelectedDay = "";
+        public DateTime notifyDateTime = DateTime.Now;
+        public DateTime toDay = DateTime.Today;
+        private readonly ResourceManager resmgr = new ResourceManager(ResourceId,
+            typeof(TranslateExtension).GetTypeInfo().Assembly);
+        private const string ResourceId = "ObveRia.Resources.AppResources";
+        private string LoadingMessage = string.Empty;
+        bool Edit;
+        int notificationId = 100;
+        private string message = "";
+        private string titleMessage = "";
+        private string loadingMessage = "";
+        private string searchingMessage = string.Empty;
+        string Sunday;
+        string Monday;
+        string Tuesday;
+        string Wednesday;
+        string Thursday;
+        string Friday;
+        string Saturday;
+        bool isOn = true;
+        bool useCustomSound = true;
+        AlarmModel current_processing_request;
+        int IsMute;
+        public object checkonoff;
+        private ILocalNotificationService notificationManager;
+        object ci = Plugin.Multilingual.CrossMultilingual.Current.CurrentCultureInfo;
+        /// <summary>
+        /// A null request leaves the page in add mode; any other value is edited in place and
+        /// decides which of the save, edit and delete icons are shown when the page appears.
+        /// </summary>
+        public AlarmPage(AlarmModel par_request = null , string test = null)
+        {
+            InitializeComponent();
+            if (App.TimeFormat == "HH:mm")
+            {
+                NotifyTimePicker.DisplayStringFormat = "HH:mm tt";
+                NotifyTimePicker.SpinnerFormat = "HH:mm tt";
+            }
+            else
+            {
+                NotifyTimePicker.DisplayStringFormat = "hh:mm tt";
+                NotifyTimePicker.SpinnerFormat = "hh:mm tt";
+            }
+            // Starts the picker ten seconds past the current time, so saving straight away targets
+            // a moment just ahead of now rather than one already past.
+            NotifyTimePicker.Time = DateTime.Now.TimeOfDay.Add(TimeSpan.FromSeconds(10));
+            current_processing_request = new AlarmModel();
+            // This assignment replaces the model created on the line above, so a null argument
+            // leaves the field null.
+            current_processing_request = par_request;
+            notificationManager = DependencyService.Get<ILocalNotificationService>();
+        }
+        async void BackIcon_Tapped(object sender, EventArgs e)
+        {
+            try
+            {
+                await Shell.Current.Navigation.PopAsync();
+            }
+            catch
+            {
+
+            }
+        }
+        async void ContentPage_Appearing(object sender, EventArgs e)
+        {
+            // The loading text comes from the app resources in the culture chosen through the
+            // multilingual plugin, not the device culture.
+            LoadingMessage =((dynamic)resmgr).GetString("Loading",(System.Globalization.CultureInfo)ci);
+            Acr.UserDialogs.UserDialogs.Instance.ShowLoading(LoadingMessage, Acr.UserDialogs.MaskType.Black);
+            try
+            {
+                // Only a passed-in request switches the page into edit mode; with none, the page
+                // defaults to a daily reminder that can only be saved.
+                if (current_processing_request?.alarmidval != null)
+                {
+                    alartswitchtoggle.IsToggled = current_processing_request.ison;
+                    swithCustomSound.IsToggled = current_processing_request.useCustomSound;
+                    // ismute holds 0 for no mute, 1 for mute at check-in and 2 for mute at
+                    // check-out. Any other value leaves both boxes as they are and IsMute at its
+                    // default of 0.
+                    if (current_processing_request.ismute == 0)
+                    {
+                        CheckInMute.IsChecked = false;
+                        CheckOutMute.IsChecked = false;
+                        IsMute = 0;
+                    }
+                    else if(current_processing_request.ismute == 1)
+                    {
+                        CheckInMute.IsChecked = true;
+                        CheckOutMute.IsChecked = false;
+                        IsMute = 1;
+                    }
+                    else if (current_processing_request.ismute == 2)
+                    {
+                        CheckInMute.IsChecked = false;
+                        CheckOutMute.IsChecked = true;
+                        IsMute = 2;
+                    }
+                    if (current_processing_request.ison == true)
+                    {
+                        alartswitchtoggle.IsToggled = true;
+                    }
+                    // alarmtype 0 means every day and 3 means the days checked one by one.
+                    // Checking Daily also checks all seven day boxes through its handler.
+                    if (current_processing_request.alarmtype == 0)
+                        Daily.IsChecked = true;
+                    else if (current_processing_request.alarmtype == 3)
+                    {
+                        checkboxSunday.IsChecked = current_processing_request.Sunday;
+                        checkboxMonday.IsChecked = current_processing_request.Monday;
+                        checkboxTuesday.IsChecked = current_processing_request.Tueday;
+                        checkboxWednesday.IsChecked = current_processing_request.Wednesday;
+                        checkboxThursday.IsChecked = current_processing_request.Thursday;
+                        checkboxFriday.IsChecked = current_processing_request.Friday;
+                        checkboxSaturday.IsChecked = current_processing_request.Saturday;
+                    }
+                    // The stored time must match the 12-hour "hh:mm tt" pattern under the
+                    // invariant culture. If the parse fails, the catch hides the loader and the
+                    // picker keeps its current value.
+                    DateTime time_span = DateTime.ParseExact(current_processing_request.notifytime, "hh:mm tt", System.Globalization.CultureInfo.InvariantCulture);
+                    TimeSpan edit_Time = time_span.TimeOfDay;
+                    NotifyTimePicker.Time = edit_Time;
+                    saveIcon.IsVisible = false;
+                    editIcon.IsVisible = true;
+                    deleteIcon.IsVisible = true;
+                }
+                else
+                {
+                    Daily.IsChecked = true;
+                    saveIcon.IsVisible = true;
+                    editIcon.IsVisible = false;
+                    deleteIcon.IsVisible = false;
+                }
+            }
+            catch
+            {
+                // HideLoading is also called after the try, so on failure it runs twice.
+                Acr.UserDialogs.UserDialogs.Instance.HideLoading();
+            }
+            Acr.UserDialogs.UserDialogs.Instance.HideLoading();
+        }
+        void Switch_Toggled(object sender, ToggledEventArgs e)
+        {
+            try
+            {
+                if (e.Value)
+                    isOn = true;
+                else
+                    isOn = false;
+            }
+            catch
+            {
+
+            }
+        }
+        void NotifyTimePicker_SelectionChanged(object sender, EventArgs e)
+        {
+            try
+            {
+                // This field mirrors the picker, but saving reads NotifyTimePicker.Time directly.
+                pickerdatetime = ((Telerik.XamarinForms.Input.RadTimePicker)sender).Time.Value;
+            }
+            catch
+            {
+
+            }
+        }
+        void Daily_CheckedChanged(object sender, CheckedChangedEventArgs e)
+        {
+            try
+            {
+                // Setting the day boxes here raises each day's handler. Those handlers only move
+                // Daily towards a state it already has, so the calls do not chain further.
+                if (Daily.IsChecked)
+                {
+                    Daily.IsChecked = true;
+                    checkboxSunday.IsChecked = true;
+                    checkboxMonday.IsChecked = true;
+                    checkboxTuesday.IsChecked = true;
+                    checkboxWednesday.IsChecked = true;
+                    checkboxThursday.IsChecked = true;
+                    checkboxFriday.IsChecked = true;
+                    checkboxSaturday.IsChecked = true;
+                }
+                else
+                {
+                    Daily.IsChecked = false;
+                    // Unchecking Daily clears the days only when all seven are still set, meaning
+                    // Daily itself was unchecked. When a day handler unchecks Daily after one day
+                    // was cleared, six days remain set, so the other days are kept.
+                    if (checkboxMonday.IsChecked && checkboxTuesday.IsChecked && checkboxWednesday.IsChecked && checkboxThursday.IsChecked && checkboxFriday.IsChecked && checkboxSaturday.IsChecked && checkboxSunday.IsChecked)
+                    {
+                        checkboxSunday.IsChecked = false;
+                        checkboxMonday.IsChecked = false;
+                        checkboxTuesday.IsChecked = false;
+                        checkboxWednesday.IsChecked = false;
+                        checkboxThursday.IsChecked = false;
+                        checkboxFriday.IsChecked = false;
+                        checkboxSaturday.IsChecked = false;
+                    }
+                }
+
+            }
+            catch
+            {
+
+            }
+        }
+        void checkboxMonday_CheckedChanged(object sender, CheckedChangedEventArgs e)
+        {
+            try
+            {
+                if (checkboxMonday.IsChecked)
+                {
+                    // Checking the last missing day turns Daily on, so a full week set by hand is
+                    // stored as alarm type 0.
+                    if (checkboxMonday.IsChecked && checkboxTuesday.IsChecked && checkboxWednesday.IsChecked && checkboxThursday.IsChecked && checkboxFriday.IsChecked && checkboxSaturday.IsChecked && checkboxSunday.IsChecked)
+                    {
+                        Daily.IsChecked = true;
+                    }
+                }
+                else
+                {
+                    // Clearing any single day turns Daily off. Because one day is now clear, the
+                    // Daily handler leaves the remaining days alone.
+                    Daily.IsChecked = false;
+                }
+            }
+            catch
+            {
+
+            }
+        }
+        void checkboxTuesday_CheckedChanged(object sender, CheckedChangedEventArgs e)
+        {
+            try
+            {
+                if (checkboxTuesday.IsChecked)
+                {
+                    if (checkboxMonday.IsChecked && checkboxTuesday.IsChecked && checkboxWednesday.IsChecked && checkboxThursday.IsChecked && checkboxFriday.IsChecked && checkboxSaturday.IsChecked && checkboxSunday.IsChecked)
+                    {
+                        Daily.IsChecked = true;
+                    }
+                }
+                else
+                {
+                    Daily.IsChecked = false;
+                }
+            }
+            catch
+            {
+
+            }
+        }
+        void checkboxWednesday_CheckedChanged(object sender, CheckedChangedEventArgs e)
+        {
+            try
+            {
+                if (checkboxWednesday.IsChecked)
+                {
+                    if (checkboxMonday.IsChecked && checkboxTuesday.IsChecked && checkboxWednesday.IsChecked && checkboxThursday.IsChecked && checkboxFriday.IsChecked && checkboxSaturday.IsChecked && checkboxSunday.IsChecked)
+                    {
+                        Daily.IsChecked = true;
+                    }
+                }
+                else
+                {
+                    Daily.IsChecked = false;
+                }
+            }
+            catch
+            {
+
+            }
+        }
+        void checkboxThursday_CheckedChanged(object sender, CheckedChangedEventArgs e)
+        {
+            try
+            {
+                if (checkboxThursday.IsChecked)
+                {
+                    if (checkboxMonday.IsChecked && checkboxTuesday.IsChecked && checkboxWednesday.IsChecked && checkboxThursday.IsChecked && checkboxFriday.IsChecked && checkboxSaturday.IsChecked && checkboxSunday.IsChecked)
+                    {
+                        Daily.IsChecked = true;
+                    }
+                }
+                else
+                {
+                    Daily.IsChecked = false;
+                }
+            }
+            catch
+            {
+
+            }
+        }
+        void checkboxFriday_CheckedChanged(object sender, CheckedChangedEventArgs e)
+        {
+            try
+            {
+                if (checkboxFriday.IsChecked)
+                {
+                    if (checkboxMonday.IsChecked && checkboxTuesday.IsChecked && checkboxWednesday.IsChecked && checkboxThursday.IsChecked && checkboxFriday.IsChecked && checkboxSaturday.IsChecked && checkboxSunday.IsChecked)
+                    {
+                        Daily.IsChecked = true;
+                    }
+                }
+                else
+                {
+                    Daily.IsChecked = false;
+                }
+            }
+            catch
+            {
+
+            }
+        }
+        void swithCustomSound_Toggled(object sender, ToggledEventArgs e)
+        {
+            try
+            {
+                if (e.Value)
+                    useCustomSound = true;
+                else
+                    useCustomSound = false;
+            }
+            catch
+            {
+
+            }
+        }
+        void checkboxSaturday_CheckedChanged(object sender, CheckedChangedEventArgs e)
+        {
+            try
+            {
+                if (checkboxSaturday.IsChecked)
+                {
+                    if (checkboxMonday.IsChecked && checkboxTuesday.IsChecked && checkboxWednesday.IsChecked && checkboxThursday.IsChecked && checkboxFriday.IsChecked && checkboxSaturday.IsChecked && checkboxSunday.IsChecked)
+                    {
+                        Daily.IsChecked = true;
+                    }
+                }
+                else
+                {
+                    Daily.IsChecked = false;
+                }
+            }
+            catch
+            {
+
+            }
+        }
+        void checkboxSunday_CheckedChanged(object sender, CheckedChangedEventArgs e)
+        {
+            try
+            {
+                if (checkboxSunday.IsChecked)
+                {
+                    if (checkboxMonday.IsChecked && checkboxTuesday.IsChecked && checkboxWednesday.IsChecked && checkboxThursday.IsChecked && checkboxFriday.IsChecked && checkboxSaturday.IsChecked && checkboxSunday.IsChecked)
+                    {
+                        Daily.IsChecked = true;
+                    }
+                }
+                else
+                {
+                    Daily.IsChecked = false;
+                }
+            }
+            catch
+            {
+
+            }
+        }
+        void Weekday_CheckedChanged(object sender, CheckedChangedEventArgs e)
+        {
+        }
+        void Weekend_CheckedChanged(object sender, CheckedChangedEventArgs e)
+        {
+        }
+        void CheckInMute_CheckedChanged(object sender, CheckedChangedEventArgs e)
+        {
+            try
+            {
+                // The two mute boxes exclude each other. Clearing CheckOutMute here fires its
+                // handler, which sets IsMute to 0, so IsMute = 1 must come after that line.
+                if (CheckInMute.IsChecked)
+                {
+                    CheckOutMute.IsChecked = false;
+                    IsMute = 1;
+                }
+                else
+                    IsMute = 0;
+            }
+                      
+            catch
+            {
+
+            }
+        }
+        void CheckOutMute_CheckedChanged(object sender, CheckedChangedEventArgs e)
+        {
+            try
+            {
+                // Same order as in the check-in handler: clearing CheckInMute resets IsMute to 0
+                // through its handler, and only then is 2 assigned.
+                if (CheckOutMute.IsChecked)
+                {
+                    CheckInMute.IsChecked = false;
+                    IsMute = 2;
+                }
+                else
+                    IsMute = 0;
+            }
+
+            catch
+            {
+
+            }
+        }
+        void SaveIcon_Tapped(object sender, EventArgs e)
+        {
+            try
+            {
+                SendDailyNotification();
+            }
+            catch
+            {
+
+            }
+        }
+        void EditIcon_Tapped(object sender, EventArgs e)
+        {
+            try
+            {
+                // The layout is disabled while the edit is sent. EditAlarm is async void, so it is
+                // re-enabled here before the database work ends; EditAlarm disables it again
+                // itself.
+                MainStackLayout.IsEnabled = false;
+                Edit = true;
+                SendDailyNotification();
+                MainStackLayout.IsEnabled = true;
+            }
+            catch
+            {
+
+            }
+        }
+        async void DeleteIcon_Tapped(object sender, EventArgs e)
+        {
+            bool answer = await App.Current.MainPage.DisplayAlert("", "Do you want to delete this Reminder?", "Yes", "No");
+            if (answer)
+            {
+                // An alarmidval of 0 is treated as an alarm that has no stored record, so nothing
+                // is cancelled or deleted.
+                if (current_processing_request.alarmidval != 0)
+                {
+                    notificationManager.Cancel(current_processing_request.NotificationId);
+                    notificationManager.StopRepeating(current_processing_request.NotificationId);
+                    // Each reminder owns seven notification ids spaced 7 apart, one per weekday.
+                    // For example, NotificationId 101 uses 101, 108, 115, 122, 129, 136 and 143.
+                    // All of them are stopped before the record is removed.
+                    notificationManager.StopRepeating(current_processing_request.NotificationId + 7);
+                    notificationManager.StopRepeating(current_processing_request.NotificationId + 14);
+                    notificationManager.StopRepeating(current_processing_request.NotificationId + 21);
+                    notificationManager.StopRepeating(current_processing_request.NotificationId + 28);
+                    notificationManager.StopRepeating(current_processing_request.NotificationId + 35);
+                    notificationManager.StopRepeating(current_processing_request.NotificationId + 42);
+                    App.DatabaseManager.DeleteAlarm(current_processing_request.alarmidval);
+                    UpdateEventAndNotificationLIst();
+                    await ((NavigableElement)Shell.Current).Navigation.PopAsync();
+                }
+            }
+        }
+        void SendDailyNotification()
+        {
+            int alarm_type=0;
+            try
+            {
+                //Alarm type set
+
+                if (Daily.IsChecked)
+                {
+                    sunon = true;
+                    monon = true;
+                    tueon = true;
+                    wedon = true;
+                    thuon = true;
+                    frion = true;
+                    saton = true;
+                    alarm_type = 0;
+                }
+                else
+                
+                {
+                    sunon = checkboxSunday.IsChecked;
+                    monon = checkboxMonday.IsChecked;
+                    tueon = checkboxTuesday.IsChecked;
+                    wedon = checkboxWednesday.IsChecked;
+                    thuon = checkboxThursday.IsChecked;
+                    frion = checkboxFriday.IsChecked;
+                    saton = checkboxSaturday.IsChecked;
+                    alarm_type = 3;
+                }
+                //store Time in string
+                string conver_time;
+                // The time is turned back into the same "hh:mm tt" text that the Appearing handler
+                // parses when the alarm is reopened.
+                conver_time = DateTime.Now.Date.Add(NotifyTimePicker.Time.Value).ToString("hh:mm tt");
+                //Edit
+                if (Edit == true)
+                {
+                    // The edited model keeps the stored alarmidval and NotificationId, so the same
+                    // seven notification ids stay tied to this reminder.
+                    AlarmModel ed=new AlarmModel()
+                    {
+                        alarmidval = current_processing_request.alarmidval,
+                        notifytime = conver_time,
+                        alarmtype = alarm_type,
+                        ison = isOn,
+                        useCustomSound = useCustomSound,
+                        Monday = monon,
+                        Tueday = tueon,
+                        Wednesday = wedon,
+                        Thursday = thuon,
+                        Friday = frion,
+                        Saturday = saton,
+                        Sunday = sunon,
+                        NotificationId = current_processing_request.NotificationId,
+                        ismute = IsMute
+                    };
+                    EditAlarm(ed);
+                }
+
+                //Add New
+                else
+                {
+                    string notification_json = Preferences.Get("NotificationList", null);
+                    List<AlarmModel> notification_records = notification_json == null ? null : JsonConvert.DeserializeObject<List<AlarmModel>>(notification_json);
+                    // With no stored list the id starts at 101. Otherwise it is the count plus the
+                    // field plus 1: with the field at 100 and 3 stored records, the id is 104.
+                    if (notification_records == null)
+                        notificationId = 101;
+                    else
+                        notificationId = notification_records.Count + notificationId + 1;
+                    AlarmModel test = new AlarmModel()
+                    {
+                        alarmid = 0,
+                        notifytime = conver_time,
+                        alarmtype = alarm_type,
+                        ison = isOn,
+                        useCustomSound = useCustomSound,
+                        Monday = monon,
+                        Tueday = tueon,
+                        Wednesday = wedon,
+                        Thursday = thuon,
+                        Friday = frion,
+                        Saturday = saton,
+                        Sunday = sunon,
+                        NotificationId = notificationId,
+                        ismute = IsMute
+                    };
+                    SaveAlarm(test);
+                }
+            }
+            catch (Exception)
+            {
+                // Restores the controls that EditAlarm and SaveAlarm disable, so the page stays
+                // usable after a failure.
+                Acr.UserDialogs.UserDialogs.Instance.HideLoading();
+                saveIcon.IsEnabled = true;
+                deleteIcon.IsEnabled = true;
+                MainStackLayout.IsEnabled = true;
+            }
+        }
+        async void EditAlarm(AlarmModel editItem)
+        {
+            try
+            {
+                saveIcon.IsEnabled = false;
+                deleteIcon.IsEnabled = false;
+                MainStackLayout.IsEnabled = false;
+                message = ((dynamic)resmgr).GetString("GorButEditMessage",(System.Globalization.CultureInfo)ci);
+                titleMessage = ((dynamic)resmgr).GetString("GorButTitleMessage",(System.Globalization.CultureInfo)ci);
+                loadingMessage = ((dynamic)resmgr).GetString("GorButLoadingMessage",(System.Globalization.CultureInfo)ci);
+                searchingMessage = ((dynamic)resmgr).GetString("SearchingMessage",(System.Globalization.CultureInfo)ci);
+                FileHelper fileHelper = new FileHelper();
+                List<AlarmModel> alarms = await App.DatabaseManager.LoadAllAlarms();
+                // This loop cancels the scheduled notifications of every stored alarm, not only
+                // the one being edited, before the list is rebuilt.
+                foreach (AlarmModel items in alarms)
+                {
+                    //Cancel Scheduled Notification
+                    notificationManager.Cancel(items.NotificationId);
+                    notificationManager.StopRepeating(items.NotificationId);
+                    notificationManager.StopRepeating(items.NotificationId + 7);
+                    notificationManager.StopRepeating(items.NotificationId + 14);
+                    notificationManager.StopRepeating(items.NotificationId + 21);
+                    notificationManager.StopRepeating(items.NotificationId + 28);
+                    notificationManager.StopRepeating(items.NotificationId + 35);
+                    notificationManager.StopRepeating(items.NotificationId + 42);
+                }
+                // The old record is deleted before the edited one is written back under the same
+                // alarmidval.
+                App.DatabaseManager.DeleteAlarm(current_processing_request.alarmidval);
+   
+                App.DatabaseManager.UpdateAlarm(editItem);
+                // Runs after the database change, so the notification list is rebuilt from the
+                // updated records.
+                UpdateEventAndNotificationLIst();
+                await ((NavigableElement)Shell.Current).Navigation.PopAsync();
+                Acr.UserDialogs.UserDialogs.Instance.HideLoading();
+            }
+            catch (Exception)
+            {
+                // On failure the page stays open and the controls are re-enabled so the user can
+                // try again.
+                Acr.UserDialogs.UserDialogs.Instance.HideLoading();
+                saveIcon.IsEnabled = true;
+                deleteIcon.IsEnabled = true;
+                MainStackLayout.IsEnabled = true;
+            }
+
+        }
+        async void SaveAlarm(AlarmModel Item)
+        {
+            try
+            {
+                MainStackLayout.IsEnabled = false;
+                message =((dynamic)resmgr).GetString("GorButAddMessage",(System.Globalization.CultureInfo)ci);
+                titleMessage = ((dynamic)resmgr).GetString("GorButTitleMessage",(System.Globalization.CultureInfo)ci);
+                loadingMessage = ((dynamic)resmgr).GetString("GorButLoadingMessage",(System.Globalization.CultureInfo)ci);
+                searchingMessage = ((dynamic)resmgr).GetString("SearchingMessage",(System.Globalization.CultureInfo)ci);
+
+                DateTime conver_time;
+                conver_time = DateTime.Now.Date.Add(NotifyTimePicker.Time.Value);
+                // The database save is awaited before the notification list is rebuilt and the
+                // page is popped, so the new record is included.
+                await App.DatabaseManager.SaveAllAlarm(Item);
+                UpdateEventAndNotificationLIst();
+                await ((NavigableElement)Shell.Current).Navigation.PopAsync();
+            }
+            catch
+            {
+                Acr.UserDialogs.UserDialogs.Instance.HideLoading();
+                saveIcon.IsEnabled = true;
+                deleteIcon.IsEnabled = true;
+                MainStackLayout.IsEnabled = true;
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using Xamarin.Forms;
+
+namespace ObveRia.Pages.Dashboard
+{
+    
+    public partial class DashboardPage :
+        ContentPage
+    {
+    }
+}

@@ -1,0 +1,66 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using ObveRia.Helpers;
+using Telerik.XamarinForms.Input;
+using static ObveRia.Helpers.GlobalCS;
+using ObveRia.DependencyServices;
+using Telerik.XamarinForms.Primitives;
+using Telerik.XamarinForms.DataVisualization;
+using System.IO;
+using ByteBank.Menus.ViewModels;
+using CrossFAB.Controls;
+using ImageCircle.Forms.Plugin.Abstractions;
+using Telerik.XamarinForms.DataControls;
+using ObveRia.HelperProperties;
+using ObveRia.CustomLoader;
+using ServiceProviders;
+using ObveRia.Util;
+using ObveRia.ResponseModel;
+using Xamarin.Forms.Internals;
+using ObveRia.RequestModel;
+using Newtonsoft.Json;
+using Xamarin.Essentials;
+using ObveRia.ViewModel;
+using Path = System.IO.Path;
+using Plugin.LatestVersion.Abstractions;
+using ObveRia.CustomCell;
+using Microsoft.AppCenter.Crashes;
+
+namespace ObveRia.Pages.EmployeeProfile
+{
+	public partial class frmFamilyEdit : ContentPage
+	{
+		/// <summary>
+		/// Builds the placeholder as a ControlTemplate so each use gets its own label and frame
+		/// from the factory; views cannot have more than one parent.
+		/// </summary>
+		private ControlTemplate RelationshipPlaceholderTemplate()
+		{
+			return new ControlTemplate(() =>
+			{
+				// The text is translated once, when the template is inflated, through the same
+				// markup extension the XAML uses.
+				var label = new Xamarin.Forms.Label
+				{
+					FontSize = 16,
+					HorizontalTextAlignment = Xamarin.Forms.TextAlignment.Center,
+					Text = (string)((IMarkupExtension)new TranslateExtension { Text = "Select Relationship" }).ProvideValue(null),
+					VerticalTextAlignment = Xamarin.Forms.TextAlignment.Center
+				};
+				// Dynamic resources follow theme changes at runtime, where a fixed colour would be
+				// read only once.
+				label.SetDynamicResource(Xamarin.Forms.Label.TextColorProperty, "LabelTextWhiteColor");
+
+				var frame = new Xamarin.Forms.Frame
+				{
+					Padding = new Thickness(0),
+					Content = label
+				};
+				// Zero padding lets the centred label fill the frame.
+				frame.SetDynamicResource(VisualElement.BackgroundColorProperty, "PrimaryBackgroundColor");
+				frame.SetDynamicResource(Xamarin.Forms.Frame.BorderColorProperty, "BorderColor");
+				return frame;
+			});
+		}
+	}
+}

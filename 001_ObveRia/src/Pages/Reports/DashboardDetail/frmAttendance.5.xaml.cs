@@ -1,0 +1,17 @@
+using ObveRia.StaticModels;
+using Telerik.XamarinForms.DataVisualization.Palettes;
+using ObveRia.ViewModels;
+using MvvmHelpers;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace ObveRia.Pages.Reports.DashboardDetail
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class frmAttendance : ContentPage
+    {
+        #region Properties   
+
+        #endregion
+    }
+}

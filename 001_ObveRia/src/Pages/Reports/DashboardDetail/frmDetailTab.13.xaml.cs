@@ -1,0 +1,15 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+using ObveRia.Services;
+
+using MvvmHelpers;
+
+namespace ObveRia.Pages.Reports.DashboardDetail
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class frmDetailTab : TabbedPage
+    {
+
+    }
+}

@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace ObveRia.Pages.Reports.DashboardDetail {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class frmDetailTab : TabbedPage {
+    }
+}

@@ -1,0 +1,484 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using ObveRia.DependencyServices;
+using ObveRia.Statics;
+using ObveRia.Controllers;
+using Plugin.Permissions;
+using Plugin.Permissions.Abstractions;
+using ObveRia.Pages;
+using Xamarin.Essentials;
+using ObveRia.Helpers;
+using ObveRia.Models.LeaveRequestDetails;
+using Plugin.Connectivity;
+using ObveRia.Models.ApprovalRequestDetail;
+using Acr.UserDialogs;
+using CrossFAB.Controls;
+
+namespace ObveRia.Pages.Reports.DashboardDetail
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class frmEarlyout : ContentPage
+    {
+        public frmEarlyout()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Builds the whole page in code. The font name depends on the platform, and on any other
+        /// platform it stays null so the default font is used.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            string robotoRegular = Device.RuntimePlatform == Device.iOS ? "Roboto-Regular"
+                : Device.RuntimePlatform == Device.Android ? "Roboto-Regular.ttf#Roboto-Regular"
+                : Device.RuntimePlatform == Device.UWP ? "Assets/Fonts/Roboto-Regular.ttf#Roboto-Regular"
+                : null;
+
+            EarlyOutContent = this;
+            Title = TranslateText("Early Out");
+            Appearing += EarlyOutContent_Appearing;
+            BackgroundColor = Color.Black;
+            Icon = "newEarly.png";
+
+            mainlayout = new AbsoluteLayout
+            {
+                Margin = new Thickness(0, 0, 0, 0),
+                HorizontalOptions = LayoutOptions.Fill,
+                VerticalOptions = LayoutOptions.FillAndExpand
+            };
+
+            Cover5 = new StackLayout();
+            AbsoluteLayout.SetLayoutBounds(Cover5, new Rectangle(0, 0, 1, 1));
+            AbsoluteLayout.SetLayoutFlags(Cover5, AbsoluteLayoutFlags.All);
+            Cover5.SetDynamicResource(VisualElement.BackgroundColorProperty, "PrimaryBackgroundColor");
+
+            var frame = new Frame
+            {
+                Margin = new Thickness(0, 20, 0, -40),
+                Padding = new Thickness(20, 20, 20, 40),
+                CornerRadius = 30,
+                HorizontalOptions = LayoutOptions.Center
+            };
+            frame.SetDynamicResource(VisualElement.BackgroundColorProperty, "SecondaryBackgroundColor");
+            frame.SetDynamicResource(Frame.BorderColorProperty, "BorderColor");
+
+            var contentLayout = new StackLayout();
+
+            Nodataicon = new StackLayout
+            {
+                Margin = new Thickness(0, 151, 0, 0),
+                HorizontalOptions = LayoutOptions.Center,
+                IsVisible = false,
+                Orientation = StackOrientation.Vertical,
+                VerticalOptions = LayoutOptions.Center
+            };
+            Nodataicon.Children.Add(new Image
+            {
+                HeightRequest = 100,
+                HorizontalOptions = LayoutOptions.Center,
+                IsVisible = true,
+                Source = "NoDataIcon.png",
+                VerticalOptions = LayoutOptions.Center,
+                WidthRequest = 150
+            });
+
+            var messageLayout = new StackLayout
+            {
+                Margin = new Thickness(0, 20, 0, 0),
+                HorizontalOptions = LayoutOptions.CenterAndExpand,
+                Orientation = StackOrientation.Horizontal
+            };
+
+            lblearlyout = new Label
+            {
+                FontSize = 17,
+                IsVisible = false,
+                Text = TranslateText("Youhaveno"),
+                FontFamily = robotoRegular
+            };
+            lblearlyout.SetDynamicResource(Label.TextColorProperty, "SecondaryTextColor");
+            messageLayout.Children.Add(lblearlyout);
+
+            lblearlyoutinfo = new Label
+            {
+                FontSize = 17,
+                IsVisible = false,
+                Text = TranslateText("earlyoutt"),
+                FontFamily = robotoRegular
+            };
+            lblearlyoutinfo.SetDynamicResource(Label.TextColorProperty, "SecondaryTextColor");
+            messageLayout.Children.Add(lblearlyoutinfo);
+
+            Nodataicon.Children.Add(messageLayout);
+            contentLayout.Children.Add(Nodataicon);
+
+            ListEarlyout = new ListView
+            {
+                HasUnevenRows = true,
+                IsPullToRefreshEnabled = false
+            };
+            AbsoluteLayout.SetLayoutBounds(ListEarlyout, new Rectangle(0, 1, 1, 1));
+            AbsoluteLayout.SetLayoutFlags(ListEarlyout, AbsoluteLayoutFlags.All);
+            ListEarlyout.SetDynamicResource(VisualElement.BackgroundColorProperty, "SecondaryBackgroundColor");
+            ListEarlyout.SetBinding(VisualElement.HeightRequestProperty, new Binding("Height", source: mainlayout));
+            ListEarlyout.ItemTapped += TapEarlyout;
+            ListEarlyout.SetDynamicResource(ListView.SeparatorColorProperty, "SeperatorWhiteColor");
+
+            var templateLoader = new acm { root = this };
+            var earlyoutTemplate = new DataTemplate(templateLoader.LoadDataTemplate);
+            templateLoader.parentValues = new object[] { earlyoutTemplate, ListEarlyout, contentLayout, frame, Cover5, mainlayout, this };
+            ListEarlyout.ItemTemplate = earlyoutTemplate;
+
+            contentLayout.Children.Add(ListEarlyout);
+            frame.Content = contentLayout;
+            Cover5.Children.Add(frame);
+            mainlayout.Children.Add(Cover5);
+
+            MenuButton5 = new FloatingMenu
+            {
+                Margin = new Thickness(0, 0, 10, 10)
+            };
+            AbsoluteLayout.SetLayoutBounds(MenuButton5, new Rectangle(1, 1, -1, -1));
+            AbsoluteLayout.SetLayoutFlags(MenuButton5, AbsoluteLayoutFlags.PositionProportional);
+            MenuButton5.SetDynamicResource(FloatingMenu.BGColorProperty, "FloatingButtonBackgroundColor");
+            MenuButton5.SetValue(FloatingMenu.CloseIconProperty, "add_new_rounted_blue");
+            MenuButton5.SetValue(FloatingMenu.OpenIconProperty, "add_new_rounted_blue.png");
+
+            MenuNewAttendance5 = new FloatingButton();
+            MenuButton5.Children.Add(CreateMenuRow("Attendance", MenuNewAttendance5, "MenuNewOverTime.png"));
+
+            MenuNewAbsent5 = new FloatingButton();
+            MenuButton5.Children.Add(CreateMenuRow("Absent", MenuNewAbsent5, "MenuNewAbsent.png"));
+
+            MenuNewApprove5 = new FloatingButton();
+            MenuButton5.Children.Add(CreateMenuRow("Leave", MenuNewApprove5, "MenuNewApprove.png"));
+
+            MenuNewLate5 = new FloatingButton();
+            MenuButton5.Children.Add(CreateMenuRow("Late", MenuNewLate5, "MenuNewLate.png"));
+
+            MenuNewOverTime5 = new FloatingButton();
+            MenuButton5.Children.Add(CreateMenuRow("Overtime", MenuNewOverTime5, "MenuNewOverTime.png"));
+
+            MenuNewEarly5 = new FloatingButton();
+            MenuButton5.Children.Add(CreateMenuRow("Earlyout", MenuNewEarly5, "MenuNewEarly.png"));
+
+            MenuNewOff5 = new FloatingButton();
+            MenuButton5.Children.Add(CreateMenuRow("OffDay", MenuNewOff5, "MenuNewOff.png"));
+
+            MenuNewPending5 = new FloatingButton();
+            MenuButton5.Children.Add(CreateMenuRow("Pending", MenuNewPending5, "MenuNewPending.png"));
+
+            mainlayout.Children.Add(MenuButton5);
+            Content = mainlayout;
+        }
+
+        /// <summary>
+        /// Builds one floating-menu row: a right-aligned translated caption next to a 40x40 round
+        /// button. The caller passes the button so it keeps its own field for tap handlers.
+        /// </summary>
+        private StackLayout CreateMenuRow(string textKey, FloatingButton button, string icon)
+        {
+            var row = new StackLayout
+            {
+                HorizontalOptions = LayoutOptions.EndAndExpand,
+                Orientation = StackOrientation.Horizontal,
+                WidthRequest = 200
+            };
+
+            var label = new Label
+            {
+                Margin = new Thickness(0, 0, 3, 0),
+                FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label)),
+                HorizontalOptions = LayoutOptions.EndAndExpand,
+                HorizontalTextAlignment = TextAlignment.End,
+                Text = TranslateText(textKey),
+                VerticalOptions = LayoutOptions.Center,
+                WidthRequest = 150
+            };
+            label.SetDynamicResource(Label.TextColorProperty, "LabelTextWhiteColor");
+            row.Children.Add(label);
+
+            button.SetDynamicResource(FloatingButton.BGColorProperty, "FloatingButtonBackgroundColor");
+            button.SetValue(Frame.CornerRadiusProperty, 30f);
+            button.HeightRequest = 40;
+            button.HorizontalOptions = LayoutOptions.End;
+            button.SetValue(FloatingButton.IconSrcProperty, icon);
+            button.WidthRequest = 40;
+            row.Children.Add(button);
+
+            return row;
+        }
+
+        /// <summary>
+        /// Resolves a translation key through the XAML markup extension with no service provider.
+        /// The result is cast straight to string.
+        /// </summary>
+        private static string TranslateText(string key)
+        {
+            return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+        }
+
+        /// <summary>
+        /// Loads the list synchronously. The Appearing handler loads it again asynchronously, so
+        /// whichever assignment runs last decides what the list shows.
+        /// </summary>
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            try
+            {
+                ListEarlyout.ItemsSource = ApiServices.GetDetailEarlyout();
+                // A null source means no data. An empty list counts as data here.
+                if (ListEarlyout.ItemsSource == null)
+                {
+                    Nodataicon.IsVisible = true;
+                    lblearlyout.IsVisible = false;
+                    lblearlyoutinfo.IsVisible = false;
+                }
+                else
+                {
+                    Nodataicon.IsVisible = false;
+                    lblearlyout.IsVisible = true;
+                    lblearlyoutinfo.IsVisible = true;
+                }
+                
+            }catch(System.Exception ex) { System.Diagnostics.Debug.WriteLine(ex.Message);
+                Nodataicon.IsVisible = true;
+                lblearlyout.IsVisible = false;
+                lblearlyoutinfo.IsVisible = false;
+            }
+            // This runs after the load, so going offline only adds a toast. It does not stop the
+            // list from being filled.
+            if (!CrossConnectivity.Current.IsConnected)
+            {
+                UserDialogs.Instance.Toast(Language.Language.ConnectionError);
+                // Blocks the calling thread for 200 ms after the toast is queued.
+                Task.Delay(200).Wait();
+                return;
+            }
+        }
+
+        async void MenuNewOff5_Tapped(Xamarin.Forms.View sender, EventArgs args)
+        {
+            if(!CrossConnectivity.Current.IsConnected)
+            {
+                UserDialogs.Instance.Toast(Language.Language.ConnectionError);
+                Task.Delay(200).Wait();
+                return;
+            }
+
+            // Closes the floating menu before leaving, so it is not left open on return.
+            if (MenuButton5.IsOpen.Equals(true))
+            {
+                MenuButton5.IsOpen = false;
+            }
+
+
+            // The shared request type must be set before the request page is created. That page is
+            // shared by the OFF, LATE, OT and EARLY_OUT entries.
+            ApiService.TypeOfLeave = "OFF";
+
+            await Navigation.PushAsync(new NewLeaveRequest(), false);
+        }
+
+        async void MenuNewPending5_Tapped(Xamarin.Forms.View sender, EventArgs args)
+        {
+            if(!CrossConnectivity.Current.IsConnected)
+            {
+                UserDialogs.Instance.Toast(Language.Language.ConnectionError);
+                Task.Delay(200).Wait();
+                return;
+            }
+            if (MenuButton5.IsOpen.Equals(true))
+            {
+                MenuButton5.IsOpen = false;
+            }
+
+            // Role "1", or anyone with at least one subordinate, gets the approval list. Everyone
+            // else gets only their own pending requests.
+            if (ApiService.RoleID.Equals("1") || ApiService.CountSubordinateNormal > 0)
+            {
+                ApiService.TypeOfAprReq = "Pending";
+                await ApiService.GetSubordinateArrView();
+                await Navigation.PushAsync(new ArrApprovalRequest("Pending"), false);
+            }
+            else
+            {
+                OverallTAInfoDetail dsDetail = new OverallTAInfoDetail();
+                try
+                {
+                    // The result is stored on App before navigating, and the pending page is
+                    // opened only when it is non-null.
+                    dsDetail = await ApiServices.GetRequestDetail(App.UserIdKey, "Pending", App.AccessToken);
+                    if (dsDetail != null)
+                    {
+                        App.TakeAttDetailPending = dsDetail;
+                        await Navigation.PushAsync(new frmPending(), false);
+                    }
+                    else
+                    {
+                        UserDialogs.Instance.Toast("Service is not available at a moment");
+                    }
+                }
+                catch (Exception ex)
+                {
+
+                }
+            }
+        }
+
+        void MenuNewApprove5_Tapped(Xamarin.Forms.View sender, EventArgs args)
+        {
+            if(!CrossConnectivity.Current.IsConnected)
+            {
+                UserDialogs.Instance.Toast(Language.Language.ConnectionError);
+                Task.Delay(200).Wait();
+                return;
+            }
+
+            if (MenuButton5.IsOpen.Equals(true))
+            {
+                MenuButton5.IsOpen = false;
+            }
+            Navigation.PushAsync(new frmApproved(), false);
+        }
+
+        async void MenuNewLate5_Tapped(Xamarin.Forms.View sender, EventArgs args)
+        {
+            if(!CrossConnectivity.Current.IsConnected)
+            {
+                UserDialogs.Instance.Toast(Language.Language.ConnectionError);
+                Task.Delay(200).Wait();
+                return;
+            }
+
+            if (MenuButton5.IsOpen.Equals(true))
+            {
+                MenuButton5.IsOpen = false;
+            }
+
+
+            ApiService.TypeOfLeave = "LATE";
+
+            await Navigation.PushAsync(new NewLeaveRequest(), false);
+        }
+
+        async void MenuNewOverTime5_Tapped(Xamarin.Forms.View sender, EventArgs args)
+        {
+            if(!CrossConnectivity.Current.IsConnected)
+            {
+                UserDialogs.Instance.Toast(Language.Language.ConnectionError);
+                Task.Delay(200).Wait();
+                return;
+            }
+
+            if (MenuButton5.IsOpen.Equals(true))
+            {
+                MenuButton5.IsOpen = false;
+            }
+
+
+            ApiService.TypeOfLeave = "OT";
+
+            await Navigation.PushAsync(new NewLeaveRequest(), false);
+        }
+
+        async void MenuNewEarly5_Tapped(Xamarin.Forms.View sender, EventArgs args)
+        {
+            if(!CrossConnectivity.Current.IsConnected)
+            {
+                UserDialogs.Instance.Toast(Language.Language.ConnectionError);
+                Task.Delay(200).Wait();
+                return;
+            }
+
+            if (MenuButton5.IsOpen.Equals(true))
+            {
+                MenuButton5.IsOpen = false;
+            }
+
+
+            ApiService.TypeOfLeave = "EARLY_OUT";
+
+            await Navigation.PushAsync(new NewLeaveRequest(), false);
+            
+        }
+
+        /// <summary>
+        /// Unlike the other menu handlers, this one leaves the menu open when it navigates.
+        /// </summary>
+        private void MenuNewAbsent5_Tapped(object sender, EventArgs e)
+        {
+            if(!CrossConnectivity.Current.IsConnected)
+            {
+                UserDialogs.Instance.Toast(Language.Language.ConnectionError);
+                Task.Delay(200).Wait();
+                return;
+            }
+            Navigation.PushAsync(new AbsentLeaveRequest(), false);
+
+        }
+
+        /// <summary>
+        /// Shows a loading overlay while the newer early-out query runs. It is hidden only on
+        /// success, so an exception skips HideLoading.
+        /// </summary>
+        async void EarlyOutContent_Appearing(System.Object sender, System.EventArgs e)
+        {
+            try
+            {
+                UserDialogs.Instance.ShowLoading("Loading", MaskType.Gradient);
+                ListEarlyout.ItemsSource = await ApiServices.GetDetailEarlyoutNew();
+                UserDialogs.Instance.HideLoading();
+                if (ListEarlyout.ItemsSource == null)
+                {
+                    Nodataicon.IsVisible = true;
+                    lblearlyout.IsVisible = false;
+                    lblearlyoutinfo.IsVisible = false;
+                }
+                else
+                {
+                    Nodataicon.IsVisible = false;
+                    lblearlyout.IsVisible = true;
+                    lblearlyoutinfo.IsVisible = true;
+                }
+
+            }catch(System.Exception ex)
+            {
+                System.Diagnostics.Debug.WriteLine("gege =" + ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// The tapped index is used against the current source. This requires ItemsSource to be a
+        /// List&lt;ActivityLogEarlyOut&gt; whose order matches the rows shown.
+        /// </summary>
+        void TapEarlyout(System.Object sender, Xamarin.Forms.ItemTappedEventArgs e)
+        {
+            if(!CrossConnectivity.Current.IsConnected)
+            {
+                UserDialogs.Instance.Toast(Language.Language.ConnectionError);
+                Task.Delay(200).Wait();
+                return;
+            }
+            int TapIndex = e.ItemIndex;
+            var TapItem = ListEarlyout.ItemsSource as System.Collections.Generic.List<ActivityLogEarlyOut>;
+            var TapSelectedItem = TapItem[TapIndex];
+
+            // The selected record reaches the detail page through App fields. They must all be set
+            // before the push.
+            App.EarlyOutID = TapSelectedItem.EarlyOutID;
+            App.TypeDetail = "Early Out";
+            App.EarlyOutDate = TapSelectedItem.EarlyOutDate;
+            App.Remark_req = TapSelectedItem.Remark_req;
+            App.Elocation_req = TapSelectedItem.Elocation_req;
+
+            Navigation.PushAsync(new TAInformationDetail(), false);
+        }
+    }
+}

@@ -1,0 +1,283 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using ObveRia.VModel;
+using ObveRia.Dependencies;
+using ObveRia.Statics;
+using Xamarin.Essentials;
+using Plugin.LatestVersion;
+using Acr.UserDialogs;
+using CrossFAB.Controls;
+using ObveRia.Services;
+using ObveRia.DataAccess;
+using ObveRia.DAL;
+using ObveRia.Helpers;
+
+namespace ObveRia.Pages.Reports.DashboardDetail
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class frmLeave : ContentPage
+    {
+        private frmLeave ApprovalContent;
+        private AbsoluteLayout mainlayout;
+        private StackLayout Cover3;
+        private StackLayout Nodataicon;
+        private Label lblleaveinfo;
+        private Label lblleave;
+        private ListView ListLeave;
+        private FloatingMenu MenuButton3;
+        private FloatingButton MenuNewAttendance3;
+        private FloatingButton MenuNewAbsent3;
+        private FloatingButton MenuNewApprove3;
+        private FloatingButton MenuNewLate3;
+        private FloatingButton MenuNewOverTime3;
+        private FloatingButton MenuNewEarly3;
+        private FloatingButton MenuNewOff3;
+        private FloatingButton MenuNewPending3;
+
+        public frmLeave()
+        {
+            DA_Leave oLeaveData = new DA_Leave();
+            InitializeComponent();
+            // Select() is called again below, so the data access runs at least twice; both calls
+            // must return the same list for the count check to match what is shown.
+            ListLeave.ItemsSource = oLeaveData.Select();
+
+            // An empty list shows the Nodataicon panel; the labels that CreateInfoLabel builds
+            // hidden stay hidden here.
+            if (oLeaveData.Select().Count < 1)
+            {
+                lblleave.IsVisible = false;
+                lblleaveinfo.IsVisible = false;
+                Nodataicon.IsVisible = true;
+            }
+            else
+            {
+                ListLeave.ItemsSource = oLeaveData.Select();
+            }
+
+            // Restores full opacity in case the page is shown again after a tap dimmed it.
+            mainlayout.Opacity = 1;
+        }
+
+        /// <summary>
+        /// Dims the page to 0.3 opacity, hides every other dashboard panel, then opens the tapped
+        /// leave's approval view; Appearing puts the opacity back to 1.
+        /// </summary>
+        private void TapLeave(object sender, ItemTappedEventArgs e)
+        {
+            mainlayout.Opacity = .3;
+
+            // The cast gives null when the tapped item is not a Leave, and that null is passed on
+            // to ShowLeaveApv.
+            var Leave = e.Item as Leave;
+            DashboardService.HideApv();
+            DashboardService.HideAbs();
+            DashboardService.HideOT();
+            DashboardService.HideLate();
+            DashboardService.HideEarly();
+            DashboardService.HideOff();
+            DashboardService.HidePending();
+            Services.ApprovalService.ShowLeaveApv(Leave);
+            // Sent after ShowLeaveApv so that "HideAppv" subscribers run once the leave view is
+            // already open.
+            MessagingCenter.Send<Object>(this, "HideAppv");
+        }
+
+        private void ApprovalContent_Appearing(object sender, EventArgs e)
+        {
+            mainlayout.Opacity = 1;
+        }
+
+        private void InitializeComponent()
+        {
+            ApprovalContent = this;
+            Title = Translate("Leaves");
+            Appearing += ApprovalContent_Appearing;
+            BackgroundColor = Color.Black;
+            Icon = "newApprov.png";
+
+            mainlayout = new AbsoluteLayout
+            {
+                Margin = new Thickness(0),
+                HorizontalOptions = LayoutOptions.Fill,
+                VerticalOptions = LayoutOptions.FillAndExpand
+            };
+
+            Cover3 = new StackLayout();
+            AbsoluteLayout.SetLayoutBounds(Cover3, new Rectangle(0, 0, 1, 1));
+            AbsoluteLayout.SetLayoutFlags(Cover3, AbsoluteLayoutFlags.All);
+            Cover3.SetDynamicResource(VisualElement.BackgroundColorProperty, "PrimaryBackgroundColor");
+
+            var coverFrame = new Frame
+            {
+                Margin = new Thickness(0, 20, 0, -40),
+                Padding = new Thickness(20, 20, 20, 40),
+                CornerRadius = 30,
+                HorizontalOptions = LayoutOptions.Center
+            };
+            coverFrame.SetDynamicResource(VisualElement.BackgroundColorProperty, "SecondaryBackgroundColor");
+            coverFrame.SetDynamicResource(Frame.BorderColorProperty, "BorderColor");
+
+            var frameContent = new StackLayout();
+
+            Nodataicon = new StackLayout
+            {
+                Margin = new Thickness(0, 151, 0, 0),
+                HorizontalOptions = LayoutOptions.Center,
+                IsVisible = false,
+                Orientation = StackOrientation.Vertical,
+                VerticalOptions = LayoutOptions.Center
+            };
+            Nodataicon.Children.Add(new Image
+            {
+                HeightRequest = 100,
+                HorizontalOptions = LayoutOptions.Center,
+                IsVisible = true,
+                Source = "NoDataIcon.png",
+                VerticalOptions = LayoutOptions.Center,
+                WidthRequest = 150
+            });
+
+            var infoLayout = new StackLayout
+            {
+                Margin = new Thickness(0, 20, 0, 0),
+                HorizontalOptions = LayoutOptions.CenterAndExpand,
+                Orientation = StackOrientation.Horizontal
+            };
+            lblleaveinfo = CreateInfoLabel("Youhaveno");
+            infoLayout.Children.Add(lblleaveinfo);
+            lblleave = CreateInfoLabel("leavee");
+            infoLayout.Children.Add(lblleave);
+            Nodataicon.Children.Add(infoLayout);
+            frameContent.Children.Add(Nodataicon);
+
+            ListLeave = new ListView
+            {
+                HasUnevenRows = true,
+                IsPullToRefreshEnabled = false
+            };
+            AbsoluteLayout.SetLayoutBounds(ListLeave, new Rectangle(0, 1, 1, 1));
+            AbsoluteLayout.SetLayoutFlags(ListLeave, AbsoluteLayoutFlags.All);
+            ListLeave.SetDynamicResource(VisualElement.BackgroundColorProperty, "SecondaryBackgroundColor");
+            ListLeave.SetBinding(VisualElement.HeightRequestProperty, new Binding("Height", source: mainlayout));
+            ListLeave.ItemTapped += TapLeave;
+            ListLeave.SetDynamicResource(ListView.SeparatorColorProperty, "SeperatorWhiteColor");
+
+            var leaveTemplateLoader = new adt { root = this };
+            var leaveTemplate = new DataTemplate(leaveTemplateLoader.LoadDataTemplate);
+            leaveTemplateLoader.parentValues = new object[] { leaveTemplate, ListLeave, frameContent, coverFrame, Cover3, mainlayout, this };
+            ListLeave.ItemTemplate = leaveTemplate;
+            frameContent.Children.Add(ListLeave);
+
+            coverFrame.Content = frameContent;
+            Cover3.Children.Add(coverFrame);
+            mainlayout.Children.Add(Cover3);
+
+            MenuButton3 = new FloatingMenu
+            {
+                Margin = new Thickness(0, 0, 10, 10)
+            };
+            AbsoluteLayout.SetLayoutBounds(MenuButton3, new Rectangle(1, 1, AbsoluteLayout.AutoSize, AbsoluteLayout.AutoSize));
+            AbsoluteLayout.SetLayoutFlags(MenuButton3, AbsoluteLayoutFlags.PositionProportional);
+            MenuButton3.SetDynamicResource(FloatingMenu.BGColorProperty, "FloatingButtonBackgroundColor");
+            MenuButton3.SetValue(FloatingMenu.CloseIconProperty, "add_new_rounted_blue");
+            MenuButton3.SetValue(FloatingMenu.OpenIconProperty, "add_new_rounted_blue.png");
+
+            MenuNewAttendance3 = CreateMenuButton("MenuNewOverTime.png");
+            MenuButton3.Children.Add(CreateMenuRow("Attendance", MenuNewAttendance3));
+            MenuNewAbsent3 = CreateMenuButton("MenuNewAbsent.png");
+            MenuButton3.Children.Add(CreateMenuRow("Absent", MenuNewAbsent3));
+            MenuNewApprove3 = CreateMenuButton("MenuNewApprove.png");
+            MenuButton3.Children.Add(CreateMenuRow("Leave", MenuNewApprove3));
+            MenuNewLate3 = CreateMenuButton("MenuNewLate.png");
+            MenuButton3.Children.Add(CreateMenuRow("Late", MenuNewLate3));
+            MenuNewOverTime3 = CreateMenuButton("MenuNewOverTime.png");
+            MenuButton3.Children.Add(CreateMenuRow("Overtime", MenuNewOverTime3));
+            MenuNewEarly3 = CreateMenuButton("MenuNewEarly.png");
+            MenuButton3.Children.Add(CreateMenuRow("Earlyout", MenuNewEarly3));
+            MenuNewOff3 = CreateMenuButton("MenuNewOff.png");
+            MenuButton3.Children.Add(CreateMenuRow("OffDay", MenuNewOff3));
+            MenuNewPending3 = CreateMenuButton("MenuNewPending.png");
+            MenuButton3.Children.Add(CreateMenuRow("Pending", MenuNewPending3));
+
+            mainlayout.Children.Add(MenuButton3);
+            Content = mainlayout;
+        }
+
+        private static string Translate(string key)
+        {
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
+        }
+
+        /// <summary>
+        /// OnPlatform picks the font path for the running platform; on Android and UWP the part
+        /// after '#' names the font family inside the file.
+        /// </summary>
+        private static string RobotoRegular()
+        {
+            var fontFamily = new OnPlatform<string>();
+            fontFamily.Platforms.Add(new On { Platform = new List<string> { "iOS" }, Value = "Roboto-Regular" });
+            fontFamily.Platforms.Add(new On { Platform = new List<string> { "Android" }, Value = "Roboto-Regular.ttf#Roboto-Regular" });
+            fontFamily.Platforms.Add(new On { Platform = new List<string> { "UWP" }, Value = "Assets/Fonts/Roboto-Regular.ttf#Roboto-Regular" });
+            return fontFamily;
+        }
+
+        /// <summary>
+        /// Labels start hidden, so a caller must set IsVisible to show them.
+        /// </summary>
+        private static Label CreateInfoLabel(string textKey)
+        {
+            var label = new Label
+            {
+                FontSize = 17,
+                IsVisible = false,
+                Text = Translate(textKey),
+                FontFamily = RobotoRegular()
+            };
+            label.SetDynamicResource(Label.TextColorProperty, "SecondaryTextColor");
+            return label;
+        }
+
+        private static FloatingButton CreateMenuButton(string iconSource)
+        {
+            var button = new FloatingButton();
+            button.SetDynamicResource(FloatingButton.BGColorProperty, "FloatingButtonBackgroundColor");
+            // A radius of 30 on a 40x40 button gives it rounded corners.
+            button.SetValue(Frame.CornerRadiusProperty, 30f);
+            button.HeightRequest = 40;
+            button.HorizontalOptions = LayoutOptions.End;
+            button.SetValue(FloatingButton.IconSrcProperty, iconSource);
+            button.WidthRequest = 40;
+            return button;
+        }
+
+        private static StackLayout CreateMenuRow(string textKey, FloatingButton button)
+        {
+            var row = new StackLayout
+            {
+                HorizontalOptions = LayoutOptions.EndAndExpand,
+                Orientation = StackOrientation.Horizontal,
+                WidthRequest = 200
+            };
+
+            var label = new Label
+            {
+                Margin = new Thickness(0, 0, 3, 0),
+                FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label)),
+                HorizontalOptions = LayoutOptions.EndAndExpand,
+                HorizontalTextAlignment = TextAlignment.End,
+                Text = Translate(textKey),
+                VerticalOptions = LayoutOptions.Center,
+                WidthRequest = 150
+            };
+            label.SetDynamicResource(Label.TextColorProperty, "LabelTextWhiteColor");
+
+            row.Children.Add(label);
+            row.Children.Add(button);
+            return row;
+        }
+    }
+}

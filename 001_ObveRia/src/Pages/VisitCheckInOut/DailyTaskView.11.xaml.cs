@@ -1,0 +1,36 @@
+using Acr.UserDialogs;
+using ObveRia.Pages.Location;
+using ObveRia.Util;
+using ObveRia.Util.MapUtil;
+using ObveRia.Util.Models;
+using ObveRia.ViewModels.CheckInOut;
+using Mapsui.Utilities;
+using Newtonsoft.Json;
+using Plugin.Media;
+using Plugin.Media.Abstractions;
+using Plugin.Messaging;
+using Rg.Plugins.Popup.Extensions;
+using Telerik.XamarinForms.DataControls;
+using Telerik.XamarinForms.Input;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace ObveRia.Pages.VisitCheckInOut
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class DailyTaskView : ContentView
+	{
+		/// <summary>
+		/// Turns on the map's own-position display so staff can be placed against visit pins when
+		/// checking in or out on site.
+		/// </summary>
+		private void EnableMyLocationLayer()
+		{
+			// Both the layer and the map flag are set; the layer is enabled first, then the map's
+			// location tracking.
+			MapSui.MyLocationLayer.Enabled = true;
+			MapSui.MyLocationEnabled = true;
+		}
+	}
+}

@@ -1,0 +1,99 @@
+using System;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Plugin.Media;
+using Plugin.Media.Abstractions;
+using Xamarin.Essentials;
+using PCLStorage;
+using ObveRia.General;
+using PCLStorage.Exceptions;
+using ObveRia.ViewModels;
+using System.Reactive.Linq;
+using Acr.UserDialogs;
+using ObveRia.Services;
+using ObveRia.ContentPage.geoAttendance;
+
+namespace ObveRia.Pages.geoAttendance
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class frmgeoAttendanceRequest : Xamarin.Forms.ContentPage
+    {
+
+        /// <summary>
+        /// Returns the path of the captured image, or null when the capture is cancelled or any
+        /// step throws; callers must handle null.
+        /// </summary>
+        async Task<string> takePhoto()
+        {
+            try
+            {
+                // Second-resolution timestamp, e.g. 20240115_093005 gives IMG_20240115_093005.jpg;
+                // two captures within one second share a name.
+                var liststamp = DateTime.Now.ToString("yyyyMMdd_HHmmss");
+
+                if (App.isUseInAppCamera)
+                {
+                    // PushModalAsync completes once the page is shown, not when a photo is taken,
+                    // so the path returned below is built before any file exists there.
+                    await Navigation.PushModalAsync(new CameraViewPage());
+                    var filecustomName = $"IMG_{liststamp}.jpg";
+                    string customPath = System.IO.Path.Combine(Xamarin.Essentials.FileSystem.CacheDirectory, filecustomName);
+
+                    return customPath;
+                }
+
+                if (!App._IsSupportXF)
+                {
+                    var photo = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
+                    {
+                        PhotoSize = PhotoSize.MaxWidthHeight,
+                        MaxWidthHeight = 400,
+                        CompressionQuality = 80,
+                        DefaultCamera = CameraDevice.Front
+                    });
+
+                    return photo?.Path;
+                }
+                else
+                {
+                    // Declared dynamic, so members below bind at run time and a mismatch throws
+                    // into the catch, returning null.
+                    dynamic photo = await MediaPicker.CapturePhotoAsync();
+
+                    if (photo != null)
+                    {
+                        var fileName = $"IMG_{liststamp}.jpg";
+                        photo.FileName = fileName;
+
+                        var customPath = System.IO.Path.Combine(FileSystem.CacheDirectory, photo.FileName);
+
+                        using (var sourceStream = await photo.OpenReadAsync())
+                        {
+                            // File.OpenWrite does not truncate, so an existing larger file with
+                            // this name would keep trailing bytes.
+                            using (var stream = System.IO.File.OpenWrite(customPath))
+                            {
+                                await sourceStream.CopyToAsync(stream);
+                            }
+                        }
+
+                        // Compression runs on the copied cache file, after both streams are
+                        // closed.
+                        await Xamarin.Forms.DependencyService.Get<ICompressImage>().CompressImage(customPath);
+
+                        return customPath;
+                    }
+                    else
+                        return null;
+                }
+            }
+            catch(Exception)
+            {
+                return null;
+            }
+        }
+
+
+    }
+}
