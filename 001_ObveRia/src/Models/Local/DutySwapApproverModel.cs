@@ -1,5 +1,3 @@
-using ObveRia.DalEntities;
-using ObveRia.UIModel;
 
 namespace ObveRia.Models.Local
 {
