@@ -47,9 +47,291 @@ namespace ObveRia.Resources {
             }
         }
         
+        internal static string Alert {
+            get {
+                return ResourceManager.GetString("Alert", resourceCulture);
+            }
+        }
+        
+        internal static string Approve {
+            get {
+                return ResourceManager.GetString("Approve", resourceCulture);
+            }
+        }
+        
+        internal static string cmnLeaveReq {
+            get {
+                return ResourceManager.GetString("cmnLeaveReq", resourceCulture);
+            }
+        }
+        
+        internal static string Common_SelectOption {
+            get {
+                return ResourceManager.GetString("Common_SelectOption", resourceCulture);
+            }
+        }
+        
+        internal static string Delete {
+            get {
+                return ResourceManager.GetString("Delete", resourceCulture);
+            }
+        }
+        
+        internal static string DestroyApplication_Ok {
+            get {
+                return ResourceManager.GetString("DestroyApplication_Ok", resourceCulture);
+            }
+        }
+        
+        internal static string Done {
+            get {
+                return ResourceManager.GetString("Done", resourceCulture);
+            }
+        }
+        
+        internal static string Employees {
+            get {
+                return ResourceManager.GetString("Employees", resourceCulture);
+            }
+        }
+        
+        internal static string Ended {
+            get {
+                return ResourceManager.GetString("Ended", resourceCulture);
+            }
+        }
+        
+        internal static string frmAttendance_Absent {
+            get {
+                return ResourceManager.GetString("frmAttendance_Absent", resourceCulture);
+            }
+        }
+        
+        internal static string frmAttendance_Attendance {
+            get {
+                return ResourceManager.GetString("frmAttendance_Attendance", resourceCulture);
+            }
+        }
+        
+        internal static string frmAttendance_DutyOff {
+            get {
+                return ResourceManager.GetString("frmAttendance_DutyOff", resourceCulture);
+            }
+        }
+        
+        internal static string frmAttendance_Leave {
+            get {
+                return ResourceManager.GetString("frmAttendance_Leave", resourceCulture);
+            }
+        }
+        
+        internal static string frmAttendance_OnDuty {
+            get {
+                return ResourceManager.GetString("frmAttendance_OnDuty", resourceCulture);
+            }
+        }
+        
+        internal static string frmProfile_All {
+            get {
+                return ResourceManager.GetString("frmProfile_All", resourceCulture);
+            }
+        }
+        
+        internal static string Label_EarlyOut {
+            get {
+                return ResourceManager.GetString("Label_EarlyOut", resourceCulture);
+            }
+        }
+        
+        internal static string Label_InfoEarlyOut {
+            get {
+                return ResourceManager.GetString("Label_InfoEarlyOut", resourceCulture);
+            }
+        }
+        
+        internal static string Meesage_NetworkConnectionRequired {
+            get {
+                return ResourceManager.GetString("Meesage_NetworkConnectionRequired", resourceCulture);
+            }
+        }
+        
+        internal static string Message_14 {
+            get {
+                return ResourceManager.GetString("Message_14", resourceCulture);
+            }
+        }
+        
+        internal static string Message_WarnignApprovalPendingIndividual {
+            get {
+                return ResourceManager.GetString("Message_WarnignApprovalPendingIndividual", resourceCulture);
+            }
+        }
+        
+        internal static string NotificationCleared {
+            get {
+                return ResourceManager.GetString("NotificationCleared", resourceCulture);
+            }
+        }
+        
+        internal static string NotificationDeleted {
+            get {
+                return ResourceManager.GetString("NotificationDeleted", resourceCulture);
+            }
+        }
+        
+        internal static string NotifyUpate {
+            get {
+                return ResourceManager.GetString("NotifyUpate", resourceCulture);
+            }
+        }
+        
+        internal static string OK {
+            get {
+                return ResourceManager.GetString("OK", resourceCulture);
+            }
+        }
+        
+        internal static string Ok {
+            get {
+                return ResourceManager.GetString("Ok", resourceCulture);
+            }
+        }
+        
+        internal static string OTRequest_AppovedSuccess {
+            get {
+                return ResourceManager.GetString("OTRequest_AppovedSuccess", resourceCulture);
+            }
+        }
+        
+        internal static string OTRequest_GPSException {
+            get {
+                return ResourceManager.GetString("OTRequest_GPSException", resourceCulture);
+            }
+        }
+        
+        internal static string OTsccess {
+            get {
+                return ResourceManager.GetString("OTsccess", resourceCulture);
+            }
+        }
+        
+        internal static string OTUnSuccesss {
+            get {
+                return ResourceManager.GetString("OTUnSuccesss", resourceCulture);
+            }
+        }
+        
+        internal static string People {
+            get {
+                return ResourceManager.GetString("People", resourceCulture);
+            }
+        }
+        
+        internal static string Reject {
+            get {
+                return ResourceManager.GetString("Reject", resourceCulture);
+            }
+        }
+        
+        internal static string Roster {
+            get {
+                return ResourceManager.GetString("Roster", resourceCulture);
+            }
+        }
+        
+        internal static string Running {
+            get {
+                return ResourceManager.GetString("Running", resourceCulture);
+            }
+        }
+        
+        internal static string SendingLeaveRequest {
+            get {
+                return ResourceManager.GetString("SendingLeaveRequest", resourceCulture);
+            }
+        }
+        
+        internal static string strApplicationTitle {
+            get {
+                return ResourceManager.GetString("strApplicationTitle", resourceCulture);
+            }
+        }
+        
+        internal static string strReqLeave {
+            get {
+                return ResourceManager.GetString("strReqLeave", resourceCulture);
+            }
+        }
+        
+        internal static string Success {
+            get {
+                return ResourceManager.GetString("Success", resourceCulture);
+            }
+        }
+        
+        internal static string Success_ShowRequestID_Mess {
+            get {
+                return ResourceManager.GetString("Success_ShowRequestID_Mess", resourceCulture);
+            }
+        }
+        
+        internal static string txt_GeneralBtnOk {
+            get {
+                return ResourceManager.GetString("txt_GeneralBtnOk", resourceCulture);
+            }
+        }
+        
+        internal static string txt_Leave_Cancel {
+            get {
+                return ResourceManager.GetString("txt_Leave_Cancel", resourceCulture);
+            }
+        }
+        
+        internal static string txt_Loading {
+            get {
+                return ResourceManager.GetString("txt_Loading", resourceCulture);
+            }
+        }
+        
+        internal static string txt_ReqtedLeaveFrom {
+            get {
+                return ResourceManager.GetString("txt_ReqtedLeaveFrom", resourceCulture);
+            }
+        }
+        
+        internal static string txt_To {
+            get {
+                return ResourceManager.GetString("txt_To", resourceCulture);
+            }
+        }
+        
+        internal static string txtSaveSuccessMessage {
+            get {
+                return ResourceManager.GetString("txtSaveSuccessMessage", resourceCulture);
+            }
+        }
+        
         internal static string VerifyCustomer {
             get {
                 return ResourceManager.GetString("VerifyCustomer", resourceCulture);
+            }
+        }
+        
+        internal static string Visitors {
+            get {
+                return ResourceManager.GetString("Visitors", resourceCulture);
+            }
+        }
+        
+        internal static string Warning {
+            get {
+                return ResourceManager.GetString("Warning", resourceCulture);
+            }
+        }
+        
+        internal static string WeakOrNoInternet {
+            get {
+                return ResourceManager.GetString("WeakOrNoInternet", resourceCulture);
             }
         }
     }

@@ -6,6 +6,7 @@ using Plugin.Permissions.Abstractions;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ObveRia.Services.GeoCodingService))]
 namespace ObveRia.Services
 {
 	public class GeoCodingService : IGeoCodingService

@@ -7,7 +7,7 @@ using System.IO.Compression;
 
 namespace ObveRia.Util
 {
-    public static class HttpGlobalFunction
+    public static partial class HttpGlobalFunction
     {
         public static async Task<byte[]> ConvertImageToByteArray(string fileUrl)
         {

@@ -3,6 +3,7 @@ using Android.OS;
 using Xamarin.Forms;
 using ObveRia.Util.MyAndroidSupport;
 
+[assembly: Xamarin.Forms.Dependency(typeof(IxtaRa.MyAndroidSupport))]
 namespace IxtaRa
 {
     public class MyAndroidSupport : Java.Lang.Object, IMyAndroidSupport

@@ -5,57 +5,25 @@ using Xamarin.Forms.Xaml;
 using Xamarin.Forms.Internals;
 using Xamarin.Essentials;
 using ObveRia.ViewModels;
-using ObveRia.Models.Payslip;
 using ObveRia.Services;
 using ObveRia.Services.Payslip;
 using ObveRia.Models;
-using ObveRia.ViewModels.Payslip;
 using ObveRia.Helpers;
 using ObveRia.Views;
 using ObveRia.Controls;
 
 namespace ObveRia.Pages.ChangePayslipPassword
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChangePayslipPasswordPage : ContentPage
     {
-        PayslupChangePasswordViewModel viewModel;
-        PayslipNotificationViewModel viewModel1;
-        public ChangePayslipPasswordPage()
-        {
-            InitializeComponent();
-            // With no saved "UserID", an empty string is passed on to both view models and the
-            // store.
-            var storeID = Preferences.Get("UserID", string.Empty);
-            BindingContext = viewModel = new PayslupChangePasswordViewModel(storeID);
-            // This second assignment replaces the first, so bindings resolve against the
-            // notification view model; the password view model is reached only through the field.
-            BindingContext = viewModel1 = new PayslipNotificationViewModel(storeID);
-            NavigationPage.SetHasNavigationBar(this, false);
-            IPayslipDataStore<PayslipNotificationModel> dataStore1 = DependencyService.Get<IPayslipDataStore<PayslipNotificationModel>>();
+        // The views InitializeComponent builds (this page has no XAML).
+        Label title, currentPasswordLbl, samepasswordError, passnotmatchErr;
+        Image personImg, notiImg, currentPasswordImg, newPasswordImg, comfirmPasswordImg;
+        BadgeView notiCount;
+        StackLayout stkIcon, mainStack, currentPasswordStk;
+        Entry currentpassword, newpassword, confirmpassword;
+        Button btnChange;
 
-
-            // The call is not awaited; reading Result blocks the UI thread until the store
-            // finishes, and a faulted task throws here from the constructor.
-            var data = dataStore1.GetItemsAsync(storeID, true);
-            // No list hides the badge; an empty list still shows it, reading "0".
-            if (data.Result == null)
-            {
-                notiCount.BadgeText = "0";
-                notiCount.IsVisible = false;
-            }
-            else
-            {
-                notiCount.BadgeText = data.Result.Count.ToString();
-                notiCount.IsVisible = true;
-
-            }
-        }
-
-        /// <summary>
-        /// The page is built in code rather than from XAML, so every named field used by the
-        /// handlers must be assigned here before the constructor touches notiCount.
-        /// </summary>
         private void InitializeComponent()
         {
             // Navigation bar: page title on the left, profile and notification icons on the right
@@ -115,7 +83,7 @@ namespace ObveRia.Pages.ChangePayslipPassword
             var notiTap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
             notiTap.Tapped += Noti_Tabbed;
             notiLayout.GestureRecognizers.Add(notiTap);
-            notiLayout.Children.Add(notiImg);
+            notiLayout.Children.Add(notiImg, Constraint.Constant(0), Constraint.Constant(0));
             notiLayout.Children.Add(notiCount,
                 Constraint.RelativeToView(notiImg, (parent, view) => view.X + 12),
                 Constraint.RelativeToView(notiImg, (parent, view) => view.Y - 1));

@@ -19,6 +19,8 @@ namespace ObveRia.Pages.ChangePayslipPassword
 
         private bool isRequireChangePasswordPage;
 
+        public static readonly BindableProperty CurrentPasswordStkIsVisibleProperty = BindableProperty.Create(nameof(CurrentPasswordStkIsVisible), typeof(bool), typeof(ChangePayslipPasswordPage), true, BindingMode.TwoWay, null, CurrentPasswordStkIsVisiblePropertyChanged);
+
         public bool CurrentPasswordStkIsVisible
         {
             get { return (bool)GetValue(CurrentPasswordStkIsVisibleProperty); }

@@ -6,13 +6,11 @@ using Newtonsoft.Json;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Newtonsoft.Json.Linq;
-using ObveRia.Services.Security;
 using ObveRia.Util;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Extensions;
 using ObveRia.Models;
 using ObveRia.Models.Local;
-using ObveRia.Pages.SeasonalEmployee;
 
 namespace ObveRia.Pages.EmployeeProfile
 {

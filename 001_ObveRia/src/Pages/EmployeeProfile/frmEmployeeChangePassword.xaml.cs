@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ObveRia.DependencyInterface;
 using ObveRia.Util;
 using ObveRia.ViewModels;
 using Newtonsoft.Json;

@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ObveRia.Helpers;
 using ObveRia.Services;
-using ObveRia.ViewModels.Base;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
@@ -14,7 +13,6 @@ using Xamarin.Essentials;
 using Plugin.Multilingual;
 using System.Text.RegularExpressions;
 using Acr.UserDialogs;
-using ObveRia.Pages.Setting;
 
 namespace ObveRia.Pages.Splash
 {

@@ -1,5 +1,3 @@
-using ObveRia.CustomRenderer;
-using ObveRia.Pages.Privacy;
 using PCLStorage;
 using SkiaSharp;
 using System;
@@ -22,21 +20,10 @@ using Newtonsoft.Json.Linq;
 using ObveRia.Helpers;
 using Xamarin.Forms.Internals;
 using ObveRia.Util;
-using ObveRia.Service;
-using ObveRia.Repositories;
-using ObveRia.Pages.CustomerComplaint;
-using ObveRia.Models.Complaint.Certificate;
-using ObveRia.Pages.Designations.Homologations;
 using Rg.Plugins.Popup.Extensions;
 using Plugin.Connectivity;
 using ImageCircle.Forms.Plugin.Abstractions;
 
-using ObveRia.Pages.Designations.Homologations.SewingLicense;
-using ObveRia.Pages.Designations.PurchaseDesiccant;
-using ObveRia.Pages.Designations.SupplierRegistration;
-using ObveRia.Pages.Home.LearningHubViews;
-using ObveRia.Pages.CustomerInformation;
-using ObveRia.Pages.PassOverWood;
 
 namespace ObveRia.Pages.Splash
 {

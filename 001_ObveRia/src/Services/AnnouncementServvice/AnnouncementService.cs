@@ -5,6 +5,7 @@ using Acr.UserDialogs;
 using ObveRia.Models.Local;
 using ObveRia.Util;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ObveRia.Services.AnnouncementServvice.AnnouncementService))]
 namespace ObveRia.Services.AnnouncementServvice
 {
     /// <summary>

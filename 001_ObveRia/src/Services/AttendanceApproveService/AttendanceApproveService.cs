@@ -11,6 +11,7 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ObveRia.Services.AttendanceApproveService.AttendanceApproveService))]
 namespace ObveRia.Services.AttendanceApproveService
 {
     /// <summary>

@@ -7,11 +7,13 @@ using FFImageLoading.Forms;
 using ObveRia.Models.Local;
 using ObveRia.Properties;
 using ObveRia.Util;
+using ObveRia.ViewModels;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ObveRia.Services.AttendanceRequestService.AttendanceRequestService))]
 namespace ObveRia.Services.AttendanceRequestService
 {
     /// <summary>

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ObveRia.Services.DutySwapService.DutySwapService))]
 namespace ObveRia.Services.DutySwapService
 {
     /// <summary>

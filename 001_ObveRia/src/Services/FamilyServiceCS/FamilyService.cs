@@ -9,6 +9,7 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ObveRia.Services.FamilyServiceCS.FamilyService))]
 namespace ObveRia.Services.FamilyServiceCS
 {
     /// <summary>

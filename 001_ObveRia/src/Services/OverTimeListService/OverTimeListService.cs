@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ObveRia.Services.OverTimeListService.OverTimeListService))]
 namespace ObveRia.Services.OverTimeListService
 {
     /// <summary>

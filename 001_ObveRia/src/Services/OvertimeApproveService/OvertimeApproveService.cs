@@ -8,6 +8,7 @@ using System.Net.Http.Headers;
 using Xamarin.Forms;
 using Newtonsoft.Json.Linq;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ObveRia.Services.OvertimeApproveService.OvertimeApproveService))]
 namespace ObveRia.Services.OvertimeApproveService
 {
     /// <summary>

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ObveRia.Services.OvertimeRequests.OvertimeRequestService))]
 namespace ObveRia.Services.OvertimeRequests
 {
     /// <summary>

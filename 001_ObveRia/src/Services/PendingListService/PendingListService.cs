@@ -6,6 +6,7 @@ using ObveRia.Util;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ObveRia.Services.PendingListService.PendingListService))]
 namespace ObveRia.Services.PendingListService
 {
     public class PendingListService : IPendingListService

@@ -5,6 +5,7 @@ using ObveRia.Models.Local;
 using ObveRia.Util;
 using Newtonsoft.Json.Linq;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ObveRia.Services.Visit.VisitService))]
 namespace ObveRia.Services.Visit
 {
     /// <summary>

@@ -55,7 +55,7 @@ namespace ObveRia.ViewModels.ForgotPasswordViewModel
 
 			}
 		}
-		public ForgotPasswordViewModel() : base(null)
+		public ForgotPasswordViewModel()
 		{
 			forgotpasswordService = DependencyService.Get<IforgotpasswordService>();
 			CheckEmailandSmsCommand = new Command(async () => await CheckEmailandSms());

@@ -1,7 +1,6 @@
 using ObveRia.Models.Local;
 using ObveRia.Services.LeaveApproveService;
 using ObveRia.Util;
-using ObveRia.Views.LeaveViewPage;
 using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
@@ -14,7 +13,6 @@ using System.Threading.Tasks;
 using ObveRia.Models;
 using Newtonsoft.Json;
 using System.Linq;
-using ObveRia.Views.LeaveGetPage;
 using Telerik.XamarinForms.DataControls.ListView;
 using Rg.Plugins.Popup.Extensions;
 using Plugin.LocalNotification;

@@ -1,5 +1,4 @@
 using ObveRia.Models.Local;
-using ObveRia.Models.Server;
 using ObveRia.Services;
 using ObveRia.ViewModels;
 using ObveRia.Views;
@@ -13,7 +12,6 @@ using System.Resources;
 using ObveRia.Util;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
-using static ObveRia.Util.GlobalValue;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
 

@@ -1,11 +1,8 @@
 using Acr.UserDialogs;
 using XF.Material.Forms.UI.Dialogs;
 using ObveRia.Controls;
-using ObveRia.Controls.Popups;
-using ObveRia.HttpRequest;
 using ObveRia.Models.Local;
 using ObveRia.Util;
-using ObveRia.Views.LeaveApproveView;
 using OBVERIA.ViewModels;
 using Plugin.Multilingual;
 using Newtonsoft.Json;

@@ -12,7 +12,6 @@ using ObveRia.Resources;
 using ObveRia.Services.LeaveApproveService;
 using ObveRia.Util;
 using ObveRia.ViewModels;
-using ObveRia.Views.LeaveApprove;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Telerik.XamarinForms.Primitives;

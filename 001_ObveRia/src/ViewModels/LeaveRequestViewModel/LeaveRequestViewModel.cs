@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
+using ObveRia.Extensions;
 using ObveRia.Models.Local;
 using ObveRia.Services.AttendanceRequestService;
 using ObveRia.Util;

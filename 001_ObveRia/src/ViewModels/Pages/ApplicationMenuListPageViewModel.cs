@@ -27,7 +27,7 @@ namespace ObveRia.ViewModels.Pages
                 {
                     this.selectedInfo = value;
 
-                    this._onPropertyChanged("SelectedInfo");
+                    this.OnPropertyChanged("SelectedInfo");
 
                 }
 

@@ -4,7 +4,6 @@ using Android.App;
 using Android.Content;
 using Android.OS;
 using ObveRia.Services;
-using Xamarin.Forms;
 
 namespace IxtaRa.Services
 {

@@ -7,6 +7,7 @@ using Android.OS;
 using Android.Provider;
 using Android.Util;
 
+[assembly: Xamarin.Forms.Dependency(typeof(IxtaRa.Services.CompressImageService))]
 namespace IxtaRa.Services
 {
     public class CompressImageService : ObveRia.Services.ICompressImage

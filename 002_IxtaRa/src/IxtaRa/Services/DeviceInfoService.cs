@@ -7,6 +7,7 @@ using ObveRia.Services;
 using Plugin.CurrentActivity;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(IxtaRa.Services.DeviceInfoService))]
 namespace IxtaRa.Services
 {
     public class DeviceInfoService : IDeviceInfo

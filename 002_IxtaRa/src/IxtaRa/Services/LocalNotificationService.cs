@@ -9,6 +9,7 @@ using Xamarin.Forms;
 using AndroidX.Core.App;
 using Android.Graphics;
 
+[assembly: Xamarin.Forms.Dependency(typeof(IxtaRa.Services.LocalNotificationService))]
 namespace IxtaRa.Services
 {
     public class LocalNotificationService : ObveRia.Services.LocalNotificationService.ILocalNotificationService
@@ -498,6 +499,41 @@ namespace IxtaRa.Services
                 // notification instead of replacing the previous one. It resets when a new service
                 // instance is created.
                 manager.Notify(messageId++, notification);
+            }
+            catch
+            {
+
+            }
+        }
+
+        /// <summary>
+        /// Removes the notification shown under notiID and stops the alarm scheduled under it.
+        /// </summary>
+        public void Cancel(int notiID)
+        {
+            try
+            {
+                manager?.Cancel(notiID);
+                StopRepeating(notiID);
+            }
+            catch
+            {
+
+            }
+        }
+
+        /// <summary>
+        /// Cancels the alarm whose request code is notiID, so it neither fires nor is scheduled
+        /// again by AlarmHandler. An id with no alarm cancels nothing.
+        /// </summary>
+        public void StopRepeating(int notiID)
+        {
+            try
+            {
+                AndroidCntxt.Intent intent = new AndroidCntxt.Intent(AndroidApp.Context, typeof(AlarmHandler));
+                Android.App.PendingIntent pendingIntent = Android.App.PendingIntent.GetBroadcast(AndroidApp.Context, notiID, intent, Android.App.PendingIntentFlags.UpdateCurrent);
+                Android.App.AlarmManager alarmManager = AndroidApp.Context.GetSystemService(AndroidCntxt.Context.AlarmService) as Android.App.AlarmManager;
+                alarmManager?.Cancel(pendingIntent);
             }
             catch
             {

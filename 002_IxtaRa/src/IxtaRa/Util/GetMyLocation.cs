@@ -10,6 +10,7 @@ using Android.Runtime;
 using ObveRia.Util.GeoLocation;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(IxtaRa.Util.GetMyLocation))]
 namespace IxtaRa.Util
 {
     public class LocationEventArgs : EventArgs, ILocationEventArgs

@@ -8,7 +8,6 @@ using ObveRia.ViewModels;
 
 namespace ObveRia.Pages.Request.LeaveRequest
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmLeaveRequests : ContentPage
     {
         /// <summary>

@@ -1,26 +1,9 @@
-using ObveRia.ApiManagers;
-using ObveRia.Constants;
-using ObveRia.Helpers;
-using ObveRia.Helpers.Settings;
-using ObveRia.Localization;
 using ObveRia.Models.Local;
-using ObveRia.Services;
-using ObveRia.Services.DependencyInterfaces;
-using ObveRia.Services.Models.General;
-using ObveRia.Services.NetworkManager.Response;
-using ObveRia.Services.Settings;
 using ObveRia.ViewModels.Pages;
-using Plugin.Messaging;
 using System;
 using System.Collections.Generic;
-using System.Data.Common;
-using Telerik.XamarinForms.Common;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static ObveRia.Services.Models.Master.LeaveBalanceDetailModel;
-using static ObveRia.Services.Models.Master.LeaveRequestDetailModel;
-using static ObveRia.ViewModels.Pages.LeaveRequestListPageViewModel;
 
 namespace ObveRia.Pages.Request.LeaveRequest
 {

@@ -1,5 +1,6 @@
 using CrossFAB.Controls;
 using ObveRia.Helpers;
+using ObveRia.Extensions;
 using ObveRia.Models.Local;
 using ObveRia.Util;
 using ObveRia.ViewModels.Pages;
@@ -20,12 +21,14 @@ using Plugin.Multilingual;
 
 namespace ObveRia.Pages.Request.LeaveRequest
 {
+    using LeaveRequest = ObveRia.Models.Local.LeaveRequest;
+
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmLeaveRequests : ContentPage
     {
         private const String RESOURCEID = "ObveRia.Resources.AppResources";
         JObject request_json;
-        readonly int CurrentSegmentedControl;
+        int CurrentSegmentedControl;
 
         JObject request_jsonnew = null;
         /// <summary>
@@ -33,11 +36,6 @@ namespace ObveRia.Pages.Request.LeaveRequest
         /// </summary>
         string SelectedDate = "By This Month";
         string selected_date = "";
-        /// <summary>
-        /// These are static, so every instance of this page shares the same view model and list.
-        /// </summary>
-        public static ObveRia.ViewModels.Pages.LeaveRequestListPageViewModel _LeaveRequestListModel;
-        public static List<LeaveRequest> GLOBAL_LEAVE_REQUEST_LIST;
         public string srgmented_status = "Pending";
         int CurrentPageNumber = 1;
         bool IsLoading;
@@ -147,17 +145,6 @@ namespace ObveRia.Pages.Request.LeaveRequest
             {
                 ListViewLeaveRequest.EndRefresh();
             }
-        }
-
-        private void OnAppearing(object sender, EventArgs e)
-        {
-            base.OnAppearing();
-            // Each time the page appears, the status filter goes back to Pending and the first
-            // page reloads.
-            segControl.SelectedIndex = 0;
-            srgmented_status = "Pending";
-            LoadLeaveRequests();
-
         }
 
         private void LoadLeaveRequests()

@@ -1,0 +1,19 @@
+// Stand-in for Plugin.CrossPlatformTintedImage (TintedImage), written from the app's callers.
+// Nothing is drawn: the tint holds its value. TintedImageRenderer.Init (Android) comes with the
+// Android head.
+using Xamarin.Forms;
+
+namespace Plugin.CrossPlatformTintedImage.Abstractions
+{
+    public class TintedImage : Image
+    {
+        public static readonly BindableProperty TintColorProperty =
+            BindableProperty.Create(nameof(TintColor), typeof(Color), typeof(TintedImage), Color.Transparent);
+
+        public Color TintColor
+        {
+            get => (Color)GetValue(TintColorProperty);
+            set => SetValue(TintColorProperty, value);
+        }
+    }
+}
