@@ -109,8 +109,12 @@ namespace Xamarin.Forms.Platform.Android
         Page shown;
         bool refreshPosted;
 
+        static Presenter current;
+
         public Presenter(Application app)
         {
+            current?.Detach(); // one screen: the latest activity's app is the one shown
+            current = this;
             this.app = app;
             app.PropertyChanged += OnAppPropertyChanged;
             app.ModalPushed += OnModal;

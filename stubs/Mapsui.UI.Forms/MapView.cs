@@ -55,6 +55,14 @@ namespace Mapsui.UI.Forms
     /// <summary>Something drawn over the map (a circle); held, not drawn.</summary>
     public abstract class Drawable : BindableObject { }
 
+    public class DrawableCollection : ObservableCollection<Drawable>
+    {
+        public void AddRange(System.Collections.Generic.IEnumerable<Drawable> items)
+        {
+            foreach (var item in items) Add(item);
+        }
+    }
+
     public class Circle : Drawable
     {
         public Position Center { get; set; }
@@ -118,6 +126,8 @@ namespace Mapsui.UI.Forms
         }
 
         public void NavigateTo(Geometries.Point center) => Center = center;
+
+        public void NavigateTo(Geometries.Point center, double resolution, long duration) => NavigateTo(center, resolution);
     }
 
     public class MyLocationLayer
@@ -149,7 +159,7 @@ namespace Mapsui.UI.Forms
 
         public Map Map { get; } = new Map();
         public ObservableCollection<Pin> Pins { get; } = new ObservableCollection<Pin>();
-        public ObservableCollection<Drawable> Drawables { get; } = new ObservableCollection<Drawable>();
+        public DrawableCollection Drawables { get; } = new DrawableCollection();
         public Navigator Navigator { get; } = new Navigator();
         public MyLocationLayer MyLocationLayer { get; } = new MyLocationLayer();
 

@@ -65,6 +65,11 @@ namespace Telerik.XamarinForms.DataControls
         public static readonly BindableProperty ItemHeightProperty = BindableProperty.Create(nameof(ItemHeight), typeof(double), typeof(RadListView), -1d);
         public static readonly BindableProperty SeparatorColorProperty = BindableProperty.Create(nameof(SeparatorColor), typeof(Color), typeof(RadListView), Color.Default);
         public static readonly BindableProperty SeparatorStyleProperty = BindableProperty.Create(nameof(SeparatorStyle), typeof(string), typeof(RadListView));
+        public static readonly BindableProperty ItemSizeProperty = BindableProperty.Create(nameof(ItemSize), typeof(string), typeof(RadListView));
+        public static readonly BindableProperty CellSpacingProperty = BindableProperty.Create(nameof(CellSpacing), typeof(double), typeof(RadListView), 0d);
+        public static readonly BindableProperty IsScrollBarVisibleProperty = BindableProperty.Create(nameof(IsScrollBarVisible), typeof(bool), typeof(RadListView), true);
+        public static readonly BindableProperty IsSelectionEnabledProperty = BindableProperty.Create(nameof(IsSelectionEnabled), typeof(bool), typeof(RadListView), true);
+        public static readonly BindableProperty SelectionColorProperty = BindableProperty.Create(nameof(SelectionColor), typeof(Color), typeof(RadListView), Color.Default);
 
         public IEnumerable ItemsSource { get => (IEnumerable)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
         public DataTemplate ItemTemplate { get => (DataTemplate)GetValue(ItemTemplateProperty); set => SetValue(ItemTemplateProperty, value); }
@@ -91,11 +96,16 @@ namespace Telerik.XamarinForms.DataControls
         public double ItemHeight { get => (double)GetValue(ItemHeightProperty); set => SetValue(ItemHeightProperty, value); }
         public Color SeparatorColor { get => (Color)GetValue(SeparatorColorProperty); set => SetValue(SeparatorColorProperty, value); }
         public string SeparatorStyle { get => (string)GetValue(SeparatorStyleProperty); set => SetValue(SeparatorStyleProperty, value); }
+        public string ItemSize { get => (string)GetValue(ItemSizeProperty); set => SetValue(ItemSizeProperty, value); }
+        public double CellSpacing { get => (double)GetValue(CellSpacingProperty); set => SetValue(CellSpacingProperty, value); }
+        public bool IsScrollBarVisible { get => (bool)GetValue(IsScrollBarVisibleProperty); set => SetValue(IsScrollBarVisibleProperty, value); }
+        public bool IsSelectionEnabled { get => (bool)GetValue(IsSelectionEnabledProperty); set => SetValue(IsSelectionEnabledProperty, value); }
+        public Color SelectionColor { get => (Color)GetValue(SelectionColorProperty); set => SetValue(SelectionColorProperty, value); }
 
         public RadListView() => SelectedItems.CollectionChanged += (s, e) => SelectionChanged?.Invoke(this, e);
 
         /// <summary>The selected items; every change to it raises SelectionChanged.</summary>
-        public ObservableCollection<object> SelectedItems { get; } = new ObservableCollection<object>();
+        public SelectedItemsCollection SelectedItems { get; } = new SelectedItemsCollection();
         public AutoScrollSettings AutoScroll { get; } = new AutoScrollSettings();
         /// <summary>Swipes are not made here, so none is ever under way.</summary>
         public bool IsSwipingInProgress { get; }
@@ -109,6 +119,8 @@ namespace Telerik.XamarinForms.DataControls
         public event EventHandler<PullToRefreshRequestedEventArgs> RefreshRequested;
 
         public void EndRefresh(bool animated = true) => IsRefreshing = false;
+        /// <summary>Scrolls the item into view: nothing is drawn, so nothing moves.</summary>
+        public void ScrollItemIntoView(object item) { }
 
         /// <summary>The user taps the item: it is selected (as SelectionMode and SelectionGesture
         /// allow), then ItemTapped and CellTapped are raised.</summary>
@@ -191,6 +203,16 @@ namespace Telerik.XamarinForms.DataControls.ListView
     public enum SelectionMode { None, Single, Multiple }
 
     public enum SelectionGesture { Tap, Hold, LongPress, Swipe }
+
+    /// <summary>The selected items; AddRange adds each item, raising the selection change for it.</summary>
+    public class SelectedItemsCollection : ObservableCollection<object>
+    {
+        public void AddRange(IEnumerable items)
+        {
+            foreach (var item in items)
+                Add(item);
+        }
+    }
 
     public class ListViewItemStyle : ItemStyle { }
 

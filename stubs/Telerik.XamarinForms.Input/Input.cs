@@ -158,6 +158,8 @@ namespace Telerik.XamarinForms.Input
         public Color GridLinesColor { get => (Color)GetValue(GridLinesColorProperty); set => SetValue(GridLinesColorProperty, value); }
         public DisplayMode GridLinesDisplayMode { get => (DisplayMode)GetValue(GridLinesDisplayModeProperty); set => SetValue(GridLinesDisplayModeProperty, value); }
         public double HeaderHeight { get => (double)GetValue(HeaderHeightProperty); set => SetValue(HeaderHeightProperty, value); }
+        public bool SchedulingUiEnabled { get => (bool)GetValue(SchedulingUiEnabledProperty); set => SetValue(SchedulingUiEnabledProperty, value); }
+        public double TitleHeight { get => (double)GetValue(TitleHeightProperty); set => SetValue(TitleHeightProperty, value); }
         public Style HeaderContentStyle { get => (Style)GetValue(HeaderContentStyleProperty); set => SetValue(HeaderContentStyleProperty, value); }
 
         public event EventHandler DisplayDateChanged;
@@ -169,6 +171,8 @@ namespace Telerik.XamarinForms.Input
             ViewMode = viewMode;
             return true;
         }
+
+        public bool TrySetViewMode(CalendarViewMode viewMode, bool animate) => TrySetViewMode(viewMode);
 
         /// <summary>The user taps a date: it becomes the selected date.</summary>
         public void Select(DateTime date)
@@ -189,6 +193,7 @@ namespace Telerik.XamarinForms.Input
         public static readonly BindableProperty ItemTemplateProperty = BindableProperty.Create(nameof(ItemTemplate), typeof(DataTemplate), typeof(RadAutoCompleteView));
         public static readonly BindableProperty SuggestionItemTemplateProperty = BindableProperty.Create(nameof(SuggestionItemTemplate), typeof(DataTemplate), typeof(RadAutoCompleteView));
         public static readonly BindableProperty SuggestionViewTemplateProperty = BindableProperty.Create(nameof(SuggestionViewTemplate), typeof(DataTemplate), typeof(RadAutoCompleteView));
+        public static readonly BindableProperty TokenTemplateProperty = BindableProperty.Create(nameof(TokenTemplate), typeof(DataTemplate), typeof(RadAutoCompleteView));
 
         public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
         public string Placeholder { get => (string)GetValue(PlaceholderProperty); set => SetValue(PlaceholderProperty, value); }
@@ -197,6 +202,7 @@ namespace Telerik.XamarinForms.Input
         public DataTemplate ItemTemplate { get => (DataTemplate)GetValue(ItemTemplateProperty); set => SetValue(ItemTemplateProperty, value); }
         public DataTemplate SuggestionItemTemplate { get => (DataTemplate)GetValue(SuggestionItemTemplateProperty); set => SetValue(SuggestionItemTemplateProperty, value); }
         public DataTemplate SuggestionViewTemplate { get => (DataTemplate)GetValue(SuggestionViewTemplateProperty); set => SetValue(SuggestionViewTemplateProperty, value); }
+        public DataTemplate TokenTemplate { get => (DataTemplate)GetValue(TokenTemplateProperty); set => SetValue(TokenTemplateProperty, value); }
 
         public ObservableCollection<object> Tokens { get; } = new ObservableCollection<object>();
 
@@ -234,7 +240,14 @@ namespace Telerik.XamarinForms.Input
         public static readonly BindableProperty SelectedItemProperty = BindableProperty.Create(nameof(SelectedItem), typeof(object), typeof(RadListPicker), null, BindingMode.TwoWay,
             propertyChanged: (b, o, n) => ((RadListPicker)b).SelectionChanged?.Invoke(b, EventArgs.Empty));
 
+        public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(nameof(ItemsSource), typeof(System.Collections.IEnumerable), typeof(RadListPicker));
+        public static readonly BindableProperty DisplayMemberPathProperty = BindableProperty.Create(nameof(DisplayMemberPath), typeof(string), typeof(RadListPicker));
+        public static readonly BindableProperty PlaceholderProperty = BindableProperty.Create(nameof(Placeholder), typeof(string), typeof(RadListPicker));
+
         public object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
+        public System.Collections.IEnumerable ItemsSource { get => (System.Collections.IEnumerable)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
+        public string DisplayMemberPath { get => (string)GetValue(DisplayMemberPathProperty); set => SetValue(DisplayMemberPathProperty, value); }
+        public string Placeholder { get => (string)GetValue(PlaceholderProperty); set => SetValue(PlaceholderProperty, value); }
 
         public event EventHandler SelectionChanged;
     }
@@ -316,6 +329,20 @@ namespace Telerik.XamarinForms.Input.NumericInput
     public class ValueChangedEventArgs : EventArgs
     {
         public double NewValue { get; set; }
+    }
+}
+
+namespace Telerik.XamarinForms.Input
+{
+    /// <summary>A number entry; a new Value raises ValueChanged.</summary>
+    public class RadNumericInput : View
+    {
+        public static readonly BindableProperty ValueProperty = BindableProperty.Create(nameof(Value), typeof(double), typeof(RadNumericInput), 0d, BindingMode.TwoWay,
+            propertyChanged: (b, o, n) => ((RadNumericInput)b).ValueChanged?.Invoke(b, new NumericInput.ValueChangedEventArgs { NewValue = (double)n }));
+
+        public double Value { get => (double)GetValue(ValueProperty); set => SetValue(ValueProperty, value); }
+
+        public event EventHandler<NumericInput.ValueChangedEventArgs> ValueChanged;
     }
 }
 

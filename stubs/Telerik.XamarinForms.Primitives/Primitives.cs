@@ -125,7 +125,9 @@ namespace Telerik.XamarinForms.Primitives
         public event EventHandler ContentLoaded;
     }
 
-    public class ExpanderHeader : ContentView
+    public class ExpandableViewHeader : ContentView { }
+
+    public class ExpanderHeader : ExpandableViewHeader
     {
         public static readonly BindableProperty IndicatorLocationProperty = BindableProperty.Create(nameof(IndicatorLocation), typeof(ExpandCollapseIndicatorLocation), typeof(ExpanderHeader), ExpandCollapseIndicatorLocation.End);
         public static readonly BindableProperty IndicatorTextProperty = BindableProperty.Create(nameof(IndicatorText), typeof(string), typeof(ExpanderHeader));
@@ -137,8 +139,10 @@ namespace Telerik.XamarinForms.Primitives
     public class RadExpander : ContentView
     {
         public static readonly BindableProperty HeaderProperty = BindableProperty.Create(nameof(Header), typeof(ExpanderHeader), typeof(RadExpander));
+        public static readonly BindableProperty IsExpandedProperty = BindableProperty.Create(nameof(IsExpanded), typeof(bool), typeof(RadExpander), false, BindingMode.TwoWay);
 
         public ExpanderHeader Header { get => (ExpanderHeader)GetValue(HeaderProperty); set => SetValue(HeaderProperty, value); }
+        public bool IsExpanded { get => (bool)GetValue(IsExpandedProperty); set => SetValue(IsExpandedProperty, value); }
     }
 
     public class RadTabView : View

@@ -41,21 +41,6 @@ static class AreaKit
         => string.IsNullOrEmpty(filter) || filter.Equals("All", StringComparison.OrdinalIgnoreCase)
            || string.Equals(rec.Str("Status"), filter, StringComparison.OrdinalIgnoreCase);
 
-    /// The period filters of the request lists ("By This Month", "By Last Month", "By This Year", "By Last Year").
-    public static bool InPeriod(DateTime? d, string? filter)
-    {
-        if (d == null || string.IsNullOrEmpty(filter)) return true;
-        var now = DateTime.Today;
-        return filter switch
-        {
-            "By This Month" => d.Value.Year == now.Year && d.Value.Month == now.Month,
-            "By Last Month" => d.Value.Year == now.AddMonths(-1).Year && d.Value.Month == now.AddMonths(-1).Month,
-            "By This Year" => d.Value.Year == now.Year,
-            "By Last Year" => d.Value.Year == now.Year - 1,
-            _ => true,
-        };
-    }
-
     /// A from/to range sent as dates; an unset DateTime (year 1) leaves that end open.
     public static bool InRange(DateTime? d, DateTime? from, DateTime? to)
         => d == null || ((from == null || from.Value.Year < 2 || d.Value.Date >= from.Value.Date)
@@ -70,7 +55,7 @@ static class AreaKit
 
     public static string Time(TimeSpan? t) => t == null ? "" : t.Value.ToString(@"hh\:mm\:ss", CultureInfo.InvariantCulture);
 
-    /// Page number from the first of the keys present (1-based), and the page size.
+    /// The 1-based page number: the first of the keys present, else 1.
     public static int PageNo(Call c, params string[] keys) => keys.Select(k => c.I(k)).FirstOrDefault(v => v > 0, 1);
 
     public static JsonArray Page(IEnumerable<JsonObject> rows, int page, int size) => new(Api.Page(rows, page, size).ToArray());

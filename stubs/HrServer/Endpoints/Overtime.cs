@@ -20,7 +20,7 @@ public static class Overtime
         Api.Post(app, "api/OTRequest/GetOTRequestList", c =>
         {
             var me = c.Me.Int("EmployeeID");
-            var rows = c.Store.All(Col).Where(r => r.Int("EmployeeID") == me && StatusIs(r, c.S("Status")) && InPeriod(r.Date("OtFromDate"), c.S("Filter")))
+            var rows = c.Store.All(Col).Where(r => r.Int("EmployeeID") == me && StatusIs(r, c.S("Status")) && Hr.InPeriod(r.Date("OtFromDate"), c.S("Filter")))
                 .OrderByDescending(r => r.Date("OtFromDate")).ThenByDescending(r => r.Int("AttendanceRequestID")).Select(r => Row(c.Store, r, c.Me));
             return Reply.Data(Page(rows, PageNo(c, "pageNumber"), c.I("pageSize", 30)));
         });

@@ -17,7 +17,7 @@ namespace ObveRia.Models.Local
         public string ApproveFromTime { get; set; }
         public string Reason { get; set; }
         public string Location { get; set; }
-        public int ShiftID { get; set; }
+        public string ShiftID { get; set; }
         public string Status { get; set; }
         public string StatusDisplayColor { get; set; }
         public string StatusDisplayText { get; set; }
@@ -31,7 +31,7 @@ namespace ObveRia.Models.Local
         public string RequesterId { get; set; }
         public string subsituteEmployee { get; set; }
         public bool IsMultilevel { get; set; }
-        public string IsDisable { get; set; }
+        public int IsDisable { get; set; }
         public string Approver { get; set; }
         public string ApproveReason { get; set; }
         public bool showButton { get; set; }

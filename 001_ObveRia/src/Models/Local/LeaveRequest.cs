@@ -11,7 +11,7 @@ namespace ObveRia.Models.Local
     {
         public ImageSource EmployeeImage { get; set; }
         public string OffDay { get; set; }
-        public List<Check_LeaveRequest_Holiday> LeaveDateList { get; set; }
+        public List<LeaveRequest> LeaveDateList { get; set; }
         public string StatusDisplayColor { get; set; }
         public string StatusDisplayText { get; set; }
         public bool LeaderApprove { get; set; }

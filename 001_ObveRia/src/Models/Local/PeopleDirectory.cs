@@ -8,7 +8,7 @@ namespace ObveRia.Models.Local
     public class PeopleDirectory
     {
         public string val { get; set; }
-        public string EmployeeID { get; set; }
+        public int EmployeeID { get; set; }
         public string EmployeeName { get; set; }
         public string Department { get; set; }
         public string Designation { get; set; }

@@ -8,13 +8,11 @@ using System.Resources;
 using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static ObveRia.MainPage;
 using Device = Xamarin.Forms.Device;
 
 
 namespace ObveRia.Pages.Alarm
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AlarmPage : ContentPage
     {
 

@@ -13,10 +13,7 @@ using Acr.UserDialogs;
 using Newtonsoft.Json;
 using System.Globalization;
 using Plugin.Multilingual;
-using ObveRia.ViewModels.Leave;
 using ObveRia.ViewModels;
-using ObveRia.ViewModels.AttendanceApprove;
-using ObveRia.ViewModels.DailyAttendance;
 
 namespace ObveRia.Pages.AttendanceApprove
 {

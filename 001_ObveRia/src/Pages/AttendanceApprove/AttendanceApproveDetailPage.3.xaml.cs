@@ -15,7 +15,6 @@ using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using ObveRia.Util;
 
-using ObveRia.ClassModel;
 using FFImageLoading.Forms;
 
 namespace ObveRia.Pages.AttendanceApprove

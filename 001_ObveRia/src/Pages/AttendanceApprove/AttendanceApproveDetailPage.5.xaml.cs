@@ -1,8 +1,5 @@
 using Acr.UserDialogs;
-using ObveRia.Helper;
 using ObveRia.Models;
-using ObveRia.Pages.DutyRoster;
-using ObveRia.Pages.LoginPage;
 using ObveRia.Resources;
 using ObveRia.Services;
 using ObveRia.Util;
@@ -19,7 +16,6 @@ using XF.Material.Forms.UI.Dialogs;
 
 namespace ObveRia.Pages.AttendanceApprove
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AttendanceApproveDetailPage : ContentPage
     {
         private async Task OnRejectClick()

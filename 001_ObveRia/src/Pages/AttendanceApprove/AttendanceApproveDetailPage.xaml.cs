@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using ObveRia.Controls;
-using ObveRia.DAL;
 using ObveRia.Helpers;
 using ObveRia.Models;
-using ObveRia.Models.API;
 using ObveRia.Models.Local;
 using ObveRia.Pages.geoAttendance;
 using ObveRia.Resources;
@@ -37,8 +35,8 @@ namespace ObveRia.Pages.AttendanceApprove
 
         //--- Multilingual ---///
         const string ResourceId = "ObveRia.Resources.AppResources";
-        readonly object resmgr = new System.Resources.ResourceManager(ResourceId, typeof(TranslateExtension).GetTypeInfo().Assembly);
-        readonly object ci = CrossMultilingual.Current.CurrentCultureInfo;
+        readonly dynamic resmgr = new System.Resources.ResourceManager(ResourceId, typeof(TranslateExtension).GetTypeInfo().Assembly);
+        readonly dynamic ci = CrossMultilingual.Current.CurrentCultureInfo;
 
         string titleMessage = "";
         string message = "";

@@ -179,7 +179,7 @@ namespace ObveRia.Pages.AttendanceApprove
                 StkDatePicker.IsVisible = true;
                 segContainer.IsVisible = true;
                 StkApproveAndRejectButton.IsVisible = false;
-                ListViewAttendanceRequest.SelectionMode = SelectionMode.Single;
+                ListViewAttendanceRequest.SelectionMode = Telerik.XamarinForms.DataControls.ListView.SelectionMode.Single;
                 isSelectionCancel = false;
                 FirstTime = 1;
             }

@@ -1,14 +1,11 @@
 using System;
 using System.Linq;
 using System.Text;
-using ObveRia.Pages.Popup;
 using ObveRia;
-using ObveRia.ResourceFiles;
 using ObveRia.ViewModels.AttendanceApproveViewModel;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using ObveRia.CustomAlert;
 using Acr.UserDialogs;
 using XF.Material.Forms.UI.Dialogs;
 

@@ -6,7 +6,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using ObveRia.Models.Local;
-using ObveRia.Models.Global;
 using ObveRia.ViewModels.AttendanceApproveViewModel;
 using Telerik.XamarinForms.DataControls.ListView;
 using Acr.UserDialogs;

@@ -1,6 +1,4 @@
 using System;
-using ObveRia.Assets.ICons;
-using ObveRia.DependencyServices;
 using ObveRia.Services;
 using ObveRia.ViewModels;
 using ObveRia.Views;
@@ -17,7 +15,6 @@ using Device = Xamarin.Forms.Device;
 
 namespace ObveRia.Pages.AttendanceApprove
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class frmAttendanceApprove : ContentPage
 	{
 		/// <summary>
@@ -25,11 +22,6 @@ namespace ObveRia.Pages.AttendanceApprove
 		/// session rather than per page.
 		/// </summary>
 		public static List<Models.Local.AttendanceRequest> Lst_Att_Req = new List<Models.Local.AttendanceRequest>();
-
-		public frmAttendanceApprove ()
-		{
-			InitializeComponent ();
-		}
 
 
 

@@ -3,18 +3,14 @@ using System.Collections.Generic;
 using System.Reflection;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using ObveRia.Services.Implementation;
 using ObveRia.Helpers;
 using Newtonsoft.Json;
-using ObveRia.Services.Interface;
 using System.Net.Http.Headers;
 using System.Net.Http;
-using NotificationLoopingSample;
 using Xamarin.Essentials;
 using ObveRia.Models.Local;
 using Newtonsoft.Json.Linq;
 using Acr.UserDialogs;
-using ObveRia.Models.Server;
 using System.Net.NetworkInformation;
 using Xamarin.CommunityToolkit.Effects;
 using System.Linq.Expressions;
@@ -154,41 +150,6 @@ namespace ObveRia.Pages.AttendanceApprove
         {
         }
 
-        #region PageAppearing
-
-        /// <summary>
-        /// Every return to the page resets paging, cached request data and selection state, so a
-        /// list changed on another screen is reloaded from page one.
-        /// </summary>
-        protected override void OnAppearing()
-        {
-            base.OnAppearing();
-            CurrentPageNumber = 1;
-            att_req = new List<Models.Local.AttendanceRequest>();
-            att_req_json = new JObject();
-
-            // The resigned-this-month filter is read from the app-wide flag each time, so a change
-            // made elsewhere applies on return.
-            AttendanceApproveViewModel.isIncludeResignthisMonth = App.isAttIncludeResignthisMonth;
-            LoadAttendanceApprove();
-            AttendanceSelectedItems = null;
-            AttendanceSelectedItems_FirstTime = null;
-            FirstTime = 1;
-            isSelectionCancel = false;
-
-            // Selection mode is closed on appearing: the selection bar and approve/reject buttons
-            // are hidden and the date picker and segments shown again.
-            StkAttendanceSelection.IsVisible = false;
-            StkDatePicker.IsVisible = true;
-            segContainer.IsVisible = true;
-            lblAttendanceRequestCount.Text = "0 item selected";
-            StkApproveAndRejectButton.IsVisible = false;
-            // Single selection by long press keeps a normal tap from starting multi-select.
-            ListViewAttendanceRequest.SelectionMode = SelectionMode.Single;
-            ListViewAttendanceRequest.SelectionGesture = SelectionGesture.Hold;
-        }
-
-        #endregion
 
         #region Events
         /// <summary>

@@ -1,9 +1,7 @@
 using Acr.UserDialogs;
 using Newtonsoft.Json.Linq;
-using ObveRia.CustomController.CustomLabelPopup;
 using ObveRia.Services;
 using ObveRia.Util;
-using ObveRia.Share.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -14,21 +12,15 @@ using Xamarin.Forms.Xaml;
 using Rg.Plugins.Popup.Services;
 using ObveRia.Pages.StatusPopUp;
 using System.Linq;
-using ObveRia.Pages.lvForme.ViewModels;
-using ObveRia.Share.Services;
-using ObveRia.Share.Models;
 using Telerik.XamarinForms.Input;
 using Newtonsoft.Json;
 using Telerik.XamarinForms.DataControls.ListView;
 using Plugin.Connectivity;
-using ObveRia.Pages.Overtimes;
-using ObveRia.Pages.login;
 using XF.Material.Forms.UI.Dialogs.Configurations;
 using XF.Material.Forms.UI.Dialogs;
 
 namespace ObveRia.Pages.AttendanceRequests
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AttendanceRequestPage : ContentPage
     {
         private async void SaveIcon_Tapped(object sender, EventArgs e)

@@ -3,12 +3,9 @@ using System.Collections.Generic;
 using System.Resources;
 using Acr.UserDialogs;
 using FFImageLoading.Forms;
-using ObveRia.Behavior;
-using ObveRia.Constants;
 using ObveRia.Models;
 using ObveRia.Services;
 using ObveRia.Util;
-using ObveRia.ViewModels.Attendance;
 using Newtonsoft.Json.Linq;
 using Rg.Plugins.Popup.Services;
 using Telerik.XamarinForms.InputControls;
@@ -18,7 +15,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ObveRia.Pages.AttendanceRequests
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AttendanceRequestPage : ContentPage
     {
 

@@ -2,10 +2,8 @@ using Acr.UserDialogs;
 
 using ObveRia.Helpers;
 using ObveRia.Services;
-using ObveRia.Services.Attendance;
 using ObveRia.Util;
 using ObveRia.ViewModels;
-using ObveRia.ViewModels.Attendance;
 using Mapsui.Utilities;
 using Newtonsoft.Json.Linq;
 using System;
@@ -16,8 +14,6 @@ using System.Linq.Expressions;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static ObveRia.Helpers.Enums;
-using static ObveRia.Util.WorkingHourStats;
 
 namespace ObveRia.Pages.AttendanceRequests
 {

@@ -28,7 +28,7 @@ namespace ObveRia.Pages.AttendanceRequests
                 else
                 {
 
-                    AttendanceRequest.IsEnabled = true;
+                    attendanceRequestPage.IsEnabled = true;
                     stkEmployee.IsVisible = false;
                     // Unchecking clears the tokens, the typed text and the view model's employeeID
                     // together, so no chosen employee remains behind the hidden picker.

@@ -1,12 +1,7 @@
 using Acr.UserDialogs;
-using ObveRia.AppContext;
-using ObveRia.CustomRenderer;
 using ObveRia.Helpers;
 using ObveRia.Models.Local;
 using ObveRia.Pages.AttendanceRequests;
-using ObveRia.Resx;
-using ObveRia.Services.Platform.Toast;
-using ObveRia.Services.LocalDatabase.Repository;
 using ObveRia.Util;
 using ObveRia.ViewModels.AttendanceRequestViewModel;
 using MvvmHelpers;
@@ -33,8 +28,8 @@ namespace ObveRia.Pages.AttendanceRequests
     {
         private const string ResourceId = "ObveRia.Resources.AppResources";
 
-        object resmgr = new ResourceManager(ResourceId, typeof(TranslateExtension).GetTypeInfo().Assembly);
-        object ci = CrossMultilingual.Current.CurrentCultureInfo;
+        dynamic resmgr = new ResourceManager(ResourceId, typeof(TranslateExtension).GetTypeInfo().Assembly);
+        dynamic ci = CrossMultilingual.Current.CurrentCultureInfo;
         double devicewidth = Xamarin.Forms.Application.Current.MainPage.Width;
         DateTime selectedDate = DateTime.Now;
         string message = "";
@@ -489,6 +484,62 @@ namespace ObveRia.Pages.AttendanceRequests
                     DateUI();
                 }
             }
+        }
+
+        /// <summary>
+        /// Shows the given time as the request time and keeps it as the time that is sent.
+        /// </summary>
+        private void AssignShifTime(DateTime dateTime)
+        {
+            AttendanceReqViewModel.SelectedShiftTime = dateTime.ToString(App.TimeFormat == "HH:mm" ? "HH:mm" : "hh:mm");
+            AttendanceReqViewModel.CurrentShiftTime = dateTime.TimeOfDay;
+            AttendanceReqViewModel.AMPM = dateTime.ToString("tt");
+        }
+
+        /// <summary>
+        /// Puts both dates of a new request back to today.
+        /// </summary>
+        private void DateUI()
+        {
+            dtpFrom.Date = DateTime.Today;
+            dtpTo.Date = DateTime.Today;
+            CalculatingDate();
+        }
+
+        /// <summary>
+        /// The start (type 1) or end (type 2) time of the given shift among the user's shifts, or
+        /// an empty string when it is not found.
+        /// </summary>
+        private async System.Threading.Tasks.Task<string> GetShiftInorOutTime(string shiftId, int type)
+        {
+            var employees = new Newtonsoft.Json.Linq.JArray();
+            string loginData = GlobalFunctions.PreferencesGetLoginData();
+            if (!string.IsNullOrEmpty(loginData))
+                employees.Add(((dynamic)Newtonsoft.Json.JsonConvert.DeserializeObject(loginData)).valEmpID);
+            var input = new Newtonsoft.Json.Linq.JObject { { "EmployeeID", employees } };
+            string result = await HttpGlobalFunction.HttpPostSharedApi("api", "Shift", "GetShiftListByEmployeeID", input, true, null);
+            if (result == "false")
+                return "";
+            AttendanceShifts = Newtonsoft.Json.JsonConvert.DeserializeObject<List<AttendanceShift>>(Newtonsoft.Json.Linq.JObject.Parse(result)["data"]["data"].ToString());
+            var shift = AttendanceShifts?.Find(s => s.ShiftID == shiftId);
+            return shift == null ? "" : (type == 1 ? shift.DutyIn : shift.DutyOut);
+        }
+
+        /// <summary>
+        /// The employees chosen as tokens are the ones the request is made for, sent as a comma
+        /// list of their keys.
+        /// </summary>
+        private void TokensCollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+        {
+            var keys = new List<string>();
+            foreach (AttendanceRequest employee in EmployeeListView.Tokens)
+                keys.Add(employee.val);
+            AttendanceReqViewModel.employeeID = keys.Count == 0 ? null : string.Join(",", keys);
+        }
+
+        private void RemoveTokenTapGestureRecognizer_Tapped(object sender, EventArgs e)
+        {
+            EmployeeListView.Tokens.Remove(((BindableObject)sender).BindingContext);
         }
     }
 }

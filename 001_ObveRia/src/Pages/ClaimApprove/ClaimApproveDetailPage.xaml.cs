@@ -1,3 +1,4 @@
+using ObveRia.Extensions;
 using FFImageLoading.Work;
 using ObveRia.Models.Local;
 using ObveRia.Pages.ClaimRequests;

@@ -1,6 +1,5 @@
 using Acr.UserDialogs;
 using ObveRia.Models.Local;
-using ObveRia.Pages.Profile;
 using ObveRia.ViewModels.ClaimApproveViewModel;
 using System;
 using System.Linq;
@@ -131,10 +130,10 @@ namespace ObveRia.Pages.ClaimApprove
                 // until the list is reset.
                 if (ListViewClaimApprove.SelectionGesture == SelectionGesture.LongPress
                     && (isSelectionCancel == false)
-                    && ListViewClaimApprove.SelectionMode == SelectionMode.Single)
+                    && ListViewClaimApprove.SelectionMode == Telerik.XamarinForms.DataControls.ListView.SelectionMode.Single)
                 {
                     ListViewClaimApprove.SelectionGesture = SelectionGesture.Tap;
-                    ListViewClaimApprove.SelectionMode = SelectionMode.Multiple;
+                    ListViewClaimApprove.SelectionMode = Telerik.XamarinForms.DataControls.ListView.SelectionMode.Multiple;
                     StkApproveAndRejectButton.IsVisible = true;
                     StkAttendanceSelection.IsVisible = true;
                     segContainer.IsVisible = false;

@@ -4,17 +4,11 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ObveRia.Pages.ClaimRequests.Filter;
-using ObveRia.Pages.ClaimRequests.ClaimDetail;
-using ObveRia.ViewModels.ClaimDetailsViewModel;
 
 using System.Dynamic;
-using ObveRia.ViewModels.ClaimRequestDetailViewModel;
-using ObveRia.Models.ClaimsRequest;
 
 namespace ObveRia.Pages.ClaimApprove
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    [QueryProperty(nameof(DateSelect), "dateSelect")]
     
     public partial class frmClaimApprove : ContentPage
     { 

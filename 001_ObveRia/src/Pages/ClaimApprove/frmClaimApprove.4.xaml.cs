@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using ObveRia.ViewModels;
-using ObveRia.Models;
 using Plugin.Messaging;
 using Rg.Plugins.Popup.Extensions;
 
@@ -17,23 +16,15 @@ using XF.Material.Forms.UI.Dialogs;
 using Rg.Plugins.Popup.Pages;
 
 using Telerik.XamarinForms.DataControls.ListView;
-using ObveRia.Base;
 using Predicate = System.Predicate<object>;
 
 using Utils = ObveRia.Resources.AppResources;
-using Localization = ObveRia.Helpers.Localize;
-using Constants = ObveRia.Helpers.ThemeConstant;
 using MvvmHelpers;
-using ObveRia.CustomCells.ApproveClaims;
-using ObveRia.Pages.ClaimTravelExpenses;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using ObveRia.Views.CustomCell;
 
 namespace ObveRia.Pages.ClaimApprove
 {
-    [QueryProperty("DateSelect", "dateSelect")]
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmClaimApprove : ContentPage
     {
         /// <summary>

@@ -112,7 +112,7 @@ namespace ObveRia.Pages.ClaimApprove
             lblAttendanceRequestCount.Text = "0 item selected";
             StkApproveAndRejectButton.IsVisible = false;
 
-            ListViewClaimApprove.SelectionMode = SelectionMode.Single;
+            ListViewClaimApprove.SelectionMode = Telerik.XamarinForms.DataControls.ListView.SelectionMode.Single;
             ListViewClaimApprove.SelectionGesture = SelectionGesture.Tap;
         }
 
@@ -123,7 +123,7 @@ namespace ObveRia.Pages.ClaimApprove
             // to the collection the view model fills.
             Device.BeginInvokeOnMainThread(async () =>
             {
-                ClaimApproveViewModel.LoadItemsCommand.Execute(null);
+                getSource();
                 ListViewClaimApprove.ItemsSource = _ClaimApprove; //--Load
             });
         }
@@ -297,7 +297,7 @@ namespace ObveRia.Pages.ClaimApprove
                 StkAttendanceSelection.IsVisible = false;
                 segContainer.IsVisible = true;
                 StkApproveAndRejectButton.IsVisible = false;
-                ListViewClaimApprove.SelectionMode = SelectionMode.Single;
+                ListViewClaimApprove.SelectionMode = Telerik.XamarinForms.DataControls.ListView.SelectionMode.Single;
                 // isSelectionCancel is true only while this handler runs and is false again before
                 // it returns.
                 isSelectionCancel = false;

@@ -11,7 +11,6 @@ using Newtonsoft.Json.Linq;
 using Plugin.Multilingual;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using ObveRia.Util.LocalDb;
 using Xamarin.Essentials;
 
 namespace ObveRia.Pages.ClaimRequests

@@ -1,6 +1,6 @@
 using ObveRia.Models.Local;
 using ObveRia.Util;
-using ObveRia.ViewModels.ClaimRequest;
+using ObveRia.Extensions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -11,14 +11,11 @@ using System.Reflection;
 using System.Resources;
 using System.Text;
 using System.Threading;
-using Telerik.XamarinForms.ChartView;
 using Telerik.XamarinForms.DataControls.ListView;
 using Telerik.XamarinForms.Primitives;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static ObveRia.Helpers.Constants;
-using static ObveRia.Util.Globalfunction;
 
 namespace ObveRia.Pages.ClaimRequests
 {

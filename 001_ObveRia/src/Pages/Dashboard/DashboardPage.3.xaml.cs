@@ -9,7 +9,6 @@ using MvvmHelpers;
 using Xamarin.Essentials;
 using ImageCircle.Forms.Plugin.Abstractions;
 using PCLStorage;
-using ObveRia.Pages.Dtr;
 using ObveRia.Util;
 using ObveRia.Helpers;
 using Telerik.XamarinForms.DataVisualization.Chart;
@@ -17,10 +16,7 @@ using Telerik.XamarinForms.Input;
 using XF.Material.Forms.UI.Dialogs.Configurations;
 using XF.Material.Forms.UI.Dialogs;
 using ObveRia.Pages.Payslip;
-using ObveRia.Pages.WorkPending;
-using ObveRia.Pages.DataConsistency;
 using Rg.Plugins.Popup.Extensions;
-using ObveRia.Pages.Login;
 using Plugin.LatestVersion;
 using FFImageLoading.Svg.Forms;
 

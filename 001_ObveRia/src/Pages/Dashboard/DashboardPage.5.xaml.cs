@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ObveRia.Extensions;
 using Acr.UserDialogs;
-using ObveRia.APIClient;
-using ObveRia.AppResources;
 using ObveRia.Models.Local;
 using ObveRia.Pages.Reports;
 using ObveRia.Pages.Reports.DashboardDetail;

@@ -10,6 +10,9 @@ using ObveRia.Pages.VisitCheckInOut;
 using ObveRia.Util;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using System.Collections.ObjectModel;
+using ObveRia.Models.Local;
+using ObveRia.ViewModels.DashboardViewModel;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -18,6 +21,26 @@ namespace ObveRia.Pages.Dashboard
 {
     public partial class DashboardPage : ContentPage
     {
+        DashboardViewModel dashboardViewModel;
+        JObject objDashboard, objDetailTab, mobileDashboard_jobject;
+        JToken objDashboardDetail;
+        int ChildIndex, direction;
+        double deviceheight = App._SCREEN_HEIGHT, halfheight;
+        double dblAttendanceDays, dblAbsentDays, dblLeaveDays, dblLateDays, dblEarlyoutDays, dblOffDays, dblovertimeDays, dblpendingDays;
+        bool isBusy, LoadStatus, Down, Firsttime, isDailyTaskSelected, isDailySelected, isMonthlySelected;
+        bool disableMultiClickAtt, disableMultiClickAbsent, disableMultiClickLeave, disableMultiClickLate, disableMultiClickEarlyOut,
+            disableMultiClickOffDay, disableMultiClickOverTime, disableMultiClickPending, disableMultiClickRule, disableMultiClickPro;
+        List<AttendanceData> DashboardDatas = new List<AttendanceData>(), RuleList = new List<AttendanceData>(), ret_rulesList;
+        List<Rules> allRules = new List<Rules>(), ret_rules;
+        ObservableCollection<Rules> Rules = new ObservableCollection<Rules>();
+        List<string> CheckList = new List<string>();
+
+        public DashboardPage()
+        {
+            InitializeComponent();
+            BindingContext = dashboardViewModel = new DashboardViewModel();
+        }
+
         private void CreateUserLevelMenu()
         {
             // All steps run on the UI thread because they set control properties, including after

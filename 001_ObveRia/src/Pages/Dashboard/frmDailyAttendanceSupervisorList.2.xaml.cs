@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ObveRia.Pages.Dashboard
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmDailyAttendanceSupervisorList : ContentPage
     {
         void filterSubscribe()

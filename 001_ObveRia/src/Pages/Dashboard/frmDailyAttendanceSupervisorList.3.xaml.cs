@@ -6,11 +6,10 @@ using ObveRia.Helpers;
 using System;
 using Telerik.XamarinForms.DataControls.ListView;
 using Xamarin.Essentials;
-using static Telerik.XamarinForms.DataControls.ListView.RadListView;
+using static Telerik.XamarinForms.DataControls.RadListView;
 
 namespace ObveRia.Pages.Dashboard
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmDailyAttendanceSupervisorList : ContentPage
     {
         #region Filters

@@ -1,9 +1,7 @@
-using ObveRia.Components.Dialog;
 using ObveRia.Models.Local;
 using ObveRia.Pages.AttendanceApprove;
 using ObveRia.Pages.LeaveApprove;
 using ObveRia.Pages.OvertimeApprove;
-using ObveRia.Resources.i18n;
 using ObveRia.ViewModels.MonthlyApproval;
 using Newtonsoft.Json.Linq;
 using System;
@@ -38,7 +36,6 @@ namespace ObveRia.Pages.Dashboard
 			// main thread.
 			Device.BeginInvokeOnMainThread(async () =>
 			{
-				var photo = Utils.CommonSettings.Avatar;
 				BindingContext = monthlyApprovalViewModel;
 			});
 		}

@@ -1,6 +1,4 @@
 using FFImageLoading.Forms;
-using ObveRia.ExceptionHandler;
-using ObveRia.Pages.CommonPage;
 using ObveRia.ViewModels.DutyRosterViewModel;
 using System;
 using System.Linq;

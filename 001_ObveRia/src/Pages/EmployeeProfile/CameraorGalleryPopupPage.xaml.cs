@@ -1,5 +1,4 @@
 using Acr.UserDialogs;
-using ObveRia.Controls.Media;
 using ObveRia.Helpers;
 using ObveRia.Pages.geoAttendance;
 using ObveRia.Services;
@@ -158,7 +157,7 @@ namespace ObveRia.Pages.EmployeeProfile
                     var path = mediaFile;
                     var imageBytes = imgBytes;
 
-                    string responseResult = await HttpGlobalFunction.UploadPhoto("uploadEmployeePhoto", path, imageBytes, uploadProfile: true);
+                    string responseResult = await HttpGlobalFunction.UploadPhoto("uploadEmployeePhoto", path, imageBytes, AllowToken: true);
                     
                     // Success is detected only by this substring in the server response. Any other
                     // text is treated as a failure.

@@ -8,7 +8,6 @@ using Telerik.XamarinForms.ImageEditor;
 using Plugin.Multilingual;
 using XF.Material.Forms.UI.Dialogs.Configurations;
 using ObveRia.Util;
-using ObveRia.ServiceReference;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms;
 namespace ObveRia.Pages.EmployeeProfile

@@ -2,9 +2,7 @@
 
 using System;
 using System.Collections.Generic;
-using ObveRia.CustomControl;
 using ObveRia.Models.Local;
-using ObveRia.Pages.Forms;
 using ObveRia.Services;
 using ObveRia.ViewModels;
 using MvvmHelpers;
@@ -22,7 +20,6 @@ using System.Threading.Tasks;
 using ObveRia.Util;
 using System.Linq;
 using Telerik.XamarinForms.Primitives;
-using ObveRia.Services.Fingerprint;
 using SkiaSharp;
 using System.Reactive;
 using Plugin.LatestVersion;
@@ -36,7 +33,6 @@ using Microsoft.AppCenter.Crashes;
 
 namespace ObveRia.Pages.EmployeeProfile
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmEmployeeInformation : ContentPage
     {
         private async void Add_EmpInfo(object sender, EventArgs e)

@@ -1,4 +1,3 @@
-using ObveRia.Services.Patents;
 using Rg.Plugins.Popup.Extensions;
 using System;
 using System.Security.Cryptography;

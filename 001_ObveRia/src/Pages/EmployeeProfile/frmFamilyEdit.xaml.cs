@@ -1,6 +1,5 @@
 using ObveRia.Helpers;
 using ObveRia.Models.Local;
-using ObveRia.Services.Handle_Request;
 using ObveRia.ViewModels.FamilyPage;
 using System;
 using System.Resources;

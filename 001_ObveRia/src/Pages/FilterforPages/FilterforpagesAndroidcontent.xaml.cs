@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Telerik.XamarinForms.Primitives;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 using Acr.UserDialogs;
 using ObveRia.ViewModels.FilterforPagesViewModel;
 using ObveRia.Models.Local;
@@ -597,7 +598,7 @@ namespace ObveRia.Pages.FilterforPages
         /// <summary>
         /// Toggles the tapped department the same way as companies.
         /// </summary>
-        private void DepartmentTapped(object sender, SelectionChangedEventArgs e)
+        private void DepartmentTapped(object sender, Xamarin.Forms.SelectionChangedEventArgs e)
         {
             try
             {
@@ -624,7 +625,7 @@ namespace ObveRia.Pages.FilterforPages
         /// Toggles the tapped designation; selection is cleared afterwards for the same reason as
         /// departments.
         /// </summary>
-        private void DesignationTapped(object sender, SelectionChangedEventArgs e)
+        private void DesignationTapped(object sender, Xamarin.Forms.SelectionChangedEventArgs e)
         {
             try
             {
@@ -654,7 +655,7 @@ namespace ObveRia.Pages.FilterforPages
         /// Toggles the tapped location; selection is cleared afterwards for the same reason as
         /// departments.
         /// </summary>
-        private void LocationTapped(object sender, SelectionChangedEventArgs e)
+        private void LocationTapped(object sender, Xamarin.Forms.SelectionChangedEventArgs e)
         {
             try
             {
@@ -683,7 +684,7 @@ namespace ObveRia.Pages.FilterforPages
         /// Toggles the tapped shift; selection is cleared afterwards for the same reason as
         /// departments.
         /// </summary>
-        private void ShiftTapped(object sender, SelectionChangedEventArgs e)
+        private void ShiftTapped(object sender, Xamarin.Forms.SelectionChangedEventArgs e)
         {
             try
             {

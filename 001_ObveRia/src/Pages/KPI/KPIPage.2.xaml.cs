@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ObveRia.Extensions;
 using Xamarin.Forms;
 using Acr.UserDialogs;
 using Xamarin.Forms.Xaml;
@@ -256,7 +257,7 @@ namespace ObveRia.Pages.KPI
                 {
                     enddt = Convert.ToDateTime(enddate.Text);
                 }
-                filters = new f<string, string, string, DateTime, DateTime>(employee, assignment, department, startdt, enddt);
+                filters = new { employee = employee, assignment = assignment, department = department, startdt = startdt, enddt = enddt };
                 // This call is not awaited, so the drawer closes while the web view is still
                 // loading.
                 LoadKPIWebViewSearch(filters);

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using ObveRia.Extensions;
 using Telerik.XamarinForms.DataControls.ListView;
 using Xamarin.Essentials;
 using Xamarin.Forms;

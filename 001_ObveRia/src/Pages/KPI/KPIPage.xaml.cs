@@ -1,7 +1,6 @@
 using ObveRia.Behaviors;
 using System;
 using System.Collections.Generic;
-using ObveRia.DTO;
 using System.Reflection;
 using System.Resources;
 using System.Threading;

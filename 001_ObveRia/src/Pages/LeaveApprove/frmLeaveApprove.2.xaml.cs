@@ -1,6 +1,5 @@
 using ObveRia.Models;
 using ObveRia.Services;
-using ObveRia.UserControls;
 using ObveRia.Util;
 using ObveRia.ViewModels;
 using ObveRia.ViewModels.LeaveApproveViewModel;

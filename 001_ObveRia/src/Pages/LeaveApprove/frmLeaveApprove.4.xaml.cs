@@ -13,7 +13,6 @@ using Telerik.XamarinForms.DataControls;
 
 namespace ObveRia.Pages.LeaveApprove
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmLeaveApprove : ContentPage
     {
         // Handle selection approve event

@@ -1,4 +1,3 @@
-using ObveRia.DAO;
 using ObveRia.ViewModels.LeaveApproveViewModel;
 using System;
 using System.Linq;
@@ -6,11 +5,9 @@ using Telerik.XamarinForms.DataControls;
 using Telerik.XamarinForms.DataControls.ListView;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Telerik.XamarinForms.DataControls.ListView.ListView;
 using Acr.UserDialogs;
 using Xamarin.CommunityToolkit.Helpers;
 using ObveRia.Pages.LeaveApprove;
-using ObveRia.ViewModels.LeaveEntryViewModel;
 using XF.Material.Forms.UI.Dialogs.Configurations;
 using XF.Material.Forms.UI.Dialogs;
 using System.Dynamic;

@@ -1,6 +1,5 @@
 using ObveRia.Helpers;
 using ObveRia.Models.Local;
-using ObveRia.StaffPortalServices;
 using ObveRia.Util;
 using ObveRia.ViewModels.LeaveApproveViewModel;
 using Newtonsoft.Json.Linq;
@@ -113,11 +112,11 @@ namespace ObveRia.Pages.LeaveApprove
 
         const string ResourceId = "ObveRia.Resources.AppResources";
 
-        object resmgr = new ResourceManager(
+        dynamic resmgr = new ResourceManager(
         "ObveRia.Resources.AppResources",
         typeof(TranslateExtension).GetTypeInfo().Assembly);
 
-        object ci = CrossMultilingual.Current.CurrentCultureInfo;
+        dynamic ci = CrossMultilingual.Current.CurrentCultureInfo;
 
         string ConfirmTitle, ConfirmMessage;
         string Yes;
@@ -249,7 +248,7 @@ namespace ObveRia.Pages.LeaveApprove
                 segContainer.IsVisible = true;
                 lblLeaveRequestCount.Text = "0 item selected";
                 StkApproveAndRejectButton.IsVisible = false;
-                ListViewLeaveApprove.SelectionMode = SelectionMode.Single;
+                ListViewLeaveApprove.SelectionMode = Telerik.XamarinForms.DataControls.ListView.SelectionMode.Single;
                 ListViewLeaveApprove.SelectionGesture = SelectionGesture.Hold;
                 AfterCancel = false;
 

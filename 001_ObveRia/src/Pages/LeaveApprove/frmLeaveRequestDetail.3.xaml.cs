@@ -3,7 +3,6 @@ using ObveRia.Models.Local;
 using ObveRia.Services;
 using ObveRia.Util;
 using ObveRia.ViewModels;
-using ObveRia.ViewModels.LeaveApprove;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -22,7 +21,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ObveRia.Pages.LeaveApprove
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmLeaveRequestDetail : ContentPage
     {
         /// <summary>

@@ -4,27 +4,22 @@ using System.Diagnostics;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using System.Reflection.Emit;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using ObveRia.Util;
 using Acr.UserDialogs;
 using ObveRia.Models.Local;
-using ObveRia.DataAccess;
-using ObveRia.Templates;
 using ObveRia.Resources;
 using XF.Material.Forms.UI.Dialogs;
 
 namespace ObveRia.Pages.LeaveApprove
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class frmLeaveRequestDetail : ContentPage
 	{
 		#region leaveRequest
 		public LeaveRequest leaveRequest { get; set; }
-		public LeaveInfoLeaveRequest selected_Leave { get; set; }
+		public LeaveHistory selected_Leave { get; set; }
 		private int SelectedSegIndex = 0;
-		public Fiscal_Year Currentcyear { get; set; }
 		public class segLeaveInfo
 		{
 			public int ID { get; set; }

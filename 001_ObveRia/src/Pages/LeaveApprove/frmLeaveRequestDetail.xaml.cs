@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using Acr.UserDialogs;
 using ObveRia.Models.Local;
-using ObveRia.Resx;
 using ObveRia.Util;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

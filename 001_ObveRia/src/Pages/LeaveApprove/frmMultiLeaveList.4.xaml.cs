@@ -8,11 +8,7 @@ using Telerik.XamarinForms.Common;
 using ObveRia.ViewModels.LeaveApproveViewModel;
 using XF.Material.Forms.UI.Dialogs;
 using Plugin.Multilingual;
-using ObveRia.ViewModels.LoginViewModel;
-using ObveRia.ViewModels.LeaveViewModel;
 using Telerik.XamarinForms.DataControls;
-using ObveRia.Model.Chat;
-using ObveRia.Pages.LoginFunction;
 namespace ObveRia.Pages.LeaveApprove
 {
     public partial class frmMultiLeaveList : ContentPage

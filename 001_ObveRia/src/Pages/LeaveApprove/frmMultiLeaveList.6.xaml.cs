@@ -1,4 +1,3 @@
-using ObveRia.DependencyServices;
 using ObveRia.Services;
 using ObveRia.ViewModels;
 using Plugin.Connectivity;
@@ -7,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ObveRia.Pages.LeaveApprove
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmMultiLeaveList : ContentPage
     {
         public frmMultiLeaveList()

@@ -1,5 +1,4 @@
 using Acr.UserDialogs;
-using ObveRia.Helper;
 using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json.Linq;
 using Plugin.LocalNotification;
@@ -130,13 +129,13 @@ namespace ObveRia.Pages.LeaveRequests
                         ViewPhoto(1, photodata1);
                         break;
                     case "Camera Photo":
-                        EditPhoto(1);
+                        HideImageBox(1);
                         break;
                     case "Attachment Photo":
                         EditAttachPhoto(1);
                         break;
                     case "Delete Photo":
-                        DeletePhoto(1);
+                        HideRemoveIconed(1);
                         break;
                 }
 
@@ -197,13 +196,13 @@ namespace ObveRia.Pages.LeaveRequests
                         ViewPhoto(2, photodata2);
                         break;
                     case "Camera Photo":
-                        EditPhoto(2);
+                        HideImageBox(2);
                         break;
                     case "Attachment Photo":
                         EditAttachPhoto(2);
                         break;
                     case "Delete Photo":
-                        DeletePhoto(2);
+                        HideRemoveIconed(2);
                         break;
                 }
 
@@ -233,13 +232,13 @@ namespace ObveRia.Pages.LeaveRequests
                         ViewPhoto(3, photodata3);
                         break;
                     case "Camera Photo":
-                        EditPhoto(3);
+                        HideImageBox(3);
                         break;
                     case "Attachment Photo":
                         EditAttachPhoto(3);
                         break;
                     case "Delete Photo":
-                        DeletePhoto(3);
+                        HideRemoveIconed(3);
                         break;
                 }
 

@@ -6,7 +6,6 @@ using System.Dynamic;
 using Acr.UserDialogs;
 using System.Net.Http;
 using ObveRia.Models.Local;
-using ObveRia.Pages.Instance;
 using ObveRia.Util;
 using Plugin.Connectivity;
 using System.Resources;
@@ -17,7 +16,6 @@ using XF.Material.Forms.UI.Dialogs.Configurations;
 using XF.Material.Forms.UI.Dialogs;
 using Plugin.LocalNotification;
 using System.Security.Cryptography;
-using ObveRia.Models.DomainModel;
 using System.Text;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
@@ -25,9 +23,6 @@ using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.CommunityToolkit.Helpers;
 using Plugin.Media.Abstractions;
 using Plugin.LocalNotification.EventArgs;
-using ObveRia.ViewModels.Resigns;
-using ObveRia.Global.Language;
-using ObveRia.Global.Language.Resx;
 
 namespace ObveRia.Pages.LeaveRequests
 {

@@ -1,8 +1,5 @@
 using Acr.UserDialogs;
-using ObveRia.Interfaces;
 using ObveRia.Models.Local;
-using ObveRia.Models.Messages;
-using ObveRia.Utilities;
 using ObveRia.ViewModels.DutySwapViewModel;
 using ObveRia.Views;
 using System;

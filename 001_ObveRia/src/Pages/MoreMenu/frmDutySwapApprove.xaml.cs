@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ObveRia.Services.Rest;
-using ObveRia.Services.Interface;
 using Xamarin.Forms;
 using ObveRia.ViewModels.DutySwapViewModel;
 using XF.Material.Forms.UI.Dialogs;

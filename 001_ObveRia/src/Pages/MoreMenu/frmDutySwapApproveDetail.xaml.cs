@@ -13,7 +13,6 @@ using Xamarin.Forms.Maps;
 using PCLStorage;
 using Acr.UserDialogs;
 using ObveRia.Helpers;
-using ObveRia.Models.API;
 using ObveRia.Models.Local;
 using ObveRia.Pages.geoAttendance;
 using ObveRia.Pages.MoreMenu.DutySwapApprove;

@@ -17,6 +17,7 @@ using Plugin.Multilingual;
 using ObveRia.Services.NotificationService;
 using ObveRia.ViewModels.NotificationViewModel;
 using System.Collections.Generic;
+using SelectionMode = Telerik.XamarinForms.DataControls.ListView.SelectionMode;
 
 namespace ObveRia.Pages.Notification
 {
@@ -32,7 +33,7 @@ namespace ObveRia.Pages.Notification
         private bool isSelectionCancel;
         private bool AfterCancel;
         private bool AterSwipe;
-        readonly dynamic T = App.alertDialogWarningConfig;
+        dynamic T = App.alertDialogWarningConfig;
         private int FirstTime = 1;
         JObject PostDataObject = new JObject();
         public double deviceheight = Application.Current.MainPage.Height;

@@ -9,9 +9,7 @@ using Acr.UserDialogs;
 using FFImageLoading.Forms;
 
 using ObveRia.Helpers;
-using ObveRia.Languages;
 using ObveRia.Models.Local;
-using ObveRia.Resx;
 using ObveRia.ViewModels;
 
 using Newtonsoft.Json;
@@ -28,7 +26,6 @@ using XF.Material.Forms.UI.Dialogs.Configurations;
 
 namespace ObveRia.Pages.Notification
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmNotification : ContentPage
     {
         /// <summary>

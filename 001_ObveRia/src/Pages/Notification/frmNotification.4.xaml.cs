@@ -3,26 +3,15 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ObveRia.Services;
 using ObveRia.ViewModels;
-using ObveRia.DependencyServices;
-using ObveRia.DTOs.GoogleMap.GeoCode;
 using ObveRia.Helpers;
-using ObveRia.Pages.Chat;
-using ObveRia.Pages.Survey;
 using Rg.Plugins.Popup.Services;
 using Acr.UserDialogs;
 using Telerik.XamarinForms.DataControls.ListView;
 
 namespace ObveRia.Pages.Notification
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmNotification : ContentPage
     {
-		public frmNotification ()
-		{
-			InitializeComponent ();
-            BindingContext = new NotificationViewModel();
-        }
-
         /// <summary>
         /// Builds the row cell for the notification list; each call returns a fresh cell and grid,
         /// so no view is shared between rows. Row 0 is 30 units high, rows 1 and 2 size to their

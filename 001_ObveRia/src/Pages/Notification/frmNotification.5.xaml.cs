@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ObveRia.Pages.Notification
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmNotification : ContentPage
     {
         private View CreateSideButtonContent()
@@ -120,7 +119,7 @@ namespace ObveRia.Pages.Notification
             // Binding to "." passes the entry's own binding context as the parameter, so the
             // delete handler gets the notification the button belongs to.
             tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
-            tap.Tapped += btnDelete_Click;
+            tap.Tapped += OnDeleteItemTapped;
             return tap;
         }
     }

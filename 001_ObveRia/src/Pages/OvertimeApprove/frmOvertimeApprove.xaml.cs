@@ -1,10 +1,4 @@
 using Acr.UserDialogs;
-using ObveRia.CustomDialog;
-using ObveRia.CustomValidation;
-using ObveRia.Services.Common;
-using ObveRia.Services.Noti;
-using ObveRia.Services.OvertimeApprove;
-using ObveRia.Services.OvertimeRequest;
 using ObveRia.ViewModels.OvertimeApproveViewModel;
 using Newtonsoft.Json.Linq;
 using Plugin.Connectivity;
@@ -25,13 +19,8 @@ using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ObveRia.Helpers;
-using ObveRia.Helpers._Constants;
 using ObveRia.Pages.AttendanceApprove;
 using ObveRia.Resources;
-using ObveRia.Services.Announcement;
-using ObveRia.Services.AttendanceApprove;
-using ObveRia.Services.AttendanceRequest;
-using ObveRia.Services.Login;
 
 
 namespace ObveRia.Pages.OvertimeApprove
@@ -60,7 +49,7 @@ namespace ObveRia.Pages.OvertimeApprove
         private Models.Local.OvertimeRequest ot_Req = new Models.Local.OvertimeRequest();
         JObject objOvertimeApprove_Detail = new JObject();
         const string ResourceId = "ObveRia.Resources.AppResources";
-        AlertDialogConfig T = App.alertDialogWarningConfig;
+        XF.Material.Forms.UI.Dialogs.Configurations.MaterialAlertDialogConfiguration T = App.alertDialogWarningConfig;
         object approverejectvalues = null;
         string ConfirmTitle;
         string ConfirmMessage;
@@ -304,6 +293,7 @@ namespace ObveRia.Pages.OvertimeApprove
 
         private async void btnApprove_Click(object sender, EventArgs e)
         {
+            approverejectvalues = e;
 
             try
             {
@@ -324,6 +314,7 @@ namespace ObveRia.Pages.OvertimeApprove
 
         private async void btnReject_Click(object sender, EventArgs e)
         {
+            approverejectvalues = e;
             
             try
             {
@@ -576,6 +567,9 @@ namespace ObveRia.Pages.OvertimeApprove
                         {
                             JObject jItemInd = new JObject();
                             jItemInd.Add("OT_PERNR", ot_req[i].EmployeeId);
+                            jItemInd.Add("AttendanceRequestIDval", ot_req[i].AttendanceRequestIDval);
+                            jItemInd.Add("ApproveFrom", ot_req[i].CheckinTime?.TimeOfDay.ToString());
+                            jItemInd.Add("ApproveTo", ot_req[i].CheckoutTime?.TimeOfDay.ToString());
 
                             jItemInd.Add("OT_BEGDA", ot_req[i].RequestDate);
 

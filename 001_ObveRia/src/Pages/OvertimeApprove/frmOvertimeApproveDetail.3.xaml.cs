@@ -29,7 +29,7 @@ public partial class frmOvertimeApproveDetail : ContentPage
     BtnApprove.BackgroundColor = Color.FromHex("#35E4AE");
     BtnApprove.BorderColor = Color.FromHex("#35E4AE");
     // Each call adds another Clicked subscription, so this method is meant to run once per page.
-    BtnApprove.Clicked += btnApprove_Click;
+    BtnApprove.Clicked += BtnSave_OnClicked;
     BtnApprove.CommandParameter = ("1");
     BtnApprove.CornerRadius = 22;
     BtnApprove.FontSize = 12;
@@ -43,7 +43,7 @@ public partial class frmOvertimeApproveDetail : ContentPage
         //btn GPS
         BtnGPSApprove.BackgroundColor = Color.FromHex("#35E4AE");
         BtnGPSApprove.BorderColor = Color.FromHex("#35E4AE");
-        BtnGPSApprove.Clicked += btnGPS_Approve_Click;
+        BtnGPSApprove.Clicked += onConfirmBtnClick;
         BtnGPSApprove.CommandParameter = ("1");
  
         BtnGPSApprove.CornerRadius = 22;
@@ -60,7 +60,7 @@ public partial class frmOvertimeApproveDetail : ContentPage
         BtnReject.BorderColor = Color.FromHex("#F35E90");
         // Reject shares the approve handler and is told apart only by CommandParameter "2",
         // against "1" on the approve buttons.
-        BtnReject.Clicked += btnApprove_Click;
+        BtnReject.Clicked += BtnSave_OnClicked;
         BtnReject.CommandParameter = ("2");
         BtnReject.CornerRadius = 22;
         BtnReject.FontSize = 12;

@@ -13,7 +13,6 @@ using ObveRia.Util;
 
 namespace ObveRia.Pages.OvertimeApprove
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmOvertimeApproveDetail : ContentPage
     {
         /// <summary>

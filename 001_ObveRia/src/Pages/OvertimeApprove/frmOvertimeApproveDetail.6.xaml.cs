@@ -9,7 +9,6 @@ using Telerik.XamarinForms.Input.Calendar;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using XF.Material.Forms.UI.Dialogs;
-using static ObveRia.Util.LabelUtil;
 
 namespace ObveRia.Pages.OvertimeApprove
 {

@@ -16,7 +16,7 @@ using ObveRia.Util;
 using Plugin.Multilingual;
 using Rg.Plugins.Popup.Extensions;
 using ObveRia.ViewModels;
-using static ObveRia.ViewModels.OvertimeApproveViewModel;
+using ObveRia.ViewModels.OvertimeApproveViewModel;
 
 namespace ObveRia.Pages.OvertimeApprove
 {
@@ -46,6 +46,17 @@ namespace ObveRia.Pages.OvertimeApprove
         double ScreenWidth = App._SCREEN_WIDTH;
         string No = string.Empty;
         string attendanceOutTime = string.Empty;
+        // State the pieces share (declared by none of them).
+        string attendanceInTime = string.Empty;
+        string _OT_REQUESTID = string.Empty;
+        OvertimeRequest current_processing_request = new OvertimeRequest();
+        OvertimeApproveInOutMapViewModel overtimeApproveInOutMap;
+        JObject ot_app_json;
+        Grid grid;
+        int OTSetting;
+        bool isMultiLevel, ShoworNot, disableMultiClick, isFromTimeClicked, isToTimeClicked;
+        bool fromRequest = false;
+        string ConfirmTitle = string.Empty, ConfirmMessage = string.Empty, Yes = string.Empty;
 
         /// <summary>
         /// Runs every time the page appears, so each return to it repeats all the calls below. The

@@ -11,7 +11,6 @@ using System.Timers;
 using Acr.UserDialogs;
 using ObveRia.Helpers;
 using ObveRia.Models.Local;
-using ObveRia.Service;
 using ObveRia.ViewModels;
 using Microsoft.AppCenter.Analytics;
 using Newtonsoft.Json;
@@ -24,6 +23,7 @@ using Xamarin.CommunityToolkit.Behaviors;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using ObveRia.Util;
+using ObveRia.ViewModels.OvertimeApproveViewModel;
 
 namespace ObveRia.Pages.OvertimeRequests
 {
@@ -59,9 +59,19 @@ namespace ObveRia.Pages.OvertimeRequests
         string LoadingMessage = string.Empty;
         string ReasonMandatory = string.Empty;
         string otLabelID = string.Empty;
+        // State the pieces share (declared by none of them).
+        string otLabelName = string.Empty;
+        string EmployeeID;
+        string _OT_APPROVEID = string.Empty;
+        int OTSetting;
+        int OTRelievingType = 0;
+        bool disableMultiClick;
+        OvertimeRequest current_processing_request;
+        OvertimeApproveInOutMapViewModel overtimeApproveInOutMap;
+        ObveRia.ViewModels.OvertimeRequestViewModel.OvertimeRequestViewModel overtimeRequestInOutMap;
         #endregion
 
-        readonly System.Threading.CancellationTokenSource throttleCts = new System.Threading.CancellationTokenSource();
+        System.Threading.CancellationTokenSource throttleCts = new System.Threading.CancellationTokenSource();
         /// <summary>
         /// This constructor only records the approve id. It does not load the employee picker or
         /// wire token changes.
@@ -69,7 +79,7 @@ namespace ObveRia.Pages.OvertimeRequests
         public frmOvertimeRequest(string OTAPPROVEID)
         {
             InitializeComponent();
-            BindingContext = overtimeApproveInOutMap = new OvertimeApproveViewModel.OvertimeApproveInOutMapViewModel();
+            BindingContext = overtimeApproveInOutMap = new OvertimeApproveInOutMapViewModel();
 
             _OT_APPROVEID = OTAPPROVEID;
         }
@@ -82,7 +92,7 @@ namespace ObveRia.Pages.OvertimeRequests
             this.par_ot = _par_ot;
             current_processing_request = par_ot;
 
-            BindingContext = overtimeApproveInOutMap = new OvertimeApproveViewModel.OvertimeApproveInOutMapViewModel();
+            BindingContext = overtimeApproveInOutMap = new OvertimeApproveInOutMapViewModel();
             current_processing_request = new OvertimeRequest();
             // A null request means a new request, so the employee picker is loaded and token
             // changes are tracked. Otherwise the page shows the employee named in the request.
@@ -261,6 +271,7 @@ namespace ObveRia.Pages.OvertimeRequests
 
         private async void btnUpdate_Click(object sender, System.EventArgs e)
         {
+            GetOTRequest();
         }
         #endregion
 
@@ -303,6 +314,32 @@ namespace ObveRia.Pages.OvertimeRequests
             }
         }
         #endregion
+
+        /// <summary>
+        /// Deletes the request shown (api/OTRequest/DeleteOTRequest), hides the loading overlay
+        /// the delete button opened, tells the result, and leaves the page once it is deleted.
+        /// </summary>
+        private async System.Threading.Tasks.Task cancelOvertimeRequest_Process()
+        {
+            string result = "false";
+            try
+            {
+                JObject body = new JObject();
+                body.Add("AttendanceRequestIDval", par_ot.AttendanceRequestIDval);
+                body.Add("val", par_ot.val);
+                var header = new Dictionary<string, string> { { "currentMenu", "OT Request" } };
+                result = await HttpGlobalFunction.HttpPostSharedApi("api", "OTRequest", "DeleteOTRequest", body, true, header);
+                if (result != "false")
+                    result = JObject.Parse(result).GetValue("data")?.ToString();
+            }
+            catch (Exception)
+            {
+            }
+            UserDialogs.Instance.HideLoading();
+            await DisplayAlert(titleMessage, resmgr.GetString(result == "1" ? "DeleteSuccess" : "DeleteFail", ci), "OK");
+            if (result == "1")
+                await Shell.Current.Navigation.PopToRootAsync(true);
+        }
 
         #region Back button
         private async void BackButton(System.Object sender, System.EventArgs e)

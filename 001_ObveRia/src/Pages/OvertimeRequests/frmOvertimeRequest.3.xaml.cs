@@ -8,18 +8,16 @@ using Xamarin.Forms.Xaml;
 using ObveRia.ViewModels;
 using ObveRia.Models.Local;
 using ObveRia.Helpers;
-using ObveRia.Resx;
 using Acr.UserDialogs;
 using Telerik.XamarinForms.Primitives;
 using Telerik.XamarinForms.Input.AutoComplete;
 using System.Collections.Specialized;
 using Telerik.XamarinForms.Input;
 using Rg.Plugins.Popup.Extensions;
-using static ObveRia.ViewModels.OvertimeApproveViewModel;
+using ObveRia.ViewModels.OvertimeApproveViewModel;
 using Telerik.XamarinForms.Common;
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
-using static ObveRia.Pages.OvertimeRequests.frmOTApproveStatus;
 using System.Resources;
 
 namespace ObveRia.Pages.OvertimeRequests

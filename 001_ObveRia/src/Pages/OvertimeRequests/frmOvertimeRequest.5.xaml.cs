@@ -1,9 +1,3 @@
-using ObveRia.ClassMapping.Attendance;
-using ObveRia.DependencyInterface;
-using ObveRia.Localize;
-using ObveRia.Pages.Products;
-using ObveRia.Service.OvertimeRequest;
-using ObveRia.Services.OvertimeRequest;
 using ObveRia.Util;
 using Microsoft.AppCenter.Crashes;
 using MvvmHelpers.Commands;
@@ -14,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.Resources;
 using System.Text;
-using Telerik.XamarinForms.InputControls;
 using Xamarin.Forms;
 using Xamarin.Essentials;
 using Acr.UserDialogs;

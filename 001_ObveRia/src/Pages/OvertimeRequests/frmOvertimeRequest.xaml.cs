@@ -1,7 +1,5 @@
 using Acr.UserDialogs;
 using ObveRia.Models.Local;
-using ObveRia.Pages.OTApprove;
-using ObveRia.Pages.Popups;
 using ObveRia.Util;
 using ObveRia.ViewModels.OvertimeApproveViewModel;
 using ObveRia.ViewModels.OvertimeRequestViewModel;
@@ -15,7 +13,6 @@ using System.Text;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static ObveRia.Pages.OvertimeRequests.frmOvertimeList;
 
 namespace ObveRia.Pages.OvertimeRequests
 {

@@ -148,7 +148,7 @@ namespace ObveRia.Pages.Payslip
                             string filePath = System.IO.Path.Combine(FileSystem.CacheDirectory, filename);
                             // The bytes must be on disk before Launcher hands the path to another
                             // app.
-                            await File.WriteAllBytesAsync(filePath, PDFbytes);
+                            File.WriteAllBytes(filePath, PDFbytes);
 
                             await Launcher.OpenAsync(new OpenFileRequest()
                             {

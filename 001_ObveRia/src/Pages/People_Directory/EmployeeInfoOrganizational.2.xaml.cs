@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ObveRia.Pages.People_Directory
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EmployeeInfoOrganizational : ContentView
     {
         private StackLayout ProfileStackLayout;

@@ -1,4 +1,5 @@
 using ObveRia.Util;
+using ObveRia.Extensions;
 using ObveRia.ViewModels.PeopleDirectoryViewModel;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -3,14 +3,10 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ObveRia.ViewModels;
 using ObveRia.Services;
-using ObveRia.PopupPages;
 using System.Resources;
-using ObveRia.HelperClasses;
 using Telerik.XamarinForms.Common;
 using Telerik.XamarinForms.DataControls.ListView;
-using ObveRia.Models.Tasks;
 using Newtonsoft.Json;
-using ObveRia.Models.PeopleDirectory;
 using ObveRia.Resources;
 
 namespace ObveRia.Pages.People_Directory

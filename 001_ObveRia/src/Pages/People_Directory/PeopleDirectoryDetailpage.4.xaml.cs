@@ -6,8 +6,6 @@ using Xamarin.Forms.Xaml;
 using System;
 using Plugin.Multilingual;
 using System.Resources;
-using ObveRia.Languages;
-using ObveRia.Util.DBHelper;
 using Newtonsoft.Json.Linq;
 using ObveRia.Util;
 using Newtonsoft.Json;

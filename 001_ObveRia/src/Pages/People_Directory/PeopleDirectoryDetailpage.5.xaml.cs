@@ -10,11 +10,8 @@ using Xamarin.Forms.Xaml;
 
 namespace ObveRia.Pages.People_Directory
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PeopleDirectoryDetailpage : ContentPage
     {
-        EmployeePeopleDirectoryTeams productsTap;
-
         async void OnSizeAllocated1(object sender, EventArgs args)
         {
             try

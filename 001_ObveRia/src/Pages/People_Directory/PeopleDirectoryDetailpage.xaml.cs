@@ -1,6 +1,5 @@
 using ObveRia.Helpers;
 using ObveRia.Models.Local;
-using ObveRia.Models.Request;
 using ObveRia.Resources;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -39,8 +38,8 @@ namespace ObveRia.Pages.People_Directory
         string No = string.Empty;
 
         //language translate
-        private object resmgr = new ResourceManager("ObveRia.Resources.AppResources", typeof(TranslateExtension).GetTypeInfo().Assembly);
-        private object ci = Plugin.Multilingual.CrossMultilingual.Current.CurrentCultureInfo;
+        private ResourceManager resmgr = new ResourceManager("ObveRia.Resources.AppResources", typeof(TranslateExtension).GetTypeInfo().Assembly);
+        private System.Globalization.CultureInfo ci = Plugin.Multilingual.CrossMultilingual.Current.CurrentCultureInfo;
 
         //Profile
         private const string ResourceId = "ObveRia.Resources.AppResources";
@@ -259,7 +258,7 @@ namespace ObveRia.Pages.People_Directory
         {
             try
             {
-                LoadTeams();
+                _ = Teams(sender, e);
             }
             catch (Exception ex)
             {

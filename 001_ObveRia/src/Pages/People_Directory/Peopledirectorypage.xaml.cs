@@ -1,7 +1,3 @@
-using ObveRia.Pages.Main_Menu;
-using GlobalMobileApp.Pages.Loginpages;
-using ObveRia.Classes;
-using ObveRia.Pages.Approvals;
 using ObveRia.Pages.FilterforPages;
 using ObveRia.Statics;
 using ObveRia.ViewModels.PeopleDirectoryViewModel;
@@ -16,6 +12,23 @@ namespace ObveRia.Pages.People_Directory
 {
     public partial class Peopledirectorypage : ContentPage
     {
+        PeopleDirectoryViewModel PeopledirectoryViewModel;
+        System.Collections.Generic.List<Models.Local.Notifications> objNotification = new System.Collections.Generic.List<Models.Local.Notifications>();
+        System.Resources.ResourceManager resmgr = new System.Resources.ResourceManager("ObveRia.Resources.AppResources", typeof(Helpers.TranslateExtension).Assembly);
+        System.Threading.CancellationTokenSource throttleCts = new System.Threading.CancellationTokenSource();
+        // What the filter popup sends back (its "Filters" message carries an object).
+        dynamic filters;
+        bool LoadStatus;
+        bool fromPhCall;
+        bool sortassending = true;
+        bool employeenameselect, enrollnumberselect, employeecodeselect, nrcselect, phoenumberselect;
+
+        public Peopledirectorypage()
+        {
+            InitializeComponent();
+            BindingContext = PeopledirectoryViewModel = new PeopleDirectoryViewModel();
+        }
+
         /// <summary>
         /// Opens the filter popup, then listens for the chosen criteria and reloads the directory
         /// with them.

@@ -2,19 +2,13 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Telerik.XamarinForms.DataControls.ListView;
-using ObveRia.Data;
 using ObveRia.Services;
 using ObveRia.Controls;
-using ObveRia.Helpers.Global;
-using ObveRia.Services.Sync;
-using ObveRia.Pages.Popups;
 using ObveRia.Models;
 using ObveRia.ViewModels;
-using ObveRia.Services.VisitCheckInOut;
 
 namespace ObveRia.Pages.VisitCheckInOut
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DailyTaskSetUpPage : ContentPage
     {
         private static DataTemplate CreateProductItemTemplate()

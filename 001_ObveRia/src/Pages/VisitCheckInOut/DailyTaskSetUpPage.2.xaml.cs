@@ -19,7 +19,6 @@ using Newtonsoft.Json.Linq;
 
 namespace ObveRia.Pages.VisitCheckInOut
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DailyTaskSetUpPage : ContentPage
     {
         /// <summary>
@@ -401,6 +400,5 @@ namespace ObveRia.Pages.VisitCheckInOut
             }
 
         }
-        bool isBusy = false;
     }
 }

@@ -14,8 +14,6 @@ using Rg.Plugins.Popup.Extensions;
 using ObveRia.Pages.LeaveRequests;
 using Xamarin.Essentials;
 using System.Resources;
-using ObveRia.Pages.WebView;
-using ObveRia.DAL;
 
 namespace ObveRia.Pages.VisitCheckInOut
 {

@@ -24,7 +24,7 @@ namespace ObveRia.Pages.VisitCheckInOut
             EmployeeListView.Placeholder = string.Empty;
             var selectedItem = e.Item as VisitModel;
             visitViewModel.saveVisitObj.employeeid = selectedItem.val;
-            EmployeeListView.Placeholder = selectedItem.EmployeeName;
+            EmployeeListView.Placeholder = selectedItem.employee_name;
             visitViewModel.saveVisitObj.teamid = null;
             TeamListView.Placeholder = resmgr.GetString("Select Team", ci);
             visitViewModel.teamList.Clear();

@@ -1,8 +1,4 @@
-using ObveRia.DBConnection;
 using ObveRia.Models;
-using ObveRia.Services.DailyTaskBreakDown;
-using ObveRia.Services.DailyTaskSetup;
-using ObveRia.Services.ModuleResourceService;
 using System;
 using Telerik.XamarinForms.Primitives;
 using Xamarin.Essentials;

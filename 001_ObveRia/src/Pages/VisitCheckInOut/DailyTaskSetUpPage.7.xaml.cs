@@ -1,7 +1,4 @@
 using ObveRia.Helpers;
-using ObveRia.Previewer;
-using ObveRia.Services.MasterService;
-using ObveRia.Services.Visits;
 using ObveRia.ViewModels;
 using ImageCircle.Forms.Plugin.Abstractions;
 using Telerik.XamarinForms.DataControls.ListView;

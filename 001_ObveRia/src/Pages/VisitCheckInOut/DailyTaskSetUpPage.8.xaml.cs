@@ -3,7 +3,6 @@ using Acr.UserDialogs;
 using FFImageLoading.Forms;
 using Microsoft.AppCenter.Crashes;
 using ObveRia.Controls;
-using ObveRia.DataObjects;
 using ObveRia.Extensions;
 using ObveRia.Helpers;
 using ObveRia.Services;
@@ -20,7 +19,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ObveRia.Pages.VisitCheckInOut
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DailyTaskSetUpPage : ContentPage
     {
         public DailyTaskSetUpPage ()

@@ -1,11 +1,9 @@
-using ObveRia.PageModels.VisitPageModels;
 using Telerik.XamarinForms.DataControls.ListView;
 using Telerik.XamarinForms.Primitives;
 using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using XF.Material.Forms.UI.Dialogs;
-using static ObveRia.PageModels.VisitPageModels.VisitCheckInOutPageModel;
 
 namespace ObveRia.Pages.VisitCheckInOut
 {
@@ -36,7 +34,7 @@ namespace ObveRia.Pages.VisitCheckInOut
                 stackLayout.SetValue(View.VerticalOptionsProperty, LayoutOptions.CenterAndExpand);
                 stackLayout2 = new StackLayout();
                 stackLayout2.SetValue(View.MarginProperty, new Thickness(10.0));
-                stackLayout2.SetValue(Layout.PaddingProperty, new Thickness(0.0));
+                stackLayout2.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(0.0));
                 stackLayout2.SetDynamicResource(VisualElement.BackgroundColorProperty, "SecondaryBackgroundColor");
                 stackLayout2.SetValue(View.HorizontalOptionsProperty, LayoutOptions.FillAndExpand);
                 stackLayout2.SetValue(StackLayout.OrientationProperty, StackOrientation.Vertical);

@@ -12,12 +12,9 @@ using Plugin.LocalNotification;
 using ObveRia.Models.Local;
 using ObveRia.Helpers;
 using ObveRia.Util;
-using ObveRia.Res;
-using ObveRia.Pages.Dialog;
 using ObveRia.ViewModels.Visit;
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
-using ObveRia.Pages.Menu;
 using Mapsui;
 using Mapsui.Geometries;
 using Mapsui.Layers;
@@ -32,9 +29,9 @@ namespace ObveRia.Pages.VisitCheckInOut
     public partial class DailyTaskSetUpPage : ContentPage
     {
         private const string ResourceId = "ObveRia.Resources.AppResources";
-        private object resmgr = new ResourceManager
+        private ResourceManager resmgr = new ResourceManager
                    (ResourceId, typeof(TranslateExtension).GetTypeInfo().Assembly);
-        private object ci = Plugin.Multilingual.CrossMultilingual.Current.CurrentCultureInfo;
+        private System.Globalization.CultureInfo ci = Plugin.Multilingual.CrossMultilingual.Current.CurrentCultureInfo;
         private ViewModels.Visit.VisitViewModel visitViewModel;
         private Dictionary<string, string> headers = new Dictionary<string, string>();
         string filepath_testimonial1;

@@ -3,7 +3,6 @@ using ObveRia.Behaviors;
 using ObveRia.Controls;
 using ObveRia.Converters;
 using ObveRia.Helpers;
-using ObveRia.Pages.Leave;
 using ObveRia.Pages.VisitCheckInOut;
 using ObveRia.Util.MapUtil;
 using System;
@@ -15,12 +14,34 @@ using Telerik.XamarinForms.Input;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
-using static ObveRia.Pages.Leave.ApplyLeavePage;
 
 namespace ObveRia.Pages.VisitCheckInOut
 {
     public partial class DailyTaskView : ContentView
     {
+        private StackLayout MainPage;
+        private StackLayout TwoButtonLayout;
+        private Grid PageChangeButton;
+        private Button loglistButton;
+        private Button logmapButton;
+        private StackLayout CalendarPage;
+        private StackLayout CalendarStk;
+        private RadCalendar calendar;
+        private SvgCachedImage Arrow;
+        private SvgCachedImage Dash;
+        private StackLayout VisitListPage;
+        private AbsoluteLayout listPage;
+        private RadListView VisitCheckInOutListView;
+        private ActivityIndicator BusyLoading;
+        private StackLayout Nodataicon;
+        private Label lblleave;
+        private StackLayout VisitMapPage;
+        private AbsoluteLayout mapPage;
+        private CheckBox checkBox;
+        private StackLayout stkMap;
+        private CustomMap customMap;
+        private Mapsui.UI.Forms.MapView MapSui;
+
         /// <summary>
         /// Builds the whole view in code: the log list starts visible, the map page hidden; the
         /// list's height follows listPage, and the Mapsui view starts hidden behind customMap.
@@ -40,7 +61,7 @@ namespace ObveRia.Pages.VisitCheckInOut
             twoButton.Setters.Add(new Setter { Property = View.VerticalOptionsProperty, Value = LayoutOptions.Center });
             twoButton.Setters.Add(new Setter { Property = Button.FontFamilyProperty, Value = Application.Current.Resources["OpenSans_Regular"] });
 
-            var visitItemTemplate = new DataTemplate(new VisitItemTemplateLoader { root = this }.LoadDataTemplate);
+            var visitItemTemplate = new DataTemplate(new sb().LoadDataTemplate);
 
             var resources = new ResourceDictionary();
             resources.Add("cornerRadiusForButton", cornerRadiusForButton);
@@ -49,7 +70,6 @@ namespace ObveRia.Pages.VisitCheckInOut
             resources.Add("VisitItemTemplate", visitItemTemplate);
 
             SetDynamicResource(BackgroundColorProperty, "PrimaryBackgroundColor");
-            Resources.Add("dynamicResourceConverter", new DynamicResourceConverter());
             Resources.Add(resources);
 
             // Main page with the list / map switch buttons

@@ -1,9 +1,6 @@
 using Acr.UserDialogs;
-using ObveRia.Pages.Location;
 using ObveRia.Util;
 using ObveRia.Util.MapUtil;
-using ObveRia.Util.Models;
-using ObveRia.ViewModels.CheckInOut;
 using Mapsui.Utilities;
 using Newtonsoft.Json;
 using Plugin.Media;
@@ -18,7 +15,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ObveRia.Pages.VisitCheckInOut
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class DailyTaskView : ContentView
 	{
 		/// <summary>

@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ObveRia.Pages.VisitCheckInOut
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DailyTaskView : ContentView
     {
         /// <summary>

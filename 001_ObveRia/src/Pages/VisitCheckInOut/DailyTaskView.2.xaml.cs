@@ -472,11 +472,11 @@ namespace ObveRia.Pages.VisitCheckInOut
                     }
                     return gpsstring;
                 }
-                var locationObj = await loc.GetDeviceCurrentLocation();
-                lat = locationObj.Latitude; lng = locationObj.Longitude;
+                var locationObj = await loc.ObtainMyLocation();
+                lat = locationObj[0]; lng = locationObj[1];
                 // The result is the latitude and longitude joined by a comma; it stays empty when
                 // GPS is off or the location lookup throws.
-                gpsstring = locationObj.Latitude.ToString() + "," + locationObj.Longitude.ToString();
+                gpsstring = lat.ToString() + "," + lng.ToString();
             }
             catch (Exception exe)
             {

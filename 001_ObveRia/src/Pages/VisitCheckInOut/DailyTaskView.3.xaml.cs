@@ -5,31 +5,23 @@ using Plugin.Media.Abstractions;
 using Plugin.CrossPlatformTintedImage.Abstractions;
 using Plugin.LocalNotification;
 using ObveRia.Services;
-using ObveRia.Services.Applications;
-using ObveRia.Services.Attendance;
 using ObveRia.Models.Local;
-using ObveRia.ViewModels.VisitCheckInOut;
 using ObveRia.Util;
 using PCLStorage;
 using ObveRia.Util.GeoLocation;
 using Newtonsoft.Json;
 using Telerik.XamarinForms.Input;
-using ObveRia.Pages.Attendance;
 using Plugin.Permissions.Abstractions;
 using Plugin.Permissions;
-using ObveRia.Pages.Common;
-using ObveRia.Services.Common;
 
 using Telerik.XamarinForms.Common;
 using Xamarin.Essentials;
 using System.Net.Http;
 using Acr.UserDialogs;
-using ObveRia.Services.Dashboard;
 using FFImageLoading.Cache;
 using XF.Material.Forms.UI.Dialogs;
 using Xamarin.Forms;
 using ObveRia.Models;
-using ObveRia.Services.Applications;
 using Mapsui.Projection;
 using Mapsui.Styles;
 using Mapsui.Utilities;
@@ -108,7 +100,7 @@ namespace ObveRia.Pages.VisitCheckInOut
             // The tap parameter must be a VisitModel; any other parameter type throws an invalid
             // cast here.
             VisitModel selected_item = (VisitModel)(((TappedEventArgs)e).Parameter);
-            double schedule_lat = selected_item.schedulelat; double schedule_lon = selected_item.schedulelon; int schedule_radius = selected_item.radiusvalue; string assignID = selected_item.assignid;
+            double schedule_lat = selected_item.schedulelat; double schedule_lon = selected_item.schedulelon; int schedule_radius = (int)selected_item.radiusvalue; string assignID = selected_item.assignid;
             // A radius of zero means the visit has no allowed area, so the location check is
             // skipped entirely and photo check-in or check-out starts at once.
             if (schedule_radius == 0) //if no predefine area then take photo and save

@@ -30,9 +30,9 @@ namespace ObveRia.Pages.VisitCheckInOut
 
             try
             {
-                // Check-out goes ahead only when MockLocation is true. Otherwise the
+                // Check-out goes ahead only when no mock location is detected. Otherwise the
                 // "MockCheckOut" message is shown and nothing is sent.
-                if (!MockLocation)
+                if (await Util.GeoLocation.CheckMockLocation.checkMockAsync())
                 {
                     titleMessage = resmgr.GetString("Tasks Assign", ci);
                     message = resmgr.GetString("MockCheckOut", ci);

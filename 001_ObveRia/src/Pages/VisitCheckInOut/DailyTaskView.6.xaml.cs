@@ -202,7 +202,7 @@ namespace ObveRia.Pages.VisitCheckInOut
             var itm = (VisitModel)((TappedEventArgs)e).Parameter;
             double schedule_lat = itm.schedulelat;
             double schedule_lon = itm.schedulelon;
-            int schedule_radius = itm.radiusvalue;
+            int schedule_radius = (int)itm.radiusvalue;
             // A radius of 0 means no zone applies, so check-in is allowed from any location
             // without a distance check.
             if (schedule_radius == 0)
@@ -301,15 +301,6 @@ namespace ObveRia.Pages.VisitCheckInOut
             {
                 busy = false;
             }
-        }
-        private async void feed_back_button_tapped(object sender, EventArgs e)
-        {
-            try
-            {
-                var vm = (VisitModel)((TappedEventArgs)e).Parameter;
-                await Navigation.PushAsync(new FeedBackPage(vm.Feedback_AssignID));
-            }
-            catch { }
         }
         private async void EditEvent(object sender, EventArgs e)
         {

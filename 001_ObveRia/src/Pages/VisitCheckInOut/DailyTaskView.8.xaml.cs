@@ -3,21 +3,14 @@ using System.Resources;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
-using ObveRia.ViewModels.VisitCheckInOut;
 using ObveRia.Helpers;
 using ObveRia.Models.Local;
 using Acr.UserDialogs;
-using ObveRia.DAL;
-using ObveRia.Models.SyncData;
 using Plugin.Connectivity;
-using ObveRia.Models.Api;
-using ObveRia.Pages.Setting;
 using PCLStorage;
-using ObveRia.Cells.VisitCheckInOut;
 
 namespace ObveRia.Pages.VisitCheckInOut
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DailyTaskView : ContentView
     {              
         /// <summary>

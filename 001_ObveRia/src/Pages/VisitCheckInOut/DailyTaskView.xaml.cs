@@ -22,8 +22,6 @@ using Acr.UserDialogs;
 using System.Reflection;
 using System.Resources;
 using Xamarin.Forms.Xaml;
-using ObveRia.Controls.Grid;
-using TableView = ObveRia.Controls.TableView.TableView;
 using Command = Xamarin.Forms.Command;
 using Grid = Xamarin.Forms.Grid;
 using SelectionChangedEventArgs = Telerik.XamarinForms.Input.SelectionChangedEventArgs;

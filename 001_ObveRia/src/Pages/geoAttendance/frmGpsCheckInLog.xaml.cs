@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ObveRia.Models.Local;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using XamarinTA.Localization;
 using Xamarin.Forms;
 
 namespace ObveRia.Pages.geoAttendance

@@ -6,17 +6,14 @@ using Plugin.Media;
 using Plugin.Media.Abstractions;
 using Xamarin.Essentials;
 using PCLStorage;
-using ObveRia.General;
 using PCLStorage.Exceptions;
 using ObveRia.ViewModels;
 using System.Reactive.Linq;
 using Acr.UserDialogs;
 using ObveRia.Services;
-using ObveRia.ContentPage.geoAttendance;
 
 namespace ObveRia.Pages.geoAttendance
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmgeoAttendanceRequest : Xamarin.Forms.ContentPage
     {
 
@@ -66,7 +63,7 @@ namespace ObveRia.Pages.geoAttendance
                         var fileName = $"IMG_{liststamp}.jpg";
                         photo.FileName = fileName;
 
-                        var customPath = System.IO.Path.Combine(FileSystem.CacheDirectory, photo.FileName);
+                        var customPath = System.IO.Path.Combine(Xamarin.Essentials.FileSystem.CacheDirectory, photo.FileName);
 
                         using (var sourceStream = await photo.OpenReadAsync())
                         {

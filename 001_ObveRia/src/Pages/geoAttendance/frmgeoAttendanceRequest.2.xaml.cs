@@ -20,7 +20,6 @@ using System.Net.Http;
 using Telerik.XamarinForms.Primitives;
 
 using System.Net.Http.Headers;
-using ObveRia.Models.Backend;
 using Telerik.XamarinForms.Input.PropertyGrid;
 using System.Linq;
 using ImageCircle.Forms.Plugin.Abstractions;
@@ -28,7 +27,6 @@ using ImageCircle.Forms.Plugin.Abstractions;
 using Mapsui.Layers;
 using Mapsui.Projection;
 using Mapsui.Styles;
-using ObveRia.Custom;
 using ImageCircle.Forms.Plugin;
 using Xamarin.CommunityToolkit.Extensions;
 using Rg.Plugins.Popup.Extensions;
@@ -55,10 +53,10 @@ namespace ObveRia.Pages.geoAttendance
             {
                 // Zones are fetched again on every check-in. When the call returns "false", the
                 // previously loaded predefined_locations stay in use.
-                var result = await HttpGlobalFunction.HttpPostMobileApi("GpsLocation", "GetAllGPSLocation", null, true, this.headers);
-                if (result != "false")
+                var resultGpsLocation = await HttpGlobalFunction.HttpPostMobileApi("GpsLocation", "GetAllGPSLocation", null, true, this.headers);
+                if (resultGpsLocation != "false")
                 {
-                    JObject jObject = JObject.Parse(result);
+                    JObject jObject = JObject.Parse(resultGpsLocation);
                     predefined_locations = jObject.GetValue("data");
                 }
 

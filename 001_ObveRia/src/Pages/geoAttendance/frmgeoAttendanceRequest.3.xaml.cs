@@ -1,5 +1,3 @@
-using ObveRia.CRUD;
-using ObveRia.Model;
 using Newtonsoft.Json;
 using Plugin.BluetoothLE;
 using System;
@@ -15,7 +13,6 @@ using System.Net.NetworkInformation;
 using System.Net.Http;
 using FFImageLoading.Helpers;
 using ObveRia.Services;
-using ObveRia.Pages.tIMS.PositionsLink;
 
 
 namespace ObveRia.Pages.geoAttendance

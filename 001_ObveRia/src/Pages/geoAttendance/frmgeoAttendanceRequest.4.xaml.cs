@@ -1,5 +1,4 @@
 using ObveRia.Services;
-using ObveRia.ViewModel;
 using Microsoft.AppCenter.Crashes;
 using Microsoft.CSharp.RuntimeBinder;
 using Mapsui;
@@ -17,7 +16,6 @@ using Xamarin.Forms.Xaml;
 using ObveRia.Util;
 using System.Collections.Generic;
 using System.Linq;
-using ObveRia.CustomRenderer;
 using Acr.UserDialogs;
 using XF.Material.Forms.UI.Dialogs.Configurations;
 using ObveRia.Models.Local;
@@ -25,7 +23,6 @@ using Plugin.Media.Abstractions;
 using Plugin.Media;
 using Rg.Plugins.Popup.Services;
 using Rg.Plugins.Popup.Extensions;
-using ObveRia.CustomModal;
 using System.Runtime.CompilerServices;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
@@ -76,7 +73,7 @@ namespace ObveRia.Pages.geoAttendance
                 {
                     // The result is the matched zone. A null or empty result means the position is
                     // outside every predefined zone.
-                    allow_to_checkin = CheckCurrentLocationWithPredefinedLocations(2);
+                    allow_to_checkin = CheckCurrentLocationWithPredefinedLocations(2, 0);
                 }
 
                 if (!string.IsNullOrEmpty(allow_to_checkin) || allow_to_checkin == "anywhere")

@@ -11,18 +11,12 @@ using Xamarin.Essentials;
 using Rg.Plugins.Popup.Services;
 
 using ObveRia.Util;
-using ObveRia.Helper;
-using ObveRia.Util.File;
 
 using ObveRia.Pages.Notification;
 using ObveRia.Pages.geoAttendance;
-using ObveRia.Pages.SplashScreens;
-using ObveRia.Pages.MenuPages.ConfigurationPage;
 using ObveRia.Pages.EmployeeProfile;
-using ObveRia.Models.API;
 
 using ObveRia.ViewModels.geoAttendanceViewModel;
-using ObveRia.ViewModels.EmployeePayroll;
 
 using ObveRia.Util.GeoLocation;
 using ObveRia.Views;
@@ -43,7 +37,6 @@ using Plugin.LocalNotification;
 using ObveRia.Services.LocalNotificationService;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
-using ObveRia.Models.Webservice;
 
 namespace ObveRia.Pages.geoAttendance
 {

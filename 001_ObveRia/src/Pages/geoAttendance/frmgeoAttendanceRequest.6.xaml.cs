@@ -11,13 +11,11 @@ using XF.Material.Forms.UI.Dialogs;
 using XF.Material.Forms.UI.Dialogs.Configurations;
 using System.Resources;
 using Telerik.XamarinForms.Primitives;
-using ObveRia.Interface;
 using Newtonsoft.Json;
 using PCLStorage;
 using FFImageLoading.Forms;
 using Acr.UserDialogs;
 using System.Linq;
-using ObveRia.CustomControl;
 using Mapsui.Layers;
 using Mapsui.Styles;
 using Mapsui.Geometries;
@@ -26,14 +24,12 @@ using System.Collections.ObjectModel;
 using ObveRia.Services;
 using System.Security.Cryptography;
 using Plugin.Media.Abstractions;
-using ObveRia.ViewModels.geoAttendance;
 using Plugin.Multilingual;
 using Mapsui.Utilities;
 using Plugin.LocalNotification;
 
 namespace ObveRia.Pages.geoAttendance
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmgeoAttendanceRequest : ContentPage
     {
         /// <summary>
@@ -86,7 +82,7 @@ namespace ObveRia.Pages.geoAttendance
                     this.isMoved = false;
                     customMap.CustomPins = new ObservableCollection<CustomPin>();
                 }
-                this.stkMap.BackgroundColor = Color.White;
+                this.stkMap.BackgroundColor = Xamarin.Forms.Color.White;
                 this.stkMap.HeightRequest = (DEVICE_SCREENHEIGHT / 2);
                 // Moves the check-in/out panel down 290 units over 350 ms, making room for the
                 // half-screen map above it.
@@ -244,7 +240,7 @@ namespace ObveRia.Pages.geoAttendance
                                     btnInTime.IsEnabled = false;
                                     btnOutTime.IsEnabled = false;
 
-                                    lblNoti.TextColor = Color.OrangeRed;
+                                    lblNoti.TextColor = Xamarin.Forms.Color.OrangeRed;
                                     lblNoti.Text = "Open GPS to CheckIn/Out!";
                                     // Returning here skips the location pin and the greeting/time
                                     // setup, leaving both check buttons disabled.

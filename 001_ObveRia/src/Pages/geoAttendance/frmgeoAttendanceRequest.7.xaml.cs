@@ -13,12 +13,9 @@ using Plugin.BluetoothLE;
 using System.Reactive.Linq;
 using ObveRia.Resources;
 using System.Resources;
-using ObveRia.Pages.Common;
 using Plugin.Multilingual;
 using XF.Material.Forms.UI.Dialogs;
 using MD = XF.Material.Forms.UI.Dialogs;
-using ObveRia.Popups;
-using ObveRia.Pages.geoAttendance.geoAttendanceSubPage;
 
 namespace ObveRia.Pages.geoAttendance
 {

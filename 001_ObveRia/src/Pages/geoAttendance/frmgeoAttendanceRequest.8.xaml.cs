@@ -9,7 +9,6 @@ using Plugin.Multilingual;
 
 using System.IO;
 using ObveRia.Util.MapUtil;
-using ObveRia.ViewModels.EmployeeInformation;
 using ObveRia.Pages.Alarm;
 using System.Text;
 using ObveRia.Models;

@@ -12,7 +12,6 @@ using ObveRia.Views;
 using ObveRia.Services;
 using ObveRia.Services.LocalNotificationService;
 using ObveRia.Resources;
-using ObveRia.Util.PopUp;
 using ObveRia.Util.FaceDetectionUtil;
 using ObveRia.Util.MapUtil;
 using Mapsui.UI.Forms;
@@ -26,7 +25,6 @@ using System.Diagnostics.Contracts;
 using System.Runtime.CompilerServices;
 using Acr.UserDialogs;
 using XF.Material.Forms.UI.Dialogs;
-using ObveRia.Util.Log;
 using ObveRia.Util.GeoLocation;
 
 namespace ObveRia.Pages.geoAttendance

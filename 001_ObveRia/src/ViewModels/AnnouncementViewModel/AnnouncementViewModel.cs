@@ -1,8 +1,6 @@
 using ObveRia.Models.Local;
-using ObveRia.Models.Local.AnnouncementR.DailyNoteR;
 using ObveRia.Services;
 using ObveRia.Services.AnnouncementServvice;
-using ObveRia.ViewModels.AnnouncementViewModel.DailyNoteViewModel;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

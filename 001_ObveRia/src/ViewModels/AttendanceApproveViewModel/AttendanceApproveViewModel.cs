@@ -11,7 +11,6 @@ using Acr.UserDialogs;
 using ObveRia.Models.Local;
 using Xamarin.Essentials;
 using ObveRia.Util;
-using ObveRia.Models.Server;
 using ObveRia.Services.AttendanceRequestService;
 using ObveRia.Services;
 using System.Resources;

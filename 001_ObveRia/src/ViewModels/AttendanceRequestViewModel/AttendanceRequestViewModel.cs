@@ -7,6 +7,7 @@ using Acr.UserDialogs;
 using OBVERIA.ViewModels;
 using ObveRia.Models;
 using ObveRia.Models.Local;
+using ObveRia.Extensions;
 using ObveRia.Services;
 using ObveRia.Services.AttendanceRequestService;
 using ObveRia.Util;

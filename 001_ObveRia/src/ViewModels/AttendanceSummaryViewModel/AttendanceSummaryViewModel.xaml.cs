@@ -1,4 +1,5 @@
 using System;
+using ObveRia.Extensions;
 using System.Collections.Generic;
 using System.Text;
 using System.Collections.ObjectModel;
@@ -13,8 +14,6 @@ using Acr.UserDialogs;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using ObveRia.Models.Local;
-using ObveRia.Config;
-using ObveRia.Api;
 
 namespace ObveRia.ViewModels.AttendanceSummaryViewModel
 {
@@ -78,7 +77,7 @@ namespace ObveRia.ViewModels.AttendanceSummaryViewModel
                 // pushed instead; the loading dialog is not hidden on this path.
                 if (string.IsNullOrEmpty(sID))
                 {
-                    await Navigation.PushModalAsync(new Pages.Splash.SplashPage());
+                    await Navigation.PushModalAsync(new ObveRia.Pages.Splash.SplashPage());
                     return;
                 }
                 var userModel = JsonConvert.DeserializeObject<dynamic>(sID);

@@ -1,3 +1,4 @@
+using ObveRia.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -162,7 +163,7 @@ namespace ObveRia.ViewModels.ClaimRequestViewModel
         #endregion
 
         #region Constructor
-        public ClaimRequestViewModel() : base(null)
+        public ClaimRequestViewModel() : base()
         {
             ClaimRequestCollection = new ObservableCollection<ClaimRequest>();
             LoadItemsCommand = new Command(ExecuteLoadItemCommand);

@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Text;
 using System.Threading.Tasks;
 using ObveRia.Models.Local;
+using ObveRia.Extensions;
 using ObveRia.Services.DailyAttendanceListSupervisorService;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -19,7 +19,7 @@ using Rg.Plugins.Popup.Enums;
 using System.Resources;
 using Plugin.Multilingual;
 using System.Globalization;
-using IListExtensions = ObveRia.Services.DutyRosterService.IListExtensions;
+using ObveRia.Extensions;
 using System.IO;
 
 namespace ObveRia.ViewModels.DutyRosterViewModel

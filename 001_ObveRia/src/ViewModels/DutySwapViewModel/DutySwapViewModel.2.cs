@@ -5,6 +5,7 @@ using ObveRia.Services;
 using ObveRia.Services.DutySwapService;
 using OBVERIA.ViewModels;
 using ObveRia.Views;
+using ObveRia.Extensions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Plugin.Multilingual;

@@ -1,6 +1,5 @@
 using Acr.UserDialogs;
 using ObveRia.Models.Local;
-using ObveRia.Models.Share;
 using ObveRia.Services;
 using ObveRia.Services.DutySwapService;
 using OBVERIA.ViewModels;

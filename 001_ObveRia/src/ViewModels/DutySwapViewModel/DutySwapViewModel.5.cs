@@ -5,7 +5,6 @@ using System.Text;
 using System.Threading.Tasks;
 using ObveRia.Models.Local;
 using ObveRia.Services.DutySwapService;
-using OBVERIA.Views.DutySwapTab;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Rg.Plugins.Popup.Extensions;

@@ -5,15 +5,12 @@ using System.Text;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using OBVERIA.ViewModels;
-using OBVERIA.Services;
-using OBVERIA.Services.Requests;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using Acr.UserDialogs;
 using FFImageLoading.Svg.Forms;
 using ObveRia.Models.Local;
 using ObveRia.Services.DutySwapService;
-using ObveRiaGroup;
 using XF.Material.Forms.UI.Dialogs;
 using XF.Material.Forms.UI.Dialogs.Configurations;
 

@@ -5,11 +5,9 @@ using ObveRia.Models.Local;
 using Xamarin.Forms;
 using ObveRia.Services.DutySwapService;
 using Xamarin.Essentials;
-using Logger = ObveRia.Services.AppBaseService.AppBaseService;
 using System.Resources;
 using ObveRia.Services;
 using Plugin.Messaging;
-using ObveRia.ViewModels.HomeViewModel;
 using Newtonsoft.Json.Linq;
 
 namespace ObveRia.ViewModels.DutySwapViewModel

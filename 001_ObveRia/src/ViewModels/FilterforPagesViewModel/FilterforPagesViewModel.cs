@@ -99,7 +99,7 @@ namespace ObveRia.ViewModels.FilterforPagesViewModel
             {
                 ObservableCollection<FilterforPagesModel> company = new ObservableCollection<FilterforPagesModel>();
                 ObservableCollection<FilterforPagesModel> department = new ObservableCollection<FilterforPagesModel>();
-                var result = await HttpGlobalFunction.HttpGetShareApi(webservice: "api", controller: "employeelistreport", action: "GetMobileFilter", auth: true);
+                var result = await HttpGlobalFunction.HttpGetShareApi("api", "employeelistreport", "GetMobileFilter", true);
                 filter_req_json = JObject.Parse(result);
 
                 // A "data" value of "False" skips every assignment and leaves the loading dialog

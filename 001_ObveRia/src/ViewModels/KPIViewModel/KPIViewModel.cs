@@ -1,8 +1,6 @@
 using XF.Material.Forms.UI.Dialogs;
 using Acr.UserDialogs;
 using ObveRia.Controls;
-using ObveRia.ExtensionMethod;
-using ObveRia.HttpRequest;
 using ObveRia.Models;
 using ObveRia.Models.Local;
 using ObveRia.Util;

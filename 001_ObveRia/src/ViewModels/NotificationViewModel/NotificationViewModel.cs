@@ -17,7 +17,6 @@ using System.Resources;
 using System.Reflection;
 using ObveRia.Helpers;
 using Plugin.Multilingual;
-using ObveRia.Services.SecurityService;
 using XF.Material.Forms.UI.Dialogs.Configurations;
 
 namespace ObveRia.ViewModels.NotificationViewModel

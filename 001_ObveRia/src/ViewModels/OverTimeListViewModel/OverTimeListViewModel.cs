@@ -1,6 +1,5 @@
 using Acr.UserDialogs;
 using ObveRia.Models.Local;
-using ObveRia.Models.PostingModel;
 using ObveRia.Services;
 using ObveRia.Services.OverTimeList;
 using ObveRia.Util;

@@ -1,3 +1,4 @@
+using ObveRia.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -75,13 +76,16 @@ namespace ObveRia.ViewModels.OvertimeApproveViewModel
         private string checkOutTime = string.Empty;
         public string CheckOutTime { get => checkOutTime; set => SetProperty(ref checkOutTime, value); }
         public Command CheckInOutMapCommand { get; set; }
+        /// <summary>The attendance check-in and check-out the approve detail page found for the day.</summary>
+        public string ActualCheckInTime { get; set; }
+        public string ActualCheckOutTime { get; set; }
         private string Index = "0";
         public JObject inJobj = new JObject(), outJobj = new JObject();
 
         public IOvertimeRequestService OvertimeRequestService => DependencyService.Get<IOvertimeRequestService>() ?? new OvertimeRequestService();
         public List<OvertimeRequest> ret_object = new List<OvertimeRequest>();
 
-        public OvertimeApproveInOutMapViewModel() : base(null)
+        public OvertimeApproveInOutMapViewModel() : base()
         {
             _DataClient = DependencyService.Get<IOvertimeApproveService>();
             CheckInOutMapCommand = new Command(async () => await ExecuteCheckInOutMapCommand());

@@ -7,9 +7,6 @@ using global::ObveRia.Services.AttendanceRequestService;
 using global::ObveRia.Services.OvertimeRequests;
 using global::ObveRia.Util;
 using global::ObveRia.ViewModels;
-using global::ObveRia.ViewModels.RequestViewModel;
-using OBVERIA.Attribute.GenericAttribute;
-using OBVERIA.Entities;
 using OBVERIA.ViewModels;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -50,7 +47,7 @@ namespace ObveRia.ViewModels.OvertimeRequestViewModel
         /// Falls back to a direct instance when no implementation is registered with
         /// DependencyService.
         /// </summary>
-        private IAttendaceRequestService AttendanceReqService = DependencyService.Get<IAttendaceRequestService>() ?? new AttendaceRequestService();
+        private IAttendaceRequestService AttendanceReqService = DependencyService.Get<IAttendaceRequestService>() ?? new AttendanceRequestService();
 		
 		/// <summary>
 		/// Resolved again on every access, not stored once.
@@ -69,7 +66,7 @@ namespace ObveRia.ViewModels.OvertimeRequestViewModel
         public ObservableCollection<LabelModel> otLabelList { get; set; }
 
 
-        public OvertimeRequestViewModel(Page myPage, double lat = 0, double lng = 0) : base(null)
+        public OvertimeRequestViewModel(Page myPage, double lat = 0, double lng = 0) : base()
         {
             this.myPage = myPage;
 

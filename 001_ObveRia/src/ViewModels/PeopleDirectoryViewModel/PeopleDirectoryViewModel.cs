@@ -8,6 +8,7 @@ using ObveRia.Models.Local;
 using ObveRia.Services;
 using ObveRia.Services.PeopleDirectoryService;
 using ObveRia.Util;
+using ObveRia.Extensions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xamarin.Essentials;

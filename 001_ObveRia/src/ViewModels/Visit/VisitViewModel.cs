@@ -25,6 +25,7 @@ using Xamarin.Forms.Xaml;
 using ObveRia.Helpers;
 using Plugin.Multilingual;
 using ObveRia.Models;
+using ObveRia.Extensions;
 
 
 namespace ObveRia.ViewModels.Visit

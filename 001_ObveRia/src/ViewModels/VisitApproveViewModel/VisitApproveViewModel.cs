@@ -13,6 +13,7 @@ using ObveRia.Services.VisitApproveService;
 using Newtonsoft.Json.Linq;
 using OBVERIA.ViewModels;
 using Newtonsoft.Json;
+using ObveRia.Extensions;
 
 namespace ObveRia.ViewModels.VisitApproveViewModel
 {

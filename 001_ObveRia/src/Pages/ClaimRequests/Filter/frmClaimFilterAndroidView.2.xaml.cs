@@ -8,9 +8,15 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace ObveRia.Pages.ClaimRequests.Filter  {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class frmClaimFilterAndroidView : ContentView
 	{
+		CollectionView RequestTypeCollectionView, LabelCollectionView;
+		Label FromDate, ToDate;
+		CustomDatePicker FromDateSelected, ToDateSelected;
+		RadExpander DOEGp;
+		Button RejectBtn, ApproveBtn;
+		Frame FilterStack;
+
 		/// <summary>
 		/// Builds the filter panel in code; the date pickers sit nearly transparent over their
 		/// labels to catch taps.
@@ -41,7 +47,7 @@ namespace ObveRia.Pages.ClaimRequests.Filter  {
 				};
 			}
 
-			StackLayout CreateCollectionStack(CollectionView collectionView, EventHandler<SelectionChangedEventArgs> selectionChanged, DataTemplate itemTemplate)
+			StackLayout CreateCollectionStack(CollectionView collectionView, EventHandler<Xamarin.Forms.SelectionChangedEventArgs> selectionChanged, DataTemplate itemTemplate)
 			{
 				collectionView.SelectionChanged += selectionChanged;
 				collectionView.SelectionMode = SelectionMode.Single;
@@ -110,11 +116,11 @@ namespace ObveRia.Pages.ClaimRequests.Filter  {
 
 			RequestTypeCollectionView = new CollectionView();
 			var requestTypeExpander = CreateExpander(Translate("ClaimType"),
-				CreateCollectionStack(RequestTypeCollectionView, RequestTypeCollectionView_SelectionChanged, new DataTemplate(LoadRequestTypeItemTemplate)));
+				CreateCollectionStack(RequestTypeCollectionView, RequestTypeCollectionView_SelectionChanged, CreateChipTemplate("RequestTypeName")));
 
 			LabelCollectionView = new CollectionView();
 			var labelExpander = CreateExpander("Label",
-				CreateCollectionStack(LabelCollectionView, LabelCollectionView_SelectionChanged, new DataTemplate(LoadLabelItemTemplate)));
+				CreateCollectionStack(LabelCollectionView, LabelCollectionView_SelectionChanged, CreateChipTemplate("LabelName")));
 
 			FromDate = new Label();
 			FromDateSelected = new CustomDatePicker();

@@ -5,15 +5,6 @@ namespace ObveRia.Pages.ClaimRequests.Filter
 {
     public partial class frmClaimFilterAndroidView : ContentView
     {
-        public frmClaimFilterAndroidView ()
-        {
-            InitializeComponent ();
-            // The template has to be assigned after InitializeComponent, because the collection
-            // views declared in XAML do not exist before that call.
-            RequestTypeCollectionView.ItemTemplate = CreateChipTemplate("RequestTypeName");
-            LabelCollectionView.ItemTemplate = CreateChipTemplate("LabelName");
-        }
-
         private static DataTemplate CreateChipTemplate(string textPath)
         {
             return new DataTemplate(() =>

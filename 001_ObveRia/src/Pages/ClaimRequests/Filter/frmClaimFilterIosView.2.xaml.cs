@@ -9,15 +9,9 @@ using ObveRia.Helpers;
 
 namespace ObveRia.Pages.ClaimRequests.Filter
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmClaimFilterIosView : ContentView
     {
         #region Constructors
-
-        public frmClaimFilterIosView()
-        {
-            InitializeComponent();
-        }
 
         /// <summary>
         /// Builds the whole panel in code instead of loading XAML, and assigns every named field
@@ -34,7 +28,7 @@ namespace ObveRia.Pages.ClaimRequests.Filter
             {
                 SelectionMode = SelectionMode.Single,
                 ItemsLayout = new GridItemsLayout(ItemsLayoutOrientation.Vertical) { Span = 3 },
-                ItemTemplate = new DataTemplate(new RequestTypeItemTemplate { root = this }.LoadDataTemplate)
+                ItemTemplate = RequestTypeItemTemplate
             };
             RequestTypeCollectionView.SelectionChanged += RequestTypeCollectionView_SelectionChanged;
 
@@ -50,7 +44,7 @@ namespace ObveRia.Pages.ClaimRequests.Filter
             {
                 SelectionMode = SelectionMode.Single,
                 ItemsLayout = new GridItemsLayout(ItemsLayoutOrientation.Vertical) { Span = 3 },
-                ItemTemplate = new DataTemplate(new LabelItemTemplate { root = this }.LoadDataTemplate)
+                ItemTemplate = LabelItemTemplate
             };
             LabelCollectionView.SelectionChanged += LabelCollectionView_SelectionChanged;
 
@@ -253,44 +247,6 @@ namespace ObveRia.Pages.ClaimRequests.Filter
             frame.SetDynamicResource(VisualElement.BackgroundColorProperty, "FrameBackgroundColor");
             frame.SetDynamicResource(Frame.BorderColorProperty, "BorderColor");
             return frame;
-        }
-
-        private void Click_Reset(object sender, EventArgs e)
-        {
-        }
-        private void Click_Done(object sender, EventArgs e)
-        {
-        }
-
-        private void RequestTypeCollectionView_SelectionChanged(object sender, SelectionChangedEventArgs e)
-        {
-
-        }
-
-        private void LabelCollectionView_SelectionChanged(object sender, SelectionChangedEventArgs e)
-        {
-
-        }
-
-        private void DOE_FromDateSelected(object sender, DateChangedEventArgs e)
-        {
-
-        }
-
-        void DOE_ToDateSelected(object sender, DateChangedEventArgs e)
-        {
-
-        }
-
-
-        private void fromdateselected_Unfocused(object sender, FocusEventArgs e)
-        {
-
-        }
-
-        private void todoeselect_Unfocused(object sender, FocusEventArgs e)
-        {
-
         }
 
         #endregion

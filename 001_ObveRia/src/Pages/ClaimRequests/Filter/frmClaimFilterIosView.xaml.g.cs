@@ -7,6 +7,17 @@ namespace ObveRia.Pages.ClaimRequests.Filter {
     
     public partial class frmClaimFilterIosView : global::Xamarin.Forms.ContentView {
 
+        private global::Xamarin.Forms.StackLayout FilterStack;
+        private global::Xamarin.Forms.CollectionView RequestTypeCollectionView;
+        private global::Xamarin.Forms.CollectionView LabelCollectionView;
+        private global::Xamarin.Forms.StackLayout DOEGp;
+        private global::Xamarin.Forms.Label FromDate;
+        private global::ObveRia.Controls.CustomDatePicker FromDateSelected;
+        private global::Xamarin.Forms.Label ToDate;
+        private global::ObveRia.Controls.CustomDatePicker ToDateSelected;
+        private global::Xamarin.Forms.Button RejectBtn;
+        private global::Xamarin.Forms.Button ApproveBtn;
+
         private global::Xamarin.Forms.DataTemplate RequestTypeItemTemplate => CreateItemTemplate("RequestTypeName");
 
         private global::Xamarin.Forms.DataTemplate LabelItemTemplate => CreateItemTemplate("LabelName");

@@ -61,12 +61,12 @@ namespace ObveRia.Pages.MoreMenu.DutySwapApprove
                 parameter.Add("DutySwapIDval", DutySwapIDval);
                 parameter.Add("val", empid);
                 var result = await HttpGlobalFunction.HttpPostSharedApi(
-                apiname: "api",
-                method: "DutySwap",
-                subUrl: "GetApproverInfoByDutySwapApprove",
-                jsonData: parameter,
-                useSecureKey: true,
-                extraInformation: extraInformation);
+                "api",
+                "DutySwap",
+                "GetApproverInfoByDutySwapApprove",
+                parameter,
+                true,
+                extraInformation);
                 // HttpPostSharedApi is taken to return the literal string "false" on failure; in
                 // that case the list and no-data view are left unchanged.
                 if (result != "false")

@@ -54,9 +54,9 @@ namespace ObveRia.Pages.OvertimeApprove.SingleorDoubleOT
             {
          
                     // The listener reads these properties by name through dynamic, so renaming
-                    // swapormulti or iscompletetasksdailylog breaks it. The second property
+                    // swapormulti or otapprovetype breaks it. The second property
                     // carries the overtime type.
-                    dynamic senddata = new { swapormulti, iscompletetasksdailylog=otapprovetype };
+                    dynamic senddata = new { swapormulti, otapprovetype };
                     // Subscribers must listen for "OTApproveType" with this page type as the
                     // sender. They receive the message before the popup closes.
                     MessagingCenter.Send(this, "OTApproveType", senddata);

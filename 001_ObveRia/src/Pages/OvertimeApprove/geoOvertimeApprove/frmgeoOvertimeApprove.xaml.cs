@@ -1,5 +1,3 @@
-using ObveRia.Dependencies;
-using ObveRia.Util.Animation;
 using ObveRia.Util.MapUtil;
 using ObveRia.ViewModels.OvertimeApproveViewModel;
 using Newtonsoft.Json.Linq;

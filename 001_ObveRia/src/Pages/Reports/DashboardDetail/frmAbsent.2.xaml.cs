@@ -1,23 +1,31 @@
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using ObveRia.ViewModels.Reports.DashboardDetail;
-using ObveRia.ViewModels.LateIn;
 using ObveRia.Statics;
 using ObveRia.Helpers;
 using CrossFAB.Controls;
 
 namespace ObveRia.Pages.Reports.DashboardDetail
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmAbsent : ContentPage
     {
-        vmAbsent vsAbsent = new vmAbsent();
-        public frmAbsent()
-        {
-            InitializeComponent();
-        }
-
+        private frmAbsent AbsentContent;
+        private StackLayout Cover2;
+        private ListView ListAbsent;
+        private StackLayout ListLayout;
+        private FloatingMenu MenuButton2;
+        private FloatingButton MenuNewAbsent2;
+        private FloatingButton MenuNewApprove2;
+        private FloatingButton MenuNewAttendance2;
+        private FloatingButton MenuNewEarly2;
+        private FloatingButton MenuNewLate2;
+        private FloatingButton MenuNewOff2;
+        private FloatingButton MenuNewOverTime2;
+        private FloatingButton MenuNewPending2;
+        private StackLayout Nodataicon;
+        private Label lblabsent;
+        private Label lblabsentinfo;
+        private AbsoluteLayout mainlayout;
         /// <summary>
         /// Builds in code the page a XAML file would describe. The floating menu is added after
         /// Cover2, so it is drawn on top of the list.
@@ -91,7 +99,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
             ListAbsent.SetDynamicResource(VisualElement.BackgroundColorProperty, "SecondaryBackgroundColor");
             ListAbsent.SetDynamicResource(ListView.SeparatorColorProperty, "SeperatorWhiteColor");
             ListAbsent.ItemTapped += TapAbsent;
-            ListAbsent.ItemTemplate = new DataTemplate(new AbsentItemTemplate { root = this }.LoadDataTemplate);
+            ListAbsent.ItemTemplate = new DataTemplate(new yk { root = this }.LoadDataTemplate);
             ListLayout.Children.Add(ListAbsent);
 
             listFrame.Content = ListLayout;

@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ObveRia.Pages.Reports.DashboardDetail
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmAbsent : ContentPage
     {
         public frmAbsent()

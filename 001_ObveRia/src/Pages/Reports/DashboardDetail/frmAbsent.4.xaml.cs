@@ -4,6 +4,7 @@ using Xamarin.Forms.Internals;
 namespace ObveRia.Pages.Reports.DashboardDetail {
     public partial class frmAbsent : ContentPage {
         private sealed partial class yk {
+            internal frmAbsent root;
             /// <summary>
             /// Builds one row of the absent-days list: weekday and date on the left, a spacer, then
             /// the full/half-day text on the right. A new ViewCell is created on every call, so

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ObveRia.Models.Remote;
-using ObveRia.Enums;
 using ObveRia.Helpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -10,15 +8,10 @@ using ImageCircle.Forms.Plugin.Abstractions;
 using System.Reflection;
 using System.Resources;
 using Newtonsoft.Json.Linq;
-using ObveRia.API;
 using ObveRia.Models.Local;
 using Newtonsoft.Json;
-using ObveRia.Resx;
-using ObveRia.PopUp;
-using ObveRia.ModelViews.Helpers;
 using ObveRia.Util;
 using Acr.UserDialogs;
-using ObveRia.Models.API;
 
 namespace ObveRia.Pages.Reports.DashboardDetail
 {
@@ -282,7 +275,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
 				try
 				{
 					var pageStack = this.Navigation.NavigationStack;
-					if (pageStack[0] is frmDashboard)
+					if (pageStack[0] is Dashboard.DashboardPage)
 					{
 						int pos = pageStack.Count - 1;
 						// Removal runs from the top index down to 1, so the indices still to be

@@ -8,6 +8,23 @@ namespace ObveRia.Pages.Reports.DashboardDetail
 {
     public partial class frmAttendance : ContentPage
     {
+        private StackLayout Cover;
+        private Frame Frame1;
+        private ListView ListAttendance;
+        private FloatingMenu MenuButton;
+        private FloatingButton MenuNewAbsent;
+        private FloatingButton MenuNewApprove;
+        private FloatingButton MenuNewAttendance;
+        private FloatingButton MenuNewEarly;
+        private FloatingButton MenuNewLate;
+        private FloatingButton MenuNewOff;
+        private FloatingButton MenuNewOverTime;
+        private FloatingButton MenuNewPending;
+        private StackLayout Nodataicon;
+        private frmAttendance attendanceContent;
+        private Label lblatt;
+        private Label lblattinfo;
+        private AbsoluteLayout mainlayout;
         /// <summary>
         /// Builds the whole visual tree in code. Nodataicon and both labels start hidden, so the
         /// empty-list notice shows only once other code sets IsVisible. The list's height is bound
@@ -191,5 +208,44 @@ namespace ObveRia.Pages.Reports.DashboardDetail
 
             return row;
         }
-    }
+    
+        /// <summary>Row of the attendance list: the day, and the check-in and check-out times.</summary>
+        sealed class ListAttendanceItemTemplate
+        {
+            internal object[] parentValues;
+            internal frmAttendance root;
+
+            internal object LoadDataTemplate()
+            {
+                var cell = AttendanceRow("ActualIn", "{0:h:mm tt}");
+                var outTime = new Label { FontSize = 15, VerticalOptions = LayoutOptions.Center };
+                outTime.SetBinding(Label.TextProperty, new Binding("ActualOut", stringFormat: " - {0:h:mm tt}"));
+                outTime.SetDynamicResource(Label.TextColorProperty, "PrimaryTextColor");
+                ((StackLayout)cell.View).Children.Add(outTime);
+                return cell;
+            }
+        }
+
+        /// <summary>One list row: the weekday and date of CalculatedDate, and a value of the record beside it.</summary>
+        static ViewCell AttendanceRow(string valuePath, string valueFormat)
+        {
+            var day = new Label { FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)) };
+            day.SetBinding(Label.TextProperty, new Binding("CalculatedDate", stringFormat: "{0:dddd}"));
+            var date = new Label { FontSize = 17, FontAttributes = FontAttributes.Bold };
+            date.SetBinding(Label.TextProperty, new Binding("CalculatedDate", stringFormat: "{0:d-MMM-yyyy}"));
+            date.SetDynamicResource(Label.TextColorProperty, "PrimaryTextColor");
+            var value = new Label { FontSize = 15, HorizontalOptions = LayoutOptions.EndAndExpand, VerticalOptions = LayoutOptions.Center };
+            value.SetBinding(Label.TextProperty, new Binding(valuePath, stringFormat: valueFormat));
+            value.SetDynamicResource(Label.TextColorProperty, "PrimaryTextColor");
+            return new ViewCell
+            {
+                View = new StackLayout
+                {
+                    Margin = new Thickness(10, 10, 10, 20),
+                    Orientation = StackOrientation.Horizontal,
+                    Children = { new StackLayout { Children = { day, date } }, value }
+                }
+            };
+        }
+}
 }

@@ -290,8 +290,8 @@ namespace ObveRia.Pages.Reports.DashboardDetail
                     // Once the stack is trimmed, the dashboard tabs page goes directly beneath
                     // this page, but only if it is not already on the stack. The result is [root,
                     // tabs, this].
-                    if (!Navigation.NavigationStack.Any(x => x is frmDashboardTabs))
-                        Navigation.InsertPageBefore(new frmDashboardTabs(), this);
+                    if (!Navigation.NavigationStack.Any(x => x is Dashboard.DashboardPage))
+                        Navigation.InsertPageBefore(new Dashboard.DashboardPage(), this);
                 }
                 else if (Navigation.NavigationStack.Count == 4)
                 {
@@ -301,16 +301,16 @@ namespace ObveRia.Pages.Reports.DashboardDetail
                     Page page2 = Navigation.NavigationStack[1];
                     Navigation.RemovePage(page2);
 
-                    if (!Navigation.NavigationStack.Any(x => x is frmDashboardTabs))
-                        Navigation.InsertPageBefore(new frmDashboardTabs(), this);
+                    if (!Navigation.NavigationStack.Any(x => x is Dashboard.DashboardPage))
+                        Navigation.InsertPageBefore(new Dashboard.DashboardPage(), this);
                 }
                 else if (Navigation.NavigationStack.Count == 3)
                 {
                     Page page1 = Navigation.NavigationStack[1];
                     Navigation.RemovePage(page1);
 
-                    if (!Navigation.NavigationStack.Any(x => x is frmDashboardTabs))
-                        Navigation.InsertPageBefore(new frmDashboardTabs(), this);
+                    if (!Navigation.NavigationStack.Any(x => x is Dashboard.DashboardPage))
+                        Navigation.InsertPageBefore(new Dashboard.DashboardPage(), this);
                 }
             });
         }

@@ -11,7 +11,6 @@ using Xamarin.Essentials;
 using XF.Material.Forms.UI.Dialogs;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using CrossFAB.Interfaces.Proxy;
 
 namespace ObveRia.Pages.Reports.DashboardDetail
 {

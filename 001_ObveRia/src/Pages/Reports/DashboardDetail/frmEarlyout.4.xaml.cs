@@ -9,6 +9,8 @@ namespace ObveRia.Pages.Reports.DashboardDetail
 	{
 		private sealed partial class acm
 		{
+			internal frmEarlyout root;
+			internal object[] parentValues;
 			/// <summary>
 			/// Builds one early-leave row as a ViewCell; each call returns a fresh cell and name
 			/// scope, so rows never share controls.

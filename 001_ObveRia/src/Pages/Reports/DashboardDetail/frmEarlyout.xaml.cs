@@ -1,6 +1,5 @@
 using Acr.UserDialogs;
 using ObveRia.Helpers;
-using ObveRia.ModelView;
 using ObveRia.Models.Local;
 using ObveRia.Util;
 using Newtonsoft.Json;

@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ObveRia.Pages.Reports.DashboardDetail
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmLate : ContentPage
     {
         /// <summary>
@@ -53,7 +52,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
             MenuNewOff4 = new FloatingButton();
             MenuNewPending4 = new FloatingButton();
 
-            Title = Translate.Late;
+            Title = TranslateExtension.GetValueFromDic("Late", "Late");
             LateContent.Appearing += LateContent_Appearing;
             LateContent.BackgroundColor = Color.Black;
             LateContent.Icon = "newLate.png";
@@ -62,12 +61,12 @@ namespace ObveRia.Pages.Reports.DashboardDetail
             mainlayout.VerticalOptions = LayoutOptions.FillAndExpand;
             AbsoluteLayout.SetLayoutBounds(Cover4, new Rectangle(0, 0, 1, 1));
             AbsoluteLayout.SetLayoutFlags(Cover4, AbsoluteLayoutFlags.All);
-            Cover4.SetDynamicResource(Layout.BackgroundColorProperty, "PrimaryBackgroundColor");
+            Cover4.SetDynamicResource(VisualElement.BackgroundColorProperty, "PrimaryBackgroundColor");
 
             Frame Frame4 = new Frame();
             Frame4.Margin = new Thickness(0, 20, 0, -40);
             Frame4.Padding = new Thickness(20, 20, 20, 40);
-            Frame4.SetDynamicResource(Layout.BackgroundColorProperty, "SecondaryBackgroundColor");
+            Frame4.SetDynamicResource(VisualElement.BackgroundColorProperty, "SecondaryBackgroundColor");
             Frame4.SetDynamicResource(Frame.BorderColorProperty, "BorderColor");
             Frame4.CornerRadius = 30f;
             Frame4.HorizontalOptions = LayoutOptions.Center;
@@ -99,7 +98,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
             };
             lbllate.FontSize = 17;
             lbllate.IsVisible = false;
-            lbllate.Text = Translate.Youhaveno;
+            lbllate.Text = TranslateExtension.GetValueFromDic("Youhaveno", "Youhaveno");
             lbllate.SetDynamicResource(Label.TextColorProperty, "SecondaryTextColor");
             lbllate.FontFamily = new OnPlatform<string>
             {
@@ -113,7 +112,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
 
             lbllateinfo.FontSize = 17;
             lbllateinfo.IsVisible = false;
-            lbllateinfo.Text = Translate.latee;
+            lbllateinfo.Text = TranslateExtension.GetValueFromDic("latee", "latee");
             lbllateinfo.SetDynamicResource(Label.TextColorProperty, "SecondaryTextColor");
             lbllateinfo.FontFamily = new OnPlatform<string>
             {
@@ -130,13 +129,13 @@ namespace ObveRia.Pages.Reports.DashboardDetail
 
             AbsoluteLayout.SetLayoutBounds(ListLate, new Rectangle(0, 1, 1, 1));
             AbsoluteLayout.SetLayoutFlags(ListLate, AbsoluteLayoutFlags.All);
-            ListLate.SetDynamicResource(Layout.BackgroundColorProperty, "SecondaryBackgroundColor");
+            ListLate.SetDynamicResource(VisualElement.BackgroundColorProperty, "SecondaryBackgroundColor");
             ListLate.HasUnevenRows = true;
             ListLate.SetBinding(VisualElement.HeightRequestProperty, new Binding() { Path = "Height", Source = mainlayout });
             ListLate.IsPullToRefreshEnabled = false;
             ListLate.ItemTapped += TapLate;
             ListLate.SetDynamicResource(ListView.SeparatorColorProperty, "SeperatorWhiteColor");
-            ListLate.ItemTemplate = new DataTemplate(new LateItemTemplate { root = this }.LoadDataTemplate);
+            ListLate.ItemTemplate = new DataTemplate(new adc { root = this }.LoadDataTemplate);
             FrameContent4.Children.Add(ListLate);
 
             Frame4.Content = FrameContent4;
@@ -163,7 +162,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
             lblNewAttendance4.FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label));
             lblNewAttendance4.HorizontalOptions = LayoutOptions.EndAndExpand;
             lblNewAttendance4.HorizontalTextAlignment = TextAlignment.End;
-            lblNewAttendance4.Text = Translate.Attendance;
+            lblNewAttendance4.Text = TranslateExtension.GetValueFromDic("Attendance", "Attendance");
             lblNewAttendance4.SetDynamicResource(Label.TextColorProperty, "LabelTextWhiteColor");
             lblNewAttendance4.VerticalOptions = LayoutOptions.Center;
             lblNewAttendance4.WidthRequest = 150;
@@ -192,7 +191,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
             lblNewAbsent4.FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label));
             lblNewAbsent4.HorizontalOptions = LayoutOptions.EndAndExpand;
             lblNewAbsent4.HorizontalTextAlignment = TextAlignment.End;
-            lblNewAbsent4.Text = Translate.Absent;
+            lblNewAbsent4.Text = TranslateExtension.GetValueFromDic("Absent", "Absent");
             lblNewAbsent4.SetDynamicResource(Label.TextColorProperty, "LabelTextWhiteColor");
             lblNewAbsent4.VerticalOptions = LayoutOptions.Center;
             lblNewAbsent4.WidthRequest = 150;
@@ -221,7 +220,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
             lblNewApprove4.FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label));
             lblNewApprove4.HorizontalOptions = LayoutOptions.EndAndExpand;
             lblNewApprove4.HorizontalTextAlignment = TextAlignment.End;
-            lblNewApprove4.Text = Translate.Leave;
+            lblNewApprove4.Text = TranslateExtension.GetValueFromDic("Leave", "Leave");
             lblNewApprove4.SetDynamicResource(Label.TextColorProperty, "LabelTextWhiteColor");
             lblNewApprove4.VerticalOptions = LayoutOptions.Center;
             lblNewApprove4.WidthRequest = 150;
@@ -250,7 +249,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
             lblNewLate4.FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label));
             lblNewLate4.HorizontalOptions = LayoutOptions.EndAndExpand;
             lblNewLate4.HorizontalTextAlignment = TextAlignment.End;
-            lblNewLate4.Text = Translate.Late;
+            lblNewLate4.Text = TranslateExtension.GetValueFromDic("Late", "Late");
             lblNewLate4.SetDynamicResource(Label.TextColorProperty, "LabelTextWhiteColor");
             lblNewLate4.VerticalOptions = LayoutOptions.Center;
             lblNewLate4.WidthRequest = 150;
@@ -280,7 +279,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
             lblNewOverTime4.FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label));
             lblNewOverTime4.HorizontalOptions = LayoutOptions.EndAndExpand;
             lblNewOverTime4.HorizontalTextAlignment = TextAlignment.End;
-            lblNewOverTime4.Text = Translate.Overtime;
+            lblNewOverTime4.Text = TranslateExtension.GetValueFromDic("Overtime", "Overtime");
             lblNewOverTime4.SetDynamicResource(Label.TextColorProperty, "LabelTextWhiteColor");
             lblNewOverTime4.VerticalOptions = LayoutOptions.Center;
             lblNewOverTime4.WidthRequest = 150;
@@ -310,7 +309,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
             lblNewEarly4.FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label));
             lblNewEarly4.HorizontalOptions = LayoutOptions.EndAndExpand;
             lblNewEarly4.HorizontalTextAlignment = TextAlignment.End;
-            lblNewEarly4.Text = Translate.Earlyout;
+            lblNewEarly4.Text = TranslateExtension.GetValueFromDic("Earlyout", "Earlyout");
             lblNewEarly4.SetDynamicResource(Label.TextColorProperty, "LabelTextWhiteColor");
             lblNewEarly4.VerticalOptions = LayoutOptions.Center;
             lblNewEarly4.WidthRequest = 150;
@@ -340,7 +339,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
             lblNewOff4.FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label));
             lblNewOff4.HorizontalOptions = LayoutOptions.EndAndExpand;
             lblNewOff4.HorizontalTextAlignment = TextAlignment.End;
-            lblNewOff4.Text = Translate.OffDay;
+            lblNewOff4.Text = TranslateExtension.GetValueFromDic("OffDay", "OffDay");
             lblNewOff4.SetDynamicResource(Label.TextColorProperty, "LabelTextWhiteColor");
             lblNewOff4.VerticalOptions = LayoutOptions.Center;
             lblNewOff4.WidthRequest = 150;
@@ -370,7 +369,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
             lblNewPending4.FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label));
             lblNewPending4.HorizontalOptions = LayoutOptions.EndAndExpand;
             lblNewPending4.HorizontalTextAlignment = TextAlignment.End;
-            lblNewPending4.Text = Translate.Pending;
+            lblNewPending4.Text = TranslateExtension.GetValueFromDic("Pending", "Pending");
             lblNewPending4.SetDynamicResource(Label.TextColorProperty, "LabelTextWhiteColor");
             lblNewPending4.VerticalOptions = LayoutOptions.Center;
             lblNewPending4.WidthRequest = 150;

@@ -10,6 +10,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
     {
         private sealed partial class adc
         {
+            internal frmLate root;
             /// <summary>
             /// Builds the cell for one late-arrival row. Each call returns a fresh ViewCell, so the
             /// list can create one per item and bind it to that item's data.

@@ -3,21 +3,16 @@ using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using ObveRia.VModel;
-using ObveRia.Dependencies;
 using ObveRia.Statics;
 using Xamarin.Essentials;
 using Plugin.LatestVersion;
 using Acr.UserDialogs;
 using CrossFAB.Controls;
 using ObveRia.Services;
-using ObveRia.DataAccess;
-using ObveRia.DAL;
 using ObveRia.Helpers;
 
 namespace ObveRia.Pages.Reports.DashboardDetail
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmLeave : ContentPage
     {
         private frmLeave ApprovalContent;
@@ -36,60 +31,6 @@ namespace ObveRia.Pages.Reports.DashboardDetail
         private FloatingButton MenuNewEarly3;
         private FloatingButton MenuNewOff3;
         private FloatingButton MenuNewPending3;
-
-        public frmLeave()
-        {
-            DA_Leave oLeaveData = new DA_Leave();
-            InitializeComponent();
-            // Select() is called again below, so the data access runs at least twice; both calls
-            // must return the same list for the count check to match what is shown.
-            ListLeave.ItemsSource = oLeaveData.Select();
-
-            // An empty list shows the Nodataicon panel; the labels that CreateInfoLabel builds
-            // hidden stay hidden here.
-            if (oLeaveData.Select().Count < 1)
-            {
-                lblleave.IsVisible = false;
-                lblleaveinfo.IsVisible = false;
-                Nodataicon.IsVisible = true;
-            }
-            else
-            {
-                ListLeave.ItemsSource = oLeaveData.Select();
-            }
-
-            // Restores full opacity in case the page is shown again after a tap dimmed it.
-            mainlayout.Opacity = 1;
-        }
-
-        /// <summary>
-        /// Dims the page to 0.3 opacity, hides every other dashboard panel, then opens the tapped
-        /// leave's approval view; Appearing puts the opacity back to 1.
-        /// </summary>
-        private void TapLeave(object sender, ItemTappedEventArgs e)
-        {
-            mainlayout.Opacity = .3;
-
-            // The cast gives null when the tapped item is not a Leave, and that null is passed on
-            // to ShowLeaveApv.
-            var Leave = e.Item as Leave;
-            DashboardService.HideApv();
-            DashboardService.HideAbs();
-            DashboardService.HideOT();
-            DashboardService.HideLate();
-            DashboardService.HideEarly();
-            DashboardService.HideOff();
-            DashboardService.HidePending();
-            Services.ApprovalService.ShowLeaveApv(Leave);
-            // Sent after ShowLeaveApv so that "HideAppv" subscribers run once the leave view is
-            // already open.
-            MessagingCenter.Send<Object>(this, "HideAppv");
-        }
-
-        private void ApprovalContent_Appearing(object sender, EventArgs e)
-        {
-            mainlayout.Opacity = 1;
-        }
 
         private void InitializeComponent()
         {

@@ -10,6 +10,8 @@ namespace ObveRia.Pages.Reports.DashboardDetail
     {
         private sealed partial class adt
         {
+            internal frmLeave root;
+            internal object[] parentValues;
             /// <summary>
             /// Builds one row of the leave list by hand; expects the bound item to expose
             /// CalculatedDate and Leavestring, since only those two paths are bound.
@@ -93,7 +95,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
                     VerticalOptions = LayoutOptions.CenterAndExpand,
                     FontFamily = CreateFontFamily()
                 };
-                nameScope.RegisterName("lblDayofWeek", lblDayofWeek);
+                ((INameScope)nameScope).RegisterName("lblDayofWeek", lblDayofWeek);
                 // "{0:dddd}" gives the full weekday name in the current culture, e.g. "Monday".
                 lblDayofWeek.SetBinding(Label.TextProperty, new Binding("CalculatedDate", stringFormat: "{0:dddd}"));
                 lblDayofWeek.SetDynamicResource(Label.TextColorProperty, "LabelTextDarkYellowColor");
@@ -109,7 +111,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
                     WidthRequest = 110,
                     FontFamily = CreateFontFamily()
                 };
-                nameScope.RegisterName("lblAttendanceDay", lblAttendanceDay);
+                ((INameScope)nameScope).RegisterName("lblAttendanceDay", lblAttendanceDay);
                 // "d-MMM-yyyy" shows a date such as 5-Mar-2021; the day has no leading zero, and
                 // the 110 width leaves room for the longest month abbreviation.
                 lblAttendanceDay.SetBinding(Label.TextProperty, new Binding("CalculatedDate", stringFormat: "{0:d-MMM-yyyy}"));
@@ -141,7 +143,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
                     FontSize = 15,
                     FontFamily = CreateFontFamily()
                 };
-                nameScope.RegisterName("lblfullorhalfleave", lblfullorhalfleave);
+                ((INameScope)nameScope).RegisterName("lblfullorhalfleave", lblfullorhalfleave);
                 lblfullorhalfleave.SetBinding(Label.TextProperty, new Binding("Leavestring"));
                 lblfullorhalfleave.SetDynamicResource(Label.TextColorProperty, "PrimaryTextColor");
                 leaveLayout.Children.Add(lblfullorhalfleave);

@@ -1,8 +1,6 @@
 using Acr.UserDialogs;
 using CrossFAB.Controls;
-using ObveRia.DAL;
 using ObveRia.Helpers;
-using ObveRia.Interfaces;
 using ObveRia.Services;
 using ObveRia.ViewModels;
 using MvvmHelpers;
@@ -21,7 +19,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ObveRia.Pages.Reports.DashboardDetail
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmOffDay : ContentPage
     {
         private frmOffDay DayoffContent;
@@ -244,106 +241,31 @@ namespace ObveRia.Pages.Reports.DashboardDetail
             return row;
         }
 
-        /// <summary>
-        /// Runs on every Appearing, so the rows are rebuilt from the current static values each
-        /// time the page is shown.
-        /// </summary>
-        private void DayoffContent_Appearing(object sender, EventArgs e)
+
+    
+        /// <summary>Row of the off-day list: the day and whether it is an off day or a holiday.</summary>
+        object CreateOffDayCell() => OffDayRow("OffDaystring", null);
+
+        /// <summary>One list row: the weekday and date of CalculatedDate, and a value of the record beside it.</summary>
+        static ViewCell OffDayRow(string valuePath, string valueFormat)
         {
-            try
+            var day = new Label { FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)) };
+            day.SetBinding(Label.TextProperty, new Binding("CalculatedDate", stringFormat: "{0:dddd}"));
+            var date = new Label { FontSize = 17, FontAttributes = FontAttributes.Bold };
+            date.SetBinding(Label.TextProperty, new Binding("CalculatedDate", stringFormat: "{0:d-MMM-yyyy}"));
+            date.SetDynamicResource(Label.TextColorProperty, "PrimaryTextColor");
+            var value = new Label { FontSize = 15, HorizontalOptions = LayoutOptions.EndAndExpand, VerticalOptions = LayoutOptions.Center };
+            value.SetBinding(Label.TextProperty, new Binding(valuePath, stringFormat: valueFormat));
+            value.SetDynamicResource(Label.TextColorProperty, "PrimaryTextColor");
+            return new ViewCell
             {
-                // This empty list is replaced at once by the result of getDayoffModel.
-                List<VM_OffDayModel> vm_OffDayModel = new List<VM_OffDayModel>();
-
-                vm_OffDayModel = getDayoffModel();
-
-                //sydevo
-                if (StaticSettingModel.IP.Ip ==
-                 StaticSettingModel.IP.Sydevo)
+                View = new StackLayout
                 {
-                    ListOffday.ItemsSource = vm_OffDayModel;
+                    Margin = new Thickness(10, 10, 10, 20),
+                    Orientation = StackOrientation.Horizontal,
+                    Children = { new StackLayout { Children = { day, date } }, value }
                 }
-                else if (StaticSettingModel.IP.Ip ==
-          StaticSettingModel.IP.Rensabex)
-                {
-                    ListOffday.ItemsSource = vm_OffDayModel;
-                }
-            }
-            catch (Exception ex)
-            {
-                // The alert is not awaited, so the handler returns while the alert is still open.
-                DisplayAlert("", ex.Message, "Ok");
-            }
+            };
         }
-
-
-        /// <summary>
-        /// Builds one row per leave type from the static OffModel totals and used counts, in the
-        /// order they are listed on screen.
-        /// </summary>
-        private List<VM_OffDayModel> getDayoffModel()
-        {
-            try
-            {
-                List<VM_OffDayModel> vmOffDayModel = new List<VM_OffDayModel>()
-                {
-                    new VM_OffDayModel{DayOffName = "Annual Leave", TotalDate = StaticSettingModel.OffModel.Annual_Leave_Total, TakenDate = StaticSettingModel.OffModel.Annual_Leave_Used},
-                    new VM_OffDayModel{DayOffName = "Emergency Leave",TotalDate = StaticSettingModel.OffModel.Emergency_Leave_Total, TakenDate = StaticSettingModel.OffModel.Emergency_Leave_Used},
-                    new VM_OffDayModel{DayOffName = "Hospitalization Leave",TotalDate = StaticSettingModel.OffModel.Sick_Leave_Total, TakenDate = StaticSettingModel.OffModel.Sick_Leave_Used},
-                    new VM_OffDayModel{DayOffName = "Marriage Leave",TotalDate = StaticSettingModel.OffModel.Marriage_Leave_Total, TakenDate = StaticSettingModel.OffModel.Marriage_Leave_Used},
-                    new VM_OffDayModel{DayOffName = "Maternity Leave",TotalDate = StaticSettingModel.OffModel.Maternity_Leave_Total, TakenDate = StaticSettingModel.OffModel.Maternity_Leave_Used},
-                    new VM_OffDayModel{DayOffName = "Paternity Leave",TotalDate = StaticSettingModel.OffModel.Paternity_Leave_Total, TakenDate = StaticSettingModel.OffModel.Paternity_Leave_Used},
-                    new VM_OffDayModel{DayOffName = "Study Leave",TotalDate = StaticSettingModel.OffModel.Study_Leave_Total, TakenDate = StaticSettingModel.OffModel.Study_Leave_Used},
-                    new VM_OffDayModel{DayOffName = "Compassionate Leave",TotalDate =StaticSettingModel.OffModel.Compassionate_Leave_Total, TakenDate = StaticSettingModel.OffModel.Compassionate_Leave_Used},
-                    new VM_OffDayModel{DayOffName = "Other",TotalDate = StaticSettingModel.OffModel.Emergency_Leave_Total, TakenDate = StaticSettingModel.OffModel.Emergency_Leave_Used},
-                    new VM_OffDayModel{DayOffName = "Examination Leave",TotalDate = StaticSettingModel.OffModel.Examination_Leave_Total, TakenDate = StaticSettingModel.OffModel.Examination_Leave_Used},
-                    new VM_OffDayModel{DayOffName = "Military Leave",TotalDate = StaticSettingModel.OffModel.Military_Leave_Total, TakenDate =StaticSettingModel.OffModel.Military_Leave_Used},
-                    new VM_OffDayModel{DayOffName = "Maternity Furlough",TotalDate = StaticSettingModel.OffModel.Maternity_Furlough_Total, TakenDate = StaticSettingModel.OffModel.Maternity_Furlough_Used},
-                    new VM_OffDayModel{DayOffName = "Unpaid Leave" ,TotalDate = StaticSettingModel.OffModel.Emergency_Leave_Total, TakenDate = StaticSettingModel.OffModel.Emergency_Leave_Used },
-
-                };
-                return vmOffDayModel;
-            }
-            catch
-            {
-                return new List<VM_OffDayModel>();
-            }
-        }
-
-        private async void TapOffday(object sender, ItemTappedEventArgs e)
-        {
-            try
-            {
-                // A tap with no item is ignored; Item is only read after this check.
-                if (!(e.Item is null))
-                {
-                    var vmOffDayModel = (VM_OffDayModel)e.Item;
-                    // Routing matches on the display name, so the name strings built in
-                    // getDayoffModel must stay in step with these comparisons. Every name other
-                    // than "Annual Leave" and "MC" falls through to the shared analysis page.
-                    if (vmOffDayModel.DayOffName == "Annual Leave")
-                    {
-                        await Navigation.PushAsync(new OffDay.ofAnnual());
-                    }
-                    else if (vmOffDayModel.DayOffName == "MC")
-                    {
-                        await Navigation.PushAsync(new OffDay.ofMC());
-                    }
-                    else
-                    {
-                        // The generic page is handed the row's display name to pick which leave
-                        // type to show.
-                        frmAnlaysic_OffAbsent frmAnlaysic = new frmAnlaysic_OffAbsent();
-                        frmAnlaysic.ValuesParam(vmOffDayModel.DayOffName);
-                        await Navigation.PushAsync(frmAnlaysic);
-                    }
-
-                }
-            }
-            catch (Exception ex)
-            {
-                DisplayAlert("", ex.Message, "Ok");
-            }
-        }
-    }
+}
 }

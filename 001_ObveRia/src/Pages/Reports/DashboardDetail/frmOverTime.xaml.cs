@@ -55,31 +55,31 @@ namespace ObveRia.Pages.Reports.DashboardDetail
                 // the page is not left dimmed on return.
                 MenuButton5.Collapse(200);
                 Cover5.Opacity = 1;
-                await Navigation.PushAsync(new Attendance.frmAttendance(status1, dashboard1));
+                await Navigation.PushAsync(new frmAttendance(status1, dashboard1));
             });
             MenuNewAbsent5.OnClickCommand = new Command(async () =>
             {
                 MenuButton5.Collapse(200);
                 Cover5.Opacity = 1;
-                await Navigation.PushAsync(new Absent.frmAbsent(status1, dashboard1));
+                await Navigation.PushAsync(new frmAbsent(status1, dashboard1));
             });
             MenuNewApprove5.OnClickCommand = new Command(async () =>
             {
                 MenuButton5.Collapse(200);
                 Cover5.Opacity = 1;
-                await Navigation.PushAsync(new Leave.frmLeave(status1, dashboard1));
+                await Navigation.PushAsync(new frmLeave(status1, dashboard1));
             });
             MenuNewLate5.OnClickCommand = new Command(async () =>
             {
                 MenuButton5.Collapse(200);
                 Cover5.Opacity = 1;
-                await Navigation.PushAsync(new Late.frmLate(status1, dashboard1));
+                await Navigation.PushAsync(new frmLate(status1, dashboard1));
             });
             MenuNewOff5.OnClickCommand = new Command(async () =>
             {
                 MenuButton5.Collapse(200);
                 Cover5.Opacity = 1;
-                await Navigation.PushAsync(new Offday.frmOffDay(status1, dashboard1));
+                await Navigation.PushAsync(new frmOffDay(status1, dashboard1));
             });
             MenuNewOverTime5.OnClickCommand = new Command(async () =>
             {
@@ -92,13 +92,13 @@ namespace ObveRia.Pages.Reports.DashboardDetail
             {
                 MenuButton5.Collapse(200);
                 Cover5.Opacity = 1;
-                await Navigation.PushAsync(new Offday.frmOffDay(status1, dashboard1));
+                await Navigation.PushAsync(new frmOffDay(status1, dashboard1));
             });
             MenuNewPending5.OnClickCommand = new Command(async () =>
             {
                 MenuButton5.Collapse(200);
                 Cover5.Opacity = 1;
-                await Navigation.PushAsync(new Pending.frmPending(status1, dashboard1));
+                await Navigation.PushAsync(new frmPending(status1, dashboard1));
             });
 
 

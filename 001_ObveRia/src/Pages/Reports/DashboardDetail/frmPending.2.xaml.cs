@@ -10,6 +10,15 @@ namespace ObveRia.Pages.Reports.DashboardDetail
 {
     public partial class frmPending : ContentPage
     {
+        private StackLayout Cover5;
+        private FloatingButton MenuNewAttendance5, MenuNewAbsent5, MenuNewApprove5, MenuNewLate5, MenuNewOverTime5, MenuNewEarly5, MenuNewOff5, MenuNewPending5;
+        private ListView ListPending;
+        private FloatingMenu MenuButton5;
+        private StackLayout Nodataicon;
+        private frmPending PendingContent;
+        private Label lblPending;
+        private Label lblPendinginfo;
+        private AbsoluteLayout mainlayout;
         /// <summary>
         /// Builds the whole page in code. Nodataicon and both of its labels start hidden, so other
         /// code must show them when the list is empty.
@@ -226,5 +235,14 @@ namespace ObveRia.Pages.Reports.DashboardDetail
                 }
             };
         }
-    }
+    
+        /// <summary>Loader of the pending list's rows: each row is the page's pending row template.</summary>
+        sealed class PendingItemTemplate
+        {
+            internal object[] parentValues;
+            internal frmPending root;
+
+            internal object LoadDataTemplate() => root.LoadDataTemplate().CreateContent();
+        }
+}
 }

@@ -1,6 +1,4 @@
-using ObveRia.Commands;
 using ObveRia.Helpers;
-using ObveRia.Pages.MyTask;
 using ObveRia.Services;
 using ObveRia.ViewModels;
 using System.Collections.Generic;

@@ -127,14 +127,14 @@ namespace ObveRia.Pages.Reports.DashboardDetail
                 await Task.Delay(500);
                 var page1 = Navigation.NavigationStack[0];
                 var page2 = Navigation.NavigationStack[1];
-                ContentPage HomePage = new frmHomeMenu(status1);
+                ContentPage HomePage = new Dashboard.DashboardPage();
                 try
                 {
                     // Two home menus stacked at the bottom: drop the second so Back leads to a
                     // single home.
-                    if (page1 is frmHomeMenu && page2 is frmHomeMenu)
+                    if (page1 is Dashboard.DashboardPage && page2 is Dashboard.DashboardPage)
                         Navigation.RemovePage(Navigation.NavigationStack[1]);
-                    else if (page1 is frmHomeMenu)
+                    else if (page1 is Dashboard.DashboardPage)
                     {
                         // A report page directly above home is removed, so switching reports
                         // through the menu keeps one report at a time instead of piling them up.

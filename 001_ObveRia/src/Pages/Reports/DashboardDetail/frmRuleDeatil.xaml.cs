@@ -1,5 +1,5 @@
 using Acr.UserDialogs;
-using ObveRia.Concretes;
+using ObveRia.Extensions;
 using ObveRia.Models.Local;
 using ObveRia.Util;
 using Newtonsoft.Json;

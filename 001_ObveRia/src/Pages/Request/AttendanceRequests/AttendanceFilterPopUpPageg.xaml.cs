@@ -1,4 +1,3 @@
-using ObveRia.Pages.Sales;
 using Rg.Plugins.Popup.Pages;
 using System;
 using Xamarin.Forms;

@@ -9,6 +9,37 @@ namespace ObveRia.Pages.Request.AttendanceRequests
 {
     public partial class frmAttendanceRequests : ContentPage
     {
+        StackLayout stkAttReq, InsideStack, Nodataicon;
+        RadSegmentedControl segControl;
+        Grid StkSeg_Underline;
+        BoxView boxPending, boxApproved, boxRejected, boxAll;
+        Label attendancerequest_filter, lblleave;
+        AbsoluteLayout attendance_request_list;
+        ListView ListViewAttendanceRequest;
+
+        /// <summary>
+        /// One row of the request list: the status badge, the attendance type and the date.
+        /// </summary>
+        private ViewCell RequestListView()
+        {
+            var status = new Button { CornerRadius = 21, FontAttributes = FontAttributes.Bold, HeightRequest = 42, WidthRequest = 42, VerticalOptions = LayoutOptions.CenterAndExpand };
+            status.SetBinding(VisualElement.BackgroundColorProperty, "StatusDisplayColor");
+            status.SetBinding(Button.TextProperty, "StatusDisplayText");
+            var type = new Label { FontSize = 14 };
+            type.SetBinding(Label.TextProperty, "AttendanceTypeDisplay");
+            type.SetDynamicResource(Label.TextColorProperty, "PrimaryTextColor");
+            var date = new Label { FontSize = 12 };
+            date.SetBinding(Label.TextProperty, new Binding("AttendanceFromDate", stringFormat: "{0:dd-MMM-yyyy}"));
+            date.SetBinding(Label.TextColorProperty, "LeaderApproveColor");
+            var text = new StackLayout { Padding = new Thickness(8, 8, 5, 8), HorizontalOptions = LayoutOptions.FillAndExpand, Spacing = 1 };
+            text.Children.Add(type);
+            text.Children.Add(date);
+            var row = new StackLayout { Padding = new Thickness(20, 10), Orientation = StackOrientation.Horizontal };
+            row.Children.Add(status);
+            row.Children.Add(text);
+            return new ViewCell { View = row };
+        }
+
         /// <summary>
         /// Builds the page in code; underline columns follow segment order, Pending highlighted
         /// first.

@@ -13,7 +13,6 @@ using Newtonsoft.Json.Linq;
 using ObveRia.Util;
 using ObveRia.ViewModels;
 using ObveRia.Models.Local;
-using ObveRia.Models.APIRequest;
 using ObveRia.Pages.AttendanceRequests;
 using Plugin.Messaging;
 using Plugin.Media;

@@ -1,4 +1,3 @@
-using ObveRia.Data.Service;
 using ObveRia.Models.Local;
 using ObveRia.Pages.ClaimRequests;
 using ObveRia.Services;
@@ -85,7 +84,7 @@ namespace ObveRia.Pages.Request.ClaimRequest
             {
                 // The menu is collapsed and the cover restored before pushing, so the page is not
                 // still dimmed or left with an open menu when the user comes back.
-                MenuButton2.Collapse(200);
+                MenuButton2.Collapse();
                 cliaimCover.Opacity = 1;
                 await Navigation.PushAsync(new frm_ClaimRequest(null, true));
             });
@@ -93,7 +92,7 @@ namespace ObveRia.Pages.Request.ClaimRequest
             //Claim
             ClaimFlBtn.OnClickCommand = new Command(async () =>
             {
-                MenuButton2.Collapse(200);
+                MenuButton2.Collapse();
                 cliaimCover.Opacity = 1;
                 await Navigation.PushAsync(new frm_ClaimRequest(null, false));
             });

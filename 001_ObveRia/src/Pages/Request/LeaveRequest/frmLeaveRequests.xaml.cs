@@ -147,6 +147,17 @@ namespace ObveRia.Pages.Request.LeaveRequest
             }
         }
 
+        private void OnAppearing(object sender, EventArgs e)
+        {
+            base.OnAppearing();
+            // Each time the page appears, the status filter goes back to Pending and the first
+            // page reloads.
+            segControl.SelectedIndex = 0;
+            srgmented_status = "Pending";
+            LoadLeaveRequests();
+
+        }
+
         private void LoadLeaveRequests()
         {
             var resmgr = new ResourceManager(RESOURCEID, typeof(TranslateExtension).GetTypeInfo().Assembly);

@@ -16,10 +16,8 @@ using static Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
 
 namespace ObveRia.Pages.Request.OvertimeRequests
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmOvertimeRequests : ContentPage
     {
-        OvertimeRequests_VM overtimerequest_list = new OvertimeRequests_VM();
 
         StackLayout overtime_request_list;
         RoundedCornerView Mainstack;
@@ -36,12 +34,6 @@ namespace ObveRia.Pages.Request.OvertimeRequests
         StackLayout Nodataicon;
         Label lblleave;
         ActivityIndicator IsBusy;
-
-        public frmOvertimeRequests()
-        {
-            InitializeComponent();
-            On<iOS>().SetUseSafeArea(true);
-        }
 
         /// <summary>
         /// Builds the whole page in code instead of from XAML. It also subscribes to Appearing, so
@@ -282,60 +274,11 @@ namespace ObveRia.Pages.Request.OvertimeRequests
             Content = overtime_request_list;
         }
 
-        private void onAppearing(object sender, EventArgs e)
-        {
-            // Analytics
-            Analytics.TrackEvent("Leave Page");
+        // The list row and its swipe panel: the row is built by the nested template class in .4,
+        // the check-in/check-out panel by LoadSideButtonTemplate in .6.
+        object LoadOvertimeRequestItemTemplate() => new we().LoadDataTemplate();
 
-            // This runs on every appearance, including a return from the detail page.
-            overtimerequest_list.Notification("Overtime", lblleave);
-        }
-        void OnClickSegmentedControl(object sender, Telerik.XamarinForms.Common.ValueChangedEventArgs<int> e)
-        {
-            // The index follows the ItemsSource order: 0 is Pending, 1 Approved, 2 Rejected and 3
-            // All. Reordering the translated strings changes which filter each index selects.
-            overtimerequest_list.SelectedFilter = ((RadSegmentedControl)sender).SelectedIndex;
-        }
-
-        /// <summary>
-        /// The event name carries the current filter label, for example "Click To Filter By This
-        /// Month", so each period is counted separately.
-        /// </summary>
-        void OvertimeRequestFilter(System.Object sender, System.EventArgs e)
-        {
-            // Analytics
-            Analytics.TrackEvent("Click To Filter " + Extensions.GetLabelText(overtimerequest_filter));
-
-
-            overtimerequest_list.OpenFilterCommand.Execute(null);
-        }
-
-        void ListViewOvertimeRequest_ItemTapped(System.Object sender, Telerik.XamarinForms.DataControls.ListView.ItemTapEventArgs e)
-        {
-            // This must run before _selecteditem is read on the next line, because the detail page
-            // gets whatever that field holds at the moment it is pushed.
-            overtimerequest_list.ReAssembleValues();
-            App.Current.MainPage.Navigation.PushAsync(new Pages.Settings.frmHourly_Summary(overtimerequest_list._selecteditem));
-            // Analytics
-            Analytics.TrackEvent("View Detail Overtime Request");
-
-        }
-
-        void ListViewOvertimeRequest_LoadOnDemand(System.Object sender, System.EventArgs e)
-        {
-            // Analytics
-            Analytics.TrackEvent("Load more Overtime Request");
-
-            overtimerequest_list.LoadOnDemandCommand.Execute(null);
-        }
-
-        void ListViewOvertimeRequest_RefreshRequested(System.Object sender, Telerik.XamarinForms.DataControls.ListView.PullToRefreshRequestedEventArgs e)
-        {
-            // Analytics
-            Analytics.TrackEvent("refresh Overtime Request");
-
-            overtimerequest_list.RefreshRequestedCommand.Execute(null);
-        }
+        object LoadOvertimeRequestSwipeTemplate() => LoadSideButtonTemplate();
 
     }
 

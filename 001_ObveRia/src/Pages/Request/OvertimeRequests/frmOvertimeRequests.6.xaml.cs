@@ -1,14 +1,11 @@
 using Xamarin.Forms;
 using Plugin.Connectivity;
 using ObveRia.Helpers;
-using ObveRia.Interfaces;
 using Xamarin.Forms.StyleSheets;
 using Xamarin.Forms.Xaml;
 using System;
 using Xamarin.Essentials;
 using ObveRia.ViewModels;
-using ObveRia.Models.Request.OvertimeRequests;
-using ObveRia.Responses.Request.OvertimeRequests;
 using ObveRia.Pages.Request.OvertimeRequests;
 
 namespace ObveRia.Pages.Request.OvertimeRequests

@@ -5,6 +5,7 @@ using ObveRia.Models.Local;
 using ObveRia.Pages.geoOvertime;
 using ObveRia.Pages.OvertimeRequests;
 using ObveRia.Util;
+using ObveRia.Extensions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Rg.Plugins.Popup.Services;
