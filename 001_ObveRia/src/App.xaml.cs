@@ -48,55 +48,6 @@ namespace ObveRia
     [XamlFilePath("App.xaml")]
     public partial class App : Application
     {
-        public static bool _UseXamarinGPS;
-        public static string TimeFormat;
-        public static bool _ShowDOBYear;
-        public static bool isAttIncludeResignthisMonth;
-        public static bool isLeaveIncludeResignthisMonth;
-        public static bool isOTIncludeResignthisMonth;
-        public static string _OtApproveType;
-        public static string UpdateMessage;
-        public static string UpdateAllowRelievingOT;
-        public static string UpdateRestrictedSelectShift;
-        public static string UpdateReasonMandatory;
-        public static string UpdateUsePayslipPassword;
-        public static bool maleselect;
-        public static bool femaleselect;
-        public static bool includeresign;
-        public static bool includeresignmonthlonly;
-        public static bool includeactive;
-        public static bool includeinactive;
-        public static bool includeresignthismonth;
-        public static int serviceMonth;
-        public static int serviceMstatus;
-
-        public static DateTime fromdoe;
-        public static DateTime todoe;
-        public static DateTime fromdor;
-        public static DateTime todor;
-
-        public static DateTime claimFromDate;
-        public static DateTime claimToDate;
-
-        public static string EmpID;
-        public static string OtpPrefix;
-
-        public static bool UpdateStatus;
-        public static bool IsPlayServicesAvailable;
-
-        public static double OSVersion;
-        public static int _VisitFilterStatus;
-        public static int _DashboardDailyTaskFilterStatus;
-        public static bool _UseTwoFactor;
-        public static bool _UseCustomOpenStreetMap;
-        public static bool _RequirePasswordChange;
-        public static bool RequirePayslipPasswordChange;
-        public static bool ChangedTheme;
-        public static DateTime DOB;
-        public static Application CurrentApp => app;
-        private static Application app;
-        public static bool _RestrictedRequesterUpdate;
-
         public App()
         {
             InitializeComponent();

@@ -2,7 +2,7 @@
 // overlay), written from the app's callers. Nothing is drawn: what a dialog shows is written to
 // the host log; an alert completes as if acknowledged; a confirm takes the user's answer from
 // HostUser.UserAnswers (a bool; none queued = the user backs out = false). UserDialogs.Init
-// (Android) comes with the Android head.
+// (Android) keeps nothing: there is no screen to show the dialogs on.
 using System;
 using System.Threading;
 using System.Threading.Tasks;
@@ -47,6 +47,8 @@ namespace Acr.UserDialogs
     public static class UserDialogs
     {
         public static IUserDialogs Instance { get; } = new HostUserDialogs();
+
+        public static void Init(Android.App.Activity activity) { }
     }
 
     internal sealed class HostUserDialogs : IUserDialogs

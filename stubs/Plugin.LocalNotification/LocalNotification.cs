@@ -1,5 +1,6 @@
 // Stand-in for Plugin.LocalNotification: a shown notification is written to stdout (HostLog) and
 // kept until cancelled; the host side (a test, the Android stand-in) taps one with RaiseTapped.
+// NotifyNotificationTapped (Android) takes the tap from the intent that opened the activity.
 using System;
 using System.Collections.Generic;
 using HostUser;
@@ -20,6 +21,16 @@ namespace Plugin.LocalNotification
 
         /// <summary>The user taps a notification: raises NotificationTapped with its returning data.</summary>
         public static void RaiseTapped(string returningData) => service.RaiseTapped(returningData);
+
+        /// <summary>The extra that carries a tapped notification's returning data in the activity's intent.</summary>
+        public const string ReturningDataKey = "Plugin.LocalNotification.ReturningData";
+
+        /// <summary>Android: the activity was opened by a tap on a notification; raises NotificationTapped with its data.</summary>
+        public static void NotifyNotificationTapped(Android.Content.Intent intent)
+        {
+            var data = intent?.Extras?.GetString(ReturningDataKey);
+            if (data != null) RaiseTapped(data);
+        }
     }
 
     public interface INotificationService

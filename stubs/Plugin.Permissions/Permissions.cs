@@ -1,5 +1,5 @@
 // Stand-in for Plugin.Permissions: permissions are granted on the host. The Android hand-over of
-// permission results (OnRequestPermissionsResult) comes with the Android head.
+// permission results (OnRequestPermissionsResult) finds no request waiting: each is answered at once.
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -16,6 +16,9 @@ namespace Plugin.Permissions
 
         public Task<Dictionary<Permission, PermissionStatus>> RequestPermissionsAsync(params Permission[] permissions) =>
             Task.FromResult(permissions.ToDictionary(p => p, p => PermissionStatus.Granted));
+
+        /// <summary>Android: the activity hands on the results of its permission requests.</summary>
+        public void OnRequestPermissionsResult(int requestCode, string[] permissions, Android.Content.PM.Permission[] grantResults) { }
     }
 }
 

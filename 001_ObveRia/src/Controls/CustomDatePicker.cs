@@ -7,5 +7,6 @@ namespace ObveRia.Controls
     /// </summary>
     public class CustomDatePicker : DatePicker
     {
+        public bool clickFlag { get; set; }
     }
 }

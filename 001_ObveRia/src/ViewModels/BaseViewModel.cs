@@ -1,3 +1,5 @@
+using Xamarin.Forms;
+
 namespace OBVERIA.ViewModels
 {
     /// <summary>
@@ -6,5 +8,16 @@ namespace OBVERIA.ViewModels
     /// </summary>
     public class BaseViewModel : MvvmHelpers.BaseViewModel
     {
+        public BaseViewModel()
+        {
+        }
+
+        /// <summary>The view models that call this form pass the page's navigation, or null.</summary>
+        public BaseViewModel(INavigation navigation)
+        {
+            Navigation = navigation;
+        }
+
+        public INavigation Navigation { get; set; }
     }
 }

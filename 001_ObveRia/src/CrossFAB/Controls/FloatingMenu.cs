@@ -69,9 +69,10 @@ namespace CrossFAB.Controls
 		}
 
 		/// <summary>
-		/// Hides the rows and turns the main button back.
+		/// Hides the rows and turns the main button back. Nothing is animated here, so the
+		/// duration the callers pass changes nothing.
 		/// </summary>
-		public void Collapse()
+		public void Collapse(int duration = 0)
 		{
 			isRevealed = false;
 			ShowState();

@@ -17,6 +17,11 @@ namespace ObveRia.Models.Local
         public double EarlyOutCount { get; set; }
         public double AttendancePendingCount { get; set; }
         public string val { get; set; }
+        public string InMachineName { get; set; }
+        public string OutMachineName { get; set; }
+        public bool DetailStatus { get; set; }
+        public string ActualInDetail { get; set; }
+        public string ActualOutDetail { get; set; }
         public ImageSource EmployeeImage { get; set; }
 
         private ImageSource employeeDefaultImage;

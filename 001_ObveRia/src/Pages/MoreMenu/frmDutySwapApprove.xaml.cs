@@ -9,7 +9,6 @@ using Telerik.XamarinForms.Common;
 using Telerik.XamarinForms.DataControls.ListView;
 using ObveRia.Models.Local;
 using Newtonsoft.Json.Linq;
-using ObveRia.Pages.Notification;
 using ObveRia.Util;
 
 namespace ObveRia.Pages.MoreMenu

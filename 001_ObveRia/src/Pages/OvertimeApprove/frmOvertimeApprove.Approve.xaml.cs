@@ -116,6 +116,8 @@ namespace ObveRia.Pages.OvertimeApprove
             {
                 item.EmployeeImage = null;
                 item.EmployeeDefaultImage = null;
+                if (approveType != null)
+                    item.ApproveType = approveType.Value;
             }
             var body = new JObject { { "data", JToken.Parse(JsonConvert.SerializeObject(items)) }, { "IsApprove", isApprove } };
             if (approveType != null)

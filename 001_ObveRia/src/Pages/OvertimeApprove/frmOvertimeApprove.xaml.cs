@@ -73,7 +73,7 @@ namespace ObveRia.Pages.OvertimeApprove
         {
             var ch = new ObveRia.ViewModels.OvertimeApproveViewModel.OvertimeApproveViewModel();
             BindingContext = OvertimeApproveViewModel = ch;
-            _overTimeApprove = OvertimeApproveViewModel.OvertimeApproveSource;
+            _overTimeApprove = OvertimeApproveSource = OvertimeApproveViewModel.OvertimeApproveSource;
             dateselection = dateSelect;
             InitializeComponent();
 
@@ -101,7 +101,7 @@ namespace ObveRia.Pages.OvertimeApprove
         {
             var ch = new ObveRia.ViewModels.OvertimeApproveViewModel.OvertimeApproveViewModel();
             BindingContext = OvertimeApproveViewModel = ch;
-            _overTimeApprove = OvertimeApproveViewModel.OvertimeApproveSource;
+            _overTimeApprove = OvertimeApproveSource = OvertimeApproveViewModel.OvertimeApproveSource;
             dateselection = dateSelect;
             InitializeComponent();
 
@@ -126,7 +126,7 @@ namespace ObveRia.Pages.OvertimeApprove
         {
             var ch = new ObveRia.ViewModels.OvertimeApproveViewModel.OvertimeApproveViewModel();
             BindingContext = OvertimeApproveViewModel = ch;
-            _overTimeApprove = OvertimeApproveViewModel.OvertimeApproveSource;
+            _overTimeApprove = OvertimeApproveSource = OvertimeApproveViewModel.OvertimeApproveSource;
             dateselection = DateTime.Now;
             InitializeComponent();
             segControl.SelectedIndex = 0;

@@ -65,7 +65,7 @@ namespace ObveRia.Pages.VisitApprove
             twoButton.Setters.Add(new Setter { Property = Button.TextColorProperty, Value = new Xamarin.Forms.Internals.DynamicResource("RadButtonPrimaryTextColor") });
             twoButton.Setters.Add(new Setter { Property = Button.PaddingProperty, Value = (Thickness)paddingForButton });
             twoButton.Setters.Add(new Setter { Property = View.VerticalOptionsProperty, Value = LayoutOptions.Center });
-            twoButton.Setters.Add(new Setter { Property = Button.FontFamilyProperty, Value = Application.Current.Resources["OpenSans_Regular"] });
+            twoButton.Setters.Add(new Setter { Property = Button.FontFamilyProperty, Value = "OpenSans_Regular" });
 
             var visitItemTemplate = new DataTemplate(new tt().LoadDataTemplate);
 

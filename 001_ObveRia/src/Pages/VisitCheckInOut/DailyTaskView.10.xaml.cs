@@ -59,7 +59,7 @@ namespace ObveRia.Pages.VisitCheckInOut
             twoButton.Setters.Add(new Setter { Property = Button.TextColorProperty, Value = new DynamicResource("RadButtonPrimaryTextColor") });
             twoButton.Setters.Add(new Setter { Property = Button.PaddingProperty, Value = (Thickness)paddingForButton });
             twoButton.Setters.Add(new Setter { Property = View.VerticalOptionsProperty, Value = LayoutOptions.Center });
-            twoButton.Setters.Add(new Setter { Property = Button.FontFamilyProperty, Value = Application.Current.Resources["OpenSans_Regular"] });
+            twoButton.Setters.Add(new Setter { Property = Button.FontFamilyProperty, Value = "OpenSans_Regular" });
 
             var visitItemTemplate = new DataTemplate(new sb().LoadDataTemplate);
 

@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using ObveRia.Helpers;
 using ObveRia.Models.Local;
 using ObveRia.Services.LeaveApproveService;
-using ObveRia.Util;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Telerik.XamarinForms.DataControls;
@@ -138,9 +137,10 @@ namespace ObveRia.ViewModels.LeaveApproveViewModel
                         LeaveApproveSource.Add(item);
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                ex.SendToAppCenter();
+                // As on the sibling approve pages: a failed load (also the first segment change,
+                // raised before the page has set PostDataObject) leaves the list empty.
             }
             finally
             {
