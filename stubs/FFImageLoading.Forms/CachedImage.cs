@@ -1,6 +1,6 @@
 // Stand-in for FFImageLoading.Forms (CachedImage, ImageSourceConverter), written from the app's
 // callers. Nothing is drawn or cached: the image properties hold their values.
-// FFImageLoading.Forms.Platform.CachedImageRenderer (Android) comes with the Android head.
+// FFImageLoading.Forms.Platform.CachedImageRenderer (Android) is in CachedImageRenderer.cs.
 using System;
 using Xamarin.Forms;
 

@@ -1,6 +1,6 @@
 // Stand-in for ImageCircle.Forms.Plugin (CircleImage), written from the app's callers. Nothing is
-// drawn: the border properties hold their values. ImageCircleRenderer.Init (Android) comes with
-// the Android head.
+// drawn: the border properties hold their values. ImageCircleRenderer.Init (Android) is in
+// ImageCircleRenderer.cs.
 using Xamarin.Forms;
 
 namespace ImageCircle.Forms.Plugin.Abstractions

@@ -1,6 +1,6 @@
 // Stand-in for Plugin.CrossPlatformTintedImage (TintedImage), written from the app's callers.
-// Nothing is drawn: the tint holds its value. TintedImageRenderer.Init (Android) comes with the
-// Android head.
+// Nothing is drawn: the tint holds its value. TintedImageRenderer.Init (Android) is in
+// TintedImageRenderer.cs.
 using Xamarin.Forms;
 
 namespace Plugin.CrossPlatformTintedImage.Abstractions

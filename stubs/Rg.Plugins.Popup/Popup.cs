@@ -1,7 +1,7 @@
 // Stand-in for Rg.Plugins.Popup (PopupPage, its scale animation, PopupNavigation and the
 // INavigation extensions), written from the app's callers. There is no screen: a pushed popup is
 // kept on one stack, appears and disappears as a page does, and each push and pop is written to
-// the host log. Rg.Plugins.Popup.Popup.Init (Android) comes with the Android head.
+// the host log. Rg.Plugins.Popup.Popup.Init (Android) is in Popup.Android.cs.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

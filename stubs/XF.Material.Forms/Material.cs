@@ -2,8 +2,8 @@
 // and confirm of MaterialDialog.Instance and the alert dialog configuration, written from the
 // app's callers. Nothing is drawn: what a dialog shows is written to the host log; an alert
 // completes as if acknowledged; a confirm takes the user's answer from HostUser.UserAnswers (a
-// bool; none queued = the user backs out = null). XF.Material.Droid.Material.Init (Android) comes
-// with the Android head.
+// bool; none queued = the user backs out = null). XF.Material.Droid.Material.Init (Android) is in
+// Material.Android.cs.
 using System;
 using System.Threading.Tasks;
 using HostUser;

@@ -200,7 +200,7 @@ namespace ObveRia.Pages.LeaveApprove
                         } } };
                     StackLayout StkLeaveType = new StackLayout { Orientation = StackOrientation.Horizontal, VerticalOptions = LayoutOptions.CenterAndExpand, HorizontalOptions = LayoutOptions.CenterAndExpand, Children = {
                         new Image { HeightRequest = 16, HorizontalOptions = LayoutOptions.EndAndExpand, Source = "LeaveEdit.png", VerticalOptions = LayoutOptions.CenterAndExpand, WidthRequest = 21 },
-                        new Label { Text = IsLeaveDateBetweenHoliday_result[t].LeaveDateList[d].SelectLeaveTypeName, TextColor = Color.FromHex("#656565"), HorizontalOptions = LayoutOptions.StartAndExpand, FontSize = 15 }
+                        new Label { Text = IsLeaveDateBetweenHoliday_result[t].LeaveDateList[d].LeaveTypeName, TextColor = Color.FromHex("#656565"), HorizontalOptions = LayoutOptions.StartAndExpand, FontSize = 15 }
                     } };
                     ObveRia.Models.Local.LeaveHistory selected_Leave = new ObveRia.Models.Local.LeaveHistory();
                     // The date row model rides along as the command parameter. The handler reads
