@@ -139,6 +139,8 @@ namespace ObveRia
         public static string deviceId = "";
         public static string appTypeeId = "";
         public static string PopupHeader_Message = "";
+        public static bool gpsStatus = true;
+        public static int _TimeForLocatingInterval = 5;
         #endregion
     }
 }

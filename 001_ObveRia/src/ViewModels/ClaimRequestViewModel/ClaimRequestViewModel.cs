@@ -163,7 +163,7 @@ namespace ObveRia.ViewModels.ClaimRequestViewModel
         #endregion
 
         #region Constructor
-        public ClaimRequestViewModel() : base()
+        public ClaimRequestViewModel() : base(null)
         {
             ClaimRequestCollection = new ObservableCollection<ClaimRequest>();
             LoadItemsCommand = new Command(ExecuteLoadItemCommand);

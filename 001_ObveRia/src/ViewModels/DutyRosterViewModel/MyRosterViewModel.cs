@@ -70,7 +70,7 @@ namespace ObveRia.ViewModels.DutyRosterViewModel
         public bool _isLoading = true;
         private string lblNoRecord = "";
 
-        public MyRosterViewModel() : base()
+        public MyRosterViewModel() : base(null)
         {
             MyRosterList = new ObservableCollection<DutyRosterModel>();
             MyAppointmentsList = new ObservableCollection<Appointment>();

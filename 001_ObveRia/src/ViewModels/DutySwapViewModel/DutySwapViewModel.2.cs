@@ -76,7 +76,7 @@ namespace ObveRia.ViewModels.DutySwapViewModel
         /// command wraps an async method, so exceptions not caught inside those methods do not
         /// reach the caller.
         /// </summary>
-        public DutySwapViewModel(INavigation MainPageNav) : base()
+        public DutySwapViewModel(INavigation MainPageNav) : base(null)
         {
             Navigation = MainPageNav;
             headers.Add("currentMenu", "Duty Swap");

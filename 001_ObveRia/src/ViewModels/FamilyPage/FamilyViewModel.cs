@@ -46,7 +46,7 @@ namespace ObveRia.ViewModels.FamilyPage
         /// laid out; before layout Width is -1.
         /// </summary>
         double devicewidth = Application.Current.MainPage.Width;
-        public FamilyViewModel(FamilyModel FM) : base()
+        public FamilyViewModel(FamilyModel FM) : base(null)
         {
             // A picker takes just over half the screen, e.g. a width of 360 gives 200.
             HalfWidth = (devicewidth / 1.8);

@@ -55,7 +55,7 @@ namespace ObveRia.ViewModels.ForgotPasswordViewModel
 
 			}
 		}
-		public ForgotPasswordViewModel()
+		public ForgotPasswordViewModel() : base(null)
 		{
 			forgotpasswordService = DependencyService.Get<IforgotpasswordService>();
 			CheckEmailandSmsCommand = new Command(async () => await CheckEmailandSms());

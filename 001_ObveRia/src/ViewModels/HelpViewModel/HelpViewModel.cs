@@ -101,7 +101,7 @@ namespace ObveRia.ViewModels.HelpViewModel
         /// Only the topic list is created here. Slides and SlideText remain null until
         /// ExecuteLoadHelpSlide matches a topic.
         /// </summary>
-        public HelpViewModel()
+        public HelpViewModel() : base(null)
         {
             HelpMenuListSource = new ObservableCollection<HelpMenu>();
 

@@ -85,7 +85,7 @@ namespace ObveRia.ViewModels.OvertimeApproveViewModel
         public IOvertimeRequestService OvertimeRequestService => DependencyService.Get<IOvertimeRequestService>() ?? new OvertimeRequestService();
         public List<OvertimeRequest> ret_object = new List<OvertimeRequest>();
 
-        public OvertimeApproveInOutMapViewModel() : base()
+        public OvertimeApproveInOutMapViewModel() : base(null)
         {
             _DataClient = DependencyService.Get<IOvertimeApproveService>();
             CheckInOutMapCommand = new Command(async () => await ExecuteCheckInOutMapCommand());

@@ -66,7 +66,7 @@ namespace ObveRia.ViewModels.OvertimeRequestViewModel
         public ObservableCollection<LabelModel> otLabelList { get; set; }
 
 
-        public OvertimeRequestViewModel(Page myPage, double lat = 0, double lng = 0) : base()
+        public OvertimeRequestViewModel(Page myPage, double lat = 0, double lng = 0) : base(null)
         {
             this.myPage = myPage;
 
