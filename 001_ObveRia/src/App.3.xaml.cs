@@ -2,8 +2,6 @@ using ObveRia.Pages.Splash;
 using ObveRia.Services;
 using ObveRia.Util;
 using ObveRia.Views;
-using ObveRia.Views.CardRecord;
-using ObveRia.Views.Menu;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Plugin.LocalNotification;

@@ -37,7 +37,7 @@ namespace ObveRia
                 {
                     // The upper bound is exclusive, so the value is always eight digits, from
                     // 10000000 to 99999998.
-                    int randomState = System.Security.Cryptography.RandomNumberGenerator.GetInt32(10000000, 99999999);
+                    int randomState = new Random().Next(10000000, 99999999);
                     try
                     {
                         var _myOrigin = Preferences.Get("customer_url", "").ToLower().Trim();

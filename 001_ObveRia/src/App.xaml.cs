@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using ObveRia.Themes;
 using XF.Material.Forms.UI.Dialogs.Configurations;
 using Xamarin.Forms.Xaml;
-using ObveRia.Localization;
 using Plugin.Messaging;
 using Device = Xamarin.Forms.Device;
 using Rg.Plugins.Popup.Extensions;
@@ -14,28 +13,16 @@ using Newtonsoft.Json.Linq;
 using ObveRia.Util;
 using Newtonsoft.Json;
 using ObveRia.Models.Local;
-using ObveRia.Pages.NoticeBoard;
-using ObveRia.Pages.Visits;
-using ObveRia.Pages.ToDo.ToDoList;
 using ObveRia.Pages.Payslip;
-using ObveRia.Pages.TrueID.VerifyPinCode;
-using ObveRia.Pages.ProcessReport.AttendanceReport;
-using ObveRia.Pages.ChangePassword;
-using ObveRia.Pages.Others;
 using ObveRia.Pages.Alarm;
 using Microsoft.AppCenter;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
-using ObveRia.Services.Auth;
 using ObveRia.Pages.Splash;
 using Plugin.LocalNotification;
 using Plugin.Connectivity;
-using ObveRia.Pages.Member;
-using ObveRia.Pages.Company;
 using ObveRia.Pages.PreferedLanguage;
 using ObveRia.Pages;
-using ObveRia.Pages.TourPlan;
-using ObveRia.Pages.Roster;
 using Plugin.Multilingual;
 using System.Threading.Tasks;
 using System.Linq;
@@ -45,7 +32,6 @@ using ObveRia.Resources;
 
 namespace ObveRia
 {
-    [XamlFilePath("App.xaml")]
     public partial class App : Application
     {
         public App()

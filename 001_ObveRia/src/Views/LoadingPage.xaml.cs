@@ -1,24 +1,10 @@
 using Acr.UserDialogs;
-using ObveRia.Pages.Entry;
-using ObveRia.Pages.Setup;
 using ObveRia.Pages.Splash;
-using ObveRia.Resource.Translation;
 using ObveRia.Controls;
 using ObveRia.Pages;
-using ObveRia.Pages.Leaves;
-using ObveRia.Pages.Misc;
-using ObveRia.Pages.OMS;
-using ObveRia.Pages.Overtimes;
 using ObveRia.Pages.Payslip;
-using ObveRia.Pages.Projects;
-using ObveRia.Pages.Settings;
-using ObveRia.Pages.Swaps;
-using ObveRia.Pages.Training;
-using ObveRia.Pages.Training.Assessment;
 using ObveRia.Services;
-using ObveRia.Services.Chat;
 using ObveRia.Util;
-using ObveRia.Util.Chat.Models;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Plugin.Multilingual;
@@ -310,7 +296,7 @@ namespace ObveRia.Views
                 var userCode = Preferences.Get("SSOEmployeeCode", "");
                 if (!String.IsNullOrEmpty(userCode))
                 {
-                    var ver = System.Security.Cryptography.RandomNumberGenerator.GetInt32(10000000, 99999999);
+                    var ver = new Random().Next(10000000, 99999999);
                     try
                     {
                         string _myOrigin = Preferences.Get("customer_url", "").ToLower().Trim();

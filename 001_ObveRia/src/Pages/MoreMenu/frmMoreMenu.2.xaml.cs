@@ -3,13 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Acr.UserDialogs;
-using ObveRia.DependencyServices;
-using ObveRia.Models.Groups;
-using ObveRia.Models.ItemSource;
 using ObveRia.Models.Local;
-using ObveRia.Models.Table;
 using ObveRia.Util;
-using ObveRia.ViewModels.Menus;
 using ObveRia.ViewModels.Pages;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
@@ -23,7 +18,6 @@ using Telerik.XamarinForms.Primitives;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static ObveRia.AbsLayoutSlideMenu;
 using Device = Xamarin.Forms.Device;
 using IOPath = System.IO.Path;
 
@@ -37,6 +31,10 @@ namespace ObveRia.Pages.MoreMenu
         /// same list that the menu ListView is bound to.
         /// </summary>
         public static ApplicationMenuListPageViewModel _ApplicationMenuListModel = new ApplicationMenuListPageViewModel();
+        // The page's controls and menu state (its view is built by code of another version, left out).
+        ObveRia.Views.BadgeView notiCount; ImageCircle.Forms.Plugin.Abstractions.CircleImage imgLoginUserPhoto; Label lblDesignation, lblUserName;
+        ListView ListViewMenu; ImageButton switchTheme; Image TopNavBackground; List<Models.Local.Notifications> objNotification;
+        ApplicationMenuGroup mainMenuGroup;
 
         /// <summary>
         /// Both refresh handlers re-run OnAppearing, which reloads the count, the profile and the
@@ -112,6 +110,7 @@ namespace ObveRia.Pages.MoreMenu
                 //End region         Load User_Profile Data Ends
 
                 List<ObveRia.Models.Local.ApplicationMenu> apps = App.APPLICATION_MENU;
+                var AppMenu = new List<ApplicationMenuGroup>();
 
                 // Only top-level items (ParentID 0) become groups. Their children are attached
                 // below, once every group exists.
@@ -189,7 +188,7 @@ namespace ObveRia.Pages.MoreMenu
                 // The list is cleared and refilled rather than replaced, so the bound collection
                 // object stays the same.
                 _ApplicationMenuListModel._ApplicationMenuList.Clear();
-                _ApplicationMenuListModel._ApplicationMenuList.AddRange(AppMenu);
+                foreach (var group in AppMenu) _ApplicationMenuListModel._ApplicationMenuList.Add(group);
 
                 // ItemsSource is assigned between BeginRefresh and EndRefresh so the list
                 // refreshes once for the whole rebuild.

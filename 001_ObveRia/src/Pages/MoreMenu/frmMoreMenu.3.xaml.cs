@@ -2,12 +2,10 @@ using System;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using ObveRia.Models.Local;
-using ObveRia.Models.Remote;
 using ObveRia.Pages.ConfirmPassword;
 using ObveRia.Pages.Splash;
 using ObveRia.Services;
 using ObveRia.Util;
-using ObveRia.Models.AppraisalLeaveApply;
 using Rg.Plugins.Popup.Extensions;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -15,7 +13,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ObveRia.Pages.MoreMenu
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmMoreMenu : ContentPage
     {
         /// <summary>
@@ -82,7 +79,7 @@ namespace ObveRia.Pages.MoreMenu
                             // payslip password.
                             if (App.RequirePayslipPasswordChange == true)
                             {
-                                ConfirmPasswordPopUp confirmPasswordPopUp = new ConfirmPasswordPopUp(ConfirmPasswordPopUp.PayslipPasswordPageViewMode.ChangePayslipPassword);
+                                ConfirmPasswordPopUp confirmPasswordPopUp = new ConfirmPasswordPopUp(1);
 
                                 // The popup is modal over this page, so OnAppearing is called by
                                 // hand when it closes to refresh the menu state.
@@ -94,7 +91,7 @@ namespace ObveRia.Pages.MoreMenu
                             }
                             else
                             {
-                                ConfirmPasswordPopUp confirmPasswordPopUp = new ConfirmPasswordPopUp(ConfirmPasswordPopUp.PayslipPasswordPageViewMode.LoginPayslipPassword);
+                                ConfirmPasswordPopUp confirmPasswordPopUp = new ConfirmPasswordPopUp(0);
 
                                 confirmPasswordPopUp.Disappearing += (sende, est) => {
                                     this.OnAppearing();

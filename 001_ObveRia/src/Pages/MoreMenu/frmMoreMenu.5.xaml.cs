@@ -1,5 +1,4 @@
 using Plugin.Multilingual;
-using ObveRia.Language.Resources;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
