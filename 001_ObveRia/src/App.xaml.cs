@@ -139,7 +139,7 @@ namespace ObveRia
             }
 
             OSVersion = Convert.ToDouble(Convert.ToString(DeviceInfo.Version).Substring(0, 3));
-            string accessToken = Preferences.Get("accessToken", "");
+            string accessToken = Preferences.Get("access_token", "");
             string customer_url = Preferences.Get("customer_url", "");
             string page_size = Preferences.Get("page_size", "");
 
