@@ -47,6 +47,7 @@ namespace Xamarin.Forms
             DependencyService.Register<ISystemResourcesProvider, SystemResourcesProvider>();
             DependencyService.Register<IDeserializer, Deserializer>();
             Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
+            HostUser.PushMessages.Arrived += data => Firebase.Messaging.FirebaseMessagingService.Deliver(new Firebase.Messaging.RemoteMessage(data));
             IsInitialized = true;
         }
     }

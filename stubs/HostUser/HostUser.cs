@@ -1,8 +1,9 @@
 // Stand-in: the user's side of the host. There is no phone and no person here, so whatever asks
-// the user (confirms, action sheets, prompts, date pickers, photo pickers, the web authenticator,
-// a push message as it arrives) takes the next answer from one queue that a test or an in-process
-// driver fills; the program itself never fills it. Nothing queued means the user backs out. What
-// the host would show is written to stdout through HostLog and kept for a reader.
+// the user (confirms, action sheets, prompts, date pickers, photo pickers, the web authenticator)
+// takes the next answer from one queue that a test or an in-process driver fills; the program
+// itself never fills it. Nothing queued means the user backs out. A push message reaches the phone
+// through PushMessages.Send. What the host would show is written to stdout through HostLog and
+// kept for a reader.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -26,6 +27,15 @@ namespace HostUser
         {
             while (answers.TryDequeue(out _)) { }
         }
+    }
+
+    public static class PushMessages
+    {
+        /// <summary>Raised for each push message that reaches the phone; the Android stand-in hands it to the app's messaging service.</summary>
+        public static event Action<IDictionary<string, string>> Arrived;
+
+        /// <summary>A push message with these data fields arrives, as the messaging service would deliver it.</summary>
+        public static void Send(IDictionary<string, string> data) => Arrived?.Invoke(data);
     }
 
     public static class HostLog
