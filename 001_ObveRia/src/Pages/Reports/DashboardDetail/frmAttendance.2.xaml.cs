@@ -227,7 +227,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
         }
 
         /// <summary>One list row: the weekday and date of CalculatedDate, and a value of the record beside it.</summary>
-        static ViewCell AttendanceRow(string valuePath, string valueFormat)
+        internal static ViewCell AttendanceRow(string valuePath, string valueFormat)
         {
             var day = new Label { FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)) };
             day.SetBinding(Label.TextProperty, new Binding("CalculatedDate", stringFormat: "{0:dddd}"));

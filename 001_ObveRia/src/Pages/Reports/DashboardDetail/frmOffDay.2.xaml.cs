@@ -244,28 +244,6 @@ namespace ObveRia.Pages.Reports.DashboardDetail
 
     
         /// <summary>Row of the off-day list: the day and whether it is an off day or a holiday.</summary>
-        object CreateOffDayCell() => OffDayRow("OffDaystring", null);
-
-        /// <summary>One list row: the weekday and date of CalculatedDate, and a value of the record beside it.</summary>
-        static ViewCell OffDayRow(string valuePath, string valueFormat)
-        {
-            var day = new Label { FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)) };
-            day.SetBinding(Label.TextProperty, new Binding("CalculatedDate", stringFormat: "{0:dddd}"));
-            var date = new Label { FontSize = 17, FontAttributes = FontAttributes.Bold };
-            date.SetBinding(Label.TextProperty, new Binding("CalculatedDate", stringFormat: "{0:d-MMM-yyyy}"));
-            date.SetDynamicResource(Label.TextColorProperty, "PrimaryTextColor");
-            var value = new Label { FontSize = 15, HorizontalOptions = LayoutOptions.EndAndExpand, VerticalOptions = LayoutOptions.Center };
-            value.SetBinding(Label.TextProperty, new Binding(valuePath, stringFormat: valueFormat));
-            value.SetDynamicResource(Label.TextColorProperty, "PrimaryTextColor");
-            return new ViewCell
-            {
-                View = new StackLayout
-                {
-                    Margin = new Thickness(10, 10, 10, 20),
-                    Orientation = StackOrientation.Horizontal,
-                    Children = { new StackLayout { Children = { day, date } }, value }
-                }
-            };
-        }
+        object CreateOffDayCell() => frmAttendance.AttendanceRow("OffDaystring", null);
 }
 }
