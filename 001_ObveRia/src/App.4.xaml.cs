@@ -51,7 +51,7 @@ namespace ObveRia
         public static string _DEVICE_ID = "";
         public static string _NOTI_TOKEN = "";
         public static Boolean Gender = false;
-        public static JObject _NOTI_DATA = new JObject();
+        public static JObject _NOTI_DATA = new JObject { ["data"] = new JArray() };
         public static string DownloadedAttendanceList = "";
 
         public static string _PAGE = "";

@@ -151,6 +151,8 @@ namespace Xamarin.Forms.Platform.Android
         void OnAppPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
             if (e.PropertyName != nameof(Application.MainPage)) return;
+            // As Android's platform does when it gets a new root page: the modal pages go with the old one.
+            while (app.MainPage?.Navigation.ModalStack.Count > 0) app.MainPage.Navigation.PopModalAsync(false);
             if (app.MainPage != null) { Watch(app.MainPage); Enable(app.MainPage); }
             Schedule();
         }
@@ -175,7 +177,7 @@ namespace Xamarin.Forms.Platform.Android
 
         void OnPagePropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == "CurrentPage" || e.PropertyName == "CurrentItem" || e.PropertyName == "Title") Schedule();
+            if (e.PropertyName == "CurrentPage" || e.PropertyName == "CurrentItem" || e.PropertyName == "CurrentState" || e.PropertyName == "Title") Schedule();
         }
 
         void Schedule()
@@ -187,7 +189,10 @@ namespace Xamarin.Forms.Platform.Android
 
         static Page Leaf(Page page)
         {
-            if (page is Shell shell) return shell.CurrentPage == null ? shell : Leaf(shell.CurrentPage);
+            // As the shell renderer does: the current tab's content page is made when it is shown.
+            if (page is Shell shell && shell.CurrentPage == null && shell.CurrentItem?.CurrentItem?.CurrentItem is IShellContentController content)
+                content.GetOrCreateContent();
+            if (page is Shell shell1) return shell1.CurrentPage == null ? shell1 : Leaf(shell1.CurrentPage);
             if (page is IPageContainer<Page> container && container.CurrentPage != null && container.CurrentPage != page) return Leaf(container.CurrentPage);
             return page;
         }
