@@ -152,7 +152,8 @@ namespace Xamarin.Forms.Platform.Android
         {
             if (e.PropertyName != nameof(Application.MainPage)) return;
             // As Android's platform does when it gets a new root page: the modal pages go with the old one.
-            while (app.MainPage?.Navigation.ModalStack.Count > 0) app.MainPage.Navigation.PopModalAsync(false);
+            var modals = app.NavigationProxy;
+            for (int n = modals.ModalStack.Count; n > 0; n--) modals.PopModalAsync(false);
             if (app.MainPage != null) { Watch(app.MainPage); Enable(app.MainPage); }
             Schedule();
         }

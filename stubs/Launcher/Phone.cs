@@ -9,10 +9,12 @@ namespace Launcher
 {
     public static class Phone
     {
-        /// <summary>The user opens the app: a new MainActivity is created, started and resumed.</summary>
-        public static Task<IxtaRa.MainActivity> Open() => Looper.MainLooper.RunAsync(() =>
+        /// <summary>The user opens the app (from the launcher, or with a tapped notification's
+        /// intent): a new MainActivity is created, started and resumed.</summary>
+        public static Task<IxtaRa.MainActivity> Open(Android.Content.Intent launch = null) => Looper.MainLooper.RunAsync(() =>
         {
             var activity = new IxtaRa.MainActivity();
+            if (launch != null) activity.Intent = launch;
             activity.PerformCreate(null);
             activity.PerformStart();
             activity.PerformResume();

@@ -15,7 +15,7 @@ using Launcher;
 
 var looper = Looper.PrepareMainLooper();
 IxtaRa.MainActivity activity = null;
-Phone.Open().ContinueWith(t =>
+_ = Phone.Open().ContinueWith(t =>
 {
     if (t.IsFaulted) { Console.Error.WriteLine(t.Exception); looper.Quit(); return; }
     activity = t.Result;

@@ -128,7 +128,11 @@ namespace Launcher
         {
             switch (list)
             {
+                // A list that takes no taps itself: the touch lands on the row's own tap gesture.
+                case ListView listView when listView.SelectionMode == ListViewSelectionMode.None && TapTemplate(listView, listView.ItemTemplate, item): break;
                 case ListView listView: listView.NotifyRowTapped(group, index, null); break;
+                case SelectableItemsView items when items.SelectionMode == SelectionMode.None && TapTemplate(items, items.ItemTemplate, item): break;
+                case Telerik.XamarinForms.DataControls.RadListView rad when NoHandlers(rad, "ItemTapped", "CellTapped", "SelectionChanged") && TapTemplate(rad, rad.ItemTemplate, item): break;
                 case SelectableItemsView items when items.SelectionMode == SelectionMode.Multiple: items.SelectedItems.Add(item); break;
                 case SelectableItemsView items: items.SelectedItem = item; break;
                 case Telerik.XamarinForms.DataControls.RadListView rad: rad.Tap(item); break;
@@ -136,6 +140,23 @@ namespace Launcher
                 case Picker picker: picker.SelectedIndex = index; break;
             }
         }
+
+        /// <summary>Makes the row's view from the list's template and taps it when the whole row has a tap gesture.</summary>
+        static bool TapTemplate(Element list, DataTemplate template, object item)
+        {
+            if (template is DataTemplateSelector selector) template = selector.SelectTemplate(item, list);
+            var content = template?.CreateContent();
+            var view = (content as ViewCell)?.View ?? content as View;
+            if (view == null) return false;
+            view.BindingContext = item;
+            view.Parent = list;
+            if (!(view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer tap)) return false;
+            tap.SendTapped(view);
+            return true;
+        }
+
+        static bool NoHandlers(object o, params string[] events) => events.All(n =>
+            o.GetType().GetField(n, BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(o) == null);
 
         static bool TapTab(string title)
         {

@@ -32,7 +32,7 @@ namespace Microsoft.AppCenter.Crashes
             HostLog.Write("crash", exception.GetType().Name + ": " + exception.Message);
 
         public static void NotifyUserConfirmation(UserConfirmation confirmation) =>
-            HostLog.Write("crash", "user confirmation: " + confirmation);
+            HostLog.Write("appcenter", "crash reports: " + confirmation);
     }
 
     public enum UserConfirmation

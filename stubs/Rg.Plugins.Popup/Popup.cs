@@ -120,10 +120,11 @@ namespace Rg.Plugins.Popup.Services
                 if (stack.Contains(page)) throw new InvalidOperationException("The page is already in the popup stack.");
                 stack.Add(page);
             }
-            // Shown over the application, so its dynamic resources come from the app as a page's do.
+            // Shown over the app's main page, so its dynamic resources come from the app as a page's
+            // do and its Navigation pushes on the app's navigation.
             if (page.Parent == null && Application.Current != null)
             {
-                page.Parent = Application.Current;
+                page.Parent = (Element)Application.Current.MainPage ?? Application.Current;
                 lock (parented) parented.Add(page);
             }
             HostLog.Write("popup", $"push {page.GetType().Name} ({Count} shown)");

@@ -122,16 +122,30 @@ namespace Telerik.XamarinForms.DataControls
         /// <summary>Scrolls the item into view: nothing is drawn, so nothing moves.</summary>
         public void ScrollItemIntoView(object item) { }
 
-        /// <summary>The user taps the item: it is selected (as SelectionMode and SelectionGesture
-        /// allow), then ItemTapped and CellTapped are raised.</summary>
+        /// <summary>The user taps the item: ItemTapped is raised, then the item is selected (as
+        /// SelectionMode and the SelectionGesture at the touch allow), then CellTapped is raised.
+        /// The tap handlers see the list's mode as it was when the finger came down (the
+        /// notification list opens an item in tap mode and turns to multi-select on selection).</summary>
         public void Tap(object item)
         {
             if (!IsEnabled)
                 return;
-            if (SelectionGesture == SelectionGesture.Tap)
-                ToggleSelection(item);
+            var selects = SelectionGesture == SelectionGesture.Tap;
             ItemTapped?.Invoke(this, new ItemTapEventArgs(item));
+            if (selects)
+                ToggleSelection(item);
             CellTapped?.Invoke(this, new CellTapEventArgs());
+        }
+
+        /// <summary>The user swipes the item aside: its swipe content (ItemSwipeContentTemplate,
+        /// bound to the item) shows, and is given; null when the list does not swipe.</summary>
+        public View Swipe(object item)
+        {
+            if (!IsItemSwipeEnabled || ItemSwipeContentTemplate == null)
+                return null;
+            var content = (View)ItemSwipeContentTemplate.CreateContent();
+            content.BindingContext = item;
+            return content;
         }
 
         /// <summary>The user holds a finger on the item: it is selected when SelectionGesture is Hold or LongPress.</summary>

@@ -1,10 +1,12 @@
 // Stand-in for Xamarin.Essentials' MediaPicker and WebAuthenticator: what the user picks or signs
 // in with is the next answer in HostUser.UserAnswers (a photo's file path; the authenticator's
-// callback properties as a dictionary, or the callback Uri). Nothing queued means the user backed
+// callback properties as a dictionary, the callback Uri, or true: the user signs in on the page
+// the browser opens, which sends it back to the callback). Nothing queued means the user backed
 // out: the picker answers null and the authenticator throws TaskCanceledException.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net.Http;
 using System.Threading.Tasks;
 using HostUser;
 
@@ -51,9 +53,27 @@ namespace Xamarin.Essentials
                     return Task.FromResult(new WebAuthenticatorResult(new Dictionary<string, string>(properties)));
                 case Uri callback:
                     return Task.FromResult(new WebAuthenticatorResult(ParseCallback(callback)));
+                case true:
+                    return SignInOnPage(url, callbackUrl);
                 default:
                     return Task.FromException<WebAuthenticatorResult>(new TaskCanceledException("The user closed the sign-in page."));
             }
+        }
+
+        /// <summary>The user signs in on the page the browser opens: its redirects are followed until
+        /// one goes to the callback scheme; a page that never sends the browser back is closed.</summary>
+        static async Task<WebAuthenticatorResult> SignInOnPage(Uri url, Uri callbackUrl)
+        {
+            using (var browser = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }))
+                for (var hops = 0; hops < 10; hops++)
+                {
+                    var page = await browser.GetAsync(url).ConfigureAwait(false);
+                    if (page.Headers.Location == null) break;
+                    url = page.Headers.Location.IsAbsoluteUri ? page.Headers.Location : new Uri(url, page.Headers.Location);
+                    if (url.Scheme == callbackUrl.Scheme)
+                        return new WebAuthenticatorResult(ParseCallback(url));
+                }
+            throw new TaskCanceledException("The user closed the sign-in page.");
         }
 
         /// <summary>The query and fragment parameters of the callback Uri.</summary>

@@ -31,21 +31,22 @@ public sealed class AppSession : IAsyncDisposable
     public static Task<AppSession> FirstStart() =>
         Start(Directory.CreateTempSubdirectory("obveria-app-").FullName);
 
-    /// <summary>Opens the app again over this session's app data (the user starts it again).</summary>
-    public async Task<AppSession> Restart()
+    /// <summary>Opens the app again over this session's app data (the user starts it again,
+    /// or a tapped notification does with its intent).</summary>
+    public async Task<AppSession> Restart(Android.Content.Intent launch = null)
     {
         await Phone.Close(Activity);
-        return await Start(DataFolder);
+        return await Start(DataFolder, launch);
     }
 
-    static async Task<AppSession> Start(string dataFolder)
+    static async Task<AppSession> Start(string dataFolder, Android.Content.Intent launch = null)
     {
         _ = ServerUrl;
         Environment.SetEnvironmentVariable("OBVERIA_DATA", dataFolder);
         if (Looper.MainLooper == null) Looper.StartMainLooper();
         HostUser.UserAnswers.Clear();
         var session = new AppSession(dataFolder) { logFrom = HostUser.HostLog.Lines.Count };
-        session.Activity = await Phone.Open();
+        session.Activity = await Phone.Open(launch);
         return session;
     }
 
@@ -85,7 +86,9 @@ public sealed class AppSession : IAsyncDisposable
         while (true)
         {
             var top = await Screen.OnMain(() => Screen.Top);
-            if (top?.GetType().Name == type) { await Looper.MainLooper.WhenIdle(); return top; }
+            // Shown by this session's app: a page is also in the log, a popup is not.
+            if (top?.GetType().Name == type && (top is Rg.Plugins.Popup.Pages.PopupPage || Log.Any(l => l.StartsWith("[page]") && l.Contains(type))))
+            { await Looper.MainLooper.WhenIdle(); return top; }
             if (DateTime.UtcNow > until)
                 throw new TimeoutException($"Expected {type}; the screen shows {await Screen.OnMain(Screen.Describe)}\n{string.Join("\n", Log.TakeLast(30))}");
             await Task.Delay(50);

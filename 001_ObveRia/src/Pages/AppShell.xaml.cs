@@ -203,7 +203,8 @@ namespace ObveRia.Pages
 
         /// <summary>
         /// TargetPage must be a type name that Type.GetType can resolve, and that type needs a
-        /// constructor taking one int. It is created by reflection and given TargetPageID.
+        /// constructor taking one string, as the notification pages have. It is created by
+        /// reflection and given TargetPageID as text.
         /// </summary>
         public void OpenTargetPage(string TargetPage, int TargetPageID)
         {
@@ -219,7 +220,7 @@ namespace ObveRia.Pages
                     try
                     {
                         Type pageType = Type.GetType(TargetPage);
-                        object[] paramaters = new object[] { TargetPageID };
+                        object[] paramaters = new object[] { TargetPageID.ToString() };
 
                         // If the created object is not a Page, the cast yields null.
                         Page _obj = Activator.CreateInstance(pageType, paramaters) as Page;

@@ -99,7 +99,9 @@ namespace ObveRia.Util
                             content.Add(new StringContent(bluetoothInfo.MachineID ?? ""), "MachineID");
                         }
                         string fileExtension = System.IO.Path.GetExtension(fileUrl);
-                        content.Add(new ByteArrayContent(imageBytes), "files", uploadedFilename + (string.IsNullOrEmpty(fileExtension) ? ".jpg" : fileExtension));
+                        // No photo (the company asks for none): the check is sent without a file part.
+                        if (imageBytes != null)
+                            content.Add(new ByteArrayContent(imageBytes), "files", uploadedFilename + (string.IsNullOrEmpty(fileExtension) ? ".jpg" : fileExtension));
                         using (HttpResponseMessage message = await client.PostAsync(UploadUrl, content).ConfigureAwait(false))
                         {
                             return await message.Content.ReadAsStringAsync().ConfigureAwait(false);

@@ -107,6 +107,7 @@ public static class Authentication
             ["EmployeeName"] = emp.Str("EmployeeName"),
             ["userName"] = emp.Str("EmployeeName"),
             ["EnrollNumber"] = emp.Int("EnrollNumber"),
+            ["enrollNumber"] = emp.Int("EnrollNumber"), // as the payslip viewer reads it from login_data
             ["EmployeeCode"] = emp.Str("EmployeeCode"),
             ["Designation"] = emp.Str("Designation"),
             ["Department"] = emp.Str("Department"),

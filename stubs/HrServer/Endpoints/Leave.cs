@@ -237,8 +237,8 @@ public static class Leave
         r["LeaveDate"] = Dates.Iso(from.Value);
         r["Days"] = days;
         r["NeedAttFile"] = c.I("NeedAttFile");
-        r["AttachFileName"] = c.S("AttachFileName") ?? "";
-        r["Remark"] = c.S("Remark") ?? "";
+        r["AttachFileName"] = c.S("AttachFileName") ?? existing?.Str("AttachFileName") ?? "";
+        r["Remark"] = c.S("Remark") ?? existing?.Str("Remark") ?? "";
         r["LeaveLabelID"] = label?.Str("LabelId");
         r["LeaveLabelName"] = label?.Str("LabelName") ?? "";
         r["ApproverID"] = sup?.Int("EmployeeID") ?? 0;

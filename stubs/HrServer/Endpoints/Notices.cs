@@ -14,7 +14,8 @@ public static class Notices
         // ---- announcements ----
         Api.Post(app, "api/Announcement/GetAnnouncement", c => Reply.Rows(c.Store.All("announcements")
             .Where(a => a.Bool("IsPublish") && Hr.InPeriod(a.Date("AnnouncementDate"), c.S("SelectedDate")))
-            .OrderByDescending(a => a.Str("AnnouncementDate")).Select(a => Announcement(c, a))));
+            .OrderByDescending(a => a.Str("AnnouncementDate")).Select(a => Announcement(c, a))
+            .Where(a => c.S("SelectedDate") != "Saved Posts" || a.Bool("IsSave"))));
         Api.Post(app, "api/Announcement/GetDetailByAnnounceID", c =>
         {
             var a = c.Store.ById("announcements", "AnnouncementID", c.S("AnnouncementID"));

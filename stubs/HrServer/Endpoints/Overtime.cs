@@ -209,6 +209,12 @@ public static class Overtime
             ["Reason"] = r.Str("Reason"), ["ApproveReason"] = r.Str("ApproveReason"), ["ApproveType"] = r.Int("ApproveType"),
             ["ApproverStatus"] = status,
             ["showButtonGPS"] = r.Str("CheckinTime") != null || r.Str("CheckoutTime") != null,
+            // an approved request is checked in, then out, from its row
+            ["btnInOut"] = status == Approved && r.Str("CheckoutTime") == null,
+            ["btnIn"] = status == Approved && r.Str("CheckinTime") == null,
+            ["btnOut"] = status == Approved && r.Str("CheckinTime") != null && r.Str("CheckoutTime") == null,
+            ["start"] = r.Str("CheckinTime") != null,
+            ["OTSetting_0"] = r.Node("OvertimeType") == null, ["OTSetting_1"] = r.Node("OvertimeType") != null,
             ["RequesterId"] = emp.Str("val"), ["subsituteEmployee"] = r.Int("CreatedBy") is var by && by > 0 && by != r.Int("EmployeeID") ? s.Employee(by).Str("EmployeeName") : null,
             ["IsMultilevel"] = false, ["Approver"] = approver.Str("EmployeeName"),
         }), status, lead);

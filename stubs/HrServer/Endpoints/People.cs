@@ -110,7 +110,7 @@ public static class People
             ["EnrollNumber"] = e.Int("EnrollNumber"),
             ["EmployeeCode"] = e.Str("EmployeeCode"), ["CardID"] = e.Str("CardID"),
             ["UserLevel"] = s.ById("userlevels", "UserLevelID", e.Int("UserLevelID")).Str("Name"),
-            ["InactiveEmployee"] = !e.Bool("IsActive"), ["InactiveCard"] = false, ["Gender"] = e.Str("Gender") == "Male", ["gender"] = e.Str("Gender"),
+            ["InactiveEmployee"] = !e.Bool("IsActive"), ["InactiveCard"] = false, ["Gender"] = e.Str("Gender") == "Female",
             ["DOB"] = e.Date("DOB") is { } dob ? Dates.Iso(dob) : "0001-01-01T00:00:00", ["nrc"] = e.Str("NRC"), ["Nationality"] = e.Str("Nationality"),
             ["Email"] = e.Str("Email"), ["Address"] = e.Str("Address"), ["ContactAddress"] = e.Str("ContactAddress"), ["Phone"] = e.Str("Phone"),
             ["EmployeeName"] = e.Str("EmployeeName"), ["CName"] = e.Str("Company"), ["DesignationName"] = e.Str("Designation"),

@@ -57,12 +57,10 @@ public static class Roster
             return Reply.Data(new JsonObject { ["teamList"] = Page(rows, PageNo(c, "Cur_Row"), c.I("limitRow", 10)) });
         });
 
-        // My requests (the "DutySwap Request" list).
+        // My requests (the "DutySwap Request" list), in a period ("By This Month", ...).
         Api.Post(app, "api/DutySwap/GetDutySwapApproverList", c =>
         {
-            var f = c.S("Filter") ?? "";
-            var rows = c.Store.All(Col).Where(r => r.Int("RequesterID") == c.Me.Int("EmployeeID") && StatusIs(r, c.S("Status"))
-                    && (c.Store.Employee(r.Int("ApproverID")).Str("EmployeeName") ?? "").Contains(f, StringComparison.OrdinalIgnoreCase))
+            var rows = c.Store.All(Col).Where(r => r.Int("RequesterID") == c.Me.Int("EmployeeID") && StatusIs(r, c.S("Status")) && Hr.InPeriod(r.Date("DutySwapDate"), c.S("Filter")))
                 .OrderByDescending(r => r.Date("DutySwapDate")).Select(r => Swap(c.Store, r, c.Me));
             return Reply.Data(Page(rows, PageNo(c, "Cur_Row"), c.I("limitRow", 30)));
         });
@@ -283,11 +281,11 @@ public static class Roster
         foreach (var f in new[] { "DutySwapIDval", "Reason", "ApproverRemark", "LeaderRemark", "DutySwapDate" }) row[f] = r.Str(f);
         foreach (var f in new[] { "SubstituteDutySwapDate", "ApproverSubstituteDutySwapDate" }) if (r.Str(f) != null) row[f] = r.Str(f);
         row["RequestTypeName"] = r.Int("RequestType") == 0 ? "Job Requirement" : "Personal";
-        row["ApproveStatus"] = r.Node("ApproveStatus") == null ? null : r.Int("ApproveStatus");
+        row["ApproveStatus"] = r.Int("ApproveStatus");
         row["ApproverStatus"] = r.Node("ApproveStatus") == null ? Pending : r.Int("ApproveStatus") == 1 ? Approved : Rejected;
         row["Remark"] = r.Str("ApproverRemark");
         row["ApproveReason"] = r.Str("LeaderRemark");
-        row["val"] = requester.Str("val");
+        row["val"] = (requester.Int("EmployeeID") == viewer.Int("EmployeeID") ? mate : requester).Str("val"); // the other one (the requester sends it back as ApproverID)
         row["Approver"] = sup.Str("EmployeeName");
         Hr.SetStatus(row, status);
         row["FinalStatus"] = status;

@@ -113,7 +113,7 @@ public static class Supervisor
                 {
                     ["ActualIn"] = At(x.d.In), ["ActualOut"] = At(x.d.Out), ["ActualInDetail"] = At(x.d.In), ["ActualOutDetail"] = At(x.d.Out),
                     ["InMachineName"] = x.d.In.Str("MachineName"), ["OutMachineName"] = x.d.Out.Str("MachineName"),
-                    ["InOutStatus"] = status, ["DetailStatus"] = x.d.In != null || x.d.Out != null,
+                    ["InOutStatus"] = x.d.In != null || x.d.Out != null, ["DetailStatus"] = x.d.In != null || x.d.Out != null,
                     ["StatusDisplayColor"] = status switch { "Present" => "#27AE60", "Late" or "Early Out" => "#F39C12", "Absent" => "#E74C3C", _ => "#7F8C8D" },
                     ["HavePhoneNumber"] = !string.IsNullOrEmpty(x.e.Str("Phone")),
                 });

@@ -17,6 +17,15 @@ namespace ObveRia.Models.Local
         public double EarlyOutCount { get; set; }
         public double AttendancePendingCount { get; set; }
         public string val { get; set; }
+        public string EmployeeName { get; set; }
+        public string Designation { get; set; }
+        public string Department { get; set; }
+        public string Phone { get; set; }
+        public bool HavePhoneNumber { get; set; }
+        public string StatusDisplayColor { get; set; }
+        public bool InOutStatus { get; set; }
+        public string ActualIn { get; set; }
+        public string ActualOut { get; set; }
         public string InMachineName { get; set; }
         public string OutMachineName { get; set; }
         public bool DetailStatus { get; set; }

@@ -48,6 +48,14 @@ namespace ObveRia.Models.Local
         public string Approver { get; set; }
         public bool showButton { get; set; }
         public bool showButtonGPS { get; set; }
+        /// <summary>The row's check-in / check-out panel, its two buttons, the dash between
+        /// the check-in and check-out times, and the time-range / type lines, as the list binds them.</summary>
+        public bool btnInOut { get; set; }
+        public bool btnIn { get; set; }
+        public bool btnOut { get; set; }
+        public bool start { get; set; }
+        public bool OTSetting_0 { get; set; }
+        public bool OTSetting_1 { get; set; }
         public ImageSource EmployeeImage { get; set; }
 
         private ImageSource employeeDefaultImage;

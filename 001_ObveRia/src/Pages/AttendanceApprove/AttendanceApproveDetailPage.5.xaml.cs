@@ -18,6 +18,8 @@ namespace ObveRia.Pages.AttendanceApprove
 {
     public partial class AttendanceApproveDetailPage : ContentPage
     {
+        private async void btnReject_Clicked(object sender, EventArgs e) => await OnRejectClick();
+
         private async Task OnRejectClick()
         {
             try

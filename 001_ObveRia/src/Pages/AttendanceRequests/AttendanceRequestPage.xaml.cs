@@ -104,6 +104,15 @@ namespace ObveRia.Pages.AttendanceRequests
                         EmpName.Text = par_request.subsituteEmployee + " ( " + par_request.EnrollNumber + " )";
                         AttendanceReqViewModel.employeeID = par_request.val;
                     }
+                    // A saved request is shown with its values, to be updated (editIcon) or
+                    // deleted (deleteIcon) instead of saved again.
+                    segControl.SelectedSegment = par_request.AttendanceType;
+                    dtpFrom.Date = dtpTo.Date = par_request.AttendanceFromDate ?? now;
+                    txtLocation.Text = par_request.Location;
+                    txtReason.Text = par_request.Reason;
+                    saveIcon.IsVisible = false;
+                    editIcon.IsVisible = deleteIcon.IsVisible = true;
+                    deleteIcon.Clicked += (s, e) => deleteRequestAsync();
                 }
             }
             catch (Exception ex)

@@ -28,7 +28,8 @@ namespace ObveRia.Pages.Dashboard
 			InitializeComponent();
 		}
 		/// <summary>
-		/// Reattaches the same view model instance so the dashboard keeps one source of data.
+		/// Reattaches the same view model instance so the dashboard keeps one source of data, and
+		/// loads the current month.
 		/// </summary>
 		public void LoadSupervisorDashboard()
 		{
@@ -37,6 +38,7 @@ namespace ObveRia.Pages.Dashboard
 			Device.BeginInvokeOnMainThread(async () =>
 			{
 				BindingContext = monthlyApprovalViewModel;
+				OnAppearing();
 			});
 		}
 		private async void CustomDatePickerView_CustomDateChangeEvent(object senderdate, DateChangedEventArgs e)

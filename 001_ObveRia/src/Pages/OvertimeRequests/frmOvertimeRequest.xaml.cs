@@ -16,6 +16,7 @@ using Xamarin.Forms.Xaml;
 
 namespace ObveRia.Pages.OvertimeRequests
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmOvertimeRequest : ContentPage
     {
         /// <summary>

@@ -166,7 +166,7 @@ namespace ObveRia.Pages.VisitCheckInOut
             CalendarStk = new StackLayout();
             CalendarStk.SetDynamicResource(BackgroundColorProperty, "SecondaryBackgroundColor");
 
-            calendar = new RadCalendar { HeightRequest = 300 };
+            calendar = new RadCalendar { HeightRequest = 300, SelectedDate = DateTime.Today };
             calendar.SetDynamicResource(BackgroundColorProperty, "SecondaryBackgroundColor");
             calendar.SetValue(RadCalendar.GridLinesDisplayModeProperty, Telerik.XamarinForms.Common.DisplayMode.Show);
             calendar.SetValue(RadCalendar.SchedulingUiEnabledProperty, false);

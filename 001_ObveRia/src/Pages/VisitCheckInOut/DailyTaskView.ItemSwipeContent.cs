@@ -17,7 +17,8 @@ namespace ObveRia.Pages.VisitCheckInOut
             internal object LoadDataTemplate()
             {
                 var layout = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.End };
-                layout.Children.Add(Action("Check In / Out", root.Check_In_Tapped));
+                layout.Children.Add(Action("CheckIn", root.Check_In_Tapped));
+                layout.Children.Add(Action("CheckOut", root.ItemTappedVisitList));
                 layout.Children.Add(Action("Doing", root.doing_button_tapped));
                 layout.Children.Add(Action("Close", root.close_button_tapped));
                 layout.Children.Add(Action("Reschedule", root.rechedule_button_tapped));

@@ -167,7 +167,8 @@ namespace ObveRia.ViewModels.OvertimeRequestViewModel
                 jTobj.Add("photoPath", PhotoPath);
                 jTobj.Add("isin", Isin);
                 jTobj.Add("AttendanceRequestIDval", AttendanceRequestIDval);
-                var result = await OvertimeRequestService.PostTaskAsync(jTobj);
+                // The service reads the members as plain values (bool, string), as an object's.
+                var result = await OvertimeRequestService.PostTaskAsync(jTobj.ToObject<System.Dynamic.ExpandoObject>());
 
                 if (result != null)
                 {

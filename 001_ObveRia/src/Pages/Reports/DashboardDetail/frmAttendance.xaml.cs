@@ -29,7 +29,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
         readonly dynamic resmgr = new ResourceManager(ResourceId,
             typeof(TranslateExtension).GetTypeInfo().Assembly);
 
-        object ci = Plugin.Multilingual.CrossMultilingual.Current.CurrentCultureInfo;
+        dynamic ci = Plugin.Multilingual.CrossMultilingual.Current.CurrentCultureInfo;
         string LoadingMessage = string.Empty;
 
         public string CustomDate = null;

@@ -31,10 +31,10 @@ namespace ObveRia.Pages.Reports.DashboardDetail
 						Navigation_Page.RemoveAt(Navigation_Page.Count - 1);
 						foreach (var X in Navigation_Page)
 						{
-							// Keeps any page titled "Dashboard" or sharing this page's title;
-							// every other page under this one is removed, leaving the dashboard as
-							// the back target.
-							if (X.Title != "Dashboard" && X.Title != Title)
+							// Keeps the shell's root (null), any page titled "Dashboard" or sharing
+							// this page's title; every other page under this one is removed,
+							// leaving the dashboard as the back target.
+							if (X != null && X.Title != "Dashboard" && X.Title != Title)
 							{
 								Navigation.RemovePage(X);
 							}

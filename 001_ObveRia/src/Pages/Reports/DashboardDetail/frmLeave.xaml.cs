@@ -326,9 +326,9 @@ namespace ObveRia.Pages.Reports.DashboardDetail
                 // before the stack is read. Without it, the new page may not yet be listed.
                 await Task.Run(() => Thread.Sleep(10));
                 var allpages = Navigation.NavigationStack.ToList();
-                // The loop stops before the last entry, so only the top page, which is expected to
-                // be this one, is kept.
-                for (var i = 0; i < allpages.Count - 1; i++)
+                // The loop stops before the last entry, so only the root (which cannot be removed)
+                // and the top page, which is expected to be this one, are kept.
+                for (var i = 1; i < allpages.Count - 1; i++)
                 {
                     var page = allpages[i];
                     this.Navigation.RemovePage(page);

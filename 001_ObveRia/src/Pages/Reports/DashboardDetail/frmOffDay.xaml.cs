@@ -286,8 +286,8 @@ namespace ObveRia.Pages.Reports.DashboardDetail
         }
 
         /// <summary>
-        /// This keeps only the root page. It removes entries from index 1 up to and including the
-        /// page that calls it, so the current page is removed too.
+        /// This keeps only the root page and the page that calls it: it removes the entries from
+        /// index 1 up to the one below this page.
         /// </summary>
         public void ResetNavigationStack()
         {
@@ -300,7 +300,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
                         var existingPages = Navigation.NavigationStack.ToList();
                         // The loop iterates over a copy made with ToList, because RemovePage
                         // changes NavigationStack while the loop runs.
-                        for (int i = 1; i < (existingPages.Count); i++)
+                        for (int i = 1; i < (existingPages.Count - 1); i++)
                         {
                             this.Navigation.RemovePage(existingPages[i]);
                         }

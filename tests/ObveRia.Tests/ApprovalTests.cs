@@ -1,0 +1,238 @@
+using Launcher;
+using Newtonsoft.Json.Linq;
+using Xamarin.Forms;
+using Xunit;
+
+namespace ObveRia.Tests;
+
+/// <summary>The supervisor's jobs: sup01 approves or rejects the requests emp01 filed on the HR server.</summary>
+public class ApprovalTests
+{
+    /// <summary>Files emp01's request on the first day of this month the server takes it (the store is shared by the run).</summary>
+    static async Task<DateTime> FileForEmp01(string route, Func<DateTime, JObject> body, string savedText)
+    {
+        var first = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
+        for (var day = first; day.Month == first.Month; day = day.AddDays(1))
+            if ((await AppSession.Server(route, body(day).ToString(), "emp01")).Contains(savedText)) return day;
+        throw new InvalidOperationException($"{route}: no free day this month");
+    }
+
+    /// <summary>emp01's own row of a request, as the server lists it to emp01.</summary>
+    static async Task<JObject> Emp01Sees(string route, string body, string field, string value)
+    {
+        var reply = await AppSession.Server(route, body, "emp01");
+        return JObject.Parse(reply)["data"].Children<JObject>().SingleOrDefault(r => (string)r[field] == value) ?? throw new InvalidOperationException(reply);
+    }
+
+    /// <summary>Taps a row or button once the page, loading in the background, shows it.</summary>
+    static async Task TapWhenShown(string text)
+    {
+        for (var until = DateTime.UtcNow.AddSeconds(20); ; await Task.Delay(100))
+            try { await Screen.Tap(text); return; }
+            catch (InvalidOperationException) when (DateTime.UtcNow < until) { }
+    }
+
+    [Fact]
+    public async Task SupervisorApprovesOneAttendanceRequestAndRejectsAnotherOnTheDetailPage()
+    {
+        await FileForEmp01("api/AttendanceRequest/SaveAttendanceRequest",
+            d => new JObject { ["AttendanceFromDate"] = d, ["AttendanceType"] = 0, ["RequestFrom"] = "08:55:00", ["Reason"] = "J22 forgot to punch in" }, "true");
+        await FileForEmp01("api/AttendanceRequest/SaveAttendanceRequest",
+            d => new JObject { ["AttendanceFromDate"] = d, ["AttendanceType"] = 3, ["Reason"] = "J22 on duty" }, "true");
+
+        await using var app = await AppSession.SignedIn("sup01");
+        await Screen.Tap("approved");
+        await app.Page("frmAttendanceApprove");
+        await TapWhenShown("J22 forgot to punch in");
+        await app.Page("AttendanceApproveDetailPage");
+        HostUser.UserAnswers.Queue(true);
+        await Screen.Tap("ApproveBtn");
+        await app.Shown("[alert] Attendance Approve: Approved successfully.");
+        await app.Page("frmAttendanceApprove");
+
+        await TapWhenShown("J22 on duty");
+        await app.Page("AttendanceApproveDetailPage");
+        HostUser.UserAnswers.Queue(true);
+        await Screen.Tap("RejectBtn");
+        await app.Page("frmAttendanceApprove");
+
+        const string mine = "{\"pageNumber\":1,\"pageSize\":100,\"Status\":\"All\",\"Filter\":\"\"}";
+        var approved = await Emp01Sees("api/AttendanceRequest/GetAttendanceRequestList", mine, "Reason", "J22 forgot to punch in");
+        Assert.Equal("Approved", (string)approved["Status"]);
+        Assert.Equal("Rejected", (string)(await Emp01Sees("api/AttendanceRequest/GetAttendanceRequestList", mine, "Reason", "J22 on duty"))["Status"]);
+    }
+
+    [Fact]
+    public async Task SupervisorApprovesAnAttendanceRequestBySwipingItsRow()
+    {
+        await FileForEmp01("api/AttendanceRequest/SaveAttendanceRequest",
+            d => new JObject { ["AttendanceFromDate"] = d, ["AttendanceType"] = 5, ["Reason"] = "J22 swiped" }, "true");
+
+        await using var app = await AppSession.SignedIn("sup01");
+        await Screen.Tap("approved");
+        var page = await app.Page("frmAttendanceApprove");
+        var list = (Telerik.XamarinForms.DataControls.RadListView)page.FindByName("ListViewAttendanceRequest");
+        object row = null;
+        for (var until = DateTime.UtcNow.AddSeconds(20); row == null; await Task.Delay(50))
+        {
+            row = await app.OnMain(() => list.ItemsSource.Cast<ObveRia.Models.Local.AttendanceRequest>().FirstOrDefault(r => r.Reason == "J22 swiped"));
+            Assert.True(DateTime.UtcNow < until, "the request did not show");
+        }
+        HostUser.UserAnswers.Queue(true);
+        await Screen.OnMain(() =>
+        {
+            var approve = ((Layout<View>)list.Swipe(row)).Children[0];
+            approve.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(approve);
+            return true;
+        });
+        await app.Shown("[alert] Attendance Approve: Approved successfully.");
+
+        const string mine = "{\"pageNumber\":1,\"pageSize\":100,\"Status\":\"All\",\"Filter\":\"\"}";
+        Assert.Equal("Approved", (string)(await Emp01Sees("api/AttendanceRequest/GetAttendanceRequestList", mine, "Reason", "J22 swiped"))["Status"]);
+    }
+
+    [Fact]
+    public async Task ARequestDecidedElsewhereWhileItsDetailIsOpenIsNotApprovedAndThePageStays()
+    {
+        await FileForEmp01("api/AttendanceRequest/SaveAttendanceRequest",
+            d => new JObject { ["AttendanceFromDate"] = d, ["AttendanceType"] = 1, ["RequestFrom"] = "18:05:00", ["Reason"] = "J22 forgot to punch out" }, "true");
+        const string mine = "{\"pageNumber\":1,\"pageSize\":100,\"Status\":\"All\",\"Filter\":\"\"}";
+        var id = (string)(await Emp01Sees("api/AttendanceRequest/GetAttendanceRequestList", mine, "Reason", "J22 forgot to punch out"))["AttendanceRequestIDval"];
+
+        await using var app = await AppSession.SignedIn("sup01");
+        await Screen.Tap("approved");
+        await app.Page("frmAttendanceApprove");
+        await TapWhenShown("J22 forgot to punch out");
+        await app.Page("AttendanceApproveDetailPage");
+        // sup01 rejects it on another device meanwhile.
+        await AppSession.Server("api/AttendanceApprove/SaveAttendanceApprove", new JObject { ["AttendanceRequestIDval"] = id, ["IsApprove"] = 2 }.ToString(), "sup01");
+        HostUser.UserAnswers.Queue(true);
+        await Screen.Tap("ApproveBtn");
+        await app.Shown("[alert] Attendance Approve: Approval failed.");
+        await app.Page("AttendanceApproveDetailPage");
+        Assert.Equal("Rejected", (string)(await Emp01Sees("api/AttendanceRequest/GetAttendanceRequestList", mine, "Reason", "J22 forgot to punch out"))["Status"]);
+    }
+
+    [Fact]
+    public async Task SupervisorApprovesOneLeaveRequestAndRejectsAnotherOnTheDetailPage()
+    {
+        Func<string, Func<DateTime, JObject>> leave = remark => d => new JObject { ["FromDate"] = d, ["ToDate"] = d, ["LeaveID"] = 2, ["LeaveType"] = "2", ["Remark"] = remark, ["NeedAttFile"] = 0 };
+        await FileForEmp01("api/LeaveRequest/SaveLeaveRequest", leave("J23 family matter"), "\"color\":0");
+        await FileForEmp01("api/LeaveRequest/SaveLeaveRequest", leave("J23 trip"), "\"color\":0");
+
+        await using var app = await AppSession.SignedIn("sup01");
+        await Screen.Tap("approved");
+        await app.Page("frmAttendanceApprove");
+        await Screen.Tap("Leave");
+        await app.Page("frmLeaveApprove");
+        await TapWhenShown("J23 family matter");
+        await app.Page("frmLeaveRequestDetail");
+        HostUser.UserAnswers.Queue(true);
+        await TapWhenShown("Approve");
+        await app.Page("frmLeaveApprove");
+
+        await TapWhenShown("J23 trip");
+        await app.Page("frmLeaveRequestDetail");
+        HostUser.UserAnswers.Queue(true);
+        await TapWhenShown("Reject");
+        await app.Page("frmLeaveApprove");
+
+        const string mine = "{\"Cur_Row\":1,\"pageSize\":100,\"Status\":\"All\",\"Filter\":\"\"}";
+        Assert.Equal("Approved", (string)(await Emp01Sees("api/LeaveRequest/GetLeaveRequest", mine, "Remark", "J23 family matter"))["Status"]);
+        Assert.Equal("Rejected", (string)(await Emp01Sees("api/LeaveRequest/GetLeaveRequest", mine, "Remark", "J23 trip"))["Status"]);
+    }
+
+    [Fact]
+    public async Task SupervisorApprovesAnOvertimeRequestOnTheDetailPage()
+    {
+        await FileForEmp01("api/OTRequest/SaveOTRequestWebandMobile",
+            d => new JObject { ["AttendanceFromDate"] = d, ["RequestFrom"] = "17:00:00", ["RequestTo"] = "19:30:00", ["Reason"] = "J24 stock count", ["RequestType"] = 1 }, "\"status_color\":0");
+
+        await using var app = await AppSession.SignedIn("sup01");
+        await Screen.Tap("approved");
+        await app.Page("frmAttendanceApprove");
+        await Screen.Tap("Overtime");
+        await app.Page("frmOvertimeApprove");
+        await TapWhenShown("J24 stock count");
+        await app.Page("frmOvertimeApproveDetail");
+        HostUser.UserAnswers.Queue(true);
+        await Screen.Tap("Approve");
+        await app.Page("frmOvertimeApprove");
+
+        var mine = await Emp01Sees("api/OTRequest/GetOTRequestList", "{\"RType\":\"1\",\"pageNumber\":1,\"pageSize\":100,\"Status\":\"All\",\"Filter\":\"\"}", "Reason", "J24 stock count");
+        Assert.Equal("Approved", (string)mine["Status"]);
+        Assert.Equal("17:00:00", (string)mine["ApproveFrom"]);
+        Assert.Equal("19:30:00", (string)mine["ApproveTo"]);
+    }
+
+    [Fact]
+    public async Task SupervisorApprovesAClaimFromTheMoreMenu()
+    {
+        // A claim needs approved overtime to claim against.
+        await FileForEmp01("api/OTRequest/SaveOTRequestWebandMobile",
+            d => new JObject { ["AttendanceFromDate"] = d, ["RequestFrom"] = "18:00:00", ["RequestTo"] = "21:00:00", ["Reason"] = "J25 overtime", ["RequestType"] = 1 }, "\"status_color\":0");
+        var ot = await Emp01Sees("api/OTRequest/GetOTRequestList", "{\"RType\":\"1\",\"pageNumber\":1,\"pageSize\":100,\"Status\":\"All\",\"Filter\":\"\"}", "Reason", "J25 overtime");
+        await AppSession.Server("api/OTApprove/SaveOTApprove", new JObject { ["IsApprove"] = 1, ["AttendanceRequestIDval"] = ot["AttendanceRequestIDval"] }.ToString(), "sup01");
+        await FileForEmp01("api/ClaimRequest/SaveClaimRequest",
+            d => new JObject { ["ClaimDate"] = d, ["RequestType"] = 1, ["ClaimType"] = 1, ["LabelIDval"] = "2", ["ClaimValue"] = "1.5", ["Reason"] = "J25 claim" }, "\"statusColor\":1");
+
+        await using var app = await AppSession.SignedIn("sup01");
+        await app.More("ClaimApprove");
+        await app.Page("frmClaimApprove");
+        await TapWhenShown("J25 claim");
+        await app.Page("ClaimApproveDetailPage");
+        HostUser.UserAnswers.Queue(true);
+        await Screen.Tap("Approve");
+        await app.Page("frmClaimApprove");
+
+        var mine = await Emp01Sees("api/ClaimRequest/GetClaimRequestList", "{\"Cur_Row\":1,\"pageSize\":100,\"Status\":\"All\"}", "Reason", "J25 claim");
+        Assert.Equal("Approved", (string)mine["Status"]);
+    }
+
+    [Fact]
+    public async Task SupervisorDashboardCountsTheTeamAndItsGaugeListsThem()
+    {
+        await using var app = await AppSession.SignedIn("sup01");
+        await Screen.Tap("supervisorButton");
+        var daily = await app.OnMain(() => ((ContentView)Screen.Top.FindByName("viwDailyAtt")).BindingContext);
+        for (var until = DateTime.UtcNow.AddSeconds(20); (double)daily.GetType().GetProperty("TotalEmp").GetValue(daily) != 2; await Task.Delay(50))
+            Assert.True(DateTime.UtcNow < until, "the team's count did not show");
+
+        await TapWhenShown("Daily Attendance");
+        var list = await app.Page("frmDailyAttendanceSupervisorList");
+        var rows = (ObveRia.ViewModels.DailyAttendanceListSupervisorViewModel.DailyAttendanceListSupervisorViewModel)list.BindingContext;
+        var shown = "";
+        for (var until = DateTime.UtcNow.AddSeconds(20); !shown.Contains("Kyaw Zin"); await Task.Delay(50))
+        {
+            shown = await app.OnMain(() => string.Join(", ", rows.DailyAttendanceListSource.Cast<ObveRia.Models.Local.DailyAttendanceSupervisor>().Select(r => r.EmployeeName)));
+            Assert.True(DateTime.UtcNow < until, shown);
+        }
+        Assert.Contains("Aung Min", shown);
+        Assert.DoesNotContain("Su Su Hlaing", shown);
+    }
+
+    [Fact]
+    public async Task SupervisorMonthlySummaryCountsTheTeamsRequestsAndOpensTheirApprovals()
+    {
+        await FileForEmp01("api/AttendanceRequest/SaveAttendanceRequest",
+            d => new JObject { ["AttendanceFromDate"] = d, ["AttendanceType"] = 4, ["Reason"] = "J27 travel" }, "true");
+        var month = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
+        var server = JObject.Parse(await AppSession.Server("mobile/SupervisorDashboard/GetAttendanceListForSupervisor", new JObject { ["FromDate"] = month }.ToString(), "sup01"))["data"]
+            .Single(r => (string)r["Type"] == "attendance");
+
+        await using var app = await AppSession.SignedIn("sup01");
+        await Screen.Tap("supervisorButton");
+        await Screen.Tap("Monthly");
+        var monthly = await app.OnMain(() => (ObveRia.ViewModels.MonthlyApproval.monthlyApprovalViewModel)((ContentView)Screen.Top.FindByName("viwMonthlyAtt")).BindingContext);
+        for (var until = DateTime.UtcNow.AddSeconds(20); await app.OnMain(() => monthly.AttendanceSource.Count) == 0; await Task.Delay(50))
+            Assert.True(DateTime.UtcNow < until, "the month's summary did not show");
+        var shown = await app.OnMain(() => monthly.AttendanceSource[0]);
+        Assert.Equal((double)server["Pending"], shown.Pending);
+        Assert.Equal((double)server["Total"], shown.Total);
+
+        await Screen.Tap("attendance");
+        await app.Page("frmAttendanceApprove");
+        await TapWhenShown("J27 travel");
+        await app.Page("AttendanceApproveDetailPage");
+    }
+}
