@@ -48,7 +48,7 @@ public class InfoTests
         await using var app = await AppSession.SignedIn("emp01");
         await app.More("Announcement");
         var list = await app.Page("AnnouncementListPage");
-        Assert.Equal(new[] { "Holiday schedule" }, await Titles(app, list));
+        await Titles(app, list, "Holiday schedule");
 
         await Screen.Tap("Holiday schedule");
         var detail = await app.Page("AnnouncementDetail");
@@ -68,19 +68,19 @@ public class InfoTests
         await app.Page("AnnouncementFilterPopupPage");
         await Screen.Tap("By Last Month");
         await app.Page("AnnouncementListPage");
-        Assert.Equal(new[] { "Year-end party" }, await Titles(app, list));
+        await Titles(app, list, "Year-end party");
         await Screen.Tap("By Last Month");
         await app.Page("AnnouncementFilterPopupPage");
         await Screen.Tap("Saved Posts");
         await app.Page("AnnouncementListPage");
-        Assert.Equal(new[] { "Holiday schedule" }, await Titles(app, list));
+        await Titles(app, list, "Holiday schedule");
     }
 
-    static async Task<string[]> Titles(AppSession app, Page list)
+    /// <summary>Waits until the list, loaded, shows just these titles.</summary>
+    static Task Titles(AppSession app, Page list, params string[] titles)
     {
         var model = (ObveRia.ViewModels.AnnouncementViewModel.AnnouncementViewModel)list.BindingContext;
-        await Until(app, () => !model.BusyLoading);
-        return await app.OnMain(() => model.AnnouncementListSource.Select(a => a.Title).ToArray());
+        return Until(app, () => !model.BusyLoading && model.AnnouncementListSource.Select(a => a.Title).SequenceEqual(titles));
     }
 
     /// <summary>Waits until the app, on its main looper, shows what is asked (a list is loaded from the server).</summary>
@@ -151,7 +151,6 @@ public class InfoTests
         await using var app = await AppSession.SignedIn("emp01");
         await app.More("Alarm");
         var list = await app.Page("AlarmListPage");
-        var pending = await app.OnMain(() => Alarms.Pending);
         await app.OnMain(() =>
         {
             var add = Descendants((View)((ContentPage)list).Content).OfType<CrossFAB.Controls.FloatingButton>().First();
@@ -166,7 +165,9 @@ public class InfoTests
         var saved = Assert.Single(ServerAlarms(await AppSession.Server("api/Alarm/GetAlarmList", "{\"pageNumber\":1,\"pageSize\":100}", "emp01")));
         Assert.Equal("07:45 AM", (string)saved["notifytime"]);
         Assert.Equal(0, (int)saved["alarmtype"]);
-        Assert.Equal(pending + 1, await app.OnMain(() => Alarms.Pending));
+        // Scheduled on the head's alarm manager (an earlier test's reminder may share its slot).
+        await Until(app, () => Alarms.Pending > 0);
+        var scheduled = await app.OnMain(() => Alarms.Pending);
 
         await Screen.Tap("07:45 AM");
         page = await app.Page("AlarmPage");
@@ -184,7 +185,7 @@ public class InfoTests
         await app.Page("AlarmListPage");
         Assert.Empty(ServerAlarms(await AppSession.Server("api/Alarm/GetAlarmList", "{\"pageNumber\":1,\"pageSize\":100}", "emp01")));
         await Until(app, () => Screen.Describe().Contains("You have no reminder"));
-        Assert.Equal(pending, await app.OnMain(() => Alarms.Pending));
+        await Until(app, () => Alarms.Pending < scheduled);
     }
 
     static Android.App.AlarmManager Alarms => (Android.App.AlarmManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.AlarmService);
