@@ -26,7 +26,7 @@ public class AndroidHeadTests
         var shown = await Push(app, "ObveRia.Pages.LeaveRequests.frm_LeaveRequest", id, "Your Leave Without Pay was approved " + remark);
         Assert.Contains("[my_notification_channel] ObveRia: Your Leave", shown);
         var leave = (Pages.LeaveRequests.frm_LeaveRequest)await app.Page("frm_LeaveRequest");
-        await Until(app, () => leave.FindByName<Label>("txtSelectLeave").Text == "Leave Without Pay");
+        await app.Until(() => leave.FindByName<Label>("txtSelectLeave").Text == "Leave Without Pay");
         Assert.Equal(remark, await app.OnMain(() => leave.FindByName<Editor>("txtReason").Text));
         // Opening it marks the bell notification about the request as read.
         for (var until = DateTime.UtcNow.AddSeconds(5); !(bool)(await Bell()).First(n => (string)n["IDVal"] == id && (string)n["NotiName"] == "Leave Request")["Isoff"]; await Task.Delay(100))
@@ -38,13 +38,13 @@ public class AndroidHeadTests
         var task = (string)(await Bell()).First(n => (string)n["NotiName"] == "Daily Task")["IDVal"];
         await Push(app, "ObveRia.Pages.VisitCheckInOut.DailyTaskSetUpPage", task, "You have a new task");
         var setUp = await app.Page("DailyTaskSetUpPage");
-        await Until(app, () => setUp.FindByName<Editor>("txtReason").Text == reason);
+        await app.Until(() => setUp.FindByName<Editor>("txtReason").Text == reason);
 
         // Tapped while the app is closed, the notification starts it with its intent: the shell opens the page named.
         await using var cold = await app.Restart(new Android.Content.Intent("android.intent.action.MAIN")
             .PutExtra("form_name", "ObveRia.Pages.LeaveRequests.frm_LeaveRequest").PutExtra("request_id", id));
         var opened = (Pages.LeaveRequests.frm_LeaveRequest)await cold.Page("frm_LeaveRequest");
-        await Until(cold, () => opened.FindByName<Editor>("txtReason").Text == remark);
+        await cold.Until(() => opened.FindByName<Editor>("txtReason").Text == remark);
     }
 
     [Fact]
@@ -176,11 +176,6 @@ public class AndroidHeadTests
     /// <summary>emp01's bell notifications in the server's store, newest first.</summary>
     static async Task<JToken> Bell() => JObject.Parse(await AppSession.Server("mobile/RetrieveNotificationData/RetrieveActiveNotificationData", "{\"limitRow\":1000}", "emp01"))["data"];
 
-    static async Task Until(AppSession app, Func<bool> done, int seconds = 20)
-    {
-        for (var until = DateTime.UtcNow.AddSeconds(seconds); !await app.OnMain(done); await Task.Delay(50))
-            if (DateTime.UtcNow > until) throw new TimeoutException($"Not done; the screen shows {await Screen.OnMain(Screen.Describe)}\n{string.Join("\n", app.Log.TakeLast(30))}");
-    }
 
     static DateTime NextWeekday(DateTime d)
     {

@@ -109,6 +109,14 @@ public sealed class AppSession : IAsyncDisposable
         }
     }
 
+    /// <summary>Waits until the condition, read on the main looper once the app is idle, holds.</summary>
+    public async Task Until(Func<bool> ok, int seconds = 20)
+    {
+        for (var until = DateTime.UtcNow.AddSeconds(seconds); !await OnMain(ok); await Task.Delay(50))
+            if (DateTime.UtcNow > until)
+                throw new TimeoutException($"Still waiting; the screen shows {await Screen.OnMain(Screen.Describe)}\n{string.Join("\n", Log.TakeLast(30))}");
+    }
+
     /// <summary>The host-log lines written since this session started.</summary>
     public IEnumerable<string> Log => HostUser.HostLog.Lines.Skip(logFrom);
 

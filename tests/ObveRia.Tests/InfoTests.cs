@@ -52,7 +52,7 @@ public class InfoTests
 
         await Screen.Tap("Holiday schedule");
         var detail = await app.Page("AnnouncementDetail");
-        await Until(app, () => ((Label)detail.FindByName("announcement_title")).Text == "Holiday schedule");
+        await app.Until(() => ((Label)detail.FindByName("announcement_title")).Text == "Holiday schedule");
         var seen = JObject.Parse(await AppSession.Server("api/Announcement/GetDetailByAnnounceID", "{\"AnnouncementID\":2}", "emp01"))["data"];
         Assert.Equal(before + 1, (int)seen["IsSeen"]);
         Assert.False((bool)seen["IsSave"]);
@@ -80,15 +80,9 @@ public class InfoTests
     static Task Titles(AppSession app, Page list, params string[] titles)
     {
         var model = (ObveRia.ViewModels.AnnouncementViewModel.AnnouncementViewModel)list.BindingContext;
-        return Until(app, () => !model.BusyLoading && model.AnnouncementListSource.Select(a => a.Title).SequenceEqual(titles));
+        return app.Until(() => !model.BusyLoading && model.AnnouncementListSource.Select(a => a.Title).SequenceEqual(titles));
     }
 
-    /// <summary>Waits until the app, on its main looper, shows what is asked (a list is loaded from the server).</summary>
-    static async Task Until(AppSession app, Func<bool> ok)
-    {
-        for (var until = DateTime.UtcNow.AddSeconds(20); !await app.OnMain(ok); await Task.Delay(50))
-            if (DateTime.UtcNow > until) throw new TimeoutException($"The screen shows {await app.OnMain(() => Screen.Describe())}\n{string.Join("\n", app.Log.TakeLast(20))}");
-    }
 
     [Fact]
     public async Task BellListsTheServersNotificationsOpensOneAndDeletesIt()
@@ -110,7 +104,7 @@ public class InfoTests
         await app.Page("Setting");
         await Screen.Tap("notiImg");
         var page = await app.Page("frmNotification");
-        await Until(app, () => Listed(page, message));
+        await app.Until(() => Listed(page, message));
 
         // A tap marks it read and opens the request it is about.
         await Screen.Tap(message);
@@ -121,7 +115,7 @@ public class InfoTests
         // Swiped aside, its Delete removes it on the server and from the list.
         await Screen.Back();
         await app.Page("frmNotification");
-        await Until(app, () => !(bool)page.BindingContext.GetType().GetProperty("BusyLoading").GetValue(page.BindingContext) && Listed(page, message));
+        await app.Until(() => !(bool)page.BindingContext.GetType().GetProperty("BusyLoading").GetValue(page.BindingContext) && Listed(page, message));
         await Screen.OnMain(() =>
         {
             var list = (Telerik.XamarinForms.DataControls.RadListView)page.GetType().GetField("ListViewNotification", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(page);
@@ -133,7 +127,7 @@ public class InfoTests
         await app.Shown("[alert]");
         Assert.DoesNotContain(Notifications(await AppSession.Server("mobile/RetrieveNotificationData/RetrieveActiveNotificationData", "{\"Cur_Row\":1,\"limitRow\":30}", "emp02")),
             n => (string)n["ID"] == (string)noti["ID"]);
-        await Until(app, () => !Listed(page, message));
+        await app.Until(() => !Listed(page, message));
     }
 
     static bool Listed(Page page, string message) =>
@@ -166,7 +160,7 @@ public class InfoTests
         Assert.Equal("07:45 AM", (string)saved["notifytime"]);
         Assert.Equal(0, (int)saved["alarmtype"]);
         // Scheduled on the head's alarm manager (an earlier test's reminder may share its slot).
-        await Until(app, () => Alarms.Pending > 0);
+        await app.Until(() => Alarms.Pending > 0);
         var scheduled = await app.OnMain(() => Alarms.Pending);
 
         await Screen.Tap("07:45 AM");
@@ -184,8 +178,8 @@ public class InfoTests
         await app.Shown("Reminder Delete Sucessfully");
         await app.Page("AlarmListPage");
         Assert.Empty(ServerAlarms(await AppSession.Server("api/Alarm/GetAlarmList", "{\"pageNumber\":1,\"pageSize\":100}", "emp01")));
-        await Until(app, () => Screen.Describe().Contains("You have no reminder"));
-        await Until(app, () => Alarms.Pending < scheduled);
+        await app.Until(() => Screen.Describe().Contains("You have no reminder"));
+        await app.Until(() => Alarms.Pending < scheduled);
     }
 
     static Android.App.AlarmManager Alarms => (Android.App.AlarmManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.AlarmService);
@@ -255,7 +249,7 @@ public class InfoTests
 
         // A search narrows the portal's list to the employee or assignment typed.
         await Screen.Type("searchbar", "Aung");
-        await Until(app, () => ((UrlWebViewSource)((WebView)page.FindByName("kpiWebview")).Source).Url
+        await app.Until(() => ((UrlWebViewSource)((WebView)page.FindByName("kpiWebview")).Source).Url
             == "https://app.hr-portal.example/demo#/kpi-assignment-list?employee=Aung&assignment=Aung&department=&startDate=&endDate=");
     }
 

@@ -18,13 +18,6 @@ public class ProfileTests
         _ => null,
     };
 
-    /// <summary>Waits (up to 20 s) until the condition, read on the main looper, holds.</summary>
-    static async Task Until(AppSession app, Func<bool> condition)
-    {
-        for (var until = DateTime.UtcNow.AddSeconds(20); !await app.OnMain(condition); await Task.Delay(50))
-            if (DateTime.UtcNow > until)
-                throw new TimeoutException($"Still waiting; the screen shows {await Screen.OnMain(Screen.Describe)}\n{string.Join("\n", app.Log.TakeLast(20))}");
-    }
 
     /// <summary>The user taps an icon (an image or image button with no name or text) shown under the root: the
     /// image button, else the nearest view up from the image with a tap gesture.</summary>
@@ -53,13 +46,13 @@ public class ProfileTests
         await using var app = await AppSession.SignedIn("emp02");
         await Screen.Tap("imgLoginUserPhoto");
         var page = await app.Page("frmEmployeeInformation");
-        await Until(app, () => Text(page, "emp_Email") != "");
+        await app.Until(() => Text(page, "emp_Email") != "");
         Assert.Equal("12/ABC(N)100003", await app.OnMain(() => Text(page, "emp_Nrc")));
         Assert.Equal("Officer", await app.OnMain(() => Text(page, "lblDesignation")));
 
         await Screen.Tap("Edit");
         var edit = await app.Page("frmEmployeeEdit");
-        await Until(app, () => Text(edit, "emp_Email") == Text(page, "emp_Email"));
+        await app.Until(() => Text(edit, "emp_Email") == Text(page, "emp_Email"));
         var phone = "0942" + DateTime.Now.ToString("HHmmssf");
         await Screen.Type("emp_Phone", phone);
         await Screen.Type("emp_ContactAddress", "No. 9, Inya Road, Yangon");
@@ -69,7 +62,7 @@ public class ProfileTests
 
         // Back on the profile, which reads the saved values again.
         await app.Page("frmEmployeeInformation");
-        await Until(app, () => Text(page, "emp_Phone") == phone);
+        await app.Until(() => Text(page, "emp_Phone") == phone);
         Assert.Equal("No. 9, Inya Road, Yangon", await app.OnMain(() => Text(page, "emp_ContactAddress")));
         var stored = await MyProfile("emp02");
         Assert.Equal(phone, (string)stored["Phone"]);
@@ -102,7 +95,7 @@ public class ProfileTests
         using var uploaded = SkiaSharp.SKBitmap.Decode(Convert.FromBase64String(photo));
         Assert.Equal((170, 127), (uploaded.Width, uploaded.Height));
         // The profile shows (and keeps) the new photo.
-        await Until(app, () => Xamarin.Essentials.Preferences.Get("login_photo", "") == photo);
+        await app.Until(() => Xamarin.Essentials.Preferences.Get("login_photo", "") == photo);
     }
 
     [Fact]
@@ -114,7 +107,7 @@ public class ProfileTests
         await TapIcon(profile, "qrcode.png");
         var page = await app.Page("frmMyAttachment");
         var editor = (Telerik.XamarinForms.ImageEditor.RadImageEditor)page.FindByName("QRCode");
-        await Until(app, () => editor.Source is StreamImageSource);
+        await app.Until(() => editor.Source is StreamImageSource);
         var stream = await ((IStreamImageSource)editor.Source).GetStreamAsync();
         using var qr = SkiaSharp.SKBitmap.Decode(stream);
         // A QR code: square, a light quiet zone round the dark corner of the top-left finder pattern.
@@ -136,7 +129,7 @@ public class ProfileTests
         var form = await app.Page("frmFamilyEdit");
         var relation = form.FindByName<Telerik.XamarinForms.Input.RadListPicker>("FamilyRelation");
         var status = form.FindByName<Telerik.XamarinForms.Input.RadListPicker>("FamilyStatus");
-        await Until(app, () => relation.ItemsSource.Cast<object>().Any() && status.ItemsSource.Cast<object>().Any());
+        await app.Until(() => relation.ItemsSource.Cast<object>().Any() && status.ItemsSource.Cast<object>().Any());
         var name = "Daw Hla " + DateTime.Now.ToString("HHmmssfff");
         await Screen.Type("FamilyMemberName", name);
         await Screen.Tap("Female");
@@ -159,7 +152,7 @@ public class ProfileTests
         var list = profile.FindByName<Telerik.XamarinForms.DataControls.RadListView>("FamilyListView");
         ObveRia.Models.Local.FamilyModel Listed() => ((IEnumerable<ObveRia.Models.Local.FamilyModel>)list.ItemsSource).FirstOrDefault(m => m.DependentName == name);
         ObveRia.Models.Local.FamilyModel added = null, edited = null;
-        await Until(app, () => (added = Listed()) != null);
+        await app.Until(() => (added = Listed()) != null);
         Assert.True(await app.OnMain(() => profile.FindByName<View>("FamilyListStackLayout").IsVisible));
         Assert.Equal(("Mother", "Dependent", new DateTime(1968, 3, 5), true, 2, "Female.png"), (added.Relation, added.Status, added.DOB.Value.Date, added.Gender, added.Count, added.GenderImage));
 
@@ -171,7 +164,7 @@ public class ProfileTests
         await Screen.Type("FamilyRemark", "Moved to Mandalay");
         await Screen.Tap("SaveorEdit");
         await app.Page("frmEmployeeInformation");
-        await Until(app, () => (edited = Listed())?.Remark == "Moved to Mandalay");
+        await app.Until(() => (edited = Listed())?.Remark == "Moved to Mandalay");
         Assert.Equal(("12/ABC(N)200002", "Mother", "Dependent", true, 2), (edited.NRC, edited.Relation, edited.Status, edited.Gender, edited.Count));
 
         // Delete: the row's bin asks first; No keeps the member, Yes removes it.
@@ -181,7 +174,7 @@ public class ProfileTests
         Assert.Contains(JObject.Parse(await AppSession.Server("api/familydata/GetEmployeeDependentWeb", null, "emp02"))["data"], d => (string)d["DependentName"] == name);
         HostUser.UserAnswers.Queue(true);
         await TapIcon(await Row(list, edited), "delete.png");
-        await Until(app, () => Listed() == null && list.IsEnabled);
+        await app.Until(() => Listed() == null && list.IsEnabled);
         var stored = JObject.Parse(await AppSession.Server("api/familydata/GetEmployeeDependentWeb", null, "emp02"))["data"];
         Assert.DoesNotContain(stored, d => (string)d["DependentName"] == name);
     }
@@ -193,7 +186,7 @@ public class ProfileTests
         await app.More("Payslip");
         var page = await app.Page("PayslipListPage");
         var list = page.FindByName<ListView>("PayslipListView");
-        await Until(app, () => list.ItemsSource.Cast<object>().Count() == 3);
+        await app.Until(() => list.ItemsSource.Cast<object>().Count() == 3);
         var months = await app.OnMain(() => list.ItemsSource.Cast<ObveRia.Models.Local.PayslipModel>().Select(p => p.PaymonthDate).ToList());
         Assert.Equal(new[] { new DateTime(2026, 11, 1), new DateTime(2026, 10, 1), new DateTime(2026, 9, 1) }, months);
 
@@ -247,7 +240,7 @@ public class ProfileTests
         var notifications = (Android.App.NotificationManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.NotificationService);
         await Screen.OnMain(() => { notifications.ActiveNotifications.Last(n => n.Title == "Happy Birthday").Tap(); return true; });
         var page = await app.Page("BirthdayPage");
-        await Until(app, () => Text(page, "lblUserName") == "Aung Min");
+        await app.Until(() => Text(page, "lblUserName") == "Aung Min");
         Assert.NotEqual("", await app.OnMain(() => Text(page, "FirstWish")));
     }
 }
