@@ -1,5 +1,3 @@
-// SSOReloginAsync, moved out of App.4.xaml.cs (the piece with App's globals) so the globals
-// build before the pages this method opens.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -5,8 +5,7 @@ namespace IxtaRa
 {
     /// <summary>
     /// The start screen shown before MainActivity (which is not the launcher activity). While it
-    /// is open, running is true and fa holds it, so that MainActivity.OnDestroy can close it. The
-    /// host's launcher starts MainActivity itself, so this screen is opened only if the host does.
+    /// is open, running is true and fa holds it, so that MainActivity.OnDestroy can close it.
     /// </summary>
     [Activity(Label = "ObveRia", Theme = "@style/Theme.Splash", MainLauncher = true)]
     public class SplashActivity : Activity

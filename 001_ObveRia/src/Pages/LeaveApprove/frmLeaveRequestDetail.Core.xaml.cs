@@ -11,8 +11,8 @@ using Xamarin.Forms;
 namespace ObveRia.Pages.LeaveApprove
 {
     /// <summary>
-    /// The constructors the callers use (the approve lists, a notification) and the state the
-    /// detail page's pieces share, written from those pieces.
+    /// The constructors the callers use (the approve lists, a notification) and the detail
+    /// page's state.
     /// </summary>
     public partial class frmLeaveRequestDetail : ContentPage
     {

@@ -17,7 +17,7 @@ namespace ObveRia.Pages.LeaveRequests
 {
     /// <summary>
     /// The constructors the callers use (the leave request list, a notification, a push message),
-    /// the state the form's pieces share, and the members they call that no piece holds: the leave
+    /// the form's state, and the leave
     /// and label choice (frmLeaveSelect / LeaveLabelPopUpPage messages), the employee choice of a
     /// request on behalf of another, the gallery attachment and the evening / full-day boxes.
     /// </summary>

@@ -31,7 +31,7 @@ namespace ObveRia.Pages.MoreMenu
         /// same list that the menu ListView is bound to.
         /// </summary>
         public static ApplicationMenuListPageViewModel _ApplicationMenuListModel = new ApplicationMenuListPageViewModel();
-        // The page's controls and menu state (its view is built by code of another version, left out).
+        // The page's controls and menu state.
         ObveRia.Views.BadgeView notiCount; ImageCircle.Forms.Plugin.Abstractions.CircleImage imgLoginUserPhoto; Label lblDesignation, lblUserName;
         ListView ListViewMenu; ImageButton switchTheme; Image TopNavBackground; List<Models.Local.Notifications> objNotification;
         ApplicationMenuGroup mainMenuGroup;

@@ -5,9 +5,9 @@ using Xamarin.Forms;
 namespace ObveRia.Pages.MoreMenu
 {
     /// <summary>
-    /// The More tab's view, in its plainest form: the header the menu pieces fill (photo,
-    /// designation, name, theme switch, notification badge) and the grouped menu list, whose
-    /// group header and row come from .4 and .5 and whose selection .3 routes.
+    /// The More tab's view: the header (photo, designation, name, theme switch, notification
+    /// badge) and the grouped menu list, whose group header and row come from .4 and .5 and
+    /// whose selection .3 routes.
     /// </summary>
     public partial class frmMoreMenu : ContentPage
     {

@@ -12,8 +12,7 @@ using Xamarin.Forms;
 namespace ObveRia.Pages.OvertimeApprove
 {
     /// <summary>
-    /// The members of the approve list that its handlers call and no piece holds, written from
-    /// those callers and from the other pieces' approve calls (.4, .10): the row swiped open (its
+    /// Deciding overtime requests from the approve list: the row swiped open (its
     /// tap carries the row) or, in multi-select mode, the selected rows are decided in one
     /// api/OTApprove/SaveMultiOTApprove call; where the setting asks (App._OtApproveType "1") the
     /// single/double OT popup picks the approve type.

@@ -46,7 +46,6 @@ namespace ObveRia.Pages.OvertimeApprove
         double ScreenWidth = App._SCREEN_WIDTH;
         string No = string.Empty;
         string attendanceOutTime = string.Empty;
-        // State the pieces share (declared by none of them).
         string attendanceInTime = string.Empty;
         string _OT_REQUESTID = string.Empty;
         OvertimeRequest current_processing_request = new OvertimeRequest();

@@ -59,7 +59,6 @@ namespace ObveRia.Pages.OvertimeRequests
         string LoadingMessage = string.Empty;
         string ReasonMandatory = string.Empty;
         string otLabelID = string.Empty;
-        // State the pieces share (declared by none of them).
         string otLabelName = string.Empty;
         string EmployeeID;
         string _OT_APPROVEID = string.Empty;

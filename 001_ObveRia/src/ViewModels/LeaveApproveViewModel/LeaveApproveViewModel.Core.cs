@@ -18,8 +18,7 @@ namespace ObveRia.ViewModels.LeaveApproveViewModel
     /// <summary>
     /// View model of the leave approval pages (list, multi-leave list, detail, off-day
     /// confirmation): the state the pages set before running a command, the lists they show and
-    /// the commands whose bodies are the Execute* pieces. Written from those callers, after the
-    /// attendance and claim approve view models.
+    /// the commands that run the Execute* methods.
     /// </summary>
     public partial class LeaveApproveViewModel : OBVERIA.ViewModels.BaseViewModel
     {

@@ -12,7 +12,7 @@ using Xamarin.Forms;
 namespace ObveRia.ViewModels.OvertimeApproveViewModel
 {
     /// <summary>
-    /// View model of the overtime approve list (frmOvertimeApprove), written from that page: the
+    /// View model of the overtime approve list (frmOvertimeApprove): the
     /// page fills PostDataObject (FromDate, ToDate, Cur_Row, limitRow, showApproved, ...) and
     /// Headers, sets currentRow and SegStatus, and runs the commands. Each load posts to
     /// api/OTApprove/GetOTApproveList, as the other approve view models post to their own list.
