@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Plugin.BluetoothLE;
-using PushToPlayStore;
 using Telerik.XamarinForms.Input;
 using Xamarin.CommunityToolkit.Core;
 using Xamarin.Forms;
@@ -12,11 +11,9 @@ using XF.Material.Forms.Controls.Dialogs;
 using ObveRia.Resources;
 using Acr.UserDialogs;
 using Xamarin.Essentials;
-using ObveRia.Pages.GPS;
 
 namespace ObveRia.Pages.AttendanceApprove
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AttendanceApproveDetailPage : ContentPage
     {
     }

@@ -1,7 +1,3 @@
-using ObveRia.Constant;
-using ObveRia.DataAccess;
-using ObveRia.DataModel;
-using ObveRia.Pages.TicketApprove;
 using Rg.Plugins.Popup.Extensions;
 using SkiaSharp;
 using Xamarin.Forms;
@@ -12,7 +8,6 @@ namespace ObveRia.Pages.AttendanceApprove
     /// <summary>
     /// Defines the <see cref="frmAttendanceApprove" />.
     /// </summary>
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmAttendanceApprove : ContentPage
     {
     }

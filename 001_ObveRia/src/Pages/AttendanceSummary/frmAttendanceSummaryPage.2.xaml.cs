@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ObveRia.Pages.AttendanceSummary
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmAttendanceSummaryPage : ContentPage
     {
         /// <summary>

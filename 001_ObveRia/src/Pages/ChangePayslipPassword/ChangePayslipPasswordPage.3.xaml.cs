@@ -15,7 +15,6 @@ using static ObveRia.Util.GlobalFunctions;
 
 namespace ObveRia.Pages.ChangePayslipPassword
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChangePayslipPasswordPage : ContentPage
     {
         /// <summary>

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ObveRia.Pages.ClaimApprove
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ClaimApproveDetailPage : ContentPage
     {
     }

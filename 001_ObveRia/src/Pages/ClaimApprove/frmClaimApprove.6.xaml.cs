@@ -25,12 +25,8 @@ using FFImageLoading.Forms;
 
 using ObveRia.Models;
 using ObveRia.Services;
-using ObveRia.Controllers;
-using ObveRia.FlurlHttp;
 
-using static ObveRia.DataLocals;
 
-using TripStatus = ObveRia.Models.ApiModel.TripStatus;
 
 
 using Plugin.Multilingual;
@@ -45,8 +41,6 @@ using Microsoft.AppCenter.Analytics;
 
 namespace ObveRia.Pages.ClaimApprove
 {
-    [QueryProperty(nameof(DateSelect), "dateSelect")]
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmClaimApprove : ContentPage
     {
         

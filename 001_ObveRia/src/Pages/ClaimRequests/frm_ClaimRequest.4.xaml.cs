@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Acr.UserDialogs;
-using ObveRia.Model;
 using ObveRia.Util;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -12,7 +11,6 @@ using XF.Material.Forms.UI.Dialogs;
 
 namespace ObveRia.Pages.ClaimRequests
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frm_ClaimRequest : ContentPage
     {
 

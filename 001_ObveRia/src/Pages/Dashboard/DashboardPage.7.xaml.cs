@@ -1,6 +1,5 @@
 using ObveRia.Models;
 using ObveRia.ViewModels.DashboardViewModel;
-using ObveRia.ViewModels.ExpensesViewModel;
 
 using Telerik.XamarinForms.DataControls.ListView;
 using Xamarin.Forms;
@@ -8,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ObveRia.Pages.Dashboard
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DashboardPage : ContentPage
     {
         #region Constructors

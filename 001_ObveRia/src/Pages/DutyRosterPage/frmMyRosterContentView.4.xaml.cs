@@ -1,5 +1,4 @@
 using Acr.UserDialogs;
-using ObveRia.Common;
 using ObveRia.ViewModels;
 using Newtonsoft.Json;
 using Plugin.Connectivity;
@@ -13,8 +12,6 @@ using Xamarin.Forms.Xaml.Internals;
 using XF.Material.Forms.UI.Dialogs;
 namespace ObveRia.Pages.DutyRosterPage;
 
-[XamlFilePath("Pages\\DutyRosterPage\\frmMyRosterContentView.xaml")]
-[XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class frmMyRosterContentView : ContentView
 {
 }

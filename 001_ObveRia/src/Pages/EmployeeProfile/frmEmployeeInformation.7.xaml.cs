@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ObveRia.Pages.EmployeeProfile
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmEmployeeInformation : ContentPage
     {
     }

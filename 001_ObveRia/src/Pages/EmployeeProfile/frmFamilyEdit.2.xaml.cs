@@ -2,28 +2,18 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ObveRia.Helpers;
 using Telerik.XamarinForms.Input;
-using static ObveRia.Helpers.GlobalCS;
-using ObveRia.DependencyServices;
 using Telerik.XamarinForms.Primitives;
 using Telerik.XamarinForms.DataVisualization;
 using System.IO;
-using ByteBank.Menus.ViewModels;
 using CrossFAB.Controls;
 using ImageCircle.Forms.Plugin.Abstractions;
 using Telerik.XamarinForms.DataControls;
-using ObveRia.HelperProperties;
-using ObveRia.CustomLoader;
-using ServiceProviders;
 using ObveRia.Util;
-using ObveRia.ResponseModel;
 using Xamarin.Forms.Internals;
-using ObveRia.RequestModel;
 using Newtonsoft.Json;
 using Xamarin.Essentials;
-using ObveRia.ViewModel;
 using Path = System.IO.Path;
 using Plugin.LatestVersion.Abstractions;
-using ObveRia.CustomCell;
 using Microsoft.AppCenter.Crashes;
 
 namespace ObveRia.Pages.EmployeeProfile

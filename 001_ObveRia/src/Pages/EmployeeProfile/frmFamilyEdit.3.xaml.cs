@@ -1,8 +1,6 @@
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Xamarin.Forms.Xaml;
-using ObveRia.DataObject;
 using ObveRia.Helpers;
 using ObveRia.ViewModels;
 using XF.Material.Forms.UI.Dialogs;
@@ -10,7 +8,6 @@ using ObveRia.Util;
 
 namespace ObveRia.Pages.EmployeeProfile
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class frmFamilyEdit : ContentPage
 	{
 		/// <summary>

@@ -1,4 +1,3 @@
-using ObveRia.ViewModels.Main.FilterForPages;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -3,8 +3,6 @@ namespace ObveRia.Pages.FilterforPages
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
 
-    [global::Xamarin.Forms.Xaml.XamlFilePathAttribute("Pages\\FilterforPages\\FilterforpagesAndroidcontent.xaml")]
-    [global::Xamarin.Forms.Xaml.XamlCompilation(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
     public partial class FilterforpagesAndroidcontent : global::Xamarin.Forms.ContentView
     {
         private static DataTemplate CreateDepartmentItemTemplate()

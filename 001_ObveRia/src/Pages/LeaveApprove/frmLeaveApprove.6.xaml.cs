@@ -7,7 +7,6 @@ using ImageCircle.Forms.Plugin.Abstractions;
 using Plugin.Messaging;
 using ObveRia.Statics;
 using ObveRia.Views;
-using ObveRia.DL15;
 using ObveRia.Helpers;
 
 namespace ObveRia.Pages.LeaveApprove

@@ -13,7 +13,6 @@ using XF.Material.Forms.UI.Dialogs;
 
 namespace ObveRia.Pages.OvertimeApprove
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmOvertimeApprove : ContentPage
     {
         private async void ApproveCommand_Tapped(object sender, EventArgs e)

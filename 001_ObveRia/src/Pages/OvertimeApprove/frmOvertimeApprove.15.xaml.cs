@@ -8,11 +8,9 @@ using Plugin.Media;
 using Telerik.XamarinForms.DataControls;
 using Xamarin.Essentials;
 using ObveRia.Models;
-using ObveRia.Services.Device;
 
 namespace ObveRia.Pages.OvertimeApprove
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmOvertimeApprove : ContentPage
     {
     }

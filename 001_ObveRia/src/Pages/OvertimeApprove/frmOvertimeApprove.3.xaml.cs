@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using ObveRia.Pages.OvertimeApprove.GroupingOT;
-using ObveRia.Pages.OvertimeApprove.SelectAll;
 using ObveRia.Pages.OvertimeApprove.SingleorDoubleOT;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -13,7 +11,6 @@ using XF.Material.Forms.UI.Dialogs;
 using ObveRia.Services;
 using System.Net.Http;
 using ObveRia.Models;
-using ObveRia.Controls.Picker;
 using MvvmHelpers;
 using Telerik.XamarinForms.Input;
 using ObveRia.Models.Local;
@@ -21,7 +18,6 @@ using Xamarin.Forms.Internals;
 
 namespace ObveRia.Pages.OvertimeApprove
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmOvertimeApprove : ContentPage
     {
         public static List<OvertimeRequest> Lst_Att_Req = new List<OvertimeRequest>();

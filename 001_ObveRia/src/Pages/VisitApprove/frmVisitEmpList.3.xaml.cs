@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ObveRia.Pages.VisitApprove
 {
- [XamlCompilation(XamlCompilationOptions.Compile)]
  public partial class frmVisitEmpList : ContentPage
  {
 	}

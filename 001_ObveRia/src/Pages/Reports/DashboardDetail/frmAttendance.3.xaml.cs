@@ -1,13 +1,11 @@
 using System;
 using System.Linq;
-using ObveRia.Request.Model;
 using ObveRia.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Net.Http.Headers;
 using ObveRia.Services;
 using System.Net.Http;
-using ObveRia.Pages.Home;
 using System.Reactive;
 using MvvmHelpers;
 using Telerik.XamarinForms.DataControls.ListView;
@@ -16,12 +14,10 @@ using PopupNavigation = Rg.Plugins.Popup.Services.PopupNavigation;
 using XF.Material.Forms.Controls;
 using CrossFAB.Controls;
 using Plugin.LocalNotification;
-using ObveRia.Pages.Cells;
 using Xamarin.Essentials;
 
 namespace ObveRia.Pages.Reports.DashboardDetail
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmAttendance : ContentPage
     {
         private async void CloseAllPages()

@@ -1,4 +1,3 @@
-using ObveRia.StaticModels;
 using Telerik.XamarinForms.DataVisualization.Palettes;
 using ObveRia.ViewModels;
 using MvvmHelpers;
@@ -7,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ObveRia.Pages.Reports.DashboardDetail
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmAttendance : ContentPage
     {
         #region Properties   

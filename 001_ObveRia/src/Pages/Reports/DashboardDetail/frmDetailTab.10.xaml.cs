@@ -1,5 +1,3 @@
-using ObveRia.Models.Response;
-using ObveRia.Pages.Attendance;
 using ObveRia.Services;
 using ObveRia.Statics;
 using System.Collections.Generic;
@@ -10,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ObveRia.Pages.Reports.DashboardDetail
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmDetailTab : TabbedPage
     {
         private sealed class AttendanceRowTemplate

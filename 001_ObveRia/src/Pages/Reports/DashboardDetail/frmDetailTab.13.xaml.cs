@@ -7,7 +7,6 @@ using MvvmHelpers;
 
 namespace ObveRia.Pages.Reports.DashboardDetail
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmDetailTab : TabbedPage
     {
 

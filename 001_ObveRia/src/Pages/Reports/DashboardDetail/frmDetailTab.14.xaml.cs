@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ObveRia.Pages.Reports.DashboardDetail
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmDetailTab : TabbedPage
     {
         private sealed partial class AttendanceDayTemplate

@@ -2,8 +2,6 @@ using System.Timers;
 using ObveRia.Pages;
 using ObveRia.Services;
 using ObveRia.Statics;
-using ObveRia.Pages.Reports.Views;
-using ObveRia.Models.Reports;
 using Xamarin.Forms;
 using ObveRia.Themes;
 using ObveRia.Pages.Reports.DashboardDetail;

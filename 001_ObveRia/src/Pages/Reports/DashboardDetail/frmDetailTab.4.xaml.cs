@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 using ObveRia.Pages;
 using Newtonsoft.Json;
 using ObveRia.Statics;
-using ObveRia.Models.Dashboard;
 
 namespace ObveRia.Pages.Reports.DashboardDetail
 {

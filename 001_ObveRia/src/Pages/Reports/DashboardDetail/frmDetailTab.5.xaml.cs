@@ -2,7 +2,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace ObveRia.Pages.Reports.DashboardDetail {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmDetailTab : TabbedPage {
     }
 }

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ObveRia.Pages.Request.LeaveRequest
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmLeaveRequests : ContentPage
     {
         #region Templates
