@@ -44,7 +44,9 @@ public class ApprovalTests
         await Screen.Tap("approved");
         await app.Page("frmAttendanceApprove");
         await TapWhenShown("J22 forgot to punch in");
-        await app.Page("AttendanceApproveDetailPage");
+        var detail = await app.Page("AttendanceApproveDetailPage");
+        await app.Until(() => detail.FindByName<Label>("txtStatus").Text == "P");
+        await Screen.Type("txtReasonApprove", "J22 seen on camera");
         HostUser.UserAnswers.Queue(true);
         await Screen.Tap("ApproveBtn");
         await app.Shown("[alert] Attendance Approve: Approved successfully.");
@@ -59,6 +61,7 @@ public class ApprovalTests
         const string mine = "{\"pageNumber\":1,\"pageSize\":100,\"Status\":\"All\",\"Filter\":\"\"}";
         var approved = await Emp01Sees("api/AttendanceRequest/GetAttendanceRequestList", mine, "Reason", "J22 forgot to punch in");
         Assert.Equal("Approved", (string)approved["Status"]);
+        Assert.Equal("J22 seen on camera", (string)approved["ApproveReason"]);
         Assert.Equal("Rejected", (string)(await Emp01Sees("api/AttendanceRequest/GetAttendanceRequestList", mine, "Reason", "J22 on duty"))["Status"]);
     }
 
@@ -114,21 +117,34 @@ public class ApprovalTests
     }
 
     [Fact]
-    public async Task SupervisorApprovesOneLeaveRequestAndRejectsAnotherOnTheDetailPage()
+    public async Task SupervisorApprovesLeaveFromTheMultiLeaveListThroughItsOffDaysAndRejectsAnother()
     {
-        Func<string, Func<DateTime, JObject>> leave = remark => d => new JObject { ["FromDate"] = d, ["ToDate"] = d, ["LeaveID"] = 2, ["LeaveType"] = "2", ["Remark"] = remark, ["NeedAttFile"] = 0 };
-        await FileForEmp01("api/LeaveRequest/SaveLeaveRequest", leave("J23 family matter"), "\"color\":0");
-        await FileForEmp01("api/LeaveRequest/SaveLeaveRequest", leave("J23 trip"), "\"color\":0");
+        Func<string, int, Func<DateTime, DateTime>, Func<DateTime, JObject>> leave = (remark, type, to) => d => new JObject { ["FromDate"] = d, ["ToDate"] = to(d), ["LeaveID"] = type, ["LeaveType"] = "2", ["Remark"] = remark, ["NeedAttFile"] = 0 };
+        var from = await FileForEmp01("api/LeaveRequest/SaveLeaveRequest", leave("J23 family matter", 2, d => d.AddDays(2)), "\"color\":0");
+        await FileForEmp01("api/LeaveRequest/SaveLeaveRequest", leave("J23 trip", 2, d => d), "\"color\":0");
+        // Medical leave counts off days: a Friday and the Saturday after it.
+        await FileForEmp01("api/LeaveRequest/SaveLeaveRequest", leave("J23 sick", 3, d => d.AddDays(d.DayOfWeek == DayOfWeek.Friday ? 1 : -1)), "\"color\":0");
 
         await using var app = await AppSession.SignedIn("sup01");
         await Screen.Tap("approved");
         await app.Page("frmAttendanceApprove");
         await Screen.Tap("Leave");
         await app.Page("frmLeaveApprove");
-        await TapWhenShown("J23 family matter");
-        await app.Page("frmLeaveRequestDetail");
-        HostUser.UserAnswers.Queue(true);
-        await TapWhenShown("Approve");
+        // emp01's pending leaves show as one row that opens the multi-leave list.
+        foreach (var (row, remark) in new[] { ("3 leave requests", "J23 family matter"), ("2 leave requests", "J23 sick") })
+        {
+            await TapWhenShown(row);
+            await app.Page("frmMultiLeaveList");
+            await TapWhenShown(remark);
+            await app.Page("frmLeaveRequestDetail");
+            HostUser.UserAnswers.Queue(true);
+            await TapWhenShown("Approve");
+            if (remark == "J23 family matter") await app.Page("frmLeaveApprove");
+        }
+        await app.Page("frmConfirmOffDayLeaveRequest");
+        await app.Until(() => Screen.Describe().Contains("Medical Leave"));
+        Assert.DoesNotContain("0001", await app.OnMain(Screen.Describe));
+        await Screen.Tap("btnApprove");
         await app.Page("frmLeaveApprove");
 
         await TapWhenShown("J23 trip");
@@ -138,7 +154,10 @@ public class ApprovalTests
         await app.Page("frmLeaveApprove");
 
         const string mine = "{\"Cur_Row\":1,\"pageSize\":100,\"Status\":\"All\",\"Filter\":\"\"}";
-        Assert.Equal("Approved", (string)(await Emp01Sees("api/LeaveRequest/GetLeaveRequest", mine, "Remark", "J23 family matter"))["Status"]);
+        var family = await Emp01Sees("api/LeaveRequest/GetLeaveRequest", mine, "Remark", "J23 family matter");
+        Assert.Equal("Approved", (string)family["Status"]);
+        Assert.Equal(from.AddDays(2), (DateTime)family["ToDate"]);
+        Assert.Equal("Approved", (string)(await Emp01Sees("api/LeaveRequest/GetLeaveRequest", mine, "Remark", "J23 sick"))["Status"]);
         Assert.Equal("Rejected", (string)(await Emp01Sees("api/LeaveRequest/GetLeaveRequest", mine, "Remark", "J23 trip"))["Status"]);
     }
 
@@ -180,18 +199,27 @@ public class ApprovalTests
         await app.More("ClaimApprove");
         await app.Page("frmClaimApprove");
         await TapWhenShown("J25 claim");
-        await app.Page("ClaimApproveDetailPage");
+        var detail = await app.Page("ClaimApproveDetailPage");
+        await app.Until(() => detail.FindByName<Label>("txtEmpName").Text == "Aung Min");
+        Assert.Equal(new[] { "1.5", "J25 claim", "OT Payment" }, await app.OnMain(() => new[] {
+            detail.FindByName<Entry>("ClaimValue").Text, detail.FindByName<Editor>("txtReason").Text, detail.FindByName<Label>("selectedClaimLbl").Text }));
+        await Screen.Type("LeaderRemark", "J25 checked the timesheet");
         HostUser.UserAnswers.Queue(true);
         await Screen.Tap("Approve");
         await app.Page("frmClaimApprove");
 
         var mine = await Emp01Sees("api/ClaimRequest/GetClaimRequestList", "{\"Cur_Row\":1,\"pageSize\":100,\"Status\":\"All\"}", "Reason", "J25 claim");
         Assert.Equal("Approved", (string)mine["Status"]);
+        Assert.Equal("J25 checked the timesheet", (string)mine["ApproverRemark"]);
     }
 
     [Fact]
     public async Task SupervisorDashboardCountsTheTeamAndItsGaugeListsThem()
     {
+        // sup01 files Kyaw Zin's on-duty day today and approves it.
+        await AppSession.Server("api/AttendanceRequest/SaveAttendanceRequest", new JObject { ["AttendanceFromDate"] = DateTime.Today, ["AttendanceType"] = 3, ["EmployeeId"] = "3", ["Reason"] = "J26 site visit" }.ToString(), "sup01");
+        var onDuty = JObject.Parse(await AppSession.Server("api/AttendanceApprove/GetAttendanceApproveList", "{\"limitRow\":100}", "sup01"))["data"].First(r => (string)r["Reason"] == "J26 site visit");
+        await AppSession.Server("api/AttendanceApprove/SaveAttendanceApprove", new JObject { ["AttendanceRequestIDval"] = onDuty["AttendanceRequestIDval"], ["IsApprove"] = 1 }.ToString(), "sup01");
         await using var app = await AppSession.SignedIn("sup01");
         await Screen.Tap("supervisorButton");
         var daily = await app.OnMain(() => ((ContentView)Screen.Top.FindByName("viwDailyAtt")).BindingContext);
@@ -209,6 +237,9 @@ public class ApprovalTests
         }
         Assert.Contains("Aung Min", shown);
         Assert.DoesNotContain("Su Su Hlaing", shown);
+
+        await Screen.Tap("On duty");
+        await app.Until(() => rows.DailyAttendanceListSource.Cast<ObveRia.Models.Local.DailyAttendanceSupervisor>().Select(r => r.EmployeeName).SequenceEqual(new[] { "Kyaw Zin" }));
     }
 
     [Fact]
@@ -229,6 +260,28 @@ public class ApprovalTests
         var shown = await app.OnMain(() => monthly.AttendanceSource[0]);
         Assert.Equal((double)server["Pending"], shown.Pending);
         Assert.Equal((double)server["Total"], shown.Total);
+
+
+        // The left arrow moves to last month, which the summary reloads for.
+        var lastMonth = month.AddMonths(-1);
+        await AppSession.Server("api/AttendanceRequest/SaveAttendanceRequest", new JObject { ["AttendanceFromDate"] = lastMonth.AddDays(9), ["AttendanceType"] = 4, ["Reason"] = "J27 last month" }.ToString(), "emp01");
+        var before = JObject.Parse(await AppSession.Server("mobile/SupervisorDashboard/GetAttendanceListForSupervisor", new JObject { ["FromDate"] = lastMonth }.ToString(), "sup01"))["data"]
+            .Single(r => (string)r["Type"] == "attendance");
+        await Screen.OnMain(() =>
+        {
+            var left = (View)((ContentView)Screen.Top.FindByName("viwMonthlyAtt")).FindByName<ContentView>("cmrDatePicker").FindByName("leftbtn");
+            left.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(left);
+            return true;
+        });
+        await app.Until(() => monthly.AttendanceSource.Count == 1 && monthly.AttendanceSource[0].Total == (double)before["Total"] && monthly.AttendanceSource[0].Pending == (double)before["Pending"]);
+        Assert.NotEqual((double)server["Total"], (double)before["Total"]);
+        await Screen.OnMain(() =>
+        {
+            var right = (View)((ContentView)Screen.Top.FindByName("viwMonthlyAtt")).FindByName<ContentView>("cmrDatePicker").FindByName("rightbtn");
+            right.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(right);
+            return true;
+        });
+        await app.Until(() => monthly.AttendanceSource.Count == 1 && monthly.AttendanceSource[0].Total == (double)server["Total"]);
 
         await Screen.Tap("attendance");
         await app.Page("frmAttendanceApprove");

@@ -87,15 +87,13 @@ public static class AttendanceRequest
             return Reply.Data(results.Count > 0 && results.All(x => x == "1") ? "1" : results.FirstOrDefault(x => x != "1") ?? "0");
         });
         // Whether approvals are final / editable: one approval level, and approvers may edit.
-        Api.Post(app, "api/AttendanceApprove/checkApproverSetting", c => Reply.Data(Setting(c.S("checkFieldName")) ? "True" : "False"));
+        Api.Post(app, "api/AttendanceApprove/checkApproverSetting", c => Reply.Data(Setting(c, c.S("checkFieldName")) ? "True" : "False"));
     }
 
-    public static bool Setting(string? field) => field?.ToLowerInvariant() switch
-    {
-        "isleaveapproverfinal" => true,
-        "isleaveapproveredit" or "isattendanceapproveredit" or "isovertimeapproveredit" or "isdutyswapapproveredit" => true,
-        _ => false,
-    };
+    /// One of the company's approval settings (its customer record's "ApproverSettings" in the store).
+    public static bool Setting(Call c, string? field)
+        => (c.Store.Find("customers", x => string.Equals(x.Str("CustomerURL"), c.Me.Str("Customer"), StringComparison.OrdinalIgnoreCase))
+            ?.Node("ApproverSettings") as JsonObject)?.Bool(field?.ToLowerInvariant() ?? "") == true;
 
     /// A request of the signed-in user (or one they filed for a team member).
     static JsonObject? Own(Call c)

@@ -67,7 +67,7 @@ public static class Claims
                     r["Status"] = status;
                     r["ApproverID"] = c.Me.Int("EmployeeID");
                     r["ApproveDate"] = Dates.Iso(DateTime.Now);
-                    r["ApproverRemark"] = i.Str("ApproverRemark") ?? i.Str("ApproveReason") ?? "";
+                    r["ApproverRemark"] = new[] { i.Str("ApproverRemark"), i.Str("ApproveReason") }.FirstOrDefault(t => !string.IsNullOrEmpty(t)) ?? "";
                     if (approve && i.Str("LabelIDval") is { Length: > 0 } l) r["LabelID"] = l;
                     c.Store.Notify(emp!, "Claim Request", $"Your claim request of {r.Date("ClaimDate"):dd MMM yyyy} was {status.ToLowerInvariant()} by {c.Me.Str("EmployeeName")}.",
                         r.Str("ClaimRequestIDval"), c.Me, status);
@@ -174,6 +174,7 @@ public static class Claims
         var row = Row(s, r, sup);
         row["ApproverId"] = sup.Int("EmployeeID");
         row["Approver"] = sup.Str("EmployeeName");
+        row["Remark"] = r.Str("ApproverRemark") ?? "";
         row["IsFinalApprover"] = true;
         return new JsonArray(row);
     }

@@ -40,7 +40,12 @@ public static class Leave
                 if (dates.Count == 0) continue;
                 var row = item.Copy();
                 row["OffDay"] = "";
-                row["LeaveDateList"] = new JsonArray(dates.Select(d => (JsonNode)new JsonObject { ["LeaveDate"] = Dates.Iso(d) }).ToArray());
+                // Each off day as the confirmation lists it: its date, whose request it is, and the leave type it counts as.
+                row["LeaveDateList"] = new JsonArray(dates.Select(d => (JsonNode)new JsonObject
+                {
+                    ["LeaveDate"] = Dates.Iso(d), ["FromDate"] = Dates.Iso(d), ["ToDate"] = Dates.Iso(d), ["val"] = item.Str("val"),
+                    ["LeaveRequestIdval"] = item.Str("LeaveRequestIdval"), ["LeaveID"] = type.Int("LeaveId"), ["LeaveTypeName"] = type.Str("LeaveName"),
+                }).ToArray());
                 rows.Add(row);
             }
             return Reply.Rows(rows);
@@ -87,7 +92,7 @@ public static class Leave
             var rows = ForMe(c).Where(r => Overlaps(r, c.D("FromDate"), c.D("ToDate")));
             var status = c.S("Status");
             var list = new List<JsonObject>();
-            if (string.IsNullOrEmpty(status) && !c.B("showApproved"))
+            if ((string.IsNullOrEmpty(status) || status == "Pending") && !c.B("showApproved"))
             {
                 // An employee with several pending requests shows as one row opening the multi list.
                 foreach (var g in rows.Where(r => r.Str("Status") == "Pending").GroupBy(r => r.Int("EmployeeID")))
@@ -119,7 +124,7 @@ public static class Leave
             return r == null || (r.Int("EmployeeID") != c.Me.Int("EmployeeID") && r.Int("ApproverID") != c.Me.Int("EmployeeID"))
                 ? Reply.Data("False") : Reply.Data(r.Copy());
         });
-        Api.Post(app, "api/LeaveApprove/CheckLeaveApproverSetting", c => Reply.Data(AttendanceRequest.Setting(c.S("checkFieldName"))));
+        Api.Post(app, "api/LeaveApprove/CheckLeaveApproverSetting", c => Reply.Data(AttendanceRequest.Setting(c, c.S("checkFieldName"))));
         Api.Post(app, "api/LeaveApprove/GetMultiApproverById", c => Approvers(c));
         Api.Post(app, "api/leaveapprove/GetLeaveApproverById", c => Approvers(c));
         Api.Post(app, "api/LeaveApprove/SaveLeaveApprover", c =>
@@ -130,7 +135,8 @@ public static class Leave
         });
         Api.Post(app, "api/leaveapprove/SaveMultiLeaveApprove", c =>
         {
-            var results = (c.Body.Node("data") as JsonArray ?? new JsonArray()).OfType<JsonObject>()
+            // A request comes once with each of its off days after it; it is decided once.
+            var results = (c.Body.Node("data") as JsonArray ?? new JsonArray()).OfType<JsonObject>().DistinctBy(i => i.Str("LeaveRequestIdval"))
                 .Select(i => Decide(c, c.Store.ById(Col, "LeaveRequestIdval", i.Str("LeaveRequestIdval")), c.I("ApproveStatus") == 1, i.Str("ApproveRemark"), null)).ToList();
             var bad = results.FirstOrDefault(x => x.status != 1);
             return Reply.Raw(results.Count > 0 && bad == default

@@ -60,7 +60,7 @@ public static class Supervisor
             .Select(id => c.Store.Employee(id)).OfType<JsonObject>().ToList();
     }
 
-    record Day(string Kind, JsonObject? In, JsonObject? Out, bool Late, bool EarlyOut);
+    record Day(string Kind, JsonObject? In, JsonObject? Out, bool Late, bool EarlyOut, bool OnDuty);
 
     /// What a day was for an employee (from MyAttendance.Day): "Attendance", "Leave", "Off Day", "Absent" or "" (not yet).
     static Day DayOf(Store s, JsonObject emp, DateTime day)
@@ -68,7 +68,7 @@ public static class Supervisor
         var d = MyAttendance.Day(s, emp, day);
         var kind = d.Present > 0 ? "Attendance" : d.LeaveDays > 0 ? "Leave" : d.Off || d.Holiday != null || d.Shift == null ? "Off Day"
             : d.Absent > 0 || (day.Date == DateTime.Today && DateTime.Now > d.DutyIn) ? "Absent" : "";
-        return new Day(kind, d.In, d.Out, d.LateMin > 0, d.EarlyMin > 0);
+        return new Day(kind, d.In, d.Out, d.LateMin > 0, d.EarlyMin > 0, d.OnDuty);
     }
 
     static IResult Counts(Call c, List<JsonObject> people)
@@ -102,7 +102,7 @@ public static class Supervisor
             .Select(e => (e, d: DayOf(c.Store, e, day)))
             .Where(x => type switch
             {
-                "Late" => x.d.Late, "EarlyOut" => x.d.EarlyOut, "AttendanceOnly" => x.d.Kind == "Attendance",
+                "Late" => x.d.Late, "EarlyOut" => x.d.EarlyOut, "AttendanceOnly" => x.d.Kind == "Attendance", "Onduty" => x.d.OnDuty,
                 "Leave" or "Off Day" or "Absent" => x.d.Kind == type, _ => true,
             })
             .OrderBy(x => x.e.Str("EnrollNumber"))

@@ -105,8 +105,8 @@ namespace ObveRia.Pages.AttendanceApprove
 
                     string Reason = "";
                     // The approver's own reason box is used when the logged-in user is the
-                    // approver's enroll number; anyone else's text comes from the remark box.
-                    if (this.LoginUserId == lstEmpApprover.EnrollNumber.ToString())
+                    // approver; anyone else's text comes from the remark box.
+                    if (this.LoginUserId == lstEmpApprover.ApproverID.ToString())
                     {
                         Reason = this.txtReasonApprove.Text;
                     }

@@ -136,7 +136,7 @@ namespace ObveRia.Pages.AttendanceApprove
                     // anyone else writes in txtRemark. A null or empty remark is sent as an empty
                     // string.
                     string Remark = "";
-                    if (LoginUserId == lstEmpApprover.EnrollNumber.ToString())
+                    if (LoginUserId == lstEmpApprover.ApproverID.ToString())
                     {
                         Remark = txtReasonApprove.Text;
                     }

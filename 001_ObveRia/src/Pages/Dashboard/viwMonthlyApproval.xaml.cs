@@ -44,6 +44,7 @@ namespace ObveRia.Pages.Dashboard
 		private async void CustomDatePickerView_CustomDateChangeEvent(object senderdate, DateChangedEventArgs e)
 		{
 			DateTime dtSelected = cmrDatePicker.DateSelecting;
+			datePicker_DateSelected(senderdate, e);
 		}
 		#region Summary
 		/// <summary>

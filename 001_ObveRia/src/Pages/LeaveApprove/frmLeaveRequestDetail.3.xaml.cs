@@ -91,10 +91,10 @@ namespace ObveRia.Pages.LeaveApprove
                         listApproveLeave.Add("val", request.val);
                         listApproveLeave.Add("LeaveRequestIdval", request.LeaveRequestIdval);
                         listApproveLeave.Add("ApproveStatus", 1);
-                        // FromDate and ToDate both come from the single LeaveDate, so each
-                        // approval covers exactly one day.
-                        listApproveLeave.Add("FromDate", request.LeaveDate);
-                        listApproveLeave.Add("ToDate", request.LeaveDate);
+                        // The request's own dates are sent; a request without them covers its
+                        // single LeaveDate.
+                        listApproveLeave.Add("FromDate", request.FromDate ?? request.LeaveDate);
+                        listApproveLeave.Add("ToDate", request.ToDate ?? request.LeaveDate);
                         listApproveLeave.Add("LabelID", request.LeaveLabelID);
 
 
@@ -138,10 +138,10 @@ namespace ObveRia.Pages.LeaveApprove
                             check_LeaveRequest.LeaveType = segControl.SelectedSegment;
                             check_LeaveRequest.val = request.val;
                             check_LeaveRequest.LeaveRequestIdval = request.LeaveRequestIdval;
-                            check_LeaveRequest.FromDate = request.LeaveDate;
+                            check_LeaveRequest.FromDate = request.FromDate ?? request.LeaveDate;
                             check_LeaveRequest.EmployeeName = request.EmployeeName;
                             check_LeaveRequest.EnrollNumber = request.EnrollNumber;
-                            check_LeaveRequest.ToDate = request.LeaveDate;
+                            check_LeaveRequest.ToDate = request.ToDate ?? request.LeaveDate;
                             check_LeaveRequest.LeaveDate = request.LeaveDate;
 
                             check_leaveRequests.Add(check_LeaveRequest);
