@@ -38,6 +38,8 @@ namespace Xamarin.Forms
         public static void Init(global::Android.Content.Context activity, Bundle bundle)
         {
             Context = activity;
+            // The app's personal (documents) folder is its files folder in the app data, as on a phone.
+            System.Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", global::Android.DeviceStore.Folder("files"));
             if (IsInitialized) return;
             if (Looper.MainLooper == null) Looper.StartMainLooper();
             Device.SetFlags(flags);
@@ -212,6 +214,8 @@ namespace Xamarin.Forms.Platform.Android
             if (leaf == null) { HostUser.HostLog.Write("page", "(none)"); return; }
             if (top != null && top != leaf) ((IPageController)top).SendAppearing();
             ((IPageController)leaf).SendAppearing();
+            // As Android lays out its window: the root page, the modal on top and the page shown fill the screen.
+            foreach (var page in new[] { root, top, leaf }) page.Layout(new Rectangle(Point.Zero, Device.Info.ScaledScreenSize));
             var path = new List<string>();
             for (Element e = leaf; e != null && !(e is Application); e = e.Parent)
                 if (e is Page p) path.Insert(0, p.GetType().Name);

@@ -1,10 +1,13 @@
 // Stand-in for Xam.Plugin.Media: the phone has a camera and a gallery; the photo the user takes or
 // picks is the next file path in HostUser.UserAnswers, and nothing queued means the user backed
-// out (null).
+// out (null). A taken photo is scaled and saved as JPEG as the options ask (SkiaSharp), as the
+// plugin does with the camera's file.
+using System;
 using System.IO;
 using System.Threading.Tasks;
 using HostUser;
 using Plugin.Media.Abstractions;
+using SkiaSharp;
 
 namespace Plugin.Media
 {
@@ -19,7 +22,31 @@ namespace Plugin.Media
 
         public bool IsTakePhotoSupported => true;
 
-        public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options) => Task.FromResult(Answer("camera"));
+        public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options)
+        {
+            var photo = Answer("camera");
+            if (photo != null && options != null) Resize(photo.Path, options);
+            return Task.FromResult(photo);
+        }
+
+        /// <summary>PhotoSize.MaxWidthHeight scales the longer side down to MaxWidthHeight; the
+        /// photo is written again as JPEG at CompressionQuality unless nothing changes.</summary>
+        static void Resize(string path, StoreCameraMediaOptions options)
+        {
+            using (var original = SKBitmap.Decode(path))
+            {
+                if (original == null) return;
+                var percent = 1.0;
+                var longer = Math.Max(original.Width, original.Height);
+                if (options.PhotoSize == PhotoSize.MaxWidthHeight && options.MaxWidthHeight is int max && longer > max) percent = (double)max / longer;
+                if (percent >= 1 && options.CompressionQuality >= 100) return;
+                var size = new SKImageInfo((int)(original.Width * percent), (int)(original.Height * percent));
+                using (var scaled = percent < 1 ? original.Resize(size, SKFilterQuality.High) : original.Copy())
+                using (var image = SKImage.FromBitmap(scaled))
+                using (var data = image.Encode(SKEncodedImageFormat.Jpeg, Math.Max(0, Math.Min(100, options.CompressionQuality))))
+                    File.WriteAllBytes(path, data.ToArray());
+            }
+        }
 
         public Task<MediaFile> PickPhotoAsync() => Task.FromResult(Answer("gallery"));
 
@@ -55,7 +82,7 @@ namespace Plugin.Media.Abstractions
         public bool SaveToAlbum { get; set; }
         public PhotoSize PhotoSize { get; set; }
         public int? MaxWidthHeight { get; set; }
-        public int CompressionQuality { get; set; }
+        public int CompressionQuality { get; set; } = 100;
         public CameraDevice DefaultCamera { get; set; }
     }
 

@@ -128,6 +128,9 @@ namespace Rg.Plugins.Popup.Services
                 lock (parented) parented.Add(page);
             }
             HostLog.Write("popup", $"push {page.GetType().Name} ({Count} shown)");
+            // On the platform while shown, as with its renderer on Android: its alerts reach the
+            // screen; a popped popup's alerts do not.
+            page.IsPlatformEnabled = true;
             page.SendAppearing();
             return Task.CompletedTask;
         }
@@ -158,6 +161,7 @@ namespace Rg.Plugins.Popup.Services
                 if (!stack.Remove(page)) return Task.CompletedTask;
             HostLog.Write("popup", $"pop {page.GetType().Name} ({Count} shown)");
             page.SendDisappearing();
+            page.IsPlatformEnabled = false;
             bool wasParented;
             lock (parented) wasParented = parented.Remove(page);
             if (wasParented) page.Parent = null;

@@ -186,6 +186,18 @@ public class RequestTests
         await app.Shown("Claim request deleted successfully.");
         await app.Page("frmClaimRequests");
         Assert.DoesNotContain("J21 extra hours", await ClaimStore("emp02"));
+
+        // Leave from OT asks no label nor hours: a full day takes the day's shift hours (8).
+        await ApprovedOt("emp02", await FreeOtDay("emp02"), "J21 long overtime", "13:00:00");
+        await Fab();
+        await Screen.Tap("LeaveFromOtFlBtn");
+        await app.Page("frm_ClaimRequest");
+        await Screen.Tap("checkboxFullDayLeave");
+        await Screen.Type("txtReason", "J21 day off");
+        await Screen.Tap("Save");
+        await Popup(app, "Claim request saved successfully.");
+        var leave = Newtonsoft.Json.Linq.JObject.Parse(await ClaimStore("emp02"))["data"].First(r => (string)r["Reason"] == "J21 day off");
+        Assert.Equal((0, 2, "8"), ((int)leave["RequestType"], (int)leave["ClaimType"], (string)leave["ClaimValue"]));
     }
 
     /// <summary>J18, J19: once the supervisor has approved a leave or an overtime request, its
@@ -239,12 +251,12 @@ public class RequestTests
         return Enumerable.Range(0, DateTime.DaysInMonth(first.Year, first.Month)).Select(i => first.AddDays(i)).First(d => !taken.Contains(d));
     }
 
-    /// <summary>An overtime request of the user (22:00 to 23:30 that day), approved by sup01; its id.</summary>
-    static async Task<string> ApprovedOt(string user, DateTime day, string reason)
+    /// <summary>An overtime request of the user (22:00, or from, to 23:30 that day), approved by sup01; its id.</summary>
+    static async Task<string> ApprovedOt(string user, DateTime day, string reason, string from = "22:00:00")
     {
         var saved = await AppSession.Server("api/OTRequest/SaveOTRequestWebandMobile", new Newtonsoft.Json.Linq.JObject
         {
-            ["AttendanceFromDate"] = day.ToString("yyyy-MM-dd"), ["RequestFrom"] = "22:00:00", ["RequestTo"] = "23:30:00", ["Reason"] = reason, ["OTType"] = null,
+            ["AttendanceFromDate"] = day.ToString("yyyy-MM-dd"), ["RequestFrom"] = from, ["RequestTo"] = "23:30:00", ["Reason"] = reason, ["OTType"] = null,
         }.ToString(), user);
         Assert.Contains("saved", saved);
         var id = (string)Newtonsoft.Json.Linq.JObject.Parse(await OtStore(user))["data"].First(r => (string)r["Reason"] == reason)["AttendanceRequestIDval"];

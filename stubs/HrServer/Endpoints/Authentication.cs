@@ -71,6 +71,8 @@ public static class Authentication
         var rec = c.Store.ById("tokens", "token", token)!;
         rec["SignIn"] = signIn;
         rec["DeviceID"] = c.Header("DeviceID") ?? "";
+        // The language the phone signs in with (header LanguageStatus, 1 = Myanmar) becomes the user's.
+        if (int.TryParse(c.Header("LanguageStatus"), out var lang)) emp["LanguageStatus"] = lang == 1 ? 1 : 0;
         // Two-factor: a device that passed the OTP before sends its Uniquekey and is trusted.
         var unique = c.S("Uniquekey") is { Length: > 0 } u ? u : c.Header("Uniquekey");
         rec["otpPending"] = emp.Bool("TwoFactor") && !c.Store.All("trustedkeys").Any(t => t.Int("EmployeeID") == emp.Int("EmployeeID") && t.Str("Uniquekey") == unique);

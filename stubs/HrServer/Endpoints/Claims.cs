@@ -115,8 +115,14 @@ public static class Claims
         var date = (c.D("ClaimDate") ?? c.D("Date") ?? r?.Date("ClaimDate"))?.Date;
         var label = Pick(b, "LabelIDval", "LabelID", "StatusValue") ?? r?.Str("LabelID");
         if (date == null) return Done("Please choose the claim date.", 0);
-        if (string.IsNullOrEmpty(label)) return Done("Please choose a label.", 2);
-        if (!decimal.TryParse(c.S("ClaimValue"), NumberStyles.Number, CultureInfo.InvariantCulture, out var hours) || hours <= 0)
+        // Leave from OT (RequestType 0) takes no label and no hours: a full day (ClaimType 2) is the
+        // day's shift hours, a morning or evening half of them.
+        var leave = c.I("RequestType", r?.Int("RequestType") ?? 0) == 0;
+        if (string.IsNullOrEmpty(label) && !leave) return Done("Please choose a label.", 2);
+        var value = c.S("ClaimValue");
+        if (leave && string.IsNullOrEmpty(value) && Hr.ShiftOn(c.Store, emp!, date.Value) is { } shift)
+            value = (shift.Int("WorkingHour") / (c.I("ClaimType") == 2 ? 1m : 2m)).ToString(CultureInfo.InvariantCulture);
+        if (!decimal.TryParse(value, NumberStyles.Number, CultureInfo.InvariantCulture, out var hours) || hours <= 0)
             return Done("Please enter the hours to claim.", 2);
         var balance = History(c.Store, emp!, r).OfType<JsonObject>().Sum(h => TimeSpan.Parse(h.Str("Balance")!, CultureInfo.InvariantCulture).TotalHours);
         if ((double)hours > balance) return Done($"The claim ({hours} h) is more than your overtime balance ({balance:0.##} h).", 2);

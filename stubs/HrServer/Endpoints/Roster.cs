@@ -33,7 +33,7 @@ public static class Roster
             var name = c.S("EmployeeName") ?? "";
             var rows = People(c.Store, c.Me).Where(e => !removed.Contains(e.Str("EmployeeID")) && !removed.Contains(e.Str("val"))
                     && (e.Str("EmployeeName") ?? "").Contains(name, StringComparison.OrdinalIgnoreCase))
-                .Select(e => (Who(e, new JsonObject { ["designation"] = e.Str("Designation") })));
+                .Select(e => (Who(e, new JsonObject { ["designation"] = e.Str("Designation"), ["SelectEmpName"] = e.Str("EmployeeName") })));
             return Reply.Data(Page(rows, PageNo(c, "Cur_Row"), c.I("limitRow", 10)));
         });
 
