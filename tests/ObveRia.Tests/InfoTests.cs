@@ -281,5 +281,7 @@ public class InfoTests
         var text = await app.OnMain(() => ((Label)logs.FindByName("lblLogs")).Text);
         const string tapped = " Click Check Out button";
         Assert.Contains(text.Split('\n'), l => l.EndsWith(tapped) && DateTime.Now - DateTime.Parse(l[..^tapped.Length]) < TimeSpan.FromMinutes(1));
+        // The log is kept in the app's own files, as on a phone.
+        Assert.Contains(tapped, File.ReadAllText(Path.Combine(app.DataFolder, "files", "EventLog", "ObveRiaCheckInOutLog" + DateTime.Now.ToString("yyyMMM") + ".txt")));
     }
 }

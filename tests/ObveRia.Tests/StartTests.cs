@@ -12,8 +12,11 @@ public class StartTests
     {
         await using var app = await AppSession.FirstStart();
         await app.Page("SelectLanguage");
-        await Screen.Tap("English");
+        await Screen.Tap("Myanmar");
         await app.SignIn("emp01");
+        // The language chosen at the first start is kept through the sign-in, on the phone and as the user's.
+        Assert.Equal("Myanmar", Xamarin.Essentials.Preferences.Get("selectedLang", ""));
+        Assert.Equal(1, (int)Newtonsoft.Json.Linq.JObject.Parse(await AppSession.Server("mobile/AuthenticationTest/AuthenticateToken", null, "emp01"))["data"]?["LanguageStatus"]);
 
         // emp01's menu grants check-in and requests but no approvals.
         var tabs = await app.OnMain(() => ((Shell)Application.Current.MainPage).Items.SelectMany(i => i.Items).Select(t => ((FileImageSource)t.Icon).File).ToList());

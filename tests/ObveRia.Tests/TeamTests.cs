@@ -26,6 +26,10 @@ public class TeamTests
         var profile = await app.OnMain(Screen.Describe);
         Assert.Contains("emp02@demo.example", profile);
         Assert.Contains("Male", profile);
+        // The page was laid out, so it knows its language: the reset confirmation names the employee.
+        HostUser.UserAnswers.Queue(false);
+        await Screen.Tap("Reset Device");
+        Assert.Contains("Are you sure you want to reset device for Kyaw Zin?", await app.Shown("[alert] Confirmation"));
     }
 
     [Fact]
@@ -45,6 +49,11 @@ public class TeamTests
 
         var team = await app.OnMain(() => ((ObveRia.ViewModels.DutyRosterViewModel.TeamRosterViewModel)tabs[1].Content.BindingContext).TeamRosterList.Cast<ObveRia.Models.Local.DutyRosterModel>().Select(r => r.EmployeeName).ToList());
         Assert.Equal(new[] { "Aung Min", "Su Su Hlaing", "Kyaw Zin" }, team);
+
+        // The team roster's search lists the teammates found, each row showing the name.
+        var search = await app.OnMain(() => Under(tabs[1].Content).OfType<Telerik.XamarinForms.DataControls.RadListView>().First());
+        await app.OnMain(() => ((Telerik.XamarinForms.Input.RadAutoCompleteView)tabs[1].Content.FindByName("EmployeeListView")).Text = "Kyaw");
+        await app.Until(() => search.ItemsSource.Cast<ObveRia.Models.Local.DutyRosterModel>().Any(r => r.SelectEmpName == "Kyaw Zin"));
     }
 
     static IEnumerable<Element> Under(Element e) => ((IElementController)e).LogicalChildren.SelectMany(c => Under(c).Prepend(c));
