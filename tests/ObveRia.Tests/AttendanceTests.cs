@@ -143,6 +143,12 @@ public class AttendanceTests
         }
         await Matches(DateTime.Today);
 
+        // A tile opens its days; Back comes back to the history.
+        await Screen.Tap("Attendance");
+        await app.Page("frmAttendance");
+        await Screen.Back();
+        await app.Until(() => Screen.Top == page);
+
         // The filter picks last month.
         await app.OnMain(() =>
         {

@@ -163,7 +163,7 @@ public class TeamTests
     /// <summary>emp01 sets up a task for themself today at City Mart Hledan (Tasks Assign, + button).</summary>
     static async Task<Page> NewTask(AppSession app, string reason)
     {
-        await app.More("Tasks Assign");
+        if (await app.OnMain(() => Screen.Top.GetType().Name) != "VisitCheckInOutPage") await app.More("Tasks Assign");
         var page = await app.Page("VisitCheckInOutPage");
         await TapPlus(app, page);
         var setup = await app.Page("DailyTaskSetUpPage");
@@ -174,20 +174,16 @@ public class TeamTests
         await Screen.Tap("Save");
         await app.Shown("Task saved successfully");
         page = await app.Page("VisitCheckInOutPage");
-        await app.OnMain(() => { TaskList(page).RequestRefresh(); return true; });
-        await Task.Delay(1000);
+        await app.Until(() => VisitList(page).Any(v => v.reason == reason));
         return page;
     }
 
     static Telerik.XamarinForms.DataControls.RadListView TaskList(Page page) =>
         Under(page).OfType<Telerik.XamarinForms.DataControls.RadListView>().First(l => l.ItemSwipeContentTemplate != null);
 
-    /// <summary>The day's tasks the task list shows (its view model is internal).</summary>
-    static IEnumerable<ObveRia.Models.Local.VisitModel> VisitList(Page page)
-    {
-        var vm = ((View)page.FindByName("dailyTaskView")).BindingContext;
-        return (IEnumerable<ObveRia.Models.Local.VisitModel>)vm.GetType().GetProperty("VisitList").GetValue(vm);
-    }
+    /// <summary>The day's tasks as the page's task list shows them.</summary>
+    static IEnumerable<ObveRia.Models.Local.VisitModel> VisitList(Page page) =>
+        TaskList(page).ItemsSource?.Cast<ObveRia.Models.Local.VisitModel>() ?? Enumerable.Empty<ObveRia.Models.Local.VisitModel>();
 
     static async Task<JObject> MyTask(string user, string reason) =>
         (JObject)JObject.Parse(await AppSession.Server("api/Visit/GetVisitAssignLogList", "{\"filter_value\":\"all\"}", user))["data"]
@@ -197,20 +193,22 @@ public class TeamTests
     public async Task ADailyTaskIsSetUpAndListedForTheDay()
     {
         await using var app = await AppSession.SignedIn("emp01");
-        var page = await NewTask(app, "Show the new model");
+        await NewTask(app, "Show the new model");
+        var page = await NewTask(app, "Collect the order");
         var task = await MyTask("emp01", "Show the new model");
         Assert.Equal("City Mart Hledan", (string)task["schedulename"]);
         Assert.Equal("New customer", (string)task["tasktypename"]);
 
         var listed = await app.OnMain(() => VisitList(page).Select(v => v.reason).ToList());
         Assert.Contains("Show the new model", listed);
+        Assert.Contains("Collect the order", listed);
+        Assert.DoesNotContain("You have no daily tasks", await app.OnMain(Screen.Describe));
     }
 
     /// <summary>The user swipes a task row and taps one of its actions.</summary>
     static Task SwipeAndTap(AppSession app, Page page, string reason, string action) => app.OnMain(() =>
     {
-        var swiped = (View)TaskList(page).ItemSwipeContentTemplate.CreateContent();
-        swiped.BindingContext = VisitList(page).First(v => v.reason == reason);
+        var swiped = TaskList(page).Swipe(VisitList(page).First(v => v.reason == reason));
         var label = Under(swiped).OfType<Label>().First(l => l.Text == action);
         label.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(label);
         return true;

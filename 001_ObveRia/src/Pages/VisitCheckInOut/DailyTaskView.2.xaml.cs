@@ -101,7 +101,9 @@ namespace ObveRia.Pages.VisitCheckInOut
                 isTimerStop = true;
                 App.gpsStatus = false;
             }
-            VisitLoadOnDemand(null, null);
+            // Each appearance reloads the day's list from its first page, so tasks saved or
+            // changed meanwhile show.
+            RefreshVisitList();
             if (App._UseGPSCheckIn)
             {
                 // The timer is only started when GPS check-in is enabled; each time the page

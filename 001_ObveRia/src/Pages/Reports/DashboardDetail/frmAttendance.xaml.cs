@@ -304,7 +304,8 @@ namespace ObveRia.Pages.Reports.DashboardDetail
                     if (!Navigation.NavigationStack.Any(x => x is Dashboard.DashboardPage))
                         Navigation.InsertPageBefore(new Dashboard.DashboardPage(), this);
                 }
-                else if (Navigation.NavigationStack.Count == 3)
+                // A page opened from the attendance history keeps the history beneath it.
+                else if (Navigation.NavigationStack.Count == 3 && !isAttendanceSummary)
                 {
                     Page page1 = Navigation.NavigationStack[1];
                     Navigation.RemovePage(page1);
