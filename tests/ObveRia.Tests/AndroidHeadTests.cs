@@ -36,6 +36,9 @@ public class AndroidHeadTests
         var reason = "push task " + Guid.NewGuid().ToString("N")[..8];
         await AppSession.Server("api/Visit/SaveTaskFoMobile", new JObject { ["EmployeeID"] = "1", ["Assign_DateTime"] = day.AddHours(10).ToString("yyyy-MM-ddTHH:mm:ss"), ["TaskGroupID"] = "1", ["TaskTypeID"] = "1", ["LocationID"] = "1", ["Reason"] = reason }.ToString(), "sup01");
         var task = (string)(await Bell()).First(n => (string)n["NotiName"] == "Daily Task")["IDVal"];
+        // After a push dropped for lack of a body, two notifications wait: tapping the later opens its own page.
+        HostUser.PushMessages.Send(new Dictionary<string, string> { ["form_name"] = "ObveRia.Pages.LeaveRequests.frm_LeaveRequest", ["request_id"] = id });
+        await Push(app, "ObveRia.Pages.LeaveRequests.frm_LeaveRequest", id, "Approved: " + remark, tap: false);
         await Push(app, "ObveRia.Pages.VisitCheckInOut.DailyTaskSetUpPage", task, "You have a new task");
         var setUp = await app.Page("DailyTaskSetUpPage");
         await app.Until(() => setUp.FindByName<Editor>("txtReason").Text == reason);
@@ -117,6 +120,7 @@ public class AndroidHeadTests
         Assert.True(new FileInfo(photo).Length < size / 4);
         using (var thumb = SkiaSharp.SKBitmap.Decode(profile))
             Assert.Equal((170, 127), (thumb.Width, thumb.Height));
+        Assert.True(new FileInfo(profile).Length < size / 4);
     }
 
     [Fact]
@@ -159,7 +163,7 @@ public class AndroidHeadTests
         Assert.Equal(typeof(ObveRia.Droid.Renderers.CustomPickerRenderer), Xamarin.Forms.Internals.Registrar.Registered.GetHandlerType(typeof(ObveRia.Util.CustomPicker)));
     }
 
-    static async Task<string> Push(AppSession app, string formName, string id, string body)
+    static async Task<string> Push(AppSession app, string formName, string id, string body, bool tap = true)
     {
         HostUser.PushMessages.Send(new Dictionary<string, string>
         {
@@ -167,6 +171,7 @@ public class AndroidHeadTests
             ["form_name"] = formName, ["request_id"] = id, ["val"] = id,
         });
         var line = await app.Shown(body);
+        if (!tap) return line;
         // The user taps the notification in the shade.
         var manager = (Android.App.NotificationManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.NotificationService);
         await Screen.OnMain(() => { manager.ActiveNotifications.Last(n => n.Text == body).Tap(); return true; });

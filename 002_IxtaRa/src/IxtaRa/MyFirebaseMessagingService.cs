@@ -37,19 +37,19 @@ namespace IxtaRa
             int uniqueId = MainActivity._NOTI_ID++;
             intent.PutExtra("uniqueNotificationID", uniqueId);
 
-            // The request code is the same for every message, so OneShot pending intents can share
-            // one slot and an earlier tap may carry a later message's extras.
-            PendingIntent pendingIntent = PendingIntent.GetActivity(
-                this,
-                MainActivity.NOTIFICATION_ID,
-                intent,
-                PendingIntentFlags.OneShot);
-
             // The indexer throws KeyNotFoundException if the payload lacks any of these three
             // keys, and nothing is shown.
             string icon_url = data["icon_url"];
             string title = data["title_message"];
             string messageBody = data["body_message"];
+
+            // The request code is the message's own id, so each notification opens with its own
+            // extras; none is made for a message dropped above.
+            PendingIntent pendingIntent = PendingIntent.GetActivity(
+                this,
+                uniqueId,
+                intent,
+                PendingIntentFlags.OneShot);
 
             // Runs a blocking download on the messaging callback thread, so a slow host delays the
             // notification.

@@ -71,6 +71,7 @@ namespace IxtaRa.Services
                     else
                     {
                         bitmap.Compress(Bitmap.CompressFormat.Jpeg, 100, fs);
+                        fs.SetLength(fs.Position);
                     }
                 }
             }
