@@ -132,7 +132,7 @@ namespace Xamarin.Forms.Platform.Android
         /// <summary>As a renderer does for each element it draws: the element is on the platform now.</summary>
         static void Enable(Element element)
         {
-            if (element is VisualElement visual) visual.IsPlatformEnabled = true;
+            if (element is VisualElement visual) Platform.Show(visual);
             foreach (var child in ((IElementController)element).LogicalChildren) Enable(child);
         }
 
@@ -166,7 +166,7 @@ namespace Xamarin.Forms.Platform.Android
 
         void OnDescendant(object sender, ElementEventArgs e)
         {
-            if (e.Element is VisualElement visual) visual.IsPlatformEnabled = true;
+            if (e.Element is VisualElement visual) Platform.Show(visual);
             if (e.Element is Page page) { Watch(page); Schedule(); }
         }
 

@@ -1,7 +1,8 @@
 // Stand-in for the Xamarin.Forms.Platform.Android renderer base classes the head derives from
 // (ScrollView, DatePicker, TimePicker, Picker, AppCompat NavigationPage) and its ResourceManager.
 // A renderer holds its element and native control and raises OnElementChanged and
-// OnElementPropertyChanged as the element changes; nothing is drawn.
+// OnElementPropertyChanged as the element changes; Platform makes the renderer registered for an
+// element's type when the element shows. Nothing is drawn.
 using System;
 using System.ComponentModel;
 using AContext = global::Android.Content.Context;
@@ -31,10 +32,37 @@ namespace Xamarin.Forms.Platform.Android
         }
     }
 
-    public abstract class ViewRenderer<TView, TNativeView> : global::Android.Views.ViewGroup
+    public interface IVisualElementRenderer
+    {
+        void SetElement(VisualElement element);
+    }
+
+    public static class Platform
+    {
+        static readonly BindableProperty RendererProperty = BindableProperty.CreateAttached("Renderer", typeof(IVisualElementRenderer), typeof(Platform), null);
+
+        public static IVisualElementRenderer GetRenderer(VisualElement bindable) => (IVisualElementRenderer)bindable.GetValue(RendererProperty);
+
+        /// <summary>As the platform does for each element it shows: the element is on the platform,
+        /// and the renderer registered for its type (ExportRenderer) is made once and given it.</summary>
+        internal static void Show(VisualElement element)
+        {
+            element.IsPlatformEnabled = true;
+            var type = Internals.Registrar.Registered.GetHandlerTypeForObject(element);
+            if (GetRenderer(element) != null || type == null || !typeof(IVisualElementRenderer).IsAssignableFrom(type)) return;
+            var renderer = (IVisualElementRenderer)(type.GetConstructor(new[] { typeof(AContext) }) != null
+                ? Activator.CreateInstance(type, global::Android.App.Application.Context) : Activator.CreateInstance(type));
+            element.SetValue(RendererProperty, renderer);
+            renderer.SetElement(element);
+        }
+    }
+
+    public abstract class ViewRenderer<TView, TNativeView> : global::Android.Views.ViewGroup, IVisualElementRenderer
         where TView : VisualElement where TNativeView : AView
     {
         protected ViewRenderer(AContext context) : base(context) { }
+
+        void IVisualElementRenderer.SetElement(VisualElement element) => SetElement((TView)element);
 
         public TView Element { get; private set; }
         public TNativeView Control { get; private set; }
@@ -83,7 +111,7 @@ namespace Xamarin.Forms.Platform.Android
         public PickerRenderer() : base(Forms.Context) { }
     }
 
-    public class ScrollViewRenderer : global::AndroidX.Core.Widget.NestedScrollView
+    public class ScrollViewRenderer : global::AndroidX.Core.Widget.NestedScrollView, IVisualElementRenderer
     {
         public ScrollViewRenderer(AContext context) : base(context) { }
 

@@ -2,6 +2,7 @@ using System.Text.Json.Nodes;
 using Launcher;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
+using Platform = Xamarin.Forms.Platform.Android.Platform;
 using Xunit;
 
 namespace ObveRia.Tests;
@@ -42,6 +43,10 @@ public class AndroidHeadTests
         await Push(app, "ObveRia.Pages.VisitCheckInOut.DailyTaskSetUpPage", task, "You have a new task");
         var setUp = await app.Page("DailyTaskSetUpPage");
         await app.Until(() => setUp.FindByName<Editor>("txtReason").Text == reason);
+        // The page's pickers and scroll view show through the head's renderers.
+        Assert.IsType<IxtaRa.DatePickerRender>(await app.OnMain(() => Platform.GetRenderer(setUp.FindByName<DatePicker>("DutySwapSelected_date"))));
+        Assert.IsType<IxtaRa.TimePickerRender>(await app.OnMain(() => Platform.GetRenderer(setUp.FindByName<TimePicker>("TimeControl"))));
+        Assert.Contains(await app.OnMain(() => Platform.GetRenderer(((ContentPage)setUp).Content)?.GetType()), new[] { typeof(IxtaRa.Renderers.ScrollViewControl), typeof(IxtaRa.Renderers.ScrollViewExRenderer) });
 
         // Tapped while the app is closed, the notification starts it with its intent: the shell opens the page named.
         await using var cold = await app.Restart(new Android.Content.Intent("android.intent.action.MAIN")
@@ -161,6 +166,7 @@ public class AndroidHeadTests
         Assert.IsType<IxtaRa.Services.LocalizeService>(DependencyService.Get<ObveRia.Resources.ILocalize>());
         Assert.Equal(typeof(IxtaRa.Util.CustomMapRenderer), Xamarin.Forms.Internals.Registrar.Registered.GetHandlerType(typeof(ObveRia.Util.MapUtil.CustomMap)));
         Assert.Equal(typeof(ObveRia.Droid.Renderers.CustomPickerRenderer), Xamarin.Forms.Internals.Registrar.Registered.GetHandlerType(typeof(ObveRia.Util.CustomPicker)));
+        Assert.Equal(typeof(IxtaRa.Renderers.TransitionNavigationPageRenderer), Xamarin.Forms.Internals.Registrar.Registered.GetHandlerType(typeof(NavigationPage)));
     }
 
     static async Task<string> Push(AppSession app, string formName, string id, string body, bool tap = true)

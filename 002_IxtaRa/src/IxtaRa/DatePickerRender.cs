@@ -8,6 +8,7 @@ using Android.Widget;
 using Android.Views;
 using Android.App;
 
+[assembly: ExportRenderer(typeof(Xamarin.Forms.DatePicker), typeof(IxtaRa.DatePickerRender))]
 namespace IxtaRa
 {
     public class DatePickerRender : DatePickerRenderer

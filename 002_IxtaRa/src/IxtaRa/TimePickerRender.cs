@@ -6,6 +6,7 @@ using Xamarin.Forms.Platform.Android;
 using Android.Graphics;
 using Android.Widget;
 
+[assembly: ExportRenderer(typeof(Xamarin.Forms.TimePicker), typeof(IxtaRa.TimePickerRender))]
 namespace IxtaRa
 {
     public class TimePickerRender : TimePickerRenderer

@@ -4,6 +4,7 @@ using Android.Content;
 using Android.Views;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Xamarin.Forms.ScrollView), typeof(IxtaRa.Renderers.ScrollViewControl))]
 namespace IxtaRa.Renderers
 {
     public class ScrollViewControl : ScrollViewRenderer

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(ScrollView), typeof(IxtaRa.Renderers.ScrollViewExRenderer))]
 namespace IxtaRa.Renderers
 {
     public class ScrollViewExRenderer : ScrollViewRenderer

@@ -2,6 +2,7 @@ using AndroidX.Fragment.App;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android.AppCompat;
 
+[assembly: ExportRenderer(typeof(NavigationPage), typeof(IxtaRa.Renderers.TransitionNavigationPageRenderer))]
 namespace IxtaRa.Renderers
 {
     public class TransitionNavigationPageRenderer : NavigationPageRenderer
