@@ -243,14 +243,18 @@ public class AttendanceTests
         finally { Environment.SetEnvironmentVariable("OBVERIA_LOCATION", null); }
     }
 
-    [Fact]
-    public async Task AttendanceRequestIsSubmittedEditedAndDeleted()
-    {
-        await using var app = await AppSession.SignedIn("emp02");
-        var mine = new JObject { ["RType"] = "0", ["pageNumber"] = 1, ["pageSize"] = 100, ["Status"] = "All", ["Filter"] = "" };
-        var taken = (await Data("api/AttendanceRequest/GetAttendanceRequestList", mine, "emp02")).Where(r => (int)r["AttendanceType"] == 0).Select(r => DateTime.Parse((string)r["AttendanceFromDate"]).Date).ToHashSet();
-        var day = Enumerable.Range(1, 28).Select(d => DateTime.Today.AddDays(-d)).First(d => !taken.Contains(d));
+    static readonly JObject Mine = new() { ["RType"] = "0", ["pageNumber"] = 1, ["pageSize"] = 100, ["Status"] = "All", ["Filter"] = "" };
 
+    /// <summary>A recent day the user has no in-time request for.</summary>
+    static async Task<DateTime> FreeDay(string user)
+    {
+        var taken = (await Data("api/AttendanceRequest/GetAttendanceRequestList", Mine, user)).Where(r => (int)r["AttendanceType"] == 0).Select(r => DateTime.Parse((string)r["AttendanceFromDate"]).Date).ToHashSet();
+        return Enumerable.Range(1, 28).Select(d => DateTime.Today.AddDays(-d)).First(d => !taken.Contains(d));
+    }
+
+    /// <summary>The Requested tab's attendance list, and its + button tapped.</summary>
+    static async Task<Page> NewRequest(AppSession app)
+    {
         await Screen.Tap("requested");
         var list = await app.Page("frmAttendanceRequests");
         await app.OnMain(() =>
@@ -259,6 +263,16 @@ public class AttendanceTests
             plus.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(plus);
             return true;
         });
+        return list;
+    }
+
+    [Fact]
+    public async Task AttendanceRequestIsSubmittedEditedAndDeleted()
+    {
+        await using var app = await AppSession.SignedIn("emp02");
+        var day = await FreeDay("emp02");
+
+        var list = await NewRequest(app);
         var form = await app.Page("AttendanceRequestPage");
         await app.OnMain(() => { ((DatePicker)Named(form, "dtpFrom")).Date = day; return true; });
         await Task.Delay(500);
@@ -270,7 +284,7 @@ public class AttendanceTests
         await app.Page("frmAttendanceRequests");
 
         JToken Stored(JToken all) => all.FirstOrDefault(r => (string)r["Reason"]?.ToString() is string s && s.StartsWith("J17") && DateTime.Parse((string)r["AttendanceFromDate"]).Date == day);
-        var saved = Stored(await Data("api/AttendanceRequest/GetAttendanceRequestList", mine, "emp02"));
+        var saved = Stored(await Data("api/AttendanceRequest/GetAttendanceRequestList", Mine, "emp02"));
         Assert.NotNull(saved);
         Assert.Equal(0, (int)saved["AttendanceType"]);
         Assert.Equal("08:55 AM", (string)saved["RequestFrom"]);
@@ -284,7 +298,7 @@ public class AttendanceTests
         await Screen.Tap("editIcon");
         await app.Shown("Updated successfully");
         await app.Page("frmAttendanceRequests");
-        Assert.Equal("J17 forgot to punch in, badge left at home", (string)Stored(await Data("api/AttendanceRequest/GetAttendanceRequestList", mine, "emp02"))["Reason"]);
+        Assert.Equal("J17 forgot to punch in, badge left at home", (string)Stored(await Data("api/AttendanceRequest/GetAttendanceRequestList", Mine, "emp02"))["Reason"]);
 
         // Deleted after the user confirms.
         await Until(app, () => Rows(Named(list, "ListViewAttendanceRequest")).Count(r => Prop(r, "AttendanceRequestIDval") == (string)saved["AttendanceRequestIDval"]), n => n == 1);
@@ -294,6 +308,40 @@ public class AttendanceTests
         await Screen.Tap("deleteIcon");
         await app.Shown("Deleted successfully");
         await app.Page("frmAttendanceRequests");
-        Assert.Null(Stored(await Data("api/AttendanceRequest/GetAttendanceRequestList", mine, "emp02")));
+        Assert.Null(Stored(await Data("api/AttendanceRequest/GetAttendanceRequestList", Mine, "emp02")));
+    }
+
+    [Fact]
+    public async Task ASupervisorRequestsAttendanceOnBehalfOfATeamMemberWithTheirShift()
+    {
+        await using var app = await AppSession.SignedIn("sup01");
+        var day = await FreeDay("emp01");
+        await NewRequest(app);
+        var form = await app.Page("AttendanceRequestPage");
+        await app.Until(() => ((View)Named(form, "supervisorCheck")).Parent is View row && row.IsVisible);
+        await Screen.Tap("supervisorCheck");
+        await app.OnMain(() => { ((DatePicker)Named(form, "dtpFrom")).Date = day; return true; });
+
+        // The employee box offers the team members the typed name matches; one is picked.
+        var box = (Telerik.XamarinForms.Input.RadAutoCompleteView)Named(form, "EmployeeListView");
+        await app.OnMain(() => box.Text = "Aung");
+        await app.Until(() => box.ItemsSource?.Cast<object>().Any(e => Prop(e, "EmployeeName") == "Aung Min") == true);
+        await app.OnMain(() => { box.SelectSuggestion(box.ItemsSource.Cast<object>().First(e => Prop(e, "EmployeeName") == "Aung Min")); return true; });
+
+        // Their shift is picked among theirs.
+        await Screen.Tap("Select_Shift");
+        var shifts = await app.Page("frmSelectShift");
+        await app.Until(() => Rows(Named(shifts, "ShitList")).Count > 0);
+        await Screen.Tap("Night Shift");
+        await app.Page("AttendanceRequestPage");
+        Assert.Equal("Night Shift", await app.OnMain(() => ((Label)Named(form, "lblSelectedShift")).Text));
+
+        await Screen.Type("txtReason", "On behalf: badge reader down");
+        await Screen.Tap("saveIcon");
+        await app.Page("StatusPopUpPage");
+        await Screen.Tap("OK");
+        var saved = (await Data("api/AttendanceRequest/GetAttendanceRequestList", Mine, "emp01")).Single(r => (string)r["Reason"] == "On behalf: badge reader down");
+        Assert.Equal(day, DateTime.Parse((string)saved["AttendanceFromDate"]).Date);
+        Assert.Equal("Night Shift", (string)saved["ShiftName"]);
     }
 }

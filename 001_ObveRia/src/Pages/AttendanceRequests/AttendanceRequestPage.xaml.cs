@@ -2,6 +2,7 @@ using Acr.UserDialogs;
 using ObveRia.Helpers;
 using ObveRia.Models.Local;
 using ObveRia.Pages.AttendanceRequests;
+using ObveRia.Pages.geoAttendance;
 using ObveRia.Util;
 using ObveRia.ViewModels.AttendanceRequestViewModel;
 using MvvmHelpers;
@@ -77,6 +78,10 @@ namespace ObveRia.Pages.AttendanceRequests
                 InitializeComponent();
                 shiftTimelayout.WidthRequest = devicewidth / 3;
                 BindingContext = AttendanceReqViewModel = new AttendanceRequestViewModel();
+                // "0": the user picks the shift the request is for; "1": the shift is not chosen.
+                string loginData = GlobalFunctions.PreferencesGetLoginData();
+                if (!string.IsNullOrEmpty(loginData))
+                    RestrictedSelectShift = ((dynamic)Newtonsoft.Json.JsonConvert.DeserializeObject(loginData)).RestrictedSelectShift;
 
                 // The freshly created request is discarded at once; the field ends up null when no
                 // request is passed in, and that null is what later selects the "new request"
@@ -544,6 +549,35 @@ namespace ObveRia.Pages.AttendanceRequests
             foreach (AttendanceRequest employee in EmployeeListView.Tokens)
                 keys.Add(employee.val);
             AttendanceReqViewModel.employeeID = keys.Count == 0 ? null : string.Join(",", keys);
+            // The shift is picked among the chosen employees' shifts, so only once one is chosen.
+            shiftName.IsEnabled = keys.Count > 0;
+        }
+
+        /// <summary>
+        /// Each change of the typed name asks the server again for the matching employees, from
+        /// the first page.
+        /// </summary>
+        private void EmployeeListView_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            AttendanceReqViewModel.empName = e.NewTextValue ?? "";
+            AttendanceReqViewModel.currentRow = 0;
+            AttendanceReqViewModel.employeeList.Clear();
+            AttendanceReqViewModel.LoadEmployeeListCommand.Execute(null);
+        }
+
+        /// <summary>
+        /// Opens the shift picker (for the chosen employees when requesting on their behalf) and
+        /// keeps the shift it sends back.
+        /// </summary>
+        private async void btnshift_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushModalAsync(supervisorCheck.IsChecked
+                ? new frmSelectShift("BehalfAttendanceRequest", AttendanceReqViewModel.employeeID) : new frmSelectShift("AttendanceRequest"));
+            MessagingCenter.Subscribe<frmSelectShift, AttendanceShift>(this, "Attendance_Request", (objSender, arg) =>
+            {
+                objSelectedShift = arg;
+                lblSelectedShift.Text = arg.Description;
+            });
         }
 
         private void RemoveTokenTapGestureRecognizer_Tapped(object sender, EventArgs e)

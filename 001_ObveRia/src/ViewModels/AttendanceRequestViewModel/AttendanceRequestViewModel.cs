@@ -292,7 +292,7 @@ namespace ObveRia.ViewModels.AttendanceRequestViewModel
                 // token, not as a string.
                 pdata.Add("RemoveEmployee", Newtonsoft.Json.Linq.JToken.Parse(Newtonsoft.Json.JsonConvert.SerializeObject(RemoveEmpList)));
 
-                var response = await AttendanceReqService.GetListShare("api", "AttendanceRequest", "GetEmployeeLists", pdata);
+                var response = await AttendanceReqService.GetListShare("api", "AttendanceRequest", "GetEmployeeLists", pdata, true);
                 att_req_json = JObject.Parse(response);
                 var att_req_data = att_req_json["data"];
                 // The server signals no data with a boolean false, which prints as "False" through
