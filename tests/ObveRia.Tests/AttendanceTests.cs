@@ -143,12 +143,6 @@ public class AttendanceTests
         }
         await Matches(DateTime.Today);
 
-        // A tile opens its days; Back comes back to the history.
-        await Screen.Tap("Attendance");
-        await app.Page("frmAttendance");
-        await Screen.Back();
-        await app.Until(() => Screen.Top == page);
-
         // The filter picks last month.
         await app.OnMain(() =>
         {
@@ -162,6 +156,12 @@ public class AttendanceTests
         await Screen.Tap("FILTER");
         await app.Page("frmAttendanceSummaryPage");
         await Matches(lastMonth);
+
+        // A tile opens its days; Back comes back to the history.
+        await Screen.Tap("Attendance");
+        await app.Page("frmAttendance");
+        await Screen.Back();
+        await app.Until(() => Screen.Top == page);
     }
 
     static async Task<JArray> Punches(string user) =>
