@@ -2,6 +2,7 @@ using System.Text.Json.Nodes;
 using Launcher;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
+using Platform = Xamarin.Forms.Platform.Android.Platform;
 using Xunit;
 
 namespace ObveRia.Tests;
@@ -36,9 +37,16 @@ public class AndroidHeadTests
         var reason = "push task " + Guid.NewGuid().ToString("N")[..8];
         await AppSession.Server("api/Visit/SaveTaskFoMobile", new JObject { ["EmployeeID"] = "1", ["Assign_DateTime"] = day.AddHours(10).ToString("yyyy-MM-ddTHH:mm:ss"), ["TaskGroupID"] = "1", ["TaskTypeID"] = "1", ["LocationID"] = "1", ["Reason"] = reason }.ToString(), "sup01");
         var task = (string)(await Bell()).First(n => (string)n["NotiName"] == "Daily Task")["IDVal"];
+        // After a push dropped for lack of a body, two notifications wait: tapping the later opens its own page.
+        HostUser.PushMessages.Send(new Dictionary<string, string> { ["form_name"] = "ObveRia.Pages.LeaveRequests.frm_LeaveRequest", ["request_id"] = id });
+        await Push(app, "ObveRia.Pages.LeaveRequests.frm_LeaveRequest", id, "Approved: " + remark, tap: false);
         await Push(app, "ObveRia.Pages.VisitCheckInOut.DailyTaskSetUpPage", task, "You have a new task");
         var setUp = await app.Page("DailyTaskSetUpPage");
         await app.Until(() => setUp.FindByName<Editor>("txtReason").Text == reason);
+        // The page's pickers and scroll view show through the head's renderers.
+        Assert.IsType<IxtaRa.DatePickerRender>(await app.OnMain(() => Platform.GetRenderer(setUp.FindByName<DatePicker>("DutySwapSelected_date"))));
+        Assert.IsType<IxtaRa.TimePickerRender>(await app.OnMain(() => Platform.GetRenderer(setUp.FindByName<TimePicker>("TimeControl"))));
+        Assert.Contains(await app.OnMain(() => Platform.GetRenderer(((ContentPage)setUp).Content)?.GetType()), new[] { typeof(IxtaRa.Renderers.ScrollViewControl), typeof(IxtaRa.Renderers.ScrollViewExRenderer) });
 
         // Tapped while the app is closed, the notification starts it with its intent: the shell opens the page named.
         await using var cold = await app.Restart(new Android.Content.Intent("android.intent.action.MAIN")
@@ -117,6 +125,7 @@ public class AndroidHeadTests
         Assert.True(new FileInfo(photo).Length < size / 4);
         using (var thumb = SkiaSharp.SKBitmap.Decode(profile))
             Assert.Equal((170, 127), (thumb.Width, thumb.Height));
+        Assert.True(new FileInfo(profile).Length < size / 4);
     }
 
     [Fact]
@@ -157,9 +166,10 @@ public class AndroidHeadTests
         Assert.IsType<IxtaRa.Services.LocalizeService>(DependencyService.Get<ObveRia.Resources.ILocalize>());
         Assert.Equal(typeof(IxtaRa.Util.CustomMapRenderer), Xamarin.Forms.Internals.Registrar.Registered.GetHandlerType(typeof(ObveRia.Util.MapUtil.CustomMap)));
         Assert.Equal(typeof(ObveRia.Droid.Renderers.CustomPickerRenderer), Xamarin.Forms.Internals.Registrar.Registered.GetHandlerType(typeof(ObveRia.Util.CustomPicker)));
+        Assert.Equal(typeof(IxtaRa.Renderers.TransitionNavigationPageRenderer), Xamarin.Forms.Internals.Registrar.Registered.GetHandlerType(typeof(NavigationPage)));
     }
 
-    static async Task<string> Push(AppSession app, string formName, string id, string body)
+    static async Task<string> Push(AppSession app, string formName, string id, string body, bool tap = true)
     {
         HostUser.PushMessages.Send(new Dictionary<string, string>
         {
@@ -167,6 +177,7 @@ public class AndroidHeadTests
             ["form_name"] = formName, ["request_id"] = id, ["val"] = id,
         });
         var line = await app.Shown(body);
+        if (!tap) return line;
         // The user taps the notification in the shade.
         var manager = (Android.App.NotificationManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.NotificationService);
         await Screen.OnMain(() => { manager.ActiveNotifications.Last(n => n.Text == body).Tap(); return true; });
