@@ -1,8 +1,8 @@
 // Stand-in for the phone's touch screen: what the user sees on top (the last popup, else the last
 // modal page, else the current page of the shell, tabs or navigation stack) and taps or types
-// into. Nothing is drawn: an element is found by its name (x:Name or field), its text, placeholder
-// or title, or as a row of a list by the text of one of the item's properties. Every touch runs on
-// the main looper, as touches do on Android. The launcher reads these as commands from stdin
+// into. Nothing is drawn: an element is found by its name (x:Name or field), its text, placeholder,
+// title or image file, by its kind when it is the only one of its kind, or as a row of a list by the
+// text of one of the item's properties. Every touch runs on the main looper, as touches do on Android. The launcher reads these as commands from stdin
 // (see Program.cs); tests call them directly.
 using System;
 using System.Collections;
@@ -45,19 +45,102 @@ namespace Launcher
         /// list row.</summary>
         public static Task Tap(string what) => OnMain(() => { TapNow(what); return true; });
 
-        /// <summary>The user types text into the entry, editor or search bar named or labelled so.</summary>
+        /// <summary>The user types text into the entry, editor or search bar named or labelled so
+        /// (empty text clears it), or sets a picker: a date or time picker to the date or time, a
+        /// list picker to the item with that text, a calendar to that day (or only that month,
+        /// "yyyy-MM"), a segmented control without texts to the segment of that number.</summary>
         public static Task Type(string what, string text) => OnMain(() =>
         {
-            var input = Find(what, e => e is InputView || e is SearchBar) as VisualElement ?? throw new InvalidOperationException($"No text field \"{what}\" on {Describe()}");
+            var input = Find(what, e => e is InputView || e is SearchBar || e is DatePicker || e is TimePicker || e is Picker
+                || e is Telerik.XamarinForms.Input.RadTimePicker || e is Telerik.XamarinForms.Input.RadListPicker || e is Telerik.XamarinForms.Input.RadCalendar
+                || e is Telerik.XamarinForms.Input.RadAutoCompleteView || e is SegmentedControl.FormsPlugin.Abstractions.SegmentedControl)
+                ?? throw new InvalidOperationException($"No text field \"{what}\" on {Describe()}");
             switch (input)
             {
                 case Entry entry: entry.Text = text; entry.SendCompleted(); break;
                 case Editor editor: editor.Text = text; editor.SendCompleted(); break;
                 case SearchBar bar: bar.Text = text; bar.OnSearchButtonPressed(); break;
+                case DatePicker date: date.Date = DateTime.Parse(text).Date; break;
+                case TimePicker time: time.Time = DateTime.Parse(text).TimeOfDay; break;
+                case Telerik.XamarinForms.Input.RadTimePicker time: time.Time = text == "" ? (TimeSpan?)null : DateTime.Parse(text).TimeOfDay; break;
+                case Telerik.XamarinForms.Input.RadCalendar calendar:
+                    var day = DateTime.Parse(text);
+                    if (calendar.DisplayDate.Year != day.Year || calendar.DisplayDate.Month != day.Month) calendar.DisplayDate = day.Date;
+                    if (!System.Text.RegularExpressions.Regex.IsMatch(text.Trim(), @"^\d{4}-\d{1,2}$")) calendar.Select(day.Date);
+                    break;
+                case SegmentedControl.FormsPlugin.Abstractions.SegmentedControl segments: segments.TapSegment(int.Parse(text)); break;
+                case Picker:
+                case Telerik.XamarinForms.Input.RadListPicker:
+                    var (group, index, item) = Items(input).FirstOrDefault(r => Texts(r.item).Contains(text));
+                    if (item == null) throw new InvalidOperationException($"No \"{text}\" to pick in \"{what}\"");
+                    TapRow(input, group, index, item);
+                    break;
                 default: input.GetType().GetProperty("Text")?.SetValue(input, text); break;
             }
             return true;
         });
+
+        /// <summary>The user swipes the list row with this text aside and taps the button (text,
+        /// name or image) its swipe content shows.</summary>
+        public static Task Swipe(string row, string button) => OnMain(() =>
+        {
+            var (list, _, _, item) = Row(row);
+            var panel = (list as Telerik.XamarinForms.DataControls.RadListView)?.Swipe(item) ?? throw new InvalidOperationException($"The row \"{row}\" does not swipe");
+            if (!new[] { panel }.Concat(Elements(panel)).Where(Shown).Any(e => Named(e, button) && Press(e)))
+                throw new InvalidOperationException($"No \"{button}\" under the row \"{row}\"; it shows {string.Join(", ", Elements(panel).Where(Shown).Select(Label).Where(l => l.Length > 0))}");
+            return true;
+        });
+
+        /// <summary>The user taps the element (text, name, image or kind, e.g. CheckBox) on the list
+        /// row with this text, as the row's own view shows it.</summary>
+        public static Task TapInRow(string row, string what) => OnMain(() =>
+        {
+            var (list, _, _, item) = Row(row);
+            var view = RowView(list, item) ?? throw new InvalidOperationException($"The row \"{row}\" has no view");
+            var inside = Elements(view).Where(Shown).ToList();
+            if (!((inside.FirstOrDefault(e => Named(e, what)) ?? Only(inside, what)) is Element e && Press(e)))
+                throw new InvalidOperationException($"Nothing to tap called \"{what}\" on the row \"{row}\"");
+            return true;
+        });
+
+        /// <summary>The user holds a finger on the list row with this text (a long press).</summary>
+        public static Task Hold(string row) => OnMain(() =>
+        {
+            var (list, _, _, item) = Row(row);
+            (list as Telerik.XamarinForms.DataControls.RadListView ?? throw new InvalidOperationException($"The row \"{row}\" takes no long press")).Hold(item);
+            return true;
+        });
+
+        /// <summary>The user pulls the list (named so, else the first that refreshes) down to refresh it.</summary>
+        public static Task Refresh(string list = null) => OnMain(() =>
+        {
+            switch (Lists(Top).Concat(Elements(Top).OfType<RefreshView>()).FirstOrDefault(l => list == null ? Refreshes(l) : Named(l, list)))
+            {
+                case Telerik.XamarinForms.DataControls.RadListView rad: rad.RequestRefresh(); break;
+                case ListView listView: ((IListViewController)listView).SendRefreshing(); break;
+                case RefreshView view: view.IsRefreshing = true; break;
+                default: throw new InvalidOperationException($"No list to refresh on {Describe()}");
+            }
+            return true;
+        });
+
+        /// <summary>The user scrolls to the end of the list (named so, else the first that loads more),
+        /// and it loads more rows.</summary>
+        public static async Task LoadMore(string list = null)
+        {
+            var more = await OnMain(() =>
+            {
+                switch (Lists(Top).FirstOrDefault(l => list == null ? l is Telerik.XamarinForms.DataControls.RadListView r && r.IsLoadOnDemandEnabled || l is ListView || l is ItemsView : Named(l, list)))
+                {
+                    case Telerik.XamarinForms.DataControls.RadListView rad: return rad.LoadMore();
+                    case ListView listView when Items(listView).LastOrDefault() is var (group, index, item) && item != null:
+                        listView.SendCellAppearing(new TextCell { BindingContext = item }); return Task.CompletedTask;
+                    case ItemsView items: items.SendRemainingItemsThresholdReached(); return Task.CompletedTask;
+                    default: throw new InvalidOperationException($"No list to load more into on {Describe()}");
+                }
+            });
+            await more;
+        }
 
         /// <summary>The user presses Back: the top popup, modal or pushed page goes.</summary>
         public static Task Back() => OnMain(() =>
@@ -73,7 +156,8 @@ namespace Launcher
             return true;
         });
 
-        /// <summary>The page on top, and what on it has a name or text.</summary>
+        /// <summary>The page on top, and what on it has a name or text; every list's rows with all
+        /// their texts, and the suggestions of an auto-complete box typed into.</summary>
         public static string Describe()
         {
             var page = Top;
@@ -82,7 +166,7 @@ namespace Launcher
             var tabs = Application.Current?.MainPage is Shell shell
                 ? shell.Items.SelectMany(i => i.Items).Where(t => t.IsVisible).Select(t => "tab: " + string.Join(" | ", TabNames(t).Where(n => !string.IsNullOrEmpty(n))))
                 : Enumerable.Empty<string>();
-            var rows = Lists(page).SelectMany(l => Items(l).Select(i => "row: " + string.Join(" | ", Texts(i.item).Take(3))));
+            var rows = Lists(page).SelectMany(l => Items(l).Select(i => (l is Telerik.XamarinForms.Input.RadAutoCompleteView ? "suggestion: " : "row: ") + string.Join(" | ", Texts(i.item).Distinct())));
             return page.GetType().Name + (string.IsNullOrEmpty(page.Title) ? "" : $" \"{page.Title}\"") + Environment.NewLine
                 + string.Join(Environment.NewLine, seen.Concat(rows).Concat(tabs).Select(s => "  " + s));
         }
@@ -103,6 +187,19 @@ namespace Launcher
             throw new InvalidOperationException($"Nothing to tap called \"{what}\" on {Describe()}");
         }
 
+        /// <summary>The first row of a list on the top page with this text.</summary>
+        static (Element list, int group, int index, object item) Row(string text) =>
+            Lists(Top ?? throw new InvalidOperationException("No page on the screen")).SelectMany(l => Items(l).Select(i => (l, i.group, i.index, i.item)))
+                .FirstOrDefault(r => Texts(r.item).Contains(text)) is var row && row.l != null ? row : throw new InvalidOperationException($"No row \"{text}\" on {Describe()}");
+
+        static bool Refreshes(Element list) => list switch
+        {
+            Telerik.XamarinForms.DataControls.RadListView r => r.IsPullToRefreshEnabled,
+            ListView l => l.IsPullToRefreshEnabled,
+            RefreshView v => v.IsEnabled,
+            _ => false,
+        };
+
         static bool Press(Element element)
         {
             switch (element)
@@ -114,6 +211,15 @@ namespace Launcher
                 case ToolbarItem item: ((IMenuItemController)item).Activate(); return true;
                 case RadioButton radio when radio.IsEnabled: radio.IsChecked = true; return true;
                 case Telerik.XamarinForms.Primitives.RadCheckBox rad: rad.Tap(); return true;
+                // A tap on a text field gives it the focus (a picker field opens its list).
+                case InputView or SearchBar or Telerik.XamarinForms.Input.RadAutoCompleteView when element is VisualElement field && field.IsEnabled && !field.IsFocused:
+                    var focused = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
+                    ((IVisualElementController)field).SetValueFromRenderer(focused, true);
+                    return true;
+                case Telerik.XamarinForms.Primitives.TabViewHeaderItem header:
+                    var tabs = Elements(Top).OfType<Telerik.XamarinForms.Primitives.RadTabView>().First(t => t.Items.Any(i => i.Header == header));
+                    foreach (var tab in tabs.Items) tab.IsSelected = tab.Header == header;
+                    return true;
             }
             for (var e = element; e != null && !(e is Page); e = e.Parent)
                 if (e is View view)
@@ -138,21 +244,37 @@ namespace Launcher
                 case Telerik.XamarinForms.DataControls.RadListView rad: rad.Tap(item); break;
                 case Telerik.XamarinForms.Input.RadSegmentedControl segments: segments.Select(index); break;
                 case Picker picker: picker.SelectedIndex = index; break;
+                case Telerik.XamarinForms.Input.RadListPicker picker: picker.SelectedItem = item; break;
+                case Telerik.XamarinForms.Input.RadAutoCompleteView box: box.SelectSuggestion(item); break;
             }
         }
 
         /// <summary>Makes the row's view from the list's template and taps it when the whole row has a tap gesture.</summary>
         static bool TapTemplate(Element list, DataTemplate template, object item)
         {
-            if (template is DataTemplateSelector selector) template = selector.SelectTemplate(item, list);
-            var content = template?.CreateContent();
-            var view = (content as ViewCell)?.View ?? content as View;
-            if (view == null) return false;
-            view.BindingContext = item;
-            view.Parent = list;
-            if (!(view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer tap)) return false;
+            var view = RowView(list, item, template);
+            if (!(view?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer tap)) return false;
             tap.SendTapped(view);
             return true;
+        }
+
+        /// <summary>The row's view, made from the list's item template and bound to the item.</summary>
+        static View RowView(Element list, object item, DataTemplate template = null)
+        {
+            template ??= list switch
+            {
+                ListView l => l.ItemTemplate,
+                ItemsView i => i.ItemTemplate,
+                Telerik.XamarinForms.DataControls.RadListView r => r.ItemTemplate,
+                _ => null,
+            };
+            if (template is DataTemplateSelector selector) template = selector.SelectTemplate(item, list);
+            var content = template?.CreateContent();
+            var view = (content as ViewCell)?.View ?? content as View ?? content?.GetType().GetProperty("View")?.GetValue(content) as View;
+            if (view == null) return null;
+            view.BindingContext = item;
+            view.Parent = list;
+            return view;
         }
 
         static bool NoHandlers(object o, params string[] events) => events.All(n =>
@@ -193,18 +315,33 @@ namespace Launcher
             var named = page.GetType().GetField(what, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(page) as Element
                 ?? page.FindByName(what) as Element;
             if (named != null && kind(named)) return named;
-            return Elements(page).Where(Shown).Where(kind).FirstOrDefault(e => e.StyleId == what || e.AutomationId == what || Label(e) == what)
-                ?? page.ToolbarItems.FirstOrDefault(t => t.Text == what && kind(t));
+            var shown = Elements(page).Where(Shown).Where(kind).ToList();
+            return shown.FirstOrDefault(e => Named(e, what)) ?? page.ToolbarItems.FirstOrDefault(t => t.Text == what && kind(t)) ?? Only(shown, what);
         }
+
+        static bool Named(Element e, string what) => e.StyleId == what || e.AutomationId == what || Label(e) == what;
+
+        /// <summary>The element of this kind (its type's name, e.g. SearchBar) when it is the only one.</summary>
+        static Element Only(IEnumerable<Element> elements, string kind) =>
+            elements.Where(e => e.GetType().Name == kind).Take(2).ToList() is var found && found.Count == 1 ? found[0] : null;
 
         static string Label(Element e) => e switch
         {
             Button b => b.Text ?? "",
             Label l => l.Text ?? l.FormattedText?.ToString() ?? "",
-            Entry x => x.Placeholder ?? "",
-            Editor x => x.Placeholder ?? "",
-            SearchBar x => x.Placeholder ?? "",
-            _ => e.GetType().GetProperty("Text")?.GetValue(e) as string ?? e.StyleId ?? "",
+            // A field shows its placeholder, else its name.
+            Entry x => string.IsNullOrEmpty(x.Placeholder) ? x.StyleId ?? "" : x.Placeholder,
+            Editor x => string.IsNullOrEmpty(x.Placeholder) ? x.StyleId ?? "" : x.Placeholder,
+            SearchBar x => string.IsNullOrEmpty(x.Placeholder) ? x.StyleId ?? "" : x.Placeholder,
+            DatePicker x => $"{x.StyleId} = {x.Date:d}",
+            TimePicker x => $"{x.StyleId} = {x.Time}",
+            Telerik.XamarinForms.Input.RadTimePicker x => $"{x.StyleId} = {x.Time}",
+            _ => new[] { e.GetType().GetProperty("Text")?.GetValue(e) as string, (e.GetType().GetProperty("Source")?.GetValue(e) switch
+            {
+                FileImageSource f => f.File,
+                UrlWebViewSource u => u.Url,
+                _ => null,
+            }), e.StyleId }.FirstOrDefault(t => !string.IsNullOrEmpty(t)) ?? "",
         };
 
         /// <summary>Every element under the root, templated list rows aside.</summary>
@@ -218,6 +355,16 @@ namespace Launcher
             }
             if (root is ContentPage cp && cp.Content != null && !((IElementController)root).LogicalChildren.Contains(cp.Content))
                 foreach (var e in new[] { cp.Content }.Concat(Elements(cp.Content))) yield return e;
+            if (root is Page page && Shell.GetTitleView(page) is View title)
+                foreach (var e in new[] { title }.Concat(Elements(title))) yield return e;
+            // A tab view shows its headers and the selected tab's content (the first tab's when none is).
+            if (root is Telerik.XamarinForms.Primitives.RadTabView tabs)
+                foreach (var tab in tabs.Items)
+                {
+                    if (tab.Header != null) yield return tab.Header;
+                    if ((tab.IsSelected || tab == tabs.Items[0] && !tabs.Items.Any(t => t.IsSelected)) && tab.Content != null)
+                        foreach (var e in new[] { tab.Content }.Concat(Elements(tab.Content))) yield return e;
+                }
         }
 
         static bool Shown(Element e)
@@ -228,7 +375,8 @@ namespace Launcher
         }
 
         static IEnumerable<Element> Lists(Page page) => Elements(page).Where(Shown).Where(e =>
-            e is ListView || e is ItemsView || e is Picker || e is Telerik.XamarinForms.DataControls.RadListView || e is Telerik.XamarinForms.Input.RadSegmentedControl);
+            e is ListView || e is ItemsView || e is Picker || e is Telerik.XamarinForms.DataControls.RadListView || e is Telerik.XamarinForms.Input.RadSegmentedControl
+            || e is Telerik.XamarinForms.Input.RadListPicker || e is Telerik.XamarinForms.Input.RadAutoCompleteView box && !string.IsNullOrEmpty(box.Text));
 
         /// <summary>A list's rows as (group, index in group, item).</summary>
         static IEnumerable<(int group, int index, object item)> Items(Element list)
@@ -240,6 +388,9 @@ namespace Launcher
                 Picker p => (IEnumerable)p.ItemsSource ?? p.Items,
                 Telerik.XamarinForms.DataControls.RadListView r => r.ItemsSource,
                 Telerik.XamarinForms.Input.RadSegmentedControl s => s.ItemsSource,
+                Telerik.XamarinForms.Input.RadListPicker p => p.ItemsSource,
+                // An auto-complete box suggests the items with a text that holds what was typed.
+                Telerik.XamarinForms.Input.RadAutoCompleteView a => a.ItemsSource?.Cast<object>().Where(i => Texts(i).Any(t => t.IndexOf(a.Text, StringComparison.CurrentCultureIgnoreCase) >= 0)).ToList(),
                 _ => null,
             };
             if (source == null) yield break;

@@ -1,7 +1,8 @@
 // Stand-in for Xamarin.CommunityToolkit (CameraView, LocalizationResourceManager, StatusBarEffect),
 // written from the app's callers, with its XAML namespace URL. There is no camera: the camera
 // reports itself available once it is on screen, and a shutter takes the picture the user gives
-// (a byte[] queued in HostUser.UserAnswers; none queued = no picture is taken). Nothing is drawn.
+// (a byte[] or an image file's path queued in HostUser.UserAnswers; none queued = no picture is
+// taken). Nothing is drawn.
 using System;
 using System.IO;
 using HostUser;
@@ -57,11 +58,12 @@ namespace Xamarin.CommunityToolkit.UI.Views
         public event EventHandler<MediaCapturedEventArgs> MediaCaptured;
         public event EventHandler<bool> OnAvailable;
 
-        /// <summary>Takes a picture: the next answer queued by the user (the image's bytes), or
-        /// nothing when the user gives none.</summary>
+        /// <summary>Takes a picture: the next answer queued by the user (the image's bytes, or the
+        /// image file), or nothing when the user gives none.</summary>
         public void Shutter()
         {
-            var data = UserAnswers.Take<byte[]>();
+            var answer = UserAnswers.Take();
+            var data = answer as byte[] ?? (answer is string file && File.Exists(file) ? File.ReadAllBytes(file) : null);
             HostLog.Write("camera", data == null ? "shutter: no picture" : $"shutter: picture of {data.Length} bytes");
             if (data != null)
                 MediaCaptured?.Invoke(this, new MediaCapturedEventArgs(ImageSource.FromStream(() => new MemoryStream(data)), data));
