@@ -218,9 +218,16 @@ namespace Telerik.XamarinForms.DataControls.ListView
 
     public enum SelectionGesture { Tap, Hold, LongPress, Swipe }
 
-    /// <summary>The selected items; AddRange adds each item, raising the selection change for it.</summary>
+    /// <summary>The selected items, each at most once (adding one already selected changes
+    /// nothing); AddRange adds each item, raising the selection change for it.</summary>
     public class SelectedItemsCollection : ObservableCollection<object>
     {
+        protected override void InsertItem(int index, object item)
+        {
+            if (!Contains(item))
+                base.InsertItem(index, item);
+        }
+
         public void AddRange(IEnumerable items)
         {
             foreach (var item in items)

@@ -8,27 +8,28 @@ namespace ObveRia.Tests;
 /// <summary>The supervisor's jobs: sup01 approves or rejects the requests emp01 filed on the HR server.</summary>
 public class ApprovalTests
 {
-    /// <summary>Files emp01's request on the first day of this month the server takes it (the store is shared by the run).</summary>
-    static async Task<DateTime> FileForEmp01(string route, Func<DateTime, JObject> body, string savedText)
+    /// <summary>Files emp01's (or another's) request on the first day of this month the server takes it (the store is shared by the run).</summary>
+    static async Task<DateTime> FileForEmp01(string route, Func<DateTime, JObject> body, string savedText, string user = "emp01")
     {
         var first = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
         for (var day = first; day.Month == first.Month; day = day.AddDays(1))
-            if ((await AppSession.Server(route, body(day).ToString(), "emp01")).Contains(savedText)) return day;
+            if ((await AppSession.Server(route, body(day).ToString(), user)).Contains(savedText)) return day;
         throw new InvalidOperationException($"{route}: no free day this month");
     }
 
-    /// <summary>emp01's own row of a request, as the server lists it to emp01.</summary>
-    static async Task<JObject> Emp01Sees(string route, string body, string field, string value)
+    /// <summary>emp01's (or another's) own row of a request, as the server lists it to them.</summary>
+    static async Task<JObject> Emp01Sees(string route, string body, string field, string value, string user = "emp01")
     {
-        var reply = await AppSession.Server(route, body, "emp01");
+        var reply = await AppSession.Server(route, body, user);
         return JObject.Parse(reply)["data"].Children<JObject>().SingleOrDefault(r => (string)r[field] == value) ?? throw new InvalidOperationException(reply);
     }
 
-    /// <summary>Taps a row or button once the page, loading in the background, shows it.</summary>
-    static async Task TapWhenShown(string text)
+    /// <summary>Taps (or otherwise touches) a row or button once the page, loading in the background, shows it.</summary>
+    static async Task TapWhenShown(string text, Func<string, Task> touch = null)
     {
+        touch ??= Screen.Tap;
         for (var until = DateTime.UtcNow.AddSeconds(20); ; await Task.Delay(100))
-            try { await Screen.Tap(text); return; }
+            try { await touch(text); return; }
             catch (InvalidOperationException) when (DateTime.UtcNow < until) { }
     }
 
@@ -73,21 +74,9 @@ public class ApprovalTests
 
         await using var app = await AppSession.SignedIn("sup01");
         await Screen.Tap("approved");
-        var page = await app.Page("frmAttendanceApprove");
-        var list = (Telerik.XamarinForms.DataControls.RadListView)page.FindByName("ListViewAttendanceRequest");
-        object row = null;
-        for (var until = DateTime.UtcNow.AddSeconds(20); row == null; await Task.Delay(50))
-        {
-            row = await app.OnMain(() => list.ItemsSource.Cast<ObveRia.Models.Local.AttendanceRequest>().FirstOrDefault(r => r.Reason == "J22 swiped"));
-            Assert.True(DateTime.UtcNow < until, "the request did not show");
-        }
+        await app.Page("frmAttendanceApprove");
         HostUser.UserAnswers.Queue(true);
-        await Screen.OnMain(() =>
-        {
-            var approve = ((Layout<View>)list.Swipe(row)).Children[0];
-            approve.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(approve);
-            return true;
-        });
+        await TapWhenShown("J22 swiped", row => Screen.Swipe(row, "approve.png"));
         await app.Shown("[alert] Attendance Approve: Approved successfully.");
 
         const string mine = "{\"pageNumber\":1,\"pageSize\":100,\"Status\":\"All\",\"Filter\":\"\"}";
@@ -153,12 +142,28 @@ public class ApprovalTests
         await TapWhenShown("Reject");
         await app.Page("frmLeaveApprove");
 
+        // A long press starts multi-select (its bar and count), another adds a row, approving
+        // the selection decides both, and the cancel returns to the dated list.
+        await FileForEmp01("api/LeaveRequest/SaveLeaveRequest", leave("J23 errand", 2, d => d), "\"color\":0");
+        await FileForEmp01("api/LeaveRequest/SaveLeaveRequest", leave("J23 moving house", 2, d => d), "\"color\":0", "emp02");
+        await Screen.Refresh();
+        await TapWhenShown("J23 moving house", Screen.Hold);
+        await TapWhenShown("J23 errand", Screen.Hold);
+        Assert.Contains("2 items selected", await app.OnMain(Screen.Describe));
+        HostUser.UserAnswers.Queue(true);
+        await Screen.Tap("Approve");
+        await app.Until(() => !Screen.Describe().Contains("J23 moving house"));
+        await Screen.Tap("close.png");
+        Assert.Contains("dpDatePicker", await app.OnMain(Screen.Describe));
+
         const string mine = "{\"Cur_Row\":1,\"pageSize\":100,\"Status\":\"All\",\"Filter\":\"\"}";
         var family = await Emp01Sees("api/LeaveRequest/GetLeaveRequest", mine, "Remark", "J23 family matter");
         Assert.Equal("Approved", (string)family["Status"]);
         Assert.Equal(from.AddDays(2), (DateTime)family["ToDate"]);
         Assert.Equal("Approved", (string)(await Emp01Sees("api/LeaveRequest/GetLeaveRequest", mine, "Remark", "J23 sick"))["Status"]);
         Assert.Equal("Rejected", (string)(await Emp01Sees("api/LeaveRequest/GetLeaveRequest", mine, "Remark", "J23 trip"))["Status"]);
+        Assert.Equal("Approved", (string)(await Emp01Sees("api/LeaveRequest/GetLeaveRequest", mine, "Remark", "J23 errand"))["Status"]);
+        Assert.Equal("Approved", (string)(await Emp01Sees("api/LeaveRequest/GetLeaveRequest", mine, "Remark", "J23 moving house", "emp02"))["Status"]);
     }
 
     [Fact]
@@ -267,20 +272,10 @@ public class ApprovalTests
         await AppSession.Server("api/AttendanceRequest/SaveAttendanceRequest", new JObject { ["AttendanceFromDate"] = lastMonth.AddDays(9), ["AttendanceType"] = 4, ["Reason"] = "J27 last month" }.ToString(), "emp01");
         var before = JObject.Parse(await AppSession.Server("mobile/SupervisorDashboard/GetAttendanceListForSupervisor", new JObject { ["FromDate"] = lastMonth }.ToString(), "sup01"))["data"]
             .Single(r => (string)r["Type"] == "attendance");
-        await Screen.OnMain(() =>
-        {
-            var left = (View)((ContentView)Screen.Top.FindByName("viwMonthlyAtt")).FindByName<ContentView>("cmrDatePicker").FindByName("leftbtn");
-            left.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(left);
-            return true;
-        });
+        await Screen.Tap("left_arrow.png");
         await app.Until(() => monthly.AttendanceSource.Count == 1 && monthly.AttendanceSource[0].Total == (double)before["Total"] && monthly.AttendanceSource[0].Pending == (double)before["Pending"]);
         Assert.NotEqual((double)server["Total"], (double)before["Total"]);
-        await Screen.OnMain(() =>
-        {
-            var right = (View)((ContentView)Screen.Top.FindByName("viwMonthlyAtt")).FindByName<ContentView>("cmrDatePicker").FindByName("rightbtn");
-            right.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(right);
-            return true;
-        });
+        await Screen.Tap("right_arrow.png");
         await app.Until(() => monthly.AttendanceSource.Count == 1 && monthly.AttendanceSource[0].Total == (double)server["Total"]);
 
         await Screen.Tap("attendance");

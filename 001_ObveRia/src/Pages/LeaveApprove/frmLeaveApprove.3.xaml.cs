@@ -27,7 +27,7 @@ namespace ObveRia.Pages.LeaveApprove
                 // Entering multi-select swaps the date filter and segment bar for the
                 // approve/reject bar and the count row. The isSelectionCancel check keeps a call
                 // made while cancelling from turning multi-select back on.
-                if (ListViewLeaveApprove.SelectionGesture == Telerik.XamarinForms.DataControls.ListView.SelectionGesture.Tap && !isSelectionCancel)
+                if (ListViewLeaveApprove.SelectionGesture == Telerik.XamarinForms.DataControls.ListView.SelectionGesture.Hold && !isSelectionCancel)
                 {
                    
                     ListViewLeaveApprove.SelectionGesture = Telerik.XamarinForms.DataControls.ListView.SelectionGesture.LongPress;
@@ -101,7 +101,7 @@ namespace ObveRia.Pages.LeaveApprove
                 isSelectionCancel = true;
                 LeaveSelectedItems.SelectedItems.Clear();
                 lblLeaveRequestCount.Text = LeaveSelectedItems.SelectedItems.Count.ToString()+ " item selected";
-                ListViewLeaveApprove.SelectionGesture = Telerik.XamarinForms.DataControls.ListView.SelectionGesture.Tap;
+                ListViewLeaveApprove.SelectionGesture = Telerik.XamarinForms.DataControls.ListView.SelectionGesture.Hold;
                 StkLeaveSelection.IsVisible = false;
                 StkDatePicker.IsVisible = true;
                 segContainer.IsVisible = true;
