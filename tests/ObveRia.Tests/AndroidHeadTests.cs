@@ -60,15 +60,10 @@ public class AndroidHeadTests
     {
         await using var app = await AppSession.SignedIn("emp01");
         await app.More("Alarm");
-        var list = await app.Page("AlarmListPage");
+        await app.Page("AlarmListPage");
         // The new reminder's time starts at now + 10 s: it is due this minute, if it is early enough in it.
         if (DateTime.Now.Second >= 45) await Task.Delay((61 - DateTime.Now.Second) * 1000);
-        await Screen.OnMain(() =>
-        {
-            var add = list.FindByName<AbsoluteLayout>("alarm_list").Children.OfType<CrossFAB.Controls.FloatingMenu>().Single().Children.OfType<CrossFAB.Controls.FloatingButton>().Single();
-            add.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(add);
-            return true;
-        });
+        await Screen.Tap("add_new_rounted_blue.png");
         await app.Page("AlarmPage");
         await Screen.Tap("saveIcon");
         await app.Page("AlarmListPage");

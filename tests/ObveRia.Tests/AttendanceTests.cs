@@ -119,7 +119,7 @@ public class AttendanceTests
 
         async Task<string> Select(JToken day)
         {
-            await app.OnMain(() => { calendar.Select(DateTime.Parse((string)day["CalculatedDate"])); return true; });
+            await Screen.Type("calendar", (string)day["CalculatedDate"]);
             return string.Join(",", await app.OnMain(() => Rows(Named(page, "listView")).Select(r => Prop(r, "Title"))));
         }
         var late = days.First(d => Num(d["Late"]) > 0);
@@ -144,15 +144,10 @@ public class AttendanceTests
         await Matches(DateTime.Today);
 
         // The filter picks last month.
-        await app.OnMain(() =>
-        {
-            var filter = ((Layout<View>)((StackLayout)((ContentPage)page).Content).Children[0]).Children.OfType<Image>().Single(i => ((FileImageSource)i.Source).File == "filter.png");
-            filter.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(filter);
-            return true;
-        });
-        var popup = await app.Page("AttendanceSummaryFilterPopUpPage");
+        await Screen.Tap("filter.png");
+        await app.Page("AttendanceSummaryFilterPopUpPage");
         var lastMonth = DateTime.Today.AddMonths(-1);
-        await app.OnMain(() => { ((dynamic)Named(popup, "pickdate")).Date = lastMonth; return true; });
+        await Screen.Type("pickdate", lastMonth.ToString("yyyy-MM-dd"));
         await Screen.Tap("FILTER");
         await app.Page("frmAttendanceSummaryPage");
         await Matches(lastMonth);
@@ -234,7 +229,7 @@ public class AttendanceTests
 
             // The log of another day: the seeded punches of the 1st.
             var first = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
-            await app.OnMain(() => { ((DatePicker)Named(page, "selected_date")).Date = first; return true; });
+            await Screen.Type("selected_date", first.ToString("yyyy-MM-dd"));
             var list = await app.OnMain(() => ((StackLayout)Named(page, "stkCheckInLog")).Children.OfType<ListView>().Single());
             var seeded = (JArray)await Data("mobile/GpsLocation/RetrieveGPSLogs", new JObject { ["LogDate"] = first.ToString("yyyy-MM-dd") }, "emp02");
             var shown = await Until(app, () => Rows(list), r => r.Count == seeded.Count && r.All(x => DateTime.Parse(Prop(x, "CheckInDate")).Date == first));
@@ -257,12 +252,7 @@ public class AttendanceTests
     {
         await Screen.Tap("requested");
         var list = await app.Page("frmAttendanceRequests");
-        await app.OnMain(() =>
-        {
-            var plus = ((Layout<View>)Named(list, "attendance_request_list")).Children.OfType<CrossFAB.Controls.FloatingMenu>().Single().Children[0];
-            plus.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(plus);
-            return true;
-        });
+        await Screen.Tap("add_new_rounted_blue.png");
         return list;
     }
 
@@ -273,10 +263,10 @@ public class AttendanceTests
         var day = await FreeDay("emp02");
 
         var list = await NewRequest(app);
-        var form = await app.Page("AttendanceRequestPage");
-        await app.OnMain(() => { ((DatePicker)Named(form, "dtpFrom")).Date = day; return true; });
+        await app.Page("AttendanceRequestPage");
+        await Screen.Type("dtpFrom", day.ToString("yyyy-MM-dd"));
         await Task.Delay(500);
-        await app.OnMain(() => { ((TimePicker)Named(form, "ShiftTime")).Time = new TimeSpan(8, 55, 0); return true; });
+        await Screen.Type("ShiftTime", "08:55");
         await Screen.Type("txtReason", "J17 forgot to punch in");
         await Screen.Tap("saveIcon");
         await app.Page("StatusPopUpPage");
@@ -293,7 +283,7 @@ public class AttendanceTests
         // Listed under Pending; a tap opens it to edit.
         await Until(app, () => Rows(Named(list, "ListViewAttendanceRequest")).Count(r => Prop(r, "AttendanceRequestIDval") == (string)saved["AttendanceRequestIDval"]), n => n == 1);
         await Screen.Tap((string)saved["AttendanceRequestIDval"]);
-        form = await app.Page("AttendanceRequestPage");
+        await app.Page("AttendanceRequestPage");
         await Screen.Type("txtReason", "J17 forgot to punch in, badge left at home");
         await Screen.Tap("editIcon");
         await app.Shown("Updated successfully");
@@ -320,13 +310,12 @@ public class AttendanceTests
         var form = await app.Page("AttendanceRequestPage");
         await app.Until(() => ((View)Named(form, "supervisorCheck")).Parent is View row && row.IsVisible);
         await Screen.Tap("supervisorCheck");
-        await app.OnMain(() => { ((DatePicker)Named(form, "dtpFrom")).Date = day; return true; });
+        await Screen.Type("dtpFrom", day.ToString("yyyy-MM-dd"));
 
         // The employee box offers the team members the typed name matches; one is picked.
-        var box = (Telerik.XamarinForms.Input.RadAutoCompleteView)Named(form, "EmployeeListView");
-        await app.OnMain(() => box.Text = "Aung");
-        await app.Until(() => box.ItemsSource?.Cast<object>().Any(e => Prop(e, "EmployeeName") == "Aung Min") == true);
-        await app.OnMain(() => { box.SelectSuggestion(box.ItemsSource.Cast<object>().First(e => Prop(e, "EmployeeName") == "Aung Min")); return true; });
+        await Screen.Type("EmployeeListView", "Aung");
+        await app.Until(() => Screen.Describe().Contains("Aung Min"));
+        await Screen.Tap("Aung Min");
 
         // Their shift is picked among theirs.
         await Screen.Tap("Select_Shift");

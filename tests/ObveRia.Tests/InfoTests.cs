@@ -83,7 +83,6 @@ public class InfoTests
         return app.Until(() => !model.BusyLoading && model.AnnouncementListSource.Select(a => a.Title).SequenceEqual(titles));
     }
 
-
     [Fact]
     public async Task BellListsTheServersNotificationsOpensOneAndDeletesIt()
     {
@@ -116,14 +115,7 @@ public class InfoTests
         await Screen.Back();
         await app.Page("frmNotification");
         await app.Until(() => !(bool)page.BindingContext.GetType().GetProperty("BusyLoading").GetValue(page.BindingContext) && Listed(page, message));
-        await Screen.OnMain(() =>
-        {
-            var list = (Telerik.XamarinForms.DataControls.RadListView)page.GetType().GetField("ListViewNotification", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(page);
-            var item = list.ItemsSource.Cast<object>().First(i => (string)i.GetType().GetProperty("Message").GetValue(i) == message);
-            var delete = Descendants(list.Swipe(item)).OfType<Label>().First(l => l.Text == "Delete");
-            delete.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(delete);
-            return true;
-        });
+        await Screen.Swipe(message, "Delete");
         await app.Shown("[alert]");
         Assert.DoesNotContain(Notifications(await AppSession.Server("mobile/RetrieveNotificationData/RetrieveActiveNotificationData", "{\"Cur_Row\":1,\"limitRow\":30}", "emp02")),
             n => (string)n["ID"] == (string)noti["ID"]);
@@ -136,23 +128,15 @@ public class InfoTests
 
     static JArray Notifications(string reply) => (JArray)JObject.Parse(reply)["data"];
 
-    static IEnumerable<Element> Descendants(Element e) =>
-        new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Descendants));
-
     [Fact]
     public async Task ReminderIsSavedScheduledEditedAndDeleted()
     {
         await using var app = await AppSession.SignedIn("emp01");
         await app.More("Alarm");
-        var list = await app.Page("AlarmListPage");
-        await app.OnMain(() =>
-        {
-            var add = Descendants((View)((ContentPage)list).Content).OfType<CrossFAB.Controls.FloatingButton>().First();
-            add.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(add);
-            return true;
-        });
-        var page = await app.Page("AlarmPage");
-        await PickTime(app, page, new TimeSpan(7, 45, 0));
+        await app.Page("AlarmListPage");
+        await Screen.Tap("add_new_rounted_blue.png");
+        await app.Page("AlarmPage");
+        await Screen.Type("NotifyTimePicker", "07:45");
         await Screen.Tap("saveIcon");
         await app.Shown("Reminder Save Sucessfully");
         await app.Page("AlarmListPage");
@@ -164,8 +148,8 @@ public class InfoTests
         var scheduled = await app.OnMain(() => Alarms.Pending);
 
         await Screen.Tap("07:45 AM");
-        page = await app.Page("AlarmPage");
-        await PickTime(app, page, new TimeSpan(8, 15, 0));
+        await app.Page("AlarmPage");
+        await Screen.Type("NotifyTimePicker", "08:15");
         await Screen.Tap("editIcon");
         await app.Shown("Reminder Update Sucessfully");
         await app.Page("AlarmListPage");
@@ -185,9 +169,6 @@ public class InfoTests
     static Android.App.AlarmManager Alarms => (Android.App.AlarmManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.AlarmService);
 
     static JArray ServerAlarms(string reply) => (JArray)JObject.Parse(reply)["data"];
-
-    static Task PickTime(AppSession app, Page page, TimeSpan time) =>
-        app.OnMain(() => ((Telerik.XamarinForms.Input.RadTimePicker)page.FindByName("NotifyTimePicker")).Time = time);
 
     [Fact]
     public async Task ThemeLanguageAndLocalSettingsAreKept()

@@ -15,7 +15,7 @@ public class RequestTests
         await Screen.Tap("requested");
         await Screen.Tap("Leave");
         await app.Page("frmLeaveRequests");
-        await Fab();
+        await Screen.Tap("add_new_rounted_blue.png");
         await app.Page("frm_LeaveRequest");
         await Screen.Tap("Select Leave Name");
         await app.Page("frmLeaveSelect");
@@ -23,7 +23,8 @@ public class RequestTests
         await Screen.Tap("Annual Leave");
         await app.Page("frm_LeaveRequest");
         var day = await FreeLeaveDay("emp02");
-        await Screen.OnMain(() => { Find<DatePicker>("dtpFrom").Date = day; Find<DatePicker>("dtpTo").Date = day; return 0; });
+        await Screen.Type("dtpFrom", day.ToString("yyyy-MM-dd"));
+        await Screen.Type("dtpTo", day.ToString("yyyy-MM-dd"));
         await Screen.Type("txtReason", "J18 family visit");
         await Screen.Tap("Save");
         await app.Shown("[alert] Leave Request: Your leave request has been saved.");
@@ -58,16 +59,12 @@ public class RequestTests
         await Screen.Tap("requested");
         await Screen.Tap("Overtime");
         await app.Page("frmOvertimeRequests");
-        await Fab();
+        await Screen.Tap("add_new_rounted_blue.png");
         await app.Page("frmOvertimeRequest");
         var day = await FreeOtDay("emp02");
-        await Screen.OnMain(() =>
-        {
-            Find<DatePicker>("dtpOvertime").Date = day;
-            Find<TimePicker>("tpRequestFrom").Time = new TimeSpan(18, 0, 0);
-            Find<TimePicker>("tpRequestTo").Time = new TimeSpan(20, 30, 0);
-            return 0;
-        });
+        await Screen.Type("dtpOvertime", day.ToString("yyyy-MM-dd"));
+        await Screen.Type("tpRequestFrom", "18:00");
+        await Screen.Type("tpRequestTo", "20:30");
         await Screen.Type("txtReason", "J19 stock count");
         await Screen.Tap("Save");
         await Popup(app, "Overtime request saved successfully.");
@@ -114,14 +111,16 @@ public class RequestTests
         try
         {
             await using var app = await AppSession.SignedIn("emp02");
-            foreach (var (side, button, done, said) in new[] { ("btnIn", "In", "CheckinTime", "Checked in successfully."), ("btnOut", "Out", "CheckoutTime", "Checked out successfully.") })
+            foreach (var (side, other, button, done, said) in new[] { ("checkinGPS.png", "checkoutGPS.png", "In", "CheckinTime", "Checked in successfully."), ("checkoutGPS.png", "checkinGPS.png", "Out", "CheckoutTime", "Checked out successfully.") })
             {
                 await Screen.Tap("requested");
                 await Screen.Tap("Overtime");
                 await app.Page("frmOvertimeRequests");
                 await Screen.Tap("Approved");
-                var row = await Row<ObveRia.Models.Local.OvertimeRequest>(app, "ListViewOvertimeRequest", r => r.Reason == "J20 server move" && r.Status == "Approved");
-                await SwipeAndTap(row, side);
+                await Row<ObveRia.Models.Local.OvertimeRequest>(app, "ListViewOvertimeRequest", r => r.Reason == "J20 server move" && r.Status == "Approved");
+                // The row's swipe panel shows only the button the row allows: check-in, then check-out.
+                await Assert.ThrowsAsync<InvalidOperationException>(() => Screen.Swipe("J20 server move", other));
+                await Screen.Swipe("J20 server move", side);
                 await app.Page("frmgeoOvertimeRequest");
                 // The map follows the phone to where it is (the warehouse) before the user taps.
                 await Until(() => Find<Button>("btnInTime").IsEnabled && Math.Abs(Find<Xamarin.Forms.Maps.Map>("customMap").VisibleRegion.Center.Latitude - 16.8409) < 0.001);
@@ -153,11 +152,11 @@ public class RequestTests
         await using var app = await AppSession.SignedIn("emp02");
         await app.More("ClaimRequest");
         await app.Page("frmClaimRequests");
-        await Fab();
+        await Screen.Tap("plus.png");
         await Screen.Tap("ClaimFlBtn");
         await app.Page("frm_ClaimRequest");
         await Screen.Tap("Label");
-        await Screen.OnMain(() => { Descendants(Screen.Top).OfType<SearchBar>().First().Text = "Leave"; return 0; });
+        await Screen.Type("SearchBar", "Leave");
         await Row<ObveRia.Models.Local.LabelModel>(app, "TelerikLabelList", l => l.LabelName == "Leave from OT");
         await Screen.Tap("Leave from OT");
         await Screen.Type("ClaimValue", "1.5");
@@ -189,7 +188,7 @@ public class RequestTests
 
         // Leave from OT asks no label nor hours: a full day takes the day's shift hours (8).
         await ApprovedOt("emp02", await FreeOtDay("emp02"), "J21 long overtime", "13:00:00");
-        await Fab();
+        await Screen.Tap("plus.png");
         await Screen.Tap("LeaveFromOtFlBtn");
         await app.Page("frm_ClaimRequest");
         await Screen.Tap("checkboxFullDayLeave");
@@ -273,21 +272,6 @@ public class RequestTests
         await Screen.Tap("Close");
     }
 
-    /// <summary>The user swipes the overtime row open and taps its check-in (btnIn) or check-out
-    /// (btnOut) button.</summary>
-    static Task SwipeAndTap(object row, string side) => Screen.OnMain(() =>
-    {
-        var list = Find<Telerik.XamarinForms.DataControls.RadListView>("ListViewOvertimeRequest");
-        var panel = list.Swipe(row);
-        Assert.True(panel.IsVisible);
-        // The panel's two buttons, check-in then check-out; only the one the row allows shows.
-        var buttons = Descendants(panel).OfType<StackLayout>().Where(v => v.GestureRecognizers.Count > 0).ToList();
-        var tap = buttons[side == "btnIn" ? 0 : 1];
-        Assert.True(tap.IsVisible && !buttons[side == "btnIn" ? 1 : 0].IsVisible);
-        tap.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(tap);
-        return 0;
-    });
-
     static async Task<string> LeaveStore(string user) =>
         await AppSession.Server("api/LeaveRequest/GetLeaveRequest", "{\"Status\":\"All\",\"pageSize\":100}", user);
 
@@ -326,15 +310,4 @@ public class RequestTests
     /// <summary>An element of the page on top by its name (a XAML name or, for pages built in code, a field).</summary>
     static T Find<T>(string name) where T : Element => (T)(Screen.Top.FindByName(name)
         ?? Screen.Top.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)?.GetValue(Screen.Top));
-
-    /// <summary>The user taps the round "+" button of the list on top.</summary>
-    static Task Fab() => Screen.OnMain(() =>
-    {
-        var fab = Descendants(Screen.Top).OfType<CrossFAB.Controls.FloatingButton>().First();
-        fab.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(fab);
-        return true;
-    });
-
-    static IEnumerable<Element> Descendants(Element root) =>
-        ((IElementController)root).LogicalChildren.SelectMany(c => new[] { c }.Concat(Descendants(c)));
 }

@@ -52,28 +52,22 @@ public class TeamTests
 
         // The team roster's search lists the teammates found, each row showing the name.
         var search = await app.OnMain(() => Under(tabs[1].Content).OfType<Telerik.XamarinForms.DataControls.RadListView>().First());
-        await app.OnMain(() => ((Telerik.XamarinForms.Input.RadAutoCompleteView)tabs[1].Content.FindByName("EmployeeListView")).Text = "Kyaw");
+        await Screen.Tap("TEAM ROSTER");
+        await Screen.Type("EmployeeListView", "Kyaw");
         await app.Until(() => search.ItemsSource.Cast<ObveRia.Models.Local.DutyRosterModel>().Any(r => r.SelectEmpName == "Kyaw Zin"));
     }
 
     static IEnumerable<Element> Under(Element e) => ((IElementController)e).LogicalChildren.SelectMany(c => Under(c).Prepend(c));
 
-    /// <summary>The user taps the round + button of a list page.</summary>
-    static Task TapPlus(AppSession app, Page page) => app.OnMain(() =>
-    {
-        var plus = Under(page).OfType<CrossFAB.Controls.FloatingMenu>().First().Children[0];
-        plus.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(plus);
-        return true;
-    });
-
     /// <summary>emp01 asks emp02 to swap duty on a day (the + button of the request list).</summary>
     static async Task AskForSwap(AppSession app, DateTime day, string reason)
     {
         await app.More("DutySwap Request");
-        await TapPlus(app, await app.Page("frmDutySwapRequestList"));
-        var detail = await app.Page("frmDutySwapRequestDetail");
-        await app.OnMain(() => ((DatePicker)detail.FindByName("DutySwapSelected_date")).Date = day);
-        await app.OnMain(() => ((Telerik.XamarinForms.Input.RadAutoCompleteView)detail.FindByName("EmployeeListView")).Text = "Kyaw");
+        await app.Page("frmDutySwapRequestList");
+        await Screen.Tap("add_new_rounted_blue.png");
+        await app.Page("frmDutySwapRequestDetail");
+        await Screen.Type("DutySwapSelected_date", day.ToString("yyyy-MM-dd"));
+        await Screen.Type("EmployeeListView", "Kyaw");
         await Task.Delay(2000);
         await Screen.Tap("Kyaw Zin");
         await Screen.Type("txtReason", reason);
@@ -154,17 +148,11 @@ public class TeamTests
         }
     }
 
-    /// <summary>The user taps a picker field (it takes the focus and opens its list) and picks a row.</summary>
-    static async Task Pick(AppSession app, Page page, string field, string row)
+    /// <summary>The user taps a picker field (it opens its list), scrolls the list to load it and picks a row.</summary>
+    static async Task Pick(string field, string row)
     {
-        await app.OnMain(() =>
-        {
-            var key = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
-            ((IVisualElementController)page.FindByName(field)).SetValueFromRenderer(key, true);
-            foreach (var popup in Under(page).OfType<Telerik.XamarinForms.Primitives.RadPopup>().Where(p => p.IsOpen))
-                Under(popup).OfType<Telerik.XamarinForms.DataControls.RadListView>().Single().LoadMore();
-            return true;
-        });
+        await Screen.Tap(field);
+        await Screen.LoadMore();
         await Task.Delay(500);
         await Screen.Tap(row);
     }
@@ -173,16 +161,16 @@ public class TeamTests
     static async Task<Page> NewTask(AppSession app, string reason)
     {
         if (await app.OnMain(() => Screen.Top.GetType().Name) != "VisitCheckInOutPage") await app.More("Tasks Assign");
-        var page = await app.Page("VisitCheckInOutPage");
-        await TapPlus(app, page);
-        var setup = await app.Page("DailyTaskSetUpPage");
-        await Pick(app, setup, "TaskGroupListView", "Sales Visit");
-        await Pick(app, setup, "TaskTypeListView", "New customer");
-        await Pick(app, setup, "LocationListView", "City Mart Hledan");
+        await app.Page("VisitCheckInOutPage");
+        await Screen.Tap("add_new_rounted_blue.png");
+        await app.Page("DailyTaskSetUpPage");
+        await Pick("TaskGroupListView", "Sales Visit");
+        await Pick("TaskTypeListView", "New customer");
+        await Pick("LocationListView", "City Mart Hledan");
         await Screen.Type("txtReason", reason);
         await Screen.Tap("Save");
         await app.Shown("Task saved successfully");
-        page = await app.Page("VisitCheckInOutPage");
+        var page = await app.Page("VisitCheckInOutPage");
         await app.Until(() => VisitList(page).Any(v => v.reason == reason));
         return page;
     }
@@ -214,15 +202,6 @@ public class TeamTests
         Assert.DoesNotContain("You have no daily tasks", await app.OnMain(Screen.Describe));
     }
 
-    /// <summary>The user swipes a task row and taps one of its actions.</summary>
-    static Task SwipeAndTap(AppSession app, Page page, string reason, string action) => app.OnMain(() =>
-    {
-        var swiped = TaskList(page).Swipe(VisitList(page).First(v => v.reason == reason));
-        var label = Under(swiped).OfType<Label>().First(l => l.Text == action);
-        label.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(label);
-        return true;
-    });
-
     [Fact]
     public async Task ATaskIsCheckedInAndOutAtItsPlace()
     {
@@ -230,12 +209,12 @@ public class TeamTests
         try
         {
             await using var app = await AppSession.SignedIn("emp01");
-            var page = await NewTask(app, "Install the purifier");
+            await NewTask(app, "Install the purifier");
             await Task.Delay(2500); // the page's location timer gets the first fix
-            await SwipeAndTap(app, page, "Install the purifier", "Check In");
+            await Screen.Swipe("Install the purifier", "Check In");
             await app.Shown("In time saved successfully");
             await Task.Delay(1000);
-            await SwipeAndTap(app, page, "Install the purifier", "Check Out");
+            await Screen.Swipe("Install the purifier", "Check Out");
             await app.Shown("Out time saved successfully");
             var task = await MyTask("emp01", "Install the purifier");
             Assert.Equal(16.8239, (double)task["CheckInLat"]);
