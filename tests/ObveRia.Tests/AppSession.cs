@@ -51,20 +51,20 @@ public sealed class AppSession : IAsyncDisposable
     }
 
     /// <summary>A first start, the language chosen, and the user signed in to the shell.</summary>
-    public static async Task<AppSession> SignedIn(string user)
+    public static async Task<AppSession> SignedIn(string user, string company = "demo")
     {
         var app = await FirstStart();
         await app.Page("SelectLanguage");
         await Screen.Tap("English");
-        await app.SignIn(user);
+        await app.SignIn(user, company: company);
         return app;
     }
 
     /// <summary>Signs in on the login page with the seeded company and password, and waits for the shell.</summary>
-    public async Task SignIn(string user, string password = "Passw0rd!")
+    public async Task SignIn(string user, string password = "Passw0rd!", string company = "demo")
     {
         await Page("SplashPage");
-        await Screen.Type("txtCustomerCode", "demo");
+        await Screen.Type("txtCustomerCode", company);
         await Screen.Type("txtUserID", user);
         await Screen.Type("txtPassword", password);
         await Screen.Tap("btnLogin");

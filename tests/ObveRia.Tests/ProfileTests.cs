@@ -228,6 +228,24 @@ public class ProfileTests
     }
 
     [Fact]
+    public async Task ACompanyWithPayslipPasswordsAsksForItBeforeThePayslipList()
+    {
+        // gld01 of the company "gold" (UsePayslipPassword "1"); the payslip password starts as the sign-in one.
+        await using var app = await AppSession.SignedIn("gld01", "gold");
+        await app.More("Payslip");
+        await app.Page("ConfirmPasswordPopUp");
+        await Screen.Tap("OK");
+        Assert.Contains("Please fill the password", await app.Shown("[alert] Payslip Password"));
+        await Screen.Type("PasswordEntry", "Wr0ngPass!");
+        await Screen.Tap("OK");
+        Assert.Contains("Wrong PayslipPassword", await app.Shown("Wrong PayslipPassword"));
+        await Screen.Type("PasswordEntry", "Passw0rd!");
+        await Screen.Tap("OK");
+        await app.Page("PayslipListPage");
+        await app.Until(() => Screen.Describe().Contains("Nov-2026"));
+    }
+
+    [Fact]
     public async Task ABirthdayPushOpensTheBirthdayPageWhenTapped()
     {
         await using var app = await AppSession.SignedIn("emp01");

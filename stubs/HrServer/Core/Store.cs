@@ -94,6 +94,9 @@ public sealed class Store
             || string.Equals(e.Str("EmployeeCode"), s, StringComparison.OrdinalIgnoreCase));
     }
 
+    /// The employees of this one's company (customer).
+    public IEnumerable<JsonObject> Colleagues(JsonObject emp) => All("employees").Where(e => string.Equals(e.Str("Customer"), emp.Str("Customer"), StringComparison.OrdinalIgnoreCase));
+
     /// The employees whose SupervisorID is this employee (whose requests this one approves).
     public IEnumerable<JsonObject> Team(JsonObject sup) => All("employees").Where(e => e.Int("SupervisorID") == sup.Int("EmployeeID"));
 

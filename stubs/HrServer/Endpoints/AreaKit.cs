@@ -63,8 +63,8 @@ static class AreaKit
     public static string? Pick(JsonObject b, params string[] keys) => keys.Select(b.Str).FirstOrDefault(v => !string.IsNullOrEmpty(v));
 
     /// The ids the filters use for company, department, designation, division, location: the
-    /// 1-based place of the name among the employees' distinct names (field = employee field).
-    public static List<string> Names(Store s, string field) => s.All("employees").Select(e => e.Str(field) ?? "").Where(n => n != "").Distinct().Order().ToList();
+    /// 1-based place of the name among the distinct names of the company's employees (field = employee field).
+    public static List<string> Names(Store s, JsonObject of, string field) => s.Colleagues(of).Select(e => e.Str(field) ?? "").Where(n => n != "").Distinct().Order().ToList();
 
     /// A filter value ("3", "1,3", a name, empty = any) against the employee's field.
     public static bool Matches(Store s, JsonObject e, string field, string? filter)
@@ -72,7 +72,7 @@ static class AreaKit
         var ids = (filter ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
         if (ids.Length == 0) return true;
         var name = e.Str(field) ?? "";
-        var id = (Names(s, field).IndexOf(name) + 1).ToString();
+        var id = (Names(s, e, field).IndexOf(name) + 1).ToString();
         return ids.Any(i => i == id || i.Equals(name, StringComparison.OrdinalIgnoreCase));
     }
 }

@@ -18,7 +18,7 @@ public static class People
             var text = f.Str("EmpData") ?? "";
             bool active = f.Bool("Include_Active"), inactive = f.Bool("Include_Inactive"), resigned = f.Bool("Include_Resign"), resignedNow = f.Bool("Include_ResignMonthOnly");
             if (!active && !inactive && !resigned && !resignedNow) active = true;
-            var rows = c.Store.All("employees").Where(e =>
+            var rows = c.Store.Colleagues(c.Me).Where(e =>
                 {
                     var dor = e.Date("DOR");
                     var kept = dor != null ? resigned || (resignedNow && dor.Value.Year == DateTime.Today.Year && dor.Value.Month == DateTime.Today.Month)

@@ -18,9 +18,9 @@ public static class Supervisor
 
         Api.Get(app, "api/employeelistreport/GetMobileFilter", c =>
         {
-            var emps = c.Store.All("employees").ToList();
+            var emps = c.Store.Colleagues(c.Me).ToList();
             JsonArray Of(string field, string id, string name, Func<string, JsonObject>? more = null)
-                => new(Names(c.Store, field).Select((n, i) => { var o = more?.Invoke(n) ?? new JsonObject(); o[id] = i + 1; o[name] = n; return (JsonNode)o; }).ToArray());
+                => new(Names(c.Store, c.Me, field).Select((n, i) => { var o = more?.Invoke(n) ?? new JsonObject(); o[id] = i + 1; o[name] = n; return (JsonNode)o; }).ToArray());
             return Reply.Data(new JsonObject
             {
                 ["company"] = Of("Company", "companyid", "companyname"),
