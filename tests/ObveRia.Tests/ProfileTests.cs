@@ -19,27 +19,6 @@ public class ProfileTests
     };
 
 
-    /// <summary>The user taps an icon (an image or image button with no name or text) shown under the root: the
-    /// image button, else the nearest view up from the image with a tap gesture.</summary>
-    static Task TapIcon(Element root, string source) => Screen.OnMain(() =>
-    {
-        var icon = root.Descendants().OfType<View>().First(v => (v as Image)?.Source is FileImageSource f && f.File == source
-            || (v as ImageButton)?.Source is FileImageSource b && b.File == source);
-        if (icon is ImageButton button) { ((IButtonController)button).SendClicked(); return true; }
-        for (Element e = icon; e is View v; e = e.Parent)
-            if (v.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is { } tap) { tap.SendTapped(v); return true; }
-        throw new InvalidOperationException("Nothing to tap at " + source);
-    });
-
-    /// <summary>The row of a Telerik list as its template draws it for the item (the stand-in draws no rows).</summary>
-    static Task<View> Row(Telerik.XamarinForms.DataControls.RadListView list, object item) => Screen.OnMain(() =>
-    {
-        var cell = (ViewCell)list.ItemTemplate.CreateContent();
-        cell.Parent = list;
-        cell.BindingContext = item;
-        return cell.View;
-    });
-
     [Fact]
     public async Task TheDashboardAvatarOpensMyProfileAndEditSavesItToTheServer()
     {
@@ -104,7 +83,7 @@ public class ProfileTests
         await using var app = await AppSession.SignedIn("emp02");
         await Screen.Tap("imgLoginUserPhoto");
         var profile = await app.Page("frmEmployeeInformation");
-        await TapIcon(profile, "qrcode.png");
+        await Screen.Tap("qrcode.png");
         var page = await app.Page("frmMyAttachment");
         var editor = (Telerik.XamarinForms.ImageEditor.RadImageEditor)page.FindByName("QRCode");
         await app.Until(() => editor.Source is StreamImageSource);
@@ -124,7 +103,7 @@ public class ProfileTests
         await Screen.Tap("imgLoginUserPhoto");
         var profile = await app.Page("frmEmployeeInformation");
         await Screen.Tap("Family");
-        await TapIcon(profile.FindByName<Element>("MenuButton"), "plus.png");
+        await Screen.Tap("plus.png");
 
         var form = await app.Page("frmFamilyEdit");
         var relation = form.FindByName<Telerik.XamarinForms.Input.RadListPicker>("FamilyRelation");
@@ -133,16 +112,12 @@ public class ProfileTests
         var name = "Daw Hla " + DateTime.Now.ToString("HHmmssfff");
         await Screen.Type("FamilyMemberName", name);
         await Screen.Tap("Female");
-        await Screen.OnMain(() =>
-        {
-            relation.SelectedItem = relation.ItemsSource.Cast<ObveRia.Models.Local.FamilyModel>().First(m => m.ComboValue == "Mother");
-            status.SelectedItem = status.ItemsSource.Cast<ObveRia.Models.Local.FamilyModel>().First(m => m.ComboValue == "Dependent");
-            form.FindByName<DatePicker>("FamilyDOB").Date = new DateTime(1968, 3, 5);
-            return true;
-        });
+        await Screen.Type("FamilyRelation", "Mother");
+        await Screen.Type("FamilyStatus", "Dependent");
+        await Screen.Type("FamilyDOB", "1968-03-05");
         await Screen.Type("FamilyNRC", "12/ABC(N)200001");
-        await TapIcon(form, "plus.png");
-        await TapIcon(form, "plus.png");
+        await Screen.Tap("plus.png");
+        await Screen.Tap("plus.png");
         await Screen.Type("FamilyRemark", "Lives with me");
         await Screen.Tap("SaveorEdit");
         Assert.Contains("saved", await app.Shown("[toast]"));
@@ -157,23 +132,24 @@ public class ProfileTests
         Assert.Equal(("Mother", "Dependent", new DateTime(1968, 3, 5), true, 2, "Female.png"), (added.Relation, added.Status, added.DOB.Value.Date, added.Gender, added.Count, added.GenderImage));
 
         // Edit: the row's pencil opens the form filled in; a new remark and NRC are saved.
-        await TapIcon(await Row(list, added), "edit.png");
+        await Screen.TapInRow(name, "edit.png");
         form = await app.Page("frmFamilyEdit");
         Assert.Equal(name, await app.OnMain(() => Text(form, "FamilyMemberName")));
         await Screen.Type("FamilyNRC", "12/ABC(N)200002");
         await Screen.Type("FamilyRemark", "Moved to Mandalay");
         await Screen.Tap("SaveorEdit");
         await app.Page("frmEmployeeInformation");
-        await app.Until(() => (edited = Listed())?.Remark == "Moved to Mandalay");
+        // The form edits the row's item in place; the list then reloads it from the server.
+        await app.Until(() => (edited = Listed()) != added && edited?.Remark == "Moved to Mandalay");
         Assert.Equal(("12/ABC(N)200002", "Mother", "Dependent", true, 2), (edited.NRC, edited.Relation, edited.Status, edited.Gender, edited.Count));
 
         // Delete: the row's bin asks first; No keeps the member, Yes removes it.
         HostUser.UserAnswers.Queue(false);
-        await TapIcon(await Row(list, edited), "delete.png");
+        await Screen.TapInRow(name, "delete.png");
         await app.Shown("[confirm]");
         Assert.Contains(JObject.Parse(await AppSession.Server("api/familydata/GetEmployeeDependentWeb", null, "emp02"))["data"], d => (string)d["DependentName"] == name);
         HostUser.UserAnswers.Queue(true);
-        await TapIcon(await Row(list, edited), "delete.png");
+        await Screen.TapInRow(name, "delete.png");
         await app.Until(() => Listed() == null && list.IsEnabled);
         var stored = JObject.Parse(await AppSession.Server("api/familydata/GetEmployeeDependentWeb", null, "emp02"))["data"];
         Assert.DoesNotContain(stored, d => (string)d["DependentName"] == name);
