@@ -169,13 +169,22 @@ public class TeamTests
         await Screen.Tap(row);
     }
 
-    /// <summary>emp01 sets up a task for themself today at City Mart Hledan (Tasks Assign, + button).</summary>
-    static async Task<Page> NewTask(AppSession app, string reason)
+    /// <summary>emp01 sets up a task for themself today at City Mart Hledan (Tasks Assign, + button), with a photo from the (in-app) camera if given.</summary>
+    static async Task<Page> NewTask(AppSession app, string reason, string photo = null)
     {
         if (await app.OnMain(() => Screen.Top.GetType().Name) != "VisitCheckInOutPage") await app.More("Tasks Assign");
         var page = await app.Page("VisitCheckInOutPage");
         await TapPlus(app, page);
         var setup = await app.Page("DailyTaskSetUpPage");
+        if (photo != null)
+        {
+            await Screen.Tap("Camera");
+            await app.Page("CameraViewPage");
+            HostUser.UserAnswers.Queue(photo);
+            await Screen.Tap("Capture Photo");
+            await Screen.Tap("Use Photo");
+            await app.Page("DailyTaskSetUpPage");
+        }
         await Pick(app, setup, "TaskGroupListView", "Sales Visit");
         await Pick(app, setup, "TaskTypeListView", "New customer");
         await Pick(app, setup, "LocationListView", "City Mart Hledan");
@@ -202,11 +211,21 @@ public class TeamTests
     public async Task ADailyTaskIsSetUpAndListedForTheDay()
     {
         await using var app = await AppSession.SignedIn("emp01");
+        var photo = Path.Combine(Directory.CreateTempSubdirectory("obveria-photo-").FullName, "shelf.jpg");
+        using (var bitmap = new SkiaSharp.SKBitmap(1280, 960))
+        {
+            bitmap.Erase(new SkiaSharp.SKColor(200, 120, 30));
+            File.WriteAllBytes(photo, SkiaSharp.SKImage.FromBitmap(bitmap).Encode(SkiaSharp.SKEncodedImageFormat.Jpeg, 100).ToArray());
+        }
         await NewTask(app, "Show the new model");
-        var page = await NewTask(app, "Collect the order");
+        var page = await NewTask(app, "Collect the order", photo);
         var task = await MyTask("emp01", "Show the new model");
         Assert.Equal("City Mart Hledan", (string)task["schedulename"]);
         Assert.Equal("New customer", (string)task["tasktypename"]);
+        // The set-up photo is attached shrunk, as the app's compressor asks (400 x 400).
+        var attached = JObject.Parse(await AppSession.Server("mobile/File/GetVisitAttachDownloadImage", new JObject { ["AssignID"] = (string)(await MyTask("emp01", "Collect the order"))["assignid"] }.ToString(), "emp01"));
+        var stored = Convert.FromBase64String((string)attached["data"].Single());
+        using (var kept = SkiaSharp.SKBitmap.Decode(stored)) Assert.Equal((400, 400), (kept.Width, kept.Height));
 
         var listed = await app.OnMain(() => VisitList(page).Select(v => v.reason).ToList());
         Assert.Contains("Show the new model", listed);
