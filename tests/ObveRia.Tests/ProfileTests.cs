@@ -211,10 +211,10 @@ public class ProfileTests
         await app.More("Payslip");
         await app.Page("ConfirmPasswordPopUp");
         await Screen.Tap("OK");
-        Assert.Contains("Please fill the password", await app.Shown("[alert] Payslip Password"));
+        await app.Shown("[alert] Payslip Password: Please fill the password");
         await Screen.Type("PasswordEntry", "Wr0ngPass!");
         await Screen.Tap("OK");
-        Assert.Contains("Wrong PayslipPassword", await app.Shown("Wrong PayslipPassword"));
+        await app.Shown("[alert] Payslip Password: Wrong PayslipPassword");
         await Screen.Type("PasswordEntry", "Passw0rd!");
         await Screen.Tap("OK");
         await app.Page("PayslipListPage");
