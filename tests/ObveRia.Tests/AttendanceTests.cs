@@ -162,13 +162,13 @@ public class AttendanceTests
     static async Task<JArray> Punches(string user) =>
         (JArray)await Data("mobile/GpsLocation/RetrieveGPSLogs", new JObject { ["LogDate"] = DateTime.Today.ToString("yyyy-MM-dd") }, user);
 
-    /// <summary>The check-in tab, once the phone has its place.</summary>
+    /// <summary>The check-in tab, once the page has the phone's new place (not the last fix an earlier page got).</summary>
     static async Task<Page> CheckInPage(AppSession app, string place)
     {
         Environment.SetEnvironmentVariable("OBVERIA_LOCATION", place);
         await Screen.Tap("location");
         var page = await app.Page("frmgeoAttendanceRequest");
-        await Until(app, () => (double)Named(page, "lat"), lat => lat != 0);
+        await Until(app, () => (double)Named(page, "lat"), lat => lat == double.Parse(place.Split(',')[0], System.Globalization.CultureInfo.InvariantCulture));
         return page;
     }
 
