@@ -162,7 +162,7 @@ namespace Launcher
         {
             var page = Top;
             if (page == null) return "(no page)";
-            var seen = Elements(page).Where(Shown).Select(Label).Where(l => l.Length > 0).Distinct();
+            var seen = Elements(page).Where(Shown).Select(e => Label(e) + Holds(e)).Where(l => l.Length > 0).Distinct();
             var tabs = Application.Current?.MainPage is Shell shell
                 ? shell.Items.SelectMany(i => i.Items).Where(t => t.IsVisible).Select(t => "tab: " + string.Join(" | ", TabNames(t).Where(n => !string.IsNullOrEmpty(n))))
                 : Enumerable.Empty<string>();
@@ -184,6 +184,9 @@ namespace Launcher
                         return;
                     }
             if (TapTab(what)) return;
+            // A hidden element (or one inside a hidden parent) cannot be touched.
+            if ((ByName(page, what) ?? Elements(page).FirstOrDefault(e => Named(e, what))) is Element hidden && !Shown(hidden))
+                throw new InvalidOperationException($"\"{what}\" is not shown on {Describe()}");
             throw new InvalidOperationException($"Nothing to tap called \"{what}\" on {Describe()}");
         }
 
@@ -312,18 +315,29 @@ namespace Launcher
         {
             var page = Top;
             if (page == null) return null;
-            var named = page.GetType().GetField(what, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(page) as Element
-                ?? page.FindByName(what) as Element;
-            if (named != null && kind(named)) return named;
+            var named = ByName(page, what);
+            if (named != null && kind(named) && Shown(named)) return named;
             var shown = Elements(page).Where(Shown).Where(kind).ToList();
             return shown.FirstOrDefault(e => Named(e, what)) ?? page.ToolbarItems.FirstOrDefault(t => t.Text == what && kind(t)) ?? Only(shown, what);
         }
 
+        static Element ByName(Page page, string what) =>
+            page.GetType().GetField(what, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(page) as Element ?? page.FindByName(what) as Element;
+
         static bool Named(Element e, string what) => e.StyleId == what || e.AutomationId == what || Label(e) == what;
 
-        /// <summary>The element of this kind (its type's name, e.g. SearchBar) when it is the only one.</summary>
+        /// <summary>The element of this kind (its type's name, e.g. SearchBar, or Telerik's of that name, RadCheckBox) when it is the only one.</summary>
         static Element Only(IEnumerable<Element> elements, string kind) =>
-            elements.Where(e => e.GetType().Name == kind).Take(2).ToList() is var found && found.Count == 1 ? found[0] : null;
+            elements.Where(e => e.GetType().Name == kind || e.GetType().Name == "Rad" + kind).Take(2).ToList() is var found && found.Count == 1 ? found[0] : null;
+
+        /// <summary>What a text field holds, typed or loaded, and the items picked in an auto-complete box.</summary>
+        static string Holds(Element e) => e switch
+        {
+            Entry x when x.IsPassword && !string.IsNullOrEmpty(x.Text) => " = " + new string('•', x.Text.Length),
+            InputView or SearchBar when e.GetType().GetProperty("Text")?.GetValue(e) is string text && text.Length > 0 => " = " + text,
+            Telerik.XamarinForms.Input.RadAutoCompleteView box when box.Tokens.Count > 0 => " chosen: " + string.Join(", ", box.Tokens.Select(t => string.Join(" | ", Texts(t).Distinct()))),
+            _ => "",
+        };
 
         static string Label(Element e) => e switch
         {

@@ -229,6 +229,8 @@ public class AttendanceTests
 
             // The log of another day: the seeded punches of the 1st.
             var first = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
+            await Screen.Tap("arrow_up.png");   // the log slides up
+            await Until(app, () => ((StackLayout)Named(page, "stkCheckInLog")).IsVisible, v => v);
             await Screen.Type("selected_date", first.ToString("yyyy-MM-dd"));
             var list = await app.OnMain(() => ((StackLayout)Named(page, "stkCheckInLog")).Children.OfType<ListView>().Single());
             var seeded = (JArray)await Data("mobile/GpsLocation/RetrieveGPSLogs", new JObject { ["LogDate"] = first.ToString("yyyy-MM-dd") }, "emp02");
