@@ -254,7 +254,7 @@ public class ApprovalTests
             d => new JObject { ["AttendanceFromDate"] = d, ["AttendanceType"] = 4, ["Reason"] = "J27 travel" }, "true");
         var month = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
         var server = JObject.Parse(await AppSession.Server("mobile/SupervisorDashboard/GetAttendanceListForSupervisor", new JObject { ["FromDate"] = month }.ToString(), "sup01"))["data"]
-            .Single(r => (string)r["Type"] == "attendance");
+            .Single(r => (string)r["Type"] == "Attendance");
 
         await using var app = await AppSession.SignedIn("sup01");
         await Screen.Tap("supervisorButton");
@@ -267,20 +267,33 @@ public class ApprovalTests
         Assert.Equal((double)server["Total"], shown.Total);
 
 
-        // The left arrow moves to last month, which the summary reloads for.
+        // The left arrow moves to last month (filed more requests than this one), which the summary reloads for.
         var lastMonth = month.AddMonths(-1);
-        await AppSession.Server("api/AttendanceRequest/SaveAttendanceRequest", new JObject { ["AttendanceFromDate"] = lastMonth.AddDays(9), ["AttendanceType"] = 4, ["Reason"] = "J27 last month" }.ToString(), "emp01");
+        for (var i = 0; i <= (int)server["Total"]; i++)
+            await AppSession.Server("api/AttendanceRequest/SaveAttendanceRequest", new JObject { ["AttendanceFromDate"] = lastMonth.AddDays(i), ["AttendanceType"] = 4, ["Reason"] = "J27 last month" }.ToString(), "emp01");
         var before = JObject.Parse(await AppSession.Server("mobile/SupervisorDashboard/GetAttendanceListForSupervisor", new JObject { ["FromDate"] = lastMonth }.ToString(), "sup01"))["data"]
-            .Single(r => (string)r["Type"] == "attendance");
+            .Single(r => (string)r["Type"] == "Attendance");
         await Screen.Tap("left_arrow.png");
         await app.Until(() => monthly.AttendanceSource.Count == 1 && monthly.AttendanceSource[0].Total == (double)before["Total"] && monthly.AttendanceSource[0].Pending == (double)before["Pending"]);
         Assert.NotEqual((double)server["Total"], (double)before["Total"]);
         await Screen.Tap("right_arrow.png");
         await app.Until(() => monthly.AttendanceSource.Count == 1 && monthly.AttendanceSource[0].Total == (double)server["Total"]);
 
-        await Screen.Tap("attendance");
+        await Screen.Tap("Attendance");
         await app.Page("frmAttendanceApprove");
         await TapWhenShown("J27 travel");
         await app.Page("AttendanceApproveDetailPage");
+
+        // The month's Leave and Overtime rows open their approval lists.
+        await Screen.Back();
+        await app.Page("frmAttendanceApprove");
+        await Screen.Back();
+        await app.Page("DashboardPage");
+        await Screen.Tap("Leave");
+        await app.Page("frmLeaveApprove");
+        await Screen.Back();
+        await app.Page("DashboardPage");
+        await Screen.Tap("Overtime");
+        await app.Page("frmOvertimeApprove");
     }
 }

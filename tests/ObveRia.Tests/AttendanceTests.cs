@@ -283,7 +283,9 @@ public class AttendanceTests
         // Listed under Pending; a tap opens it to edit.
         await Until(app, () => Rows(Named(list, "ListViewAttendanceRequest")).Count(r => Prop(r, "AttendanceRequestIDval") == (string)saved["AttendanceRequestIDval"]), n => n == 1);
         await Screen.Tap((string)saved["AttendanceRequestIDval"]);
-        await app.Page("AttendanceRequestPage");
+        var edit = await app.Page("AttendanceRequestPage");
+        // Their own request: no row for an employee it was made on behalf of.
+        Assert.False(await app.OnMain(() => ((View)Named(edit, "stkEmployeeName")).IsVisible));
         await Screen.Type("txtReason", "J17 forgot to punch in, badge left at home");
         await Screen.Tap("editIcon");
         await app.Shown("Updated successfully");

@@ -210,14 +210,24 @@ public class TeamTests
         var task = await MyTask("emp01", "Show the new model");
         Assert.Equal("City Mart Hledan", (string)task["schedulename"]);
         Assert.Equal("New customer", (string)task["tasktypename"]);
+        // Opened from the list and saved without a new photo, the task keeps its photo.
+        await Screen.Tap("Collect the order");
+        var edit = await app.Page("DailyTaskSetUpPage");
+        await app.Until(() => edit.FindByName<Entry>("TaskGroupListView").Placeholder == "Sales Visit");
+        await Screen.Type("txtRemark", "Two boxes");
+        await Screen.Tap("Save");
+        await app.Shown("Task updated successfully");
+        await app.Page("VisitCheckInOutPage");
         // The set-up photo is attached shrunk, as the app's compressor asks (400 x 400).
         var attached = JObject.Parse(await AppSession.Server("mobile/File/GetVisitAttachDownloadImage", new JObject { ["AssignID"] = (string)(await MyTask("emp01", "Collect the order"))["assignid"] }.ToString(), "emp01"));
         var stored = Convert.FromBase64String((string)attached["data"].Single());
         using (var kept = SkiaSharp.SKBitmap.Decode(stored)) Assert.Equal((400, 400), (kept.Width, kept.Height));
 
-        var listed = await app.OnMain(() => VisitList(page).Select(v => v.reason).ToList());
-        Assert.Contains("Show the new model", listed);
-        Assert.Contains("Collect the order", listed);
+        var listed = await app.OnMain(() => VisitList(page).ToList());
+        Assert.Contains("Show the new model", listed.Select(v => v.reason));
+        Assert.Contains("Collect the order", listed.Select(v => v.reason));
+        // Each row shows the task's time.
+        Assert.All(listed, v => Assert.StartsWith(v.assign_date.ToString("hh:mm"), v.asstimeprep ?? ""));
         Assert.DoesNotContain("You have no daily tasks", await app.OnMain(Screen.Describe));
     }
 

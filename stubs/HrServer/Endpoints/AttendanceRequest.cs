@@ -136,7 +136,9 @@ public static class AttendanceRequest
                 c.Store.Add(Col, r, "AttendanceRequestID");
                 r["AttendanceRequestIDval"] = r.Str("AttendanceRequestID");
                 r["RequestedByID"] = c.Me.Int("EmployeeID");
-                r["subsituteEmployee"] = e == c.Me ? "" : c.Me.Str("EmployeeName");
+                // RequesterId and subsituteEmployee (who filed it) only on a request filed for someone else
+                if (e.Int("EmployeeID") == c.Me.Int("EmployeeID")) r.Remove("RequesterId");
+                else r["subsituteEmployee"] = c.Me.Str("EmployeeName");
                 r["IsMultilevel"] = false;
                 r["ApproveReason"] = "";
                 r["ApproveFromTime"] = null;

@@ -45,8 +45,8 @@ public static class Supervisor
                 return new JsonObject { ["Type"] = type, ["Total"] = rows.Count, ["Pending"] = n(Pending), ["Approved"] = n(Approved), ["Rejected"] = n(Rejected),
                     ["AppRej"] = n(Approved) + n(Rejected), ["AppRejPen"] = rows.Count };
             }
-            return Reply.Data(new JsonArray(Kind("attendance", "attendancerequests", "AttendanceFromDate"), Kind("leave", "leaverequests", "FromDate"),
-                Kind("overtime", "otrequests", "OtFromDate")));
+            return Reply.Data(new JsonArray(Kind("Attendance", "attendancerequests", "AttendanceFromDate"), Kind("Leave", "leaverequests", "FromDate"),
+                Kind("Overtime", "otrequests", "OtFromDate")));
         });
     }
 

@@ -162,7 +162,8 @@ public static class Tasks
         t["AssignDate"] = Dates.Iso(when.Value);
         t["PreAssignDate"] = b.Str("Pre_Assign_Date");
         t["Reason"] = b.Str("Reason") ?? "";
-        t["AttachFileName"] = b.Str("AttachFileName") ?? "";
+        // "-1": the photos are unchanged (those of the task, or of the task a reschedule replaces)
+        t["AttachFileName"] = b.Str("AttachFileName") == "-1" ? (from ?? t).Str("AttachFileName") ?? "" : b.Str("AttachFileName") ?? "";
         if (!isNew)
         {
             t["Remark"] = b.Str("Remark") ?? t.Str("Remark");
@@ -202,7 +203,7 @@ public static class Tasks
             ["schedulelat"] = Num(loc, "Lat"), ["schedulelon"] = Num(loc, "Lng"), ["radiusvalue"] = Num(loc, "Radius"),
             ["teamid"] = t.Str("TeamID"), ["teamname"] = team.Str("Name"),
             ["prdouctID"] = t.Str("ProductID"), ["prdouctName"] = s.ById("products", "ProductID", t.Str("ProductID")).Str("ProductName"),
-            ["assign_date"] = t?.Str("AssignDate") ?? v.Str("InTime"), ["preassigndate"] = t.Str("PreAssignDate"), ["asstimeprep"] = t.Str("PreAssignDate"),
+            ["assign_date"] = t?.Str("AssignDate") ?? v.Str("InTime"), ["preassigndate"] = t.Str("PreAssignDate"), ["asstimeprep"] = (t?.Date("AssignDate") ?? v.Date("InTime"))?.ToString("hh:mm tt", Inv),
             ["reason"] = t.Str("Reason"), ["remark"] = t?.Str("Remark") ?? v.Str("Remark"),
             ["status"] = t != null ? t.Int("Status") : v.Str("OutTime") != null ? 1 : 3, ["flatreschedule"] = t.Int("ParentAssignID") > 0,
             ["AttachFileName"] = t?.Str("AttachFileName") ?? v.Str("AttachFileName") ?? "",
