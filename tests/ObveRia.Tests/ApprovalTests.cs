@@ -67,20 +67,39 @@ public class ApprovalTests
     }
 
     [Fact]
-    public async Task SupervisorApprovesAnAttendanceRequestBySwipingItsRow()
+    public async Task SupervisorApprovesAttendanceRequestsBySwipingARowAndSeveralAtOnce()
     {
         await FileForEmp01("api/AttendanceRequest/SaveAttendanceRequest",
             d => new JObject { ["AttendanceFromDate"] = d, ["AttendanceType"] = 5, ["Reason"] = "J22 swiped" }, "true");
+        foreach (var reason in new[] { "J22 held", "J22 tapped" })
+            await FileForEmp01("api/AttendanceRequest/SaveAttendanceRequest",
+                d => new JObject { ["AttendanceFromDate"] = d, ["AttendanceType"] = 3, ["Reason"] = reason }, "true", "emp02");
 
         await using var app = await AppSession.SignedIn("sup01");
         await Screen.Tap("approved");
         await app.Page("frmAttendanceApprove");
+        // A long press starts multi-select, a tap adds a row, approving the selection decides
+        // both, and the cancel returns to the list where a tap opens a request.
+        await TapWhenShown("J22 held", Screen.Hold);
+        await Screen.Tap("J22 tapped");
+        Assert.Contains("2 items selected", await app.OnMain(Screen.Describe));
+        HostUser.UserAnswers.Queue(true);
+        await Screen.Tap("Approve");
+        await app.Until(() => !Screen.Describe().Contains("J22 tapped"));
+        await Screen.Tap("cross.png");
+        await Screen.Tap("J22 swiped");
+        await app.Page("AttendanceApproveDetailPage");
+        await Screen.Back();
+        await app.Page("frmAttendanceApprove");
+
         HostUser.UserAnswers.Queue(true);
         await TapWhenShown("J22 swiped", row => Screen.Swipe(row, "approve.png"));
         await app.Shown("[alert] Attendance Approve: Approved successfully.");
 
         const string mine = "{\"pageNumber\":1,\"pageSize\":100,\"Status\":\"All\",\"Filter\":\"\"}";
         Assert.Equal("Approved", (string)(await Emp01Sees("api/AttendanceRequest/GetAttendanceRequestList", mine, "Reason", "J22 swiped"))["Status"]);
+        foreach (var reason in new[] { "J22 held", "J22 tapped" })
+            Assert.Equal("Approved", (string)(await Emp01Sees("api/AttendanceRequest/GetAttendanceRequestList", mine, "Reason", reason, "emp02"))["Status"]);
     }
 
     [Fact]

@@ -152,11 +152,15 @@ public class AttendanceTests
         await app.Page("frmAttendanceSummaryPage");
         await Matches(lastMonth);
 
-        // A tile opens its days; Back comes back to the history.
-        await Screen.Tap("Attendance");
-        await app.Page("frmAttendance");
-        await Screen.Back();
-        await app.Until(() => Screen.Top == page);
+        // Each tile opens its days; Back comes back to the history.
+        foreach (var (tile, days) in new[] { ("Attendance", "frmAttendance"), ("Late", "frmLate"), ("Leave", "frmLeave"), ("Off Day", "frmOffDay") })
+        {
+            await Screen.Tap(tile);
+            await app.Page(days);
+            await Task.Delay(500);  // the user reads the days (the page settles its stack meanwhile)
+            await Screen.Back();
+            await app.Until(() => Screen.Top == page);
+        }
     }
 
     static async Task<JArray> Punches(string user) =>
@@ -299,6 +303,23 @@ public class AttendanceTests
         await app.Shown("Deleted successfully");
         await app.Page("frmAttendanceRequests");
         Assert.Null(Stored(await Data("api/AttendanceRequest/GetAttendanceRequestList", Mine, "emp02")));
+    }
+
+    [Fact]
+    public async Task ACompanyThatNeedsAReasonRefusesAnAttendanceRequestWithoutOne()
+    {
+        // gld01 of the company "gold" (ReasonMandatory "1").
+        await using var app = await AppSession.SignedIn("gld01", "gold");
+        var list = await NewRequest(app);
+        await app.Page("AttendanceRequestPage");
+        await Screen.Type("ShiftTime", "08:50");
+        await Screen.Tap("saveIcon");
+        await app.Shown("[alert] Attendance Request: Please fill in the reason.");
+        await Screen.Type("txtReason", "Gate reader down");
+        await Screen.Tap("saveIcon");
+        await app.Page("StatusPopUpPage");
+        await Screen.Tap("OK");
+        await Until(app, () => Rows(Named(list, "ListViewAttendanceRequest")).Count(r => Prop(r, "Reason") == "Gate reader down"), n => n == 1);
     }
 
     [Fact]

@@ -138,9 +138,9 @@ namespace ObveRia.Pages.AttendanceApprove
         }
 
         /// <summary>
-        /// Switches the list from multi-select to single/swipe mode and shows the approve/reject
-        /// bar on the first qualifying tap; later calls update the count label and the select-all
-        /// icon.
+        /// Switches the list from its normal mode (Hold) to multi-select, where a tap selects, and
+        /// shows the approve/reject bar on the first long press; later calls update the count
+        /// label and the select-all icon.
         /// </summary>
         public void SelectionItemMode(object sender)
         {
@@ -156,11 +156,11 @@ namespace ObveRia.Pages.AttendanceApprove
                     AttendanceSelectedItems_FirstTime = (AttendanceRequest)AttendanceSelectedItems.SelectedItem;
                     FirstTime = FirstTime + 1;
                 }
-                if (ListViewAttendanceRequest.SelectionGesture == Telerik.XamarinForms.DataControls.ListView.SelectionGesture.Tap
-                && isSelectionCancel == false && ListViewAttendanceRequest.SelectionMode == Telerik.XamarinForms.DataControls.ListView.SelectionMode.Multiple)
+                if (ListViewAttendanceRequest.SelectionGesture == Telerik.XamarinForms.DataControls.ListView.SelectionGesture.Hold
+                && isSelectionCancel == false)
                 {
-                    ListViewAttendanceRequest.SelectionGesture = Telerik.XamarinForms.DataControls.ListView.SelectionGesture.Swipe;
-                    ListViewAttendanceRequest.SelectionMode = Telerik.XamarinForms.DataControls.ListView.SelectionMode.Single;
+                    ListViewAttendanceRequest.SelectionGesture = Telerik.XamarinForms.DataControls.ListView.SelectionGesture.Tap;
+                    ListViewAttendanceRequest.SelectionMode = Telerik.XamarinForms.DataControls.ListView.SelectionMode.Multiple;
 
                     StkApproveAndRejectButton.IsVisible = true;
                     StkAttendanceSelection.IsVisible = true;

@@ -81,7 +81,11 @@ namespace ObveRia.Pages.AttendanceRequests
                 // "0": the user picks the shift the request is for; "1": the shift is not chosen.
                 string loginData = GlobalFunctions.PreferencesGetLoginData();
                 if (!string.IsNullOrEmpty(loginData))
+                {
                     RestrictedSelectShift = ((dynamic)Newtonsoft.Json.JsonConvert.DeserializeObject(loginData)).RestrictedSelectShift;
+                    // "1": the request is not saved without a reason.
+                    ReasonMandatory = ((dynamic)Newtonsoft.Json.JsonConvert.DeserializeObject(loginData)).ReasonMandatory;
+                }
 
                 // The freshly created request is discarded at once; the field ends up null when no
                 // request is passed in, and that null is what later selects the "new request"

@@ -33,8 +33,9 @@ namespace ObveRia.Pages.Reports.DashboardDetail
 						{
 							// Keeps the shell's root (null), any page titled "Dashboard" or sharing
 							// this page's title; every other page under this one is removed,
-							// leaving the dashboard as the back target.
-							if (X != null && X.Title != "Dashboard" && X.Title != Title)
+							// leaving the dashboard as the back target. A page opened from the
+							// attendance history keeps the history beneath it.
+							if (X != null && X.Title != "Dashboard" && X.Title != Title && !isAttendanceSummary)
 							{
 								Navigation.RemovePage(X);
 							}

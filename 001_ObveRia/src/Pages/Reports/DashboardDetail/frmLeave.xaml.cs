@@ -327,8 +327,9 @@ namespace ObveRia.Pages.Reports.DashboardDetail
                 await Task.Run(() => Thread.Sleep(10));
                 var allpages = Navigation.NavigationStack.ToList();
                 // The loop stops before the last entry, so only the root (which cannot be removed)
-                // and the top page, which is expected to be this one, are kept.
-                for (var i = 1; i < allpages.Count - 1; i++)
+                // and the top page, which is expected to be this one, are kept. A page opened from
+                // the attendance history keeps the history beneath it.
+                for (var i = 1; i < allpages.Count - 1 && !isAttendanceSummary; i++)
                 {
                     var page = allpages[i];
                     this.Navigation.RemovePage(page);

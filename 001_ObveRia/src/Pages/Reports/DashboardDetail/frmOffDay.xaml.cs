@@ -295,7 +295,8 @@ namespace ObveRia.Pages.Reports.DashboardDetail
             {
                 if (Navigation != null)
                 {
-                    if (Navigation.NavigationStack.Count != 1)
+                    // A page opened from the attendance history keeps the history beneath it.
+                    if (Navigation.NavigationStack.Count != 1 && !isAttendanceSummary)
                     {
                         var existingPages = Navigation.NavigationStack.ToList();
                         // The loop iterates over a copy made with ToList, because RemovePage
