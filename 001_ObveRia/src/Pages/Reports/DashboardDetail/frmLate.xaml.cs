@@ -271,7 +271,8 @@ namespace ObveRia.Pages.Reports.DashboardDetail
 		{
 			Device.BeginInvokeOnMainThread(() =>
 			{
-				if (this.Navigation.NavigationStack.Count > 1)
+				// A page opened from the attendance history keeps the history beneath it.
+				if (this.Navigation.NavigationStack.Count > 1 && !isAttendanceSummary)
 				{
                     try
                     {
