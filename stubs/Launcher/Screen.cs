@@ -334,7 +334,7 @@ namespace Launcher
         static string Holds(Element e) => e switch
         {
             Entry x when x.IsPassword && !string.IsNullOrEmpty(x.Text) => " = " + new string('•', x.Text.Length),
-            InputView or SearchBar when e.GetType().GetProperty("Text")?.GetValue(e) is string text && text.Length > 0 => " = " + text,
+            InputView x when !string.IsNullOrEmpty(x.Text) => " = " + x.Text,
             Telerik.XamarinForms.Input.RadAutoCompleteView box when box.Tokens.Count > 0 => " chosen: " + string.Join(", ", box.Tokens.Select(t => string.Join(" | ", Texts(t).Distinct()))),
             _ => "",
         };
