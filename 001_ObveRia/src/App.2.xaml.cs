@@ -43,6 +43,7 @@ namespace ObveRia
                         else
                         {
                             _DeviceID = "";
+                            break;
                         }
                     }
                 }

@@ -91,9 +91,9 @@ namespace ObveRia
 
                                 if (Device.RuntimePlatform == "Android")
                                 {
-                                    // On Android the token request is never sent with an empty or
-                                    // "--" identifier. This loop has no delay and no exit until
-                                    // the identifier is readable.
+                                    // On Android this loop, with no delay, reads the identifier until it
+                                    // is neither empty nor "--"; a refused phone-state permission ends
+                                    // it with an empty identifier.
                                     while (deviceID == "" || deviceID == "--")
                                     {
                                         if (DependencyService.Get<IDeviceInfo>(DependencyFetchTarget.GlobalInstance).CheckAndroidPermission(3) == true)
@@ -103,6 +103,7 @@ namespace ObveRia
                                         else
                                         {
                                             deviceID = "";
+                                            break;
                                         }
                                     }
                                 }
