@@ -44,6 +44,7 @@ namespace ObveRia
                         else
                         {
                             _DEVICE_ID = "";
+                            break;
                         }
                     }
                 }
