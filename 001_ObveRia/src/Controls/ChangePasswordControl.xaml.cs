@@ -165,8 +165,8 @@ namespace ObveRia.Controls
                 // language change afterwards is not reflected here.
                 titleMessage = resmgr.GetString("ChangePassword", ci);              
                 message = resmgr.GetString("PasswordSuccessfully", ci);
-                // Disabled before the await so a second tap cannot send a duplicate request. Only
-                // a later text change enables it again.
+                // Disabled before the await so a second tap cannot send a duplicate request. A later
+                // text change, or a request that throws, enables it again.
                 btnChange.IsEnabled = false;
                 bool result = false;
                 JObject request = new JObject();
@@ -200,7 +200,7 @@ namespace ObveRia.Controls
                 
                 
                 // The host always gets the outcome on a completed request, including failures. If
-                // the request throws, nothing is raised and the button stays disabled.
+                // the request throws, the button is enabled again and the error is raised below.
                 SaveButtonClicked?.Invoke(sender, new SaveClickedEventArgs
                 {
                     IsSuccessful = result, 
@@ -208,8 +208,15 @@ namespace ObveRia.Controls
                     Message = message
                 });
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                btnChange.IsEnabled = true;
+                SaveButtonClicked?.Invoke(sender, new SaveClickedEventArgs
+                {
+                    IsSuccessful = false,
+                    TitleMessage = titleMessage,
+                    Message = ex.Message
+                });
             }
         }
         void ShowCurrentPassword(object sender, EventArgs e)
