@@ -25,7 +25,7 @@ namespace ObveRia.Models.Local {
                 // Zero when either time is missing; DutyIn is text and is parsed as a date-time
                 // before the subtraction.
                 if(DutyIn == null || ActualIn == null) return 0;
-                return DateTime.Parse((ActualIn - DateTime.Parse(this.DutyIn)).ToString()).Minute;
+                return Math.Max(0, (int)(ActualIn.Value - DateTime.Parse(this.DutyIn)).TotalMinutes);
             }
         }
         public int Earlymin {
@@ -33,7 +33,7 @@ namespace ObveRia.Models.Local {
                 // Zero when either time is missing; DutyOut is text and is parsed before ActualOut
                 // is taken from it.
                 if (DutyOut == null || ActualOut == null) return 0;
-                return DateTime.Parse((DateTime.Parse(this.DutyOut) - this.ActualOut).ToString()).Minute;
+                return Math.Max(0, (int)(DateTime.Parse(this.DutyOut) - this.ActualOut.Value).TotalMinutes);
             }
         }
         public decimal Absent { get; set; }
