@@ -26,8 +26,10 @@ namespace ObveRia.Models.Local
 			set
 			{
 				_isLocationSelected = value;
-				// Only the selection change is announced, and the colour properties are not.
+				// The selection change is announced together with the colour properties.
 				OnPropertyChanged("isLocationSelected");
+				OnPropertyChanged("Backgroundcolor");
+				OnPropertyChanged("TextColor");
 			}
 		}
 
