@@ -203,7 +203,7 @@ namespace ObveRia.Models.Local
                         else
                             return "#AEFEDC"; //Light Green
                     case "attendancerequestforapprove":
-                        if (AttStatus.StartsWith("A"))
+                        if (AttStatusForApprove.StartsWith("A"))
                             return "#FEDAF8";//Light Pink
                         else
                             return "#AEFEDC";//Light Green
