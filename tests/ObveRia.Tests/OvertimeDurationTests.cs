@@ -13,7 +13,7 @@ namespace ObveRia.Tests
             var sameDay = new OverTimeModel { ApproveFrom = new DateTime(2026, 3, 2, 17, 0, 0), ApproveTo = new DateTime(2026, 3, 2, 19, 5, 0) };
 
             Assert.Equal("2:30", overnight.OvertimeDuration);
-            Assert.Equal("2:5", sameDay.OvertimeDuration);
+            Assert.Equal("2:05", sameDay.OvertimeDuration);
         }
     }
 }

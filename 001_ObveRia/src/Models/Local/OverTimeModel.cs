@@ -94,9 +94,9 @@ namespace ObveRia.Models.Local
             get
             {
                 TimeSpan Span = TimeSpan.Parse(DurationTime);
-                // Whole days are dropped and minutes are not zero-padded, so 2 hours 5 minutes
-                // shows as 2:5.
-                return Convert.ToString(Span.Hours) + ":" + Convert.ToString(Span.Minutes);
+                // Whole days are folded into the hours and minutes are zero-padded, so 2 hours 5 minutes
+                // shows as 2:05.
+                return Convert.ToString((int)Span.TotalHours) + ":" + Span.Minutes.ToString("00");
             }
         }
 
