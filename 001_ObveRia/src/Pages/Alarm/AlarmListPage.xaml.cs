@@ -122,15 +122,16 @@ namespace ObveRia.Pages.Alarm
             {
                 try
                 {
-                    // This shows the refresh indicator during the initial load. EndRefresh below
-                    // is skipped if an exception is thrown.
+                    // This shows the refresh indicator during the initial load. It is ended
+                    // below, also if an exception is thrown.
                     alarmlistView.BeginRefresh();
                     alarm_list.IsEnabled = false;
                     var body = new JObject();
                     body.Add("pageNumber", CurrentPageNumber);
-                    // The first load asks for up to 1000 items in one page. Refresh and load-more
-                    // use HttpGlobalFunction._PAGE_SIZE instead, so the page numbers of these
-                    // paths do not line up.
+                    // The first load asks for up to 1000 items in one page, so that every reminder
+                    // is stored and scheduled below. Refresh and load-more use
+                    // HttpGlobalFunction._PAGE_SIZE instead, so load-more can return reminders
+                    // already shown; those are not appended again.
                     body.Add("pageSize", 1000);
                     var header = new Dictionary<string, string>();
                     header.Add("currentMenu", "Alarm");
@@ -170,7 +171,8 @@ namespace ObveRia.Pages.Alarm
                 }
                 catch
                 {
-
+                    alarmlistView.EndRefresh();
+                    alarm_list.IsEnabled = true;
                 }
             });
         }
@@ -331,6 +333,7 @@ namespace ObveRia.Pages.Alarm
                             {
                                 alarm_req_jsonnew = JObject.Parse(json_string);
                                 List<AlarmModel> lstresult = JsonConvert.DeserializeObject<List<AlarmModel>>(alarm_req_jsonnew["data"].ToString());
+                                lstresult = lstresult.Where(a => !GLOBAL_ALARM_LIST.Any(g => g.alarmid == a.alarmid)).ToList();
                                 if (lstresult.Count > 0)
                                 {
                                     GLOBAL_ALARM_LIST.AddRange(lstresult);
@@ -420,8 +423,9 @@ namespace ObveRia.Pages.Alarm
             }
             catch
             {
-                // The refresh indicator is ended on failure too. alarm_list is left disabled here.
+                // The refresh indicator is ended and alarm_list re-enabled on failure too.
                 alarmlistView.EndRefresh();
+                alarm_list.IsEnabled = true;
             }
         }
     }
