@@ -116,6 +116,7 @@ namespace ObveRia.Pages.Alarm
                 UserDialogs.Instance.HideLoading();
                 editIcon.IsEnabled = true;
                 deleteIcon.IsEnabled = true;
+                saveIcon.IsEnabled = true;
                 MainStackLayout.IsEnabled = true;
             }
         }
