@@ -150,9 +150,11 @@ namespace ObveRia.Pages.Alarm
                         checkboxSaturday.IsChecked = current_processing_request.Saturday;
                     }
                     // The stored time must match the 12-hour "hh:mm tt" pattern under the
-                    // invariant culture. If the parse fails, the catch hides the loader and the
-                    // picker keeps its current value.
-                    DateTime time_span = DateTime.ParseExact(current_processing_request.notifytime, "hh:mm tt", System.Globalization.CultureInfo.InvariantCulture);
+                    // invariant culture or the current one, which saving uses. If both parses
+                    // fail, the catch hides the loader and the picker keeps its current value.
+                    DateTime time_span;
+                    if (!DateTime.TryParseExact(current_processing_request.notifytime, "hh:mm tt", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out time_span))
+                        time_span = DateTime.ParseExact(current_processing_request.notifytime, "hh:mm tt", System.Globalization.CultureInfo.CurrentCulture);
                     TimeSpan edit_Time = time_span.TimeOfDay;
                     NotifyTimePicker.Time = edit_Time;
                     saveIcon.IsVisible = false;
@@ -545,12 +547,17 @@ namespace ObveRia.Pages.Alarm
                 {
                     string notification_json = Preferences.Get("NotificationList", null);
                     List<AlarmModel> notification_records = notification_json == null ? null : JsonConvert.DeserializeObject<List<AlarmModel>>(notification_json);
-                    // With no stored list the id starts at 101. Otherwise it is the count plus the
-                    // field plus 1: with the field at 100 and 3 stored records, the id is 104.
+                    // With no stored list the id starts at 101. Otherwise it is one above the highest
+                    // stored id, never below 101.
                     if (notification_records == null)
                         notificationId = 101;
                     else
-                        notificationId = notification_records.Count + notificationId + 1;
+                    {
+                        int maxId = notificationId;
+                        foreach (AlarmModel record in notification_records)
+                            maxId = Math.Max(maxId, record.NotificationId);
+                        notificationId = maxId + 1;
+                    }
                     AlarmModel test = new AlarmModel()
                     {
                         alarmid = 0,
