@@ -288,7 +288,6 @@ namespace ObveRia.Pages.Alarm
                 // The receiver must subscribe with this page type and the "checkfilters" key to
                 // get the selection.
                 MessagingCenter.Send(this, "checkfilters", filters);
-                PopupNavigation.Instance.PopAsync(true);
             }
             catch { }
             // Runs whether or not the block above threw, so the popup closes even when building or
