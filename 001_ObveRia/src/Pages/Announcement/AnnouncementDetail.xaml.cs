@@ -145,10 +145,9 @@ namespace ObveRia.Pages.Announcement
             try
             {
                 save_post = new JObject();
-                // The icon is flipped from ClassId, not from IsSave, and ClassId starts as "saved"
-                // in the XAML regardless of the loaded state, so the first tap always shows the
-                // filled icon.
-                if (this.save_posts.ClassId == "saved")
+                // The icon is flipped from IsSave, the loaded state; ClassId is kept in step with
+                // the icon.
+                if (!Announcement_Detail.IsSave)
                 {
                     this.save_posts.Source = "saved_post.png";
                     this.save_posts.ClassId = "un_saved";
@@ -158,13 +157,13 @@ namespace ObveRia.Pages.Announcement
                     this.save_posts.Source = "save_post.png";
                     this.save_posts.ClassId = "saved";
                 }
-                // The request is built from Announcement_Detail.IsSave, which this method never
-                // updates, so every tap on the same page sends the same value while the icon keeps
-                // toggling.
+                // The request is built from Announcement_Detail.IsSave, which is then flipped so
+                // the next tap sends the opposite value.
                 if (Announcement_Detail.IsSave)
                     save_post.Add("IsSave", false);
                 else
                     save_post.Add("IsSave", true);
+                Announcement_Detail.IsSave = !Announcement_Detail.IsSave;
 
                 save_post.Add("AnnouncementID", Announcement_Detail.AnnouncementID);
                 await HttpGlobalFunction.HttpPostSharedApi("api", "Announcement", "SavePosts", save_post, true);
