@@ -34,6 +34,7 @@ using Newtonsoft.Json.Linq;
 using Plugin.LocalNotification;
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -152,19 +153,18 @@ namespace ObveRia.Pages
 
             if (FindMenuName(new string[3] { "Attendance Approve", "Leave Approve", "OT Approve" })) {
                 // The approve tab appears if any of the three approve permissions exists. In this
-                // branch, which sub-pages it holds is decided by the request flags attrequest,
-                // lvrequest and otrequest.
+                // branch, which sub-pages it holds is decided by the matching approve permissions.
                 if (Device.RuntimePlatform == Device.iOS && !App._IsSupportXF_Ios) {
                     tabbarController = new Tab() {
                         Icon = "approved.png",
                     };
-                    if (attrequest) {
+                    if (FindMenuName(new string[1] { "Attendance Approve" })) {
                         tabbarController.Items.Add(attendanceapproveshell);
                     }
-                    if (lvrequest) {
+                    if (FindMenuName(new string[1] { "Leave Approve" })) {
                         tabbarController.Items.Add(leaveapproveshell);
                     }
-                    if (otrequest) {
+                    if (FindMenuName(new string[1] { "OT Approve" })) {
                         tabbarController.Items.Add(overtimeapproveshell);
                     }
                     rootTab.Items.Add(tabbarController);
@@ -275,7 +275,7 @@ namespace ObveRia.Pages
             try {
                 // .Result blocks the calling thread until the server answers, so building the
                 // shell waits on the network.
-                string menulist = HttpGlobalFunction.HttpPostSharedApi("api", "UserLevel", "GetUserLevelMenuData", null, true, null).Result;
+                string menulist = Task.Run(() => HttpGlobalFunction.HttpPostSharedApi("api", "UserLevel", "GetUserLevelMenuData", null, true, null)).Result;
                 // The raw response is cached under "menu_list" before parsing, so it is stored
                 // even if the JSON parse below fails.
                 Preferences.Set("menu_list", menulist);
