@@ -85,10 +85,10 @@ namespace ObveRia.Pages.AttendanceApprove
 
                             string response_json_string = await HttpGlobalFunction.HttpPostSharedApi("api", "AttendanceApprove", "GetAttendanceRequestDetail", json,true);
                             // The shared HTTP helper returns the literal "false" on failure.
-                            // Returning here leaves the loading dialog showing and stkMain hidden.
+                            // Returning here hides the loading dialog and leaves stkMain hidden.
                             if (response_json_string == "false")
                             {
-
+                                UserDialogs.Instance.HideLoading();
                                 return;
                             }
                             JObject response_json = JObject.Parse(response_json_string);
