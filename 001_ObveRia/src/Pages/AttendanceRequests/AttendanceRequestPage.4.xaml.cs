@@ -218,6 +218,20 @@ namespace ObveRia.Pages.AttendanceRequests
             catch (Exception)
             {
                 UserDialogs.Instance.HideLoading();
+                this.message = resmgr.GetString("UpdateFail", ci);
+                titleMessage = resmgr.GetString("Update AttendanceReq", ci);
+                if (App._IsSupportXF_Ios)
+                {
+                    await UserDialogs.Instance.AlertAsync(this.message, titleMessage, "OK");
+                }
+                else if (App._IsSupportXF || Device.RuntimePlatform == "iOS")
+                {
+                    await XF.Material.Forms.UI.Dialogs.MaterialDialog.Instance.AlertAsync(this.message, titleMessage, "Ok", App.alertDialogDangerConfig);
+                }
+                else
+                {
+                    await DisplayAlert(titleMessage, this.message, "OK");
+                }
                 editIcon.IsEnabled = true;
                 deleteIcon.IsEnabled = true;
                 // #1656
