@@ -117,6 +117,11 @@ namespace ObveRia.Controls
         {
             samepasswordError.IsVisible = false;
             passnotmatchErr.IsVisible = false;
+            if (confirmpassword.Text != "" && newpassword.Text != confirmpassword.Text)
+            {
+                passnotmatchErr.IsVisible = true;
+                btnChange.IsEnabled = false;
+            }
             if (newpassword.Text != "" || currentpassword.Text != "")
             {
                 if (newpassword.Text == currentpassword.Text)

@@ -151,15 +151,19 @@ namespace ObveRia.Pages.ChangePayslipPassword
 
 
         /// <summary>
-        /// Same rules as newpass_textchange, except the mismatch error is hidden and not re-checked
-        /// here. After editing the current password, a mismatch between new and confirmation is no
-        /// longer shown.
+        /// Same rules as newpass_textchange: both errors are hidden, then re-derived from all
+        /// three fields.
         /// </summary>
         private void valide_currentpass(object sender, TextChangedEventArgs e)
         {
             samepasswordError.IsVisible = false;
             passnotmatchErr.IsVisible = false;
 
+            if (confirmpassword.Text != "" && newpassword.Text != confirmpassword.Text)
+            {
+                passnotmatchErr.IsVisible = true;
+                btnChange.IsEnabled = false;
+            }
             if (newpassword.Text != "" || currentpassword.Text != "")
             {
                 if (newpassword.Text == currentpassword.Text)
