@@ -103,6 +103,8 @@ namespace ObveRia.Pages.ClaimApprove
                 {
                     try
                     {
+                        this.ApproveBtn.IsEnabled = true;
+                        this.RejectBtn.IsEnabled = true;
                         if (_ClaimRequestID != null)
                         {
                             par_request = new ClaimRequest();
@@ -304,6 +306,9 @@ namespace ObveRia.Pages.ClaimApprove
                     }
                     catch (Exception ex)
                     {
+                        this.ApproveBtn.IsEnabled = false;
+                        this.RejectBtn.IsEnabled = false;
+                        await DisplayAlert("Error", ex.Message, "OK");
                     }
                 });
 
@@ -448,11 +453,15 @@ namespace ObveRia.Pages.ClaimApprove
                 {
                     LabelList = JsonConvert.DeserializeObject<List<LabelModel>>(priceListJson["data"].ToString());
                     // An empty page turns load-on-demand off and returns before the clear below.
-                    // If page 1 comes back empty, the previous results stay on screen; the finally
+                    // If page 1 comes back empty, the previous results are cleared; the finally
                     // block still re-enables the list.
                     if (LabelList.Count == 0)
                     {
                         _IsLoadOnDemandLabel = false;
+                        if (currentRowLabel == 1)
+                        {
+                            LabelCollection.Clear();
+                        }
                         return;
                     }
                     else

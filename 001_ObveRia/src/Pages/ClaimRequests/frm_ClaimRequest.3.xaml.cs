@@ -247,12 +247,14 @@ namespace ObveRia.Pages.ClaimRequests
                     if (LabelList.Count == 0)
                     {
                         _IsLoadOnDemandLabel = false;
+                        if (currentRowLabel == 1)
+                            LabelCollection.Clear();
                     }
                     else
                     {
                         _IsLoadOnDemandLabel = true;
                         // Only the first page replaces the collection; later pages append. An
-                        // empty first page leaves the previous results on screen.
+                        // empty first page clears the previous results.
                         if (currentRowLabel == 1)
                             LabelCollection.Clear();
                         LabelCollection.AddRange(this.LabelList);
