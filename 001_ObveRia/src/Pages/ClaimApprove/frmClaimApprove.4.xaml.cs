@@ -43,9 +43,9 @@ namespace ObveRia.Pages.ClaimApprove
 
                 JObject json = new JObject();
                 
-            // Only the month number is compared, so a pick of the same month in another year falls
-            // through to the current month.
-            if(this.dateselection.Month != date_now_Month)
+            // Both month and year are compared, so a pick of the same month in another year is
+            // honoured.
+            if(this.dateselection.Month != date_now_Month || this.dateselection.Year != nowDate.Year)
             {
                 var dateSelect = this.dateselection;
                 // Assumes dateselection is the first of a month; from 15 March this would run to
