@@ -96,7 +96,7 @@ namespace ObveRia.Pages.ClaimApprove
             // Convert.ToDateTime throws FormatException when the dateSelect query value is not a
             // parseable date, and that would stop OnAppearing. An empty DateSelect converts to
             // DateTime.MinValue.
-            dateselection = Convert.ToDateTime(DateSelect);
+            dateselection = string.IsNullOrEmpty(DateSelect) ? DateTime.MinValue : Convert.ToDateTime(DateSelect);
 
             LoadAttendanceApprove();
 
