@@ -238,11 +238,18 @@ namespace ObveRia.Pages.ClaimRequests.Filter
             if(App.ClaimLabels.Count == 0)
             {
                 //get labels                
-                JObject obj = JObject.Parse(await HttpGlobalFunction.HttpGetShareApi("api", "Label", "GetClaimLabels",true));
-                if (obj["data"] != null)
+                try
                 {
-                    labelCollections = JsonConvert.DeserializeObject<ObservableCollection<ClaimLabel>>(obj["data"].ToString());
-                    LabelCollectionView.ItemsSource = labelCollections;
+                    JObject obj = JObject.Parse(await HttpGlobalFunction.HttpGetShareApi("api", "Label", "GetClaimLabels",true));
+                    if (obj["data"] != null)
+                    {
+                        labelCollections = JsonConvert.DeserializeObject<ObservableCollection<ClaimLabel>>(obj["data"].ToString());
+                        LabelCollectionView.ItemsSource = labelCollections;
+                    }
+                }
+                catch (Exception)
+                {
+
                 }
             }
             else
