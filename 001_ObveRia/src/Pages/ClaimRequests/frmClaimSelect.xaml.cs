@@ -79,8 +79,7 @@ namespace ObveRia.Pages.ClaimRequests
                             foreach (OtHistory t in OtHistoryList)
                             {
                                 // Each OvertimeDuration must parse as a TimeSpan ("hh:mm" style);
-                                // one bad entry throws, the catch swallows it, and refresh never
-                                // ends.
+                                // one bad entry throws and the catch ends the refresh.
                                 totalOvertimes = totalOvertimes.Add(TimeSpan.Parse(t.OvertimeDuration));
                                 balancetimes = balancetimes.Add(t.Balance);
                             }
@@ -124,24 +123,32 @@ namespace ObveRia.Pages.ClaimRequests
                             this.totalHours.IsVisible = true;
                             this.Balance.IsVisible = true;
                             this.BalanceHours.IsVisible = true;
+                            this.Nodataicon.IsVisible = false;
 
                         }
                         else
                         {
                             //leave list isn't have data
                             this.ListViewLeaveSelect.ItemsSource = null;
-                            // Totals labels stay hidden here, so only the empty-state picture
+                            // Totals labels are hidden here, so only the empty-state picture
                             // shows.
+                            this.totalOvertime.IsVisible = false;
+                            this.totalHours.IsVisible = false;
+                            this.Balance.IsVisible = false;
+                            this.BalanceHours.IsVisible = false;
                             this.Nodataicon.IsVisible = true;
                         }
                     }
-                    // Only reached without an exception; any throw above leaves the list
-                    // refreshing and the layout disabled.
+                    // Only reached without an exception; the catch below clears the loading
+                    // state after a throw.
                     this.ListViewLeaveSelect.EndRefresh();
                     this.overtime_list.IsEnabled = true;
                 }
                 catch (Exception)
                 {
+                    this.ListViewLeaveSelect.EndRefresh();
+                    this.overtime_list.IsEnabled = true;
+                    await DisplayAlert("Error", "Unable to load overtime history.", "OK");
                 }
             });
         }
