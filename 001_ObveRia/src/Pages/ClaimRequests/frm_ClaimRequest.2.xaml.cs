@@ -224,7 +224,7 @@ namespace ObveRia.Pages.ClaimRequests
                 btnSave.IsEnabled = true;
                 btnDelete.IsEnabled = true;
                 // As in save, a missing "data" object throws here after the popup, and the catch
-                // re-enables the controls without showing any alert.
+                // re-enables the controls and shows the generic error alert.
                 if (Convert.ToInt32(update_result["statusColor"]) == 1)
                 {
                     await Shell.Current.Navigation.PopAsync(true);
@@ -236,6 +236,12 @@ namespace ObveRia.Pages.ClaimRequests
                 btnSave.IsEnabled = true;
                 btnDelete.IsEnabled = true;
                 claimRequestPage.IsEnabled = true;
+                if (App._IsSupportXF || (Device.RuntimePlatform == "iOS" && App._IsSupportXF_Ios == false))
+                {
+                    await XF.Material.Forms.UI.Dialogs.MaterialDialog.Instance.AlertAsync("Something Went Wrong!!", "Update Claim Request", "Ok", App.alertDialogDangerConfig);
+                }
+                else
+                    await DisplayAlert("Update Claim Request", "Something Went Wrong!!", "OK");
             }
             claimRequestPage.IsEnabled = true;
         }
