@@ -253,7 +253,7 @@ namespace ObveRia.Pages.ClaimRequests
                     }
                     catch (Exception ex)
                     {
-
+                        await DisplayAlert("Error", ex.Message, "OK");
                     }
                 });
                 // Runs right after the main-thread work is queued, so it can run before the loaded
