@@ -201,7 +201,7 @@ public partial class DashboardPage
 
             dynamic dymMeData = JsonConvert.DeserializeObject<dynamic>(getMeUserInfo);
             ruleParamValue.Add("EmployeeID", dymMeData.UserID.ToString());
-            ruleParamValue.Add("CurrentMonth", DateTime.Now.Date.ToString("yyyy-MM"));
+            ruleParamValue.Add("CurrentMonth", DateTime.Now.Date.ToString("yyyy-MM", System.Globalization.CultureInfo.InvariantCulture));
 
             var ret_rules = await HttpGlobalFunction.HttpPostSharedApi("api", "myattendance", "GetAttendanceRules", ruleParamValue, true, null);
 

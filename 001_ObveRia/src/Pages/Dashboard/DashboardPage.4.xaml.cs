@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Linq;
+using System.Globalization;
 using System.Net.Http;
 using Xamarin.Forms;
 using System.Timers;
@@ -137,7 +138,7 @@ namespace ObveRia.Pages.Dashboard
         private async void ItemScroll_DisableScroll(object sender, ScrolledEventArgs e)
         {
             // Scrolling stays disabled while the collapse animation runs. It is re-enabled after
-            // both animations finish, or right away when this is not the first scroll.
+            // both animations finish, or right away when no collapse starts.
             ItemScroll.IsEnabled = false;
             if (Firsttime)
             {
@@ -147,9 +148,8 @@ namespace ObveRia.Pages.Dashboard
                     // The handler is attached only on the first scroll past the top after an
                     // expand, because Firsttime is cleared just before this. Later scrolls then
                     // collapse the panel through ItemScroll_Scrolled while Down is true.
-                    ItemScroll.Scrolled += (s, se) => {
-                        ItemScroll_Scrolled(s, se);
-                    };
+                    ItemScroll.Scrolled -= ItemScroll_Scrolled;
+                    ItemScroll.Scrolled += ItemScroll_Scrolled;
                     imgDown.IsVisible = true;
                     imgUp.IsVisible = false;
                     Down = false;
@@ -173,6 +173,10 @@ namespace ObveRia.Pages.Dashboard
                     ItemScroll.IsEnabled = true;
 
                 }
+                else
+                {
+                    ItemScroll.IsEnabled = true;
+                }
             }
             else
             {
@@ -187,9 +191,8 @@ namespace ObveRia.Pages.Dashboard
             if (e.TotalY > 0)
             {           
                
-                ItemScroll.Scrolled += (x, se) => {
-                    ItemScroll_DisableScroll(x, se);
-                };
+                ItemScroll.Scrolled -= ItemScroll_DisableScroll;
+                ItemScroll.Scrolled += ItemScroll_DisableScroll;
              }
 
            
@@ -211,7 +214,8 @@ namespace ObveRia.Pages.Dashboard
                 );
             // Removes the recognizer at index 0 once the panel is expanded. RemoveAt throws if the
             // collection is empty.
-            ItemScroll.GestureRecognizers.RemoveAt(0);
+            if (ItemScroll.GestureRecognizers.Count > 0)
+                ItemScroll.GestureRecognizers.RemoveAt(0);
         }
 
 
@@ -274,7 +278,7 @@ namespace ObveRia.Pages.Dashboard
                 joEmpInfo.Add("EmployeeID", (userSessionObj.UserID).ToString());
                 // The month key is a four-digit year, a dash and a two-digit month, taken from the
                 // device's local date.
-                joEmpInfo.Add("CurrentMonth", DateTime.Now.Date.ToString("yyyy-MM"));
+                joEmpInfo.Add("CurrentMonth", DateTime.Now.Date.ToString("yyyy-MM", CultureInfo.InvariantCulture));
 
                  string json = await HttpGlobalFunction.HttpPostSharedApi("api", "myattendance", "GetAttendanceHistoryReportForDetail", joEmpInfo, true);
                 // A null reply or the literal text "false" counts as failure. The refresh flags

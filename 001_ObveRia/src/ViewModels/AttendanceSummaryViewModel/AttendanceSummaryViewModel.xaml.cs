@@ -88,7 +88,7 @@ namespace ObveRia.ViewModels.AttendanceSummaryViewModel
                 if (CurrentMonth != null)
                     pdata.Add("CurrentMonth", CurrentMonth);
                 else
-                    pdata.Add("CurrentMonth", DateTime.Now.Date.ToString("yyyy-MM"));
+                    pdata.Add("CurrentMonth", DateTime.Now.Date.ToString("yyyy-MM", System.Globalization.CultureInfo.InvariantCulture));
 
                 //website call
                 var getToken = await ObveRia.Util.HttpGlobalFunction.HttpPostSharedApi("api", "myattendance", "GetAttendanceHistoryReportForDetail", pdata, true);

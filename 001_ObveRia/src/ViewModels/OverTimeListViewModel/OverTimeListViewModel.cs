@@ -63,7 +63,7 @@ namespace ObveRia.ViewModels.OverTimeListViewModel
                 // "2024-03".
                 if (CustomDate == null)
                 {
-                    PostDataObject.Add("CustomDate", DateTime.Now.Date.ToString("yyyy-MM"));
+                    PostDataObject.Add("CustomDate", DateTime.Now.Date.ToString("yyyy-MM", System.Globalization.CultureInfo.InvariantCulture));
                 }
                 else
                 {

@@ -48,7 +48,7 @@ namespace ObveRia.ViewModels.PendingListViewModel
                 // two-digit month. A CustomDate that is set is sent as is, so give it in that same
                 // form.
                 if (CustomDate == null)
-                    reqstJson.Add("CustomDate", (DateTime.Now).ToString("yyyy-MM"));
+                    reqstJson.Add("CustomDate", (DateTime.Now).ToString("yyyy-MM", System.Globalization.CultureInfo.InvariantCulture));
                 else
                     reqstJson.Add("CustomDate", CustomDate);
 

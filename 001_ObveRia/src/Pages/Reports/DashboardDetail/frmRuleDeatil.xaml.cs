@@ -132,7 +132,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
                             // With no chosen date, the current month is sent as year and two-digit
                             // month, e.g. a day in March yields "-03" after the year, with no day
                             // part.
-                            jsonParam.Add("CustomDate", DateTime.Now.Date.ToString("yyyy-MM"));
+                            jsonParam.Add("CustomDate", DateTime.Now.Date.ToString("yyyy-MM", System.Globalization.CultureInfo.InvariantCulture));
                         }
                         else
                         {
