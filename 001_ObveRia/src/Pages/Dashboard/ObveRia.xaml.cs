@@ -293,6 +293,7 @@ namespace ObveRia.Pages.Dashboard
         {
             segContainer.AnchorX = 0;
             cmrDatePicker.SelectedDate = DateTimeProvider.UTCDateTime().ToString();
+            segControl.SelectionChanged -= OnClickSegmentedControl;
             segControl.SelectionChanged += OnClickSegmentedControl;
         }
         async void ContentPage_Appearing(System.Object sender, System.EventArgs e)
