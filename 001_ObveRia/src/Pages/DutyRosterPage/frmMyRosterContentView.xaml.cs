@@ -152,9 +152,9 @@ namespace ObveRia.Pages.DutyRosterPage
             try
             {
                 // Only MyRosterList[0] is checked because a loaded list holds one month; an empty
-                // list throws here and the outer catch swallows it, so no reload happens for that
-                // pick.
-                if (currentlySelectedDate.Month != myrosterviewmodel.MyRosterList[0].AttDate.Month
+                // list always leads to a reload for that pick.
+                if (myrosterviewmodel.MyRosterList.Count == 0
+                    || currentlySelectedDate.Month != myrosterviewmodel.MyRosterList[0].AttDate.Month
                     || currentlySelectedDate.Year != myrosterviewmodel.MyRosterList[0].AttDate.Year)
                 {
                     try
@@ -227,7 +227,8 @@ namespace ObveRia.Pages.DutyRosterPage
         {
             try
             {
-                if (currentlySelectedDate.Month != myrosterviewmodel.MyRosterList[0].AttDate.Month
+                if (myrosterviewmodel.MyRosterList.Count == 0
+                    || currentlySelectedDate.Month != myrosterviewmodel.MyRosterList[0].AttDate.Month
                     || currentlySelectedDate.Year != myrosterviewmodel.MyRosterList[0].AttDate.Year)
                 {
                     try
