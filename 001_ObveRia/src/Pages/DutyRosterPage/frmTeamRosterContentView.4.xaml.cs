@@ -196,14 +196,14 @@ namespace ObveRia.Pages.DutyRosterPage
                         {
                             UserDialogs.Instance.HideLoading();
                             EmployeeListView.IsEnabled = true;
-                            await Utils._DisplayTopNotificationUserDialog(AppResources.Warning, "AppResources.Message_WarnignApprovalPendingIndividual", AppResources.Ok, () => { });
+                            await Utils._DisplayTopNotificationUserDialog(AppResources.Warning, AppResources.Message_WarnignApprovalPendingIndividual, AppResources.Ok, () => { });
                         }
                     }
                     else
                     {
                         UserDialogs.Instance.HideLoading();
                         EmployeeListView.IsEnabled = true;
-                        await Utils._DisplayTopNotificationUserDialog(AppResources.Warning, "AppResources.Message_14", AppResources.Ok, () => { });
+                        await Utils._DisplayTopNotificationUserDialog(AppResources.Warning, AppResources.Message_14, AppResources.Ok, () => { });
                     }
                 }
                 catch (HttpRequestException ex)
@@ -244,7 +244,7 @@ namespace ObveRia.Pages.DutyRosterPage
                 // The currentMonth, previousMonth, nextMonth and viewMonthlyRooster exemplars are
                 // copied into int arrays in StaticContainerClass, replacing any arrays left from
                 // an earlier selection.
-                var currentMonthLookupItems = dependentLookup.Where(d => d.ItemCode == "currentMonth").FirstOrDefault();
+                var currentMonthLookupItems = dependentLookup.Where(x => x.ItemCode == "currentMonth").FirstOrDefault();
                 var currentMonthLookupPermissions = currentMonthLookupItems.Exemplars;
                 StaticContainerClass.currentMonthLookupPermissionsArry = new int[currentMonthLookupPermissions.Count];
                 for (int i = 0; i < currentMonthLookupPermissions.Count; i++)
@@ -256,7 +256,7 @@ namespace ObveRia.Pages.DutyRosterPage
                 // selection.
                 System.DateTime d = System.DateTime.Now;
 
-                var previousMonthLookupItems = dependentLookup.Where(d => d.ItemCode == "previousMonth").FirstOrDefault();
+                var previousMonthLookupItems = dependentLookup.Where(x => x.ItemCode == "previousMonth").FirstOrDefault();
                 var previousMonthLookupPermissions = previousMonthLookupItems.Exemplars;
 
                 StaticContainerClass.previousMonthLookupPermissionsArry = new int[previousMonthLookupPermissions.Count];
@@ -265,7 +265,7 @@ namespace ObveRia.Pages.DutyRosterPage
                     StaticContainerClass.previousMonthLookupPermissionsArry[i] = previousMonthLookupPermissions[i].Exemplar;
                 }
 
-                var nextMonthLookupItems = dependentLookup.Where(d => d.ItemCode == "nextMonth").FirstOrDefault();
+                var nextMonthLookupItems = dependentLookup.Where(x => x.ItemCode == "nextMonth").FirstOrDefault();
                 var nextMonthLookupPermissions = nextMonthLookupItems.Exemplars;
 
                 StaticContainerClass.nextMonthLookupPermissionsArry = new int[nextMonthLookupPermissions.Count];
@@ -274,7 +274,7 @@ namespace ObveRia.Pages.DutyRosterPage
                     StaticContainerClass.nextMonthLookupPermissionsArry[i] = nextMonthLookupPermissions[i].Exemplar;
                 }
 
-                var viewMonthlyRosterItems = dependentLookup.Where(d => d.ItemCode == "viewMonthlyRooster").FirstOrDefault();
+                var viewMonthlyRosterItems = dependentLookup.Where(x => x.ItemCode == "viewMonthlyRooster").FirstOrDefault();
                 var viewMonthlyRosterExemplars = viewMonthlyRosterItems.Exemplars;
 
                 StaticContainerClass.viewMonthlyRosterExemplarsArry = new int[viewMonthlyRosterExemplars.Count];
