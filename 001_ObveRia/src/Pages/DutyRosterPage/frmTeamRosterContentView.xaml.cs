@@ -172,9 +172,9 @@ namespace ObveRia.Pages.DutyRosterPage
                 if (EmployeeInformationDetail.IsVisible)
                 {
                     // Only the month is compared, using the first roster entry as the month
-                    // currently loaded. An empty list makes this index throw into the outer catch,
-                    // so nothing reloads or scrolls.
-                    if (currentlySelectedDate.Month != teamrosterviewmodel.emprosterlist[0].AttDate.Month)
+                    // currently loaded. An empty list is treated as not loaded, so the roster is
+                    // reloaded.
+                    if (teamrosterviewmodel.emprosterlist.Count == 0 || currentlySelectedDate.Month != teamrosterviewmodel.emprosterlist[0].AttDate.Month)
                     {
                         teamrosterviewmodel.emprosterlist.Clear();
                         teamrosterviewmodel.MyAppointmentsList.Clear();
@@ -251,7 +251,7 @@ namespace ObveRia.Pages.DutyRosterPage
                 {
                     try
                     {
-                        if (currentlySelectedDate.Month != teamrosterviewmodel.emprosterlist[0].AttDate.Month)
+                        if (teamrosterviewmodel.emprosterlist.Count == 0 || currentlySelectedDate.Month != teamrosterviewmodel.emprosterlist[0].AttDate.Month)
                         {
                             teamrosterviewmodel.emprosterlist.Clear();
                             teamrosterviewmodel.MyAppointmentsList.Clear();
