@@ -220,6 +220,7 @@ namespace ObveRia.Pages.EmployeeProfile
                     if (mResult != "false")
                     {
                         JObject data = new JObject();
+                        try
                         {
                             data = JObject.Parse(mResult);
 
@@ -227,8 +228,8 @@ namespace ObveRia.Pages.EmployeeProfile
                             try
                             {
                                 // Convert.ToDateTime uses the current culture, so the DOB string
-                                // must parse in the device's culture or the catch below skips all
-                                // the fields that follow.
+                                // must parse in the device's culture or the catch below skips the
+                                // date of birth; the fields that follow are filled either way.
                                 DateTime changeDateTime = Convert.ToDateTime(EmployeeProfileInfo.DOB);
                                 emp_DOB.Date = changeDateTime;
                                 // App._ShowDOBYear decides whether the year is shown; the date
@@ -241,6 +242,10 @@ namespace ObveRia.Pages.EmployeeProfile
                                 {
                                     empDBOLabel.Text = (changeDateTime.ToString(GlobalFunctions.GetCustomDateFormatWithoutYear()));
                                 }
+                            }
+                            catch (Exception ex) { }
+                            try
+                            {
                                 emp_Nrc.Text = EmployeeProfileInfo.NRC;
                                 emp_Nationality.Text = EmployeeProfileInfo.Nationality;
                                 emp_Email.Text = EmployeeProfileInfo.Email;
@@ -298,6 +303,7 @@ namespace ObveRia.Pages.EmployeeProfile
                             catch (Exception ex) { }
 
                         }
+                        catch (Exception ex) { }
                     }
 
                     UserDialogs.Instance.HideLoading();
