@@ -25,7 +25,11 @@ namespace ObveRia.Pages.FilterforPages
 
     #region Properties
 
-    public ScreenshotStreamHandler ScreenshotHandler { get; set; }
+    public ScreenshotStreamHandler ScreenshotHandler
+    {
+      get => (ScreenshotStreamHandler)GetValue(ScreenshotHandlerProperty);
+      set => SetValue(ScreenshotHandlerProperty, value);
+    }
     public static readonly BindableProperty ScreenshotHandlerProperty =
       BindableProperty.Create(
         nameof(ScreenshotHandler),
