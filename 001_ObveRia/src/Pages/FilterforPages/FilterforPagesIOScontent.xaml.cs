@@ -90,6 +90,7 @@ namespace ObveRia.Pages.FilterforPages {
                 // serviceMstatus codes: 0 is none chosen, 1 is "Under", 2 is "Over", and any other
                 // non-zero value is "Between".
                 if(App.serviceMstatus != 0){
+                    serviceMstatus = App.serviceMstatus;
                     if(App.serviceMstatus == 1){
                         servicemonthstatus.Title = "Under";
                     }else if(App.serviceMstatus == 2){

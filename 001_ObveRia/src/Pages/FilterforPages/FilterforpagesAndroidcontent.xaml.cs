@@ -129,6 +129,7 @@ namespace ObveRia.Pages.FilterforPages
                 // Zero means no range was chosen, so the picker keeps its prompt title.
                 if (App.serviceMstatus != 0)
                 {
+                    serviceMstatus = App.serviceMstatus;
                     if (App.serviceMstatus == 1)
                     {
                         servicemonthstatus.Title = "Under";
