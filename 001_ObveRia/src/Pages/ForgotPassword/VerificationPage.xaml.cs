@@ -455,6 +455,22 @@ namespace ObveRia.Pages.ForgotPassword
             catch (Exception ex)
             {
                 this.Verify.IsEnabled = true;
+                string errorMessage = "Password reset failed. Please try again.";
+                if (App._IsSupportXF_Ios)
+                {
+                    await UserDialogs.Instance.AlertAsync(errorMessage, "Alert", "OK");
+                }
+                else if (App._IsSupportXF || Device.RuntimePlatform == "iOS")
+                {
+                    await XF.Material.Forms.UI.Dialogs.MaterialDialog.Instance.AlertAsync(errorMessage,
+                                                "Alert",
+                                                "Ok",
+                                                App.alertDialogWarningConfig);
+                }
+                else
+                {
+                    await DisplayAlert("Alert", errorMessage, "OK");
+                }
             }
         }
     }
