@@ -129,8 +129,7 @@ namespace ObveRia.Pages.ForgotPassword {
                         if (!string.IsNullOrEmpty(result))
                         {
                             // Throws if the body is not JSON or lacks a "data" object; the catch
-                            // then only clears isbusy, so the entry stays disabled and no message
-                            // is shown.
+                            // then clears isbusy, unlocks the entry and shows a message.
                             JObject checklogin = JObject.Parse(result);
                             _ = (string)checklogin["data"]["Message"];
                             var status = (string)checklogin["data"]["status"];
@@ -186,6 +185,8 @@ namespace ObveRia.Pages.ForgotPassword {
             catch (Exception)
             {
                 isbusy = false;
+                emailValue.IsEnabled = true;
+                await DisplayAlert(titleMessage, "Something Wrong!", "OK");
             }
         }
 
@@ -242,10 +243,10 @@ namespace ObveRia.Pages.ForgotPassword {
 
         public async void EmailValidation(string email)
         {
-            // Case-sensitive, so addresses with capital letters fail unless lowered first. \A and
+            // Matched case-insensitively. \A and
             // \Z anchor the whole string.
             string emailpattern = @"\A(?:[a-z0-9!#$%&'*+/=?^_`{|}~-]+(?:\.[a-z0-9!#$%&'*+/=?^_`{|}~-]+)*@(?:[a-z0-9](?:[a-z0-9-]*[a-z0-9])?\.)+[a-z0-9](?:[a-z0-9-]*[a-z0-9])?)\Z";
-            if (!System.Text.RegularExpressions.Regex.IsMatch(email, emailpattern))
+            if (!System.Text.RegularExpressions.Regex.IsMatch(email, emailpattern, System.Text.RegularExpressions.RegexOptions.IgnoreCase))
             {
                 await DisplayAlert("Alert", "Invalid Email Address!Please try again.", "OK");
             }
