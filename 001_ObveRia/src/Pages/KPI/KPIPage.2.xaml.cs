@@ -43,9 +43,9 @@ namespace ObveRia.Pages.KPI
 
                 // Every key is always present, and null values concatenate as empty text, e.g.
                 // "?employee=&assignment=Audit&department=HR,Sales&startDate=&endDate=".
-                string parameter = "?employee=" + employee + "&assignment=" + assignment + "&department=" + department + "&startDate=" + startDate + "&endDate=" + endDate;
-                // Only whitespace is escaped, so a name like "Jane Doe" becomes "Jane%20Doe".
-                // Other characters pass through unchanged.
+                string parameter = "?employee=" + Uri.EscapeDataString(employee ?? "") + "&assignment=" + Uri.EscapeDataString(assignment ?? "") + "&department=" + Uri.EscapeDataString(department ?? "") + "&startDate=" + startDate + "&endDate=" + endDate;
+                // Values are percent-encoded above, so a name like "Jane Doe" becomes "Jane%20Doe".
+                // Any whitespace left in the query is escaped the same way.
                 parameter = Regex.Replace(parameter, @"\s", "%20");
                 // With no server saved, this is empty, which matches no branch below and falls
                 // through to the default web address.
@@ -172,6 +172,7 @@ namespace ObveRia.Pages.KPI
                     startdt = startdateselected.Date;
                     startdate.Text = startdt.Date.ToString();
                     startdate.FontSize = 12;
+                    startdateselect = true;
                 }
             }
             catch { }
@@ -205,6 +206,7 @@ namespace ObveRia.Pages.KPI
                     enddt = enddateselected.Date;
                     enddate.Text = enddt.Date.ToString();
                     enddate.FontSize = 12;
+                    enddateselect = true;
                 }
             }
             catch { }
