@@ -83,6 +83,7 @@ namespace ObveRia.Pages.KPI
                 }
                 // The query sits after the "#" route, so the page's client-side router reads it
                 // rather than the server.
+                _allowOrigin = weburl;
                 kpiWebview.Source = weburl + customer_url + "#/kpi-assignment-list" + parameter;
 
                 await kpiWebview.EvaluateJavaScriptAsync(parameter);

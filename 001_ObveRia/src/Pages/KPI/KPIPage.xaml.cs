@@ -142,11 +142,11 @@ namespace ObveRia.Pages.KPI
                 keyname1 = _myOrigin + ".customerurl";
                 keyname2 = _myOrigin + ".authorizationData";
                 // The portal reads the token, customer url and login data from localStorage.
-                // Values go into single-quoted JavaScript literals, so a quote inside any of them
-                // ends the string early.
-                javascirpt = String.Format("localStorage.setItem('" + keyname + "', '{0}');localStorage.setItem('" + keyname1 + "', '{1}');localStorage.setItem('" + keyname2 + "', '{2}')", access_token, _myOrigin, logindata);
+                // Values go into single-quoted JavaScript literals, so each is escaped first.
+                javascirpt = String.Format("localStorage.setItem('" + JsEscape(keyname) + "', '{0}');localStorage.setItem('" + JsEscape(keyname1) + "', '{1}');localStorage.setItem('" + JsEscape(keyname2) + "', '{2}')", JsEscape(access_token), JsEscape(_myOrigin), JsEscape(logindata));
                 // The customer url becomes the path under the portal origin, and the hash route
                 // opens the assignment list directly.
+                _allowOrigin = allowOrigin;
                 kpiWebview.Source = allowOrigin + customer_url + "#/kpi-assignment-list";
                 // Eval runs right after Source is set, before the new page has loaded. The
                 // Navigated handler repeats the same script once loading has finished.
@@ -156,21 +156,32 @@ namespace ObveRia.Pages.KPI
         }
 
         /// <summary>
-        /// Rewrites the localStorage entries after every completed navigation, including in-page
-        /// route changes within the portal.
+        /// Rewrites the localStorage entries after every completed navigation within the portal
+        /// origin, including in-page route changes.
         /// </summary>
         async private void kpiWebview_Navigated(object sender, WebNavigatedEventArgs e)
         {
 
             try
             {
+                if (_allowOrigin == null || e.Url == null || !e.Url.StartsWith(_allowOrigin, StringComparison.OrdinalIgnoreCase))
+                {
+                    return;
+                }
                 keyname = "jwtToken";
                 keyname1 = _myOrigin + ".customerurl";
                 keyname2 = _myOrigin + ".authorizationData";
-                javascirpt = String.Format("localStorage.setItem('" + keyname + "', '{0}');localStorage.setItem('" + keyname1 + "', '{1}');localStorage.setItem('" + keyname2 + "', '{2}')", access_token, _myOrigin, logindata);
+                javascirpt = String.Format("localStorage.setItem('" + JsEscape(keyname) + "', '{0}');localStorage.setItem('" + JsEscape(keyname1) + "', '{1}');localStorage.setItem('" + JsEscape(keyname2) + "', '{2}')", JsEscape(access_token), JsEscape(_myOrigin), JsEscape(logindata));
                 await kpiWebview.EvaluateJavaScriptAsync(javascirpt);
             }
             catch { }
+        }
+
+        private string _allowOrigin;
+
+        private static string JsEscape(string value)
+        {
+            return (value ?? string.Empty).Replace("\\", "\\\\").Replace("'", "\\'").Replace("\r", "\\r").Replace("\n", "\\n");
         }
 
         readonly object resmgr = new ResourceManager(ResourceId, typeof(Helpers.TranslateExtension).GetTypeInfo().Assembly);
@@ -247,8 +258,8 @@ namespace ObveRia.Pages.KPI
                     }
                 }
                 // Selected department names are appended as a comma-separated list. Department is
-                // never cleared first, so repeated searches keep appending, including names
-                // already present.
+                // cleared first, so each search builds the list afresh.
+                department = string.Empty;
                 foreach (var model in App.Departments)
                 {
                     if (model.isDepartmentSelected)
