@@ -223,8 +223,10 @@ namespace ObveRia.Pages.LeaveApprove
                             // The subscription is made after the selection page has been pushed;
                             // that page reports its choice back under the "Selected_Leave_Object"
                             // message, with this page as the subscriber.
+                            Xamarin.Forms.MessagingCenter.Unsubscribe<ObveRia.Pages.LeaveRequests.frmLeaveSelect, ObveRia.Models.Local.LeaveHistory>(this, "Selected_Leave_Object");
                             Xamarin.Forms.MessagingCenter.Subscribe<ObveRia.Pages.LeaveRequests.frmLeaveSelect, ObveRia.Models.Local.LeaveHistory>(this, "Selected_Leave_Object", (objSender, arg) =>
                             {
+                                Xamarin.Forms.MessagingCenter.Unsubscribe<ObveRia.Pages.LeaveRequests.frmLeaveSelect, ObveRia.Models.Local.LeaveHistory>(this, "Selected_Leave_Object");
                                 selected_Leave = arg;
                                 for (int i = 0; i < IsLeaveDateBetweenHoliday_result.Count<ObveRia.Models.Local.LeaveRequest>(); i++)
                                 {
