@@ -138,7 +138,7 @@ namespace ObveRia.Pages.LeaveApprove
                 LeaveSelectedItems.SelectedItems.Clear();
                 foreach (LeaveRequest leave in LeaveApproveSource)
                 {
-                    LeaveSelectedItems.SelectedItems.AddRange(LeaveApproveSource);
+                    LeaveSelectedItems.SelectedItems.Add(leave);
                 }
                 if (AfterCancel != true)
                 {
