@@ -136,9 +136,10 @@ namespace ObveRia.Pages.LeaveApprove
             }
             catch (Exception ex)
             {
-                // Any failure is swallowed here; the overlay is hidden so the page is not left
-                // blocked.
+                // Any failure is reported to the user here; the overlay is hidden so the page is
+                // not left blocked.
                 UserDialogs.Instance.HideLoading();
+                UserDialogs.Instance.Alert(ex.Message, resmgr.GetString("LeaveApprove", ci), "OK");
             }
         }
     }
