@@ -252,12 +252,15 @@ namespace ObveRia.Pages.LeaveApprove
                 {
                     LabelList = JsonConvert.DeserializeObject<List<LabelModel>>(jObject["data"].ToString());
 
-                    // An empty page stops further load-on-demand calls; the existing collection is
-                    // left as it was, so a filter with no matches keeps showing the earlier
-                    // results.
+                    // An empty page stops further load-on-demand calls; an empty first page also
+                    // clears the collection, so a filter with no matches shows no results.
                     if (LabelList.Count == 0)
                     {
                         _IsLoadOnDemandLabel = false;
+                        if (currentRowLabel == 1)
+                        {
+                            LabelCollection.Clear();
+                        }
                     }
                     else
                     {
