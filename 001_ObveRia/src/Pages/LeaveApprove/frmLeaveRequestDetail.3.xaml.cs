@@ -50,8 +50,8 @@ namespace ObveRia.Pages.LeaveApprove
                     var listApproveLeave = new JObject();
                     LeaveRequest request = leaveRequest;
                     // A missing request means the page data is stale. The user is asked to reload
-                    // and the method returns early, so the HideLoading at the end of the method is
-                    // skipped on this path and only the finally block runs.
+                    // and the method returns early, hiding the loading dialog itself because the
+                    // HideLoading at the end of the method is skipped on this path.
                     if (leaveRequest == null)
                     {
                         message = resmgr.GetString("ReloadData", ci);
@@ -61,6 +61,7 @@ namespace ObveRia.Pages.LeaveApprove
                             await XF.Material.Forms.UI.Dialogs.MaterialDialog.Instance.AlertAsync(message,titleMessage, "Ok", App.alertDialogWarningConfig);
                         else
                             await DisplayAlert(titleMessage, message, "OK");
+                        UserDialogs.Instance.HideLoading();
                         return;
                     }
                     else
@@ -255,7 +256,7 @@ namespace ObveRia.Pages.LeaveApprove
                                         if (status.ToString() != "4")
                                             await Shell.Current.Navigation.PopToRootAsync();
                                     }
-                                    catch (Exception ex) { }
+                                    catch (Exception ex) { message = resmgr.GetString("ApproveFail", ci); await DisplayAlert(titleMessage, message, "OK"); }
                                 }
                             }
                         }
@@ -324,7 +325,7 @@ namespace ObveRia.Pages.LeaveApprove
                                 if (status.ToString() != "4")
                                     await Shell.Current.Navigation.PopToRootAsync();
                             }
-                            catch (Exception ex) { }
+                            catch (Exception ex) { message = resmgr.GetString("ApproveFail", ci); await DisplayAlert(titleMessage, message, "OK"); }
                         }
                     }
                     catch (Exception ex) { UserDialogs.Instance.HideLoading(); }
@@ -333,7 +334,7 @@ namespace ObveRia.Pages.LeaveApprove
             catch (Exception ex) { UserDialogs.Instance.HideLoading(); }
             finally { IsBusy = false; }
             // Reached after success, after cancel and after a caught error, but not after the
-            // early return for a missing request.
+            // early return for a missing request, which hides the loading dialog itself.
             UserDialogs.Instance.HideLoading();
         }
     }
