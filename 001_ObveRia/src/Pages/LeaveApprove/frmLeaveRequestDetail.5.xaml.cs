@@ -91,7 +91,7 @@ namespace ObveRia.Pages.LeaveApprove
 
 						// Sends the rejection to the shared API; the "currentMenu" header travels
 						// with it. Any failure here or in parsing falls to the inner catch, which
-						// only hides the loading dialog and shows no message.
+						// hides the loading dialog and shows the reject failure message.
 						var Content = await HttpGlobalFunction.HttpPostSharedApi("api", "LeaveApprove", "SaveLeaveApprover", data, true, requestHeaders);
 						JObject json = JObject.Parse(Content);
 						var status = (json["status"]).ToString();
@@ -164,6 +164,8 @@ namespace ObveRia.Pages.LeaveApprove
 					catch (Exception ex)
 					{
 						UserDialogs.Instance.HideLoading();
+						Debug.WriteLine(ex.Message);
+						await DisplayAlert(titleMessage, resmgr.GetString("RejectFail", ci), "OK");
 					}
 				}
 			}
