@@ -79,6 +79,8 @@ namespace ObveRia.Pages.LeaveApprove
                             // This return leaves only the posted lambda. It does not leave
                             // ContentPage_Appearing, which has already carried on to its trailing
                             // lines.
+                            stkMain.IsVisible = true;
+                            UserDialogs.Instance.HideLoading();
                             return;
                         }
                     }
@@ -112,11 +114,14 @@ namespace ObveRia.Pages.LeaveApprove
                     objApprove.Add("val", leaveRequest.val.ToString());
 
 
-                    // The response is parsed without the "false" check used on the other calls. If
-                    // the call fails, the parse throws, nothing catches it inside the lambda, and
-                    // the rest of the screen is not filled in.
-                    JObject jsonApprove = JObject.Parse(await HttpGlobalFunction.HttpPostSharedApi("api", "LeaveApprove", "CheckLeaveApproverSetting", objApprove, true, headers));
-                    IsFinalApproverSetting = jsonApprove["data"].ToString();
+                    // The response is parsed only after the same "false" check used on the other
+                    // calls.
+                    string approveData = await HttpGlobalFunction.HttpPostSharedApi("api", "LeaveApprove", "CheckLeaveApproverSetting", objApprove, true, headers);
+                    if (approveData != "false")
+                    {
+                        JObject jsonApprove = JObject.Parse(approveData);
+                        IsFinalApproverSetting = jsonApprove["data"].ToString();
+                    }
 
 
 
