@@ -70,7 +70,7 @@ namespace ObveRia.Pages.LeaveApprove
                         UserDialogs.Instance.HideLoading();
 
                         // The strings "false", "null" and empty mean no usable result, and then
-                        // nothing is approved or opened, with no message shown.
+                        // nothing is approved or opened, and the approval failure is shown.
                         if (response2 != "false" && response2 != "null" && response2 != "")
                         {
                             JObject jsonResultSet2 = new JObject();
@@ -102,6 +102,10 @@ namespace ObveRia.Pages.LeaveApprove
                                     // do nothing
                                 }
                             }
+                        }
+                        else
+                        {
+                            await DisplayAlert(resmgr.GetString("LeaveApprove", ci), resmgr.GetString("ApproveFail", ci), "OK");
                         }
                     }
 

@@ -155,8 +155,8 @@ namespace ObveRia.Pages.LeaveApprove
                             data2.Add("data", JToken.Parse(jsonString));
                             data2.Add("formName", "LeaveApprove");
                             var fullResult = await HttpGlobalFunction.HttpPostSharedApi("api", "LeaveRequest", "CheckDeductOn", data2, true, headers);
-                            // A reply of "false", "null" or empty ends the method with no message
-                            // and no save; the user is left on this page.
+                            // A reply of "false", "null" or empty ends the method with the
+                            // approval failure shown and no save; the user is left on this page.
                             if (fullResult != "false" && fullResult != "null" && fullResult != "")
                             {
                                 JObject jsonObject = new JObject();
@@ -258,6 +258,11 @@ namespace ObveRia.Pages.LeaveApprove
                                     }
                                     catch (Exception ex) { message = resmgr.GetString("ApproveFail", ci); await DisplayAlert(titleMessage, message, "OK"); }
                                 }
+                            }
+                            else
+                            {
+                                message = resmgr.GetString("ApproveFail", ci);
+                                await DisplayAlert(titleMessage, message, "OK");
                             }
                         }
                         else

@@ -65,8 +65,8 @@ namespace ObveRia.Pages.LeaveApprove
                                 postData.Add("data", JToken.Parse(itemJsonSelected));
                                 postData.Add("formName", "LeaveApprove");
                                 string result = await HttpGlobalFunction.HttpPostSharedApi("api", "LeaveRequest", "CheckDeductOn", postData, true, httpHead);
-                                // These three responses all count as "nothing to check", and the
-                                // code then falls through without approving or navigating.
+                                // These three responses mean the check failed; the user is told
+                                // the approval failed and nothing is approved.
                                 if (result != "false" && result != "null" && result != "")
                                 {
                                     JObject obj = new JObject();
@@ -103,6 +103,12 @@ namespace ObveRia.Pages.LeaveApprove
                                         await Navigation.PushAsync(new ObveRia.Pages.LeaveApprove.frmConfirmOffDayLeaveRequest(dataResponse, LeaveSelectedItems));
                                         // Process CofirmOffDayLeaveRequest in Another Class File
                                     }
+                                }
+                                else
+                                {
+                                    UserDialogs.Instance.HideLoading();
+                                    titleMessage = resmgr.GetString("LeaveApprove", ci);
+                                    await DisplayAlert(titleMessage, resmgr.GetString("ApproveFail", ci), "OK");
                                 }
                             }
                             catch (Exception ex)
