@@ -504,6 +504,7 @@ namespace ObveRia.Pages.LeaveApprove
             ListViewMultiLeaveApprove.ItemTapped += LeaveApproveListItemTabbed;
             ListViewMultiLeaveApprove.SetBinding(Telerik.XamarinForms.DataControls.RadListView.ItemsSourceProperty, "MultiLeaveApproveSource");
             ListViewMultiLeaveApprove.SelectionChanged += OnSelectionChanged;
+            ListViewMultiLeaveApprove.SelectionChanged += SelectionLayoutChanged;
 
             var selectedItemStyle = new Telerik.XamarinForms.DataControls.ListView.ListViewItemStyle();
             ((Xamarin.Forms.Internals.IDynamicResourceHandler)selectedItemStyle).SetDynamicResource(Telerik.XamarinForms.DataControls.ItemStyle.BackgroundColorProperty, "ListViewBackgroundLightGrayColor");
