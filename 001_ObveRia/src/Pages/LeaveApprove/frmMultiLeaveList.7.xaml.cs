@@ -109,14 +109,14 @@ namespace ObveRia.Pages.LeaveApprove
                 {
                     StyleId = "layout_outer",
                     Padding = new Thickness(13, 0, 13, 0),
-                    Orientation = StackOrientation.Vertical,
+                    Orientation = StackOrientation.Horizontal,
                     VerticalOptions = LayoutOptions.FillAndExpand,
                     Children =
                     {
                         new StackLayout
                         {
                             // Wrapping the badge in its own stack lets it hold its requested 42x42
-                            // size instead of stretching across the outer vertical layout.
+                            // size instead of stretching within the outer horizontal layout.
                             HorizontalOptions = LayoutOptions.Start,
                             VerticalOptions = LayoutOptions.CenterAndExpand,
                             Children =
