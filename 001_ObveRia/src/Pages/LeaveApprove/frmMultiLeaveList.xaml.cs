@@ -64,12 +64,18 @@ namespace ObveRia.Pages.LeaveApprove
             Newtonsoft.Json.Linq.JObject param = new Newtonsoft.Json.Linq.JObject();
             param.Add("checkFieldName", "isleaveapproverfinal");
             param.Add("val", tappedLeaveRequest.val.ToString());
-            string stringResult = await Util.HttpGlobalFunction.HttpPostSharedApi("api", "AttendanceApprove", "checkApproverSetting", param, true, Header);
-            Newtonsoft.Json.Linq.JObject res = Newtonsoft.Json.Linq.JObject.Parse(stringResult);
-            // The server's "data" value is kept as text and later compared with "True". A JSON
-            // boolean true becomes "True" through JToken.ToString, so the check relies on that
-            // casing.
-            IsFinalApproverSetting = res["data"].ToString();
+            try
+            {
+                string stringResult = await Util.HttpGlobalFunction.HttpPostSharedApi("api", "AttendanceApprove", "checkApproverSetting", param, true, Header);
+                Newtonsoft.Json.Linq.JObject res = Newtonsoft.Json.Linq.JObject.Parse(stringResult);
+                // The server's "data" value is kept as text and later compared with "True". A JSON
+                // boolean true becomes "True" through JToken.ToString, so the check relies on that
+                // casing.
+                IsFinalApproverSetting = res["data"].ToString();
+            }
+            catch (System.Exception)
+            {
+            }
 
             // This puts the page back into single selection with hold-to-select, so the user
             // starts outside multi-select mode on every return.
