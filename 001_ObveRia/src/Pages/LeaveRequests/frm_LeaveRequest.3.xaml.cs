@@ -32,6 +32,7 @@ namespace ObveRia.Pages.LeaveRequests
                             // The subscription is made after the modal page is pushed and removed
                             // once the first photo arrives, so a photo taken later is handled only
                             // by a new tap.
+                            MessagingCenter.Unsubscribe<CameraViewPage, string>(this, "appcamera_photo");
                             MessagingCenter.Subscribe<CameraViewPage, string>(this, "appcamera_photo", async (a, arg) =>
                             {
                                 string newFile = arg;
