@@ -54,7 +54,7 @@ namespace ObveRia.Pages.LeaveRequests
                     {
                         await DisplayAlert(titleMessage, "Please select the Leave Type.", "OK");
                     }
-                    btnSave.IsEnabled = true;
+                    btnUpdate.IsEnabled = true;
                     btnDelete.IsEnabled = true;
                     leaveRequestPage.IsEnabled = true;
                     return;
@@ -195,9 +195,9 @@ namespace ObveRia.Pages.LeaveRequests
                             str_uploadjson = str_uploadjson.Remove(str_uploadjson.Length - 1);
                         }
 
-                        // This only fires when the joined name list ends up empty. If two or more
-                        // slots all fail, the list is "," and is still sent as a name list.
-                        if (str_uploadjson == "")
+                        // This fires when the joined name list ends up empty or when any picked
+                        // slot produced no name.
+                        if (str_uploadjson == "" || str_uploadjson.Split(',').Any(string.IsNullOrWhiteSpace))
                         {
                             Message = resmgr.GetString("WithoutAttachFile", ci);
                             if (App._IsSupportXF || Device.RuntimePlatform == "iOS" && !App._IsSupportXF_Ios)
@@ -290,9 +290,9 @@ namespace ObveRia.Pages.LeaveRequests
                                 str_uploadjson = str_uploadjson.Remove(str_uploadjson.Length - 1);
                             }
 
-                            // Here the user did pick files but none produced a name, so a
+                            // Here the user did pick files but at least one produced no name, so a
                             // different message is shown than when the files are missing.
-                            if (str_uploadjson == "")
+                            if (str_uploadjson == "" || str_uploadjson.Split(',').Any(string.IsNullOrWhiteSpace))
                             {
                                 Message = resmgr.GetString("AttachFileProblem", ci);
                                 if (App._IsSupportXF || Device.RuntimePlatform == "iOS" && !App._IsSupportXF_Ios)
