@@ -220,8 +220,9 @@ namespace ObveRia.Pages.LeaveRequests
                                             
 
                                             UserDialogs.Instance.HideLoading();
-                                            // This path leaves btnSave and btnDelete disabled
-                                            // while re-enabling the page.
+                                            // This path re-enables btnSave, btnDelete and the page.
+                                            btnSave.IsEnabled = true;
+                                            btnDelete.IsEnabled = true;
                                             leaveRequestPage.IsEnabled = true;
                                             return;
 
@@ -372,14 +373,22 @@ namespace ObveRia.Pages.LeaveRequests
                 }
                 UserDialogs.Instance.HideLoading();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // Any exception restores the controls and hides the loading dialog without showing
-                // the user a message.
+                // Any exception restores the controls, hides the loading dialog and shows the
+                // error to the user.
                 UserDialogs.Instance.HideLoading();
                 btnSave.IsEnabled = true;
                 btnDelete.IsEnabled = true;
                 leaveRequestPage.IsEnabled = true;
+                if (App._IsSupportXF || Device.RuntimePlatform == "iOS" && !App._IsSupportXF_Ios)
+                {
+                    await MaterialDialog.Instance.AlertAsync(ex.Message, titleMessage, "Ok", App.alertDialogDangerConfig);
+                }
+                else
+                {
+                    await DisplayAlert(titleMessage, ex.Message, "OK");
+                }
             }
             leaveRequestPage.IsEnabled = true;
         }
