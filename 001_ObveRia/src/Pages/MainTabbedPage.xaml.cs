@@ -79,12 +79,15 @@ namespace ObveRia.Pages
                     try
                     {
                         string json_menu = await HttpGlobalFunction.HttpPostSharedApi("api", "UserLevel", "GetUserLevelMenuData");
-                        // The raw response is cached before parsing, and the cache must hold an
+                        // The raw response is cached only after it parses, and the cache must hold an
                         // object with a "data" array.
-                        Preferences.Set("menu_list", json_menu);
-
                         var result = JObject.Parse(json_menu);
                         App.APPLICATION_MENU = JsonConvert.DeserializeObject<List<ApplicationMenu>>(result["data"].ToString());
+
+                        if (App.APPLICATION_MENU != null)
+                        {
+                            Preferences.Set("menu_list", json_menu);
+                        }
                     }
                     catch (Exception)
                     {
