@@ -71,10 +71,12 @@ namespace ObveRia.Pages.MoreMenu
         /// </summary>
         async void LanguageMenu_ItemTapped(object sender, ItemTappedEventArgs e)
         {
+            int status = App.LanguageStatus;
+            var previousCulture = CrossMultilingual.Current.CurrentCultureInfo;
+            var previousLang = Preferences.Get("selectedLang", null);
             try
             {
                 var languageType = e.Item as LanguageType;
-                int status = App.LanguageStatus;
                 if (languageType.LName == "Myanmar")
                 {
                     CrossMultilingual.Current.CurrentCultureInfo = new CultureInfo("my"); // set Language
@@ -102,14 +104,17 @@ namespace ObveRia.Pages.MoreMenu
                 json.Add("LanguageStatus", App.LanguageStatus);
                 await HttpGlobalFunction.HttpPostSharedApi("api", "EmployeeAdditionalInformation", "ChangeLanguageStatus", json, true, null);
                 // AppResources.Culture is set only after the post is awaited, so a thrown post
-                // skips this line and the return to root, while the device preference already
-                // holds the new language.
+                // skips this line and the return to root, and the catch restores the previous
+                // language on the device.
                 AppResources.Culture = CrossMultilingual.Current.CurrentCultureInfo; // update the UI
                 App.GoToRoot();
             }
             catch (Exception) 
             {
-            
+                CrossMultilingual.Current.CurrentCultureInfo = previousCulture;
+                Preferences.Set("selectedLang", previousLang);
+                App.LanguageStatus = status;
+                await DisplayAlert("", "Unable to change language. Please try again.", "OK");
             }
         }
 
