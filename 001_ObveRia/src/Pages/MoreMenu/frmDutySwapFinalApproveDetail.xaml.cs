@@ -192,6 +192,15 @@ namespace ObveRia.Pages.MoreMenu
                         if (multilevellst.Count() != 0)
                         {
                             dutySwapRequest = multilevellst[0];
+                            IsMultilevel = dutySwapRequest.ismultilevelapprover;
+                            DutySwapDate.Text = Convert.ToDateTime(dutySwapRequest.DutySwapDate).ToString("dd MMM yyyy, dddd");
+                            RequesterName.Text = dutySwapRequest.RequesterName;
+                            RequesterDesignation.Text = dutySwapRequest.RequesterDesignation;
+                            txt_requester_reason.Text = dutySwapRequest.Reason;
+                            txt_approver_comment.Text = dutySwapRequest.ApproverRemark;
+                            ApproverName.Text = dutySwapRequest.ApproverName;
+                            ApproverDesignation.Text = dutySwapRequest.ApproverDesignation;
+                            lblRequestType.Text = dutySwapRequest.RequestType == (int)JobRequirementType.JobRequirement ? resmgr.GetString("Job Requirement", ci) : resmgr.GetString("Personal", ci);
                         }
                     }
 
@@ -222,9 +231,8 @@ namespace ObveRia.Pages.MoreMenu
 
                         }
                     }
-                    // IsMultilevel is copied in the constructor, so when the page is opened by ID
-                    // it stays false. Then this branch and the Rejected branch below never match,
-                    // and the approver lookup in the else branch runs instead.
+                    // IsMultilevel is copied in the constructor, or from the fetched request when
+                    // the page is opened by ID.
                     if (dutySwapRequest.Status == "Approved" && IsMultilevel && dutySwapRequest.IsDisable == (int)IsFinalApprove.isFinalApprove)
                     {
                         lstEmpApprover.Status = "Approved";
