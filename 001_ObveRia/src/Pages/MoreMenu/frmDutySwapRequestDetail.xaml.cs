@@ -62,9 +62,8 @@ namespace ObveRia.Pages.MoreMenu
                 if (DutySwapViewModel.RequesterShiftID == 0 && DutySwapViewModel.SubstituteShiftID == 0)
                 {
                     // A DutySwapID of zero means a new request; any other value means an existing
-                    // one is being viewed or edited. This reads dutySwapRequest without a null
-                    // check, so the constructor expects a non-null request.
-                    if (dutySwapRequest.DutySwapID == 0)
+                    // one is being viewed or edited. A null request is treated as a new one.
+                    if (dutySwapRequest == null || dutySwapRequest.DutySwapID == 0)
                     {
 
 
