@@ -308,6 +308,7 @@ namespace ObveRia.Pages.MoreMenu
             // A new view model is created on each appearance, which reloads the menu list.
             _moreMenu = new MVMMoreMenu();
             this.BindingContext = _moreMenu;
+            ListViewMenu.SetBinding(Xamarin.Forms.ListView.ItemsSourceProperty, "_ApplicationMenuList");
 
             // The icon is chosen from the current theme so it matches what switchTheme_Clicked
             // sets: sun.png in dark mode, logout.png in light mode.
@@ -489,13 +490,13 @@ namespace ObveRia.Pages.MoreMenu
                     }
                     else
                     {
-                        // This cast assumes ItemsSource is an ApplicationMenu. Any other source
-                        // throws, and the catch below shows the exception as an alert.
-                        var list = ((ApplicationMenu)((Xamarin.Forms.ListView)sender).ItemsSource);
+                        // When ItemsSource is not an ApplicationMenu, list is null and the tap
+                        // opens the entry's detail page.
+                        var list = ((Xamarin.Forms.ListView)sender).ItemsSource as ApplicationMenu;
                         // With more than three menus and all of them loaded, the tap stays on this
                         // page. It scrolls to the first item and swaps the source to Menu_1
                         // instead of pushing a detail page.
-                        if (list.TotalApplicationMenuCount > 3 && list.CurrentApplicationMenuCount >= list.TotalApplicationMenuCount)
+                        if (list != null && list.TotalApplicationMenuCount > 3 && list.CurrentApplicationMenuCount >= list.TotalApplicationMenuCount)
                         {
                             App.Current.Properties["SelectedMenu"] = ((MenuModel)e.SelectedItem).Application_Menu;
                             ListViewMenu.ScrollTo(((Xamarin.Forms.ListView)sender).ItemsSource.OfType<MenuModel>().First(), ScrollToPosition.Start, true);
