@@ -33,6 +33,7 @@ namespace ObveRia.Pages.Notification
         private bool isSelectionCancel;
         private bool AfterCancel;
         private bool AterSwipe;
+        private object tappeditem = null;
         dynamic T = App.alertDialogWarningConfig;
         private int FirstTime = 1;
         JObject PostDataObject = new JObject();
@@ -65,6 +66,11 @@ namespace ObveRia.Pages.Notification
 
             BtnDelete.WidthRequest = devicewidth/2.5;
             ListViewNotification.WidthRequest = devicewidth;
+            ListViewNotification.ItemTapped += (s1, e1) =>
+                {
+
+                    tappeditem = e1.Item;
+                };
         }
        
         /// <summary>
@@ -140,9 +146,12 @@ namespace ObveRia.Pages.Notification
                             break;
 
                     }
-                    notification_list.IsEnabled = true;
                 }
                 catch (Exception E) { }
+                finally
+                {
+                    notification_list.IsEnabled = true;
+                }
             }
         }
 
@@ -155,12 +164,6 @@ namespace ObveRia.Pages.Notification
             try
             {
                 var i = (Telerik.XamarinForms.DataControls.RadListView)sender;
-                object tappeditem = null;
-                ListViewNotification.ItemTapped += (s1, e1) =>
-                    {
-
-                        tappeditem = e1.Item;
-                    };
                 if (i.SelectedItem != tappeditem)
                 {
                     if (ListViewNotification.IsSwipingInProgress)
