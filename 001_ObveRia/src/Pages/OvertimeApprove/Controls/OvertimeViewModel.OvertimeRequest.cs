@@ -40,9 +40,8 @@ namespace ObveRia.Pages.OvertimeApprove.Controls
 
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        // Only the first load clears the list; later loads add to it, so requests
-                        // already shown can appear twice.
-                        if (PullToRefreshCount == 1)
+                        // Every load clears the list before adding the loaded requests.
+                        if (PullToRefreshCount >= 1)
                         {
                             Items.Clear();
                         }
@@ -50,15 +49,22 @@ namespace ObveRia.Pages.OvertimeApprove.Controls
                         foreach (var item in _items)
                         {
                             // "NotView.png" marks a request with no photo; other values must be
-                            // "base64/filename", and a value without '/' or with bad base64 throws
-                            // inside the main-thread callback, outside this try block.
-                            if (item.ApplicantPhoto != "NotView.png")
+                            // "base64/filename"; a null value, a value without '/' or with bad base64
+                            // leaves the photo unset.
+                            if (item.ApplicantPhoto != null && item.ApplicantPhoto != "NotView.png")
                             {
-                                string[] imageString = item.ApplicantPhoto?.Split('/');
-                                byte[] photoToByte = Convert.FromBase64String(imageString[0]);
+                                try
+                                {
+                                    string[] imageString = item.ApplicantPhoto?.Split('/');
+                                    byte[] photoToByte = Convert.FromBase64String(imageString[0]);
 
-                                item.ApplicantPhoto = imageString[1];
-                                item.PhotoByte = photoToByte;
+                                    item.ApplicantPhoto = imageString[1];
+                                    item.PhotoByte = photoToByte;
+                                }
+                                catch (Exception)
+                                {
+                                    item.PhotoByte = null;
+                                }
                             }
 
                             // For example 3 requests with 2 approved gives "Req/Approved: 3/2".
