@@ -16,6 +16,7 @@ namespace ObveRia.Pages.OvertimeApprove
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class frmOvertimeApprove : ContentPage
 	{
+		private bool isRefreshedHooked;
         public frmOvertimeApprove ()
 		{
 			try
@@ -41,8 +42,11 @@ namespace ObveRia.Pages.OvertimeApprove
 				// appears.
 				lvwApproveViewCell.BindingContext = rlvApprovalList;
 
-				// A new handler is attached on every appearance, so each refresh runs the loads
-				// once per prior visit.
+				// The handler is attached only on the first appearance, so each refresh runs the
+				// loads once.
+				if (!isRefreshedHooked)
+				{
+				isRefreshedHooked = true;
 				lvwApproveViewCell.Refreshed += async (sender, e) =>
 				{
 					var ui = BindingContext as OvertimeApproveViewModel;
@@ -54,6 +58,7 @@ namespace ObveRia.Pages.OvertimeApprove
 					// pause keeps it visible briefly even when loading returns at once.
 					lvwApproveViewCell.IsRefreshing = false;
 				};
+				}
 			}
 			catch (Exception ex)
 			{
