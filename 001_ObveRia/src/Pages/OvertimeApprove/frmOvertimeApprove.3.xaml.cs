@@ -42,9 +42,9 @@ namespace ObveRia.Pages.OvertimeApprove
                 DateTime thismonthenddt = temp.AddMonths(1).AddDays(-1);
 
                 var objs = new JObject();
-                // Only the month number is compared, so the same month in another year counts as
-                // the current month and uses the current year's range.
-                if (dateselection.Month != thismonth)
+                // The month and the year are both compared, so only the current month of the
+                // current year uses the current range.
+                if (dateselection.Month != thismonth || dateselection.Year != thisMonthdt.Year)
                 {
                     DateTime dateselectionmonthstartdt = dateselection;
                     // The end date is the start plus one month minus a day. This is the month's

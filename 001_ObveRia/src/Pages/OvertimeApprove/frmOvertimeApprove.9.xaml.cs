@@ -50,9 +50,9 @@ namespace ObveRia.Pages.OvertimeApprove
                 Dictionary<string, string> headers;
                 var Refresh = new JObject();
 
-                // Only the month number is compared with today. When it differs, the range starts
-                // at dateselection and ends one day before the same date next month.
-                if (dateselection.Month != CurrentMonth)
+                // The month and the year are compared with today. When either differs, the range
+                // starts at dateselection and ends one day before the same date next month.
+                if (dateselection.Month != CurrentMonth || dateselection.Year != curr.Year)
                 {
                     DateTime FirstDatee = dateselection;
                     DateTime LastDatee = FirstDatee.AddMonths(1).AddDays(-1);
@@ -206,7 +206,7 @@ namespace ObveRia.Pages.OvertimeApprove
                 Dictionary<string, string> tmpheader;
                 var Refresh = new JObject();
 
-                if (dateselection.Month != CurrentMonth)
+                if (dateselection.Month != CurrentMonth || dateselection.Year != curr.Year)
                 {
                     DateTime FirstDatee = dateselection;
                     DateTime LastDatee = FirstDatee.AddMonths(1).AddDays(-1);
@@ -342,7 +342,7 @@ namespace ObveRia.Pages.OvertimeApprove
                 Dictionary<string, string> requestHeaders;
                 var Refresh = new JObject();
 
-                if (dateselection.Month != thisMonth)
+                if (dateselection.Month != thisMonth || dateselection.Year != now.Year)
                 {
                     DateTime selectedStart = dateselection;
                     DateTime selectedEnd = selectedStart.AddMonths(1).AddDays(-1);
