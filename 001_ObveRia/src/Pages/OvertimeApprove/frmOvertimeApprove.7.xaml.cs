@@ -26,10 +26,10 @@ namespace ObveRia.Pages.OvertimeApprove
             {
                 if (Device.RuntimePlatform == "Android")
                 {
-                    // Checks the page's own NotiDetailsEntity, but the matching below compares
-                    // against AppSettingsManager.NotiDetailsEntity. Both must be non-null for the
+                    // Checks the page's own NotiDetailsEntity and AppSettingsManager.NotiDetailsEntity,
+                    // which the matching below compares against. Both must be non-null for the
                     // Id comparison not to throw.
-                    if (NotiDetailsEntity != null )
+                    if (NotiDetailsEntity != null && AppSettingsManager.NotiDetailsEntity != null)
                     {
                         // Matching is attempted only for exactly one selected item. Zero or
                         // several selections just recount.
@@ -281,7 +281,7 @@ namespace ObveRia.Pages.OvertimeApprove
                             }
                             else
                             {
-                                TotalHour = Convert.ToDouble(Save1_FinalTotalHourString);
+                                TotalHour = 0.0;
                             }
                         }
                         else
@@ -299,7 +299,7 @@ namespace ObveRia.Pages.OvertimeApprove
                             Save1_TotalHoursAndOTEntitlement = row.TotalHoursAndOTEntitlement;
                             Save1_FinalTotalHourString = row.FinalTotalHourString;
                             TotalHoursAndOTEntitlement = Convert.ToDouble(row.TotalHoursAndOTEntitlement);
-                            TotalHour = Convert.ToDouble(Save1_FinalTotalHourString);
+                            TotalHour = Save1_FinalTotalHourString != "" ? Convert.ToDouble(Save1_FinalTotalHourString) : 0.0;
                         }
 
                         // Minute-based units are turned into hours so Save1_Hour matches the
@@ -440,9 +440,9 @@ namespace ObveRia.Pages.OvertimeApprove
 
                                         // The recall warning is only added when CR status is on
                                         // and the selected type is RECALL.
-                                        // SelectedApproveType.TrnName must be non-null here,
-                                        // unlike the null-guarded read above.
-                                        if (AppSettingsManager.Setting_RecordApprovalSettings.CRStatus == "1" && OvertimeApproveViewModel.SelectedApproveType.TrnName.ToUpper() == "RECALL")
+                                        // A null SelectedApproveType.TrnName counts as not
+                                        // RECALL, as in the null-guarded read above.
+                                        if (AppSettingsManager.Setting_RecordApprovalSettings.CRStatus == "1" && OvertimeApproveViewModel.SelectedApproveType.TrnName?.ToUpper() == "RECALL")
                                             approverejectmodel.CountNum = AppSettingsManager.AppSettings("Overtime_RecallWarning");
                                         else
                                             approverejectmodel.CountNum = "";
@@ -669,11 +669,13 @@ namespace ObveRia.Pages.OvertimeApprove
         /// <summary>
         /// Rejects the selected rows. If a notification with requesttype "reject" is waiting, it
         /// submits at once with the remark "Rejected". Otherwise it warns per row when the entered
-        /// approved hours exceed the row's hours, then submits through the remarks popup. There is
-        /// no run-once guard here, so each attached handler executes the reject command.
+        /// approved hours exceed the row's hours, then submits through the remarks popup.
+        /// firsttimesubscribe is shared by every handler this call creates, so the reject command
+        /// runs at most once per click.
         /// </summary>
         private async void btnreject_clicked(object sender, EventArgs e)
         {
+            bool firsttimesubscribe = true;
             try
             {
                 if (Device.RuntimePlatform == "Android")
@@ -796,8 +798,9 @@ namespace ObveRia.Pages.OvertimeApprove
 
                                     approverejectvalues = arg;
 
-                                    if (approverejectvalues.swapormulti == "Multi")
+                                    if (approverejectvalues.swapormulti == "Multi" && firsttimesubscribe)
                                     {
+                                        firsttimesubscribe = false;
                                         ot_approvetype = approverejectvalues.otapprovetype;
                                         OvertimeApproveViewModel.OTApproveType = ot_approvetype;
                                         OvertimeApproveViewModel.OvertimeSelectedItems = null;
@@ -907,8 +910,9 @@ namespace ObveRia.Pages.OvertimeApprove
 
                                     approverejectvalues = arg;
 
-                                    if (approverejectvalues.swapormulti == "Multi")
+                                    if (approverejectvalues.swapormulti == "Multi" && firsttimesubscribe)
                                     {
+                                        firsttimesubscribe = false;
                                         ot_approvetype = approverejectvalues.otapprovetype;
                                         OvertimeApproveViewModel.OTApproveType = ot_approvetype;
                                         OvertimeApproveViewModel.OvertimeSelectedItems = null;
