@@ -163,6 +163,10 @@ namespace ObveRia.Pages.OvertimeApprove
                 // Hides the loading mask on failure, since the normal HideLoading call is skipped
                 // when an exception is thrown.
                 UserDialogs.Instance.HideLoading();
+                lock (this)
+                {
+                    _isDisplayed = false;
+                }
             }
         }
         #endregion
@@ -219,9 +223,8 @@ namespace ObveRia.Pages.OvertimeApprove
                     Refresh.Add("FromDate", firstDate);
                     Refresh.Add("ToDate", lastDate);
                 }
-                // Paged requests always use the fixed criteria "RefreshAllEmployee" rather than
-                // the stored filter value.
-                Refresh.Add("valCri", "RefreshAllEmployee");
+                // Paged requests use the stored filter value, so later pages match the first.
+                Refresh.Add("valCri", App.Overtime_Superior_Approve_Val_Cri);
                 Refresh.Add("RType", "1");
                 Refresh.Add("Cur_Row", OvertimeApproveViewModel.currentRow);
                 Refresh.Add("limitRow", 10);
@@ -291,7 +294,7 @@ namespace ObveRia.Pages.OvertimeApprove
             {
                 return;
             }
-            else if (actionsheethead.IndexOf(action) == 0)
+            else if (action != GlobalResources.STR_ApprovesWaitingText && actionsheethead.IndexOf(action) == 0)
             {
                 return;
             }
@@ -301,7 +304,7 @@ namespace ObveRia.Pages.OvertimeApprove
                 ((Button)sender).TextColor = Color.FromHex("#155cad");
                 FirstApproveButton.Text = GlobalResources.STR_AllApprovesTitle;
             }
-            else if (actionsheethead.IndexOf(action) == 2)
+            else if (action == GlobalResources.STR_ApprovesWaitingText)
             {
                 ((Button)sender).Text = GlobalResources.Filter + ": " + GlobalResources.STR_ApprovesWaitingText;
                 ((Button)sender).TextColor = Color.FromHex("#155cad");
