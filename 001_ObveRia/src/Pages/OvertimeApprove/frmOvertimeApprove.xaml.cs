@@ -170,8 +170,7 @@ namespace ObveRia.Pages.OvertimeApprove
 
             ListViewOvertimeRequest.SelectionMode = Telerik.XamarinForms.DataControls.ListView.SelectionMode.Single;
             ListViewOvertimeRequest.SelectionGesture = SelectionGesture.Tap;
-            // ot_req and ot_req_json are reset here, which is the only point where approvals
-            // collected earlier on this page are dropped.
+            // ot_req and ot_req_json are reset here.
             ot_req = new List<Models.Local.OvertimeRequest>();
             ot_req_json = new JObject();
             LoadOvertimeApprove();
@@ -307,7 +306,9 @@ namespace ObveRia.Pages.OvertimeApprove
             }
             catch (Exception ex)
             {
-
+                BusyLoading.IsBusy = false;
+                overtime_request_list.IsEnabled = true;
+                await Application.Current.MainPage.DisplayAlert(App.PopupHeader_Message, ex.Message, "OK");
             }
 
         }
@@ -327,7 +328,9 @@ namespace ObveRia.Pages.OvertimeApprove
             }
             catch (Exception ex)
             {
-
+                BusyLoading.IsBusy = false;
+                overtime_request_list.IsEnabled = true;
+                await Application.Current.MainPage.DisplayAlert(App.PopupHeader_Message, ex.Message, "OK");
             }
             
         }
@@ -552,9 +555,9 @@ namespace ObveRia.Pages.OvertimeApprove
 
                     if (confirmResult == true)
                     {
-                        // ot_req is only reset in OnAppearing, so items selected in earlier
-                        // approvals on this page stay in the list. They are sent again unless the
-                        // page reappears.
+                        // ot_req is reset before each approval, so only the current selection is
+                        // sent.
+                        ot_req = new List<Models.Local.OvertimeRequest>();
                         foreach (var item in SelectedOvertimeApproveItems)
                         {
                             ot_req.Add(item);
