@@ -174,6 +174,8 @@ namespace ObveRia.Pages.OvertimeApprove
                     }
                 }
 
+                UserDialogs.Instance.HideLoading();
+
                 // The Material dialog is used when XF is supported, or on iOS when the iOS flag is
                 // off. Every other case uses the native alert.
                 if (App._IsSupportXF || (Device.RuntimePlatform == "iOS" && !App._IsSupportXF_Ios))
@@ -221,6 +223,7 @@ namespace ObveRia.Pages.OvertimeApprove
             {
                 // The overlay is hidden before the error dialog so it does not cover the alert.
                 IsEnabled = true;
+                if (sender is Button pressed) { pressed.IsEnabled = true; }
                 UserDialogs.Instance.HideLoading();
 
                 if (App._IsSupportXF || (Device.RuntimePlatform == "iOS" && !App._IsSupportXF_Ios))
