@@ -5,6 +5,7 @@ using SkiaSharp;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.IO;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
@@ -118,8 +119,8 @@ namespace ObveRia.Pages.OvertimeApprove.geoOvertimeApprove
                     string[] CheckInLongitude = inJobj["CheckInLongitude"].ToString().Split('-');
                     string inLongitude = CheckInLongitude[0] + "." + CheckInLongitude[1];
 
-                    inLat = Convert.ToDouble(inLatitude);
-                    inLon = Convert.ToDouble(inLongitude);
+                    inLat = Convert.ToDouble(inLatitude, CultureInfo.InvariantCulture);
+                    inLon = Convert.ToDouble(inLongitude, CultureInfo.InvariantCulture);
 
                     inEmployeeDefaultImage = inJobj["InEmployeeDefaultImage"].ToString();
                 }
@@ -137,8 +138,8 @@ namespace ObveRia.Pages.OvertimeApprove.geoOvertimeApprove
                     string[] ChkOutLongitude = outJobj["CheckOutLongitude"].ToString().Split('-');
                     string OutLongitude = ChkOutLongitude[0] + "." + ChkOutLongitude[1];
                     
-                    outLat = Convert.ToDouble(OutLatitude);
-                    outLon = Convert.ToDouble(OutLongitude);
+                    outLat = Convert.ToDouble(OutLatitude, CultureInfo.InvariantCulture);
+                    outLon = Convert.ToDouble(OutLongitude, CultureInfo.InvariantCulture);
 
                     outEmployeeDefaultImage = outJobj["OutEmployeeDefaultImage"].ToString();
                 }
