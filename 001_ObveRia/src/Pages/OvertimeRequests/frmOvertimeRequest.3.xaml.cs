@@ -121,7 +121,7 @@ namespace ObveRia.Pages.OvertimeRequests
                 {
                     if (overtimeApproveInOutMap.EmployeeID != null)
                     {
-                        if (overtimeApproveInOutMap.EmployeeID.Contains(ot.val))
+                        if (overtimeApproveInOutMap.EmployeeID.Split(',').Contains(ot.val))
                         {
                             overtimeApproveInOutMap.EmployeeID.Replace(ot.val, ot.val);
                         }
@@ -165,6 +165,7 @@ namespace ObveRia.Pages.OvertimeRequests
             // employee twice shows one token.
             if (EmployeeListView.Tokens.Count>0)
             {
+            CheckDuplicate.Clear();
             foreach (OvertimeRequest ot in EmployeeListView.Tokens )
             {
                 CheckDuplicate.Add(ot.val);
@@ -184,7 +185,7 @@ namespace ObveRia.Pages.OvertimeRequests
             // becomes "A12,B7", and a first pick sets it to "B7".
             if (overtimeApproveInOutMap.EmployeeID != null)
             {
-                if (overtimeApproveInOutMap.EmployeeID.Contains(item.val))
+                if (overtimeApproveInOutMap.EmployeeID.Split(',').Contains(item.val))
                 {
                     overtimeApproveInOutMap.EmployeeID.Replace(item.val, item.val);
                 }
