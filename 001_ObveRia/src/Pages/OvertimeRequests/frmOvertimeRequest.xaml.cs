@@ -188,10 +188,11 @@ namespace ObveRia.Pages.OvertimeRequests
                         jCustomer.Add("OverTimeRequestIDval", _OT_APPROVEID);
                         string respondText = await HttpGlobalFunction.HttpPostSharedApi("api", "OTApprove", "GetOvertimeRequestDetail", jCustomer, true, null);
                         #endregion
-                        // A failed detail call returns here while the loading mask is still up;
+                        // A failed detail call hides the loading mask and returns here; the
                         // HideLoading at the end is never reached on this path.
                         if (respondText == "false")
                         {
+                            UserDialogs.Instance.HideLoading();
                             return;
                         }
                         else
