@@ -199,6 +199,7 @@ namespace ObveRia.Pages.Payslip
                                 provider.ImportSettings = setting;
                                 // This imports from pdfStream, so the import needs that stream to
                                 // hold the document bytes when the password comes back.
+                                pdfStream = new MemoryStream(Convert.FromBase64String(PayslipViewModel.PDFString));
                                 radFixedDocument = provider.Import(pdfStream);
                                 pdfViewer.Source = new FixedDocumentSource(radFixedDocument);
                             }
