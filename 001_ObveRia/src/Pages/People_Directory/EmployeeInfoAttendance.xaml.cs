@@ -241,7 +241,7 @@ namespace ObveRia.Pages.People_Directory
         }
         /// <summary>
         /// Probation length as a number, read as months or days depending on Probation. The setter
-        /// raises "Probation" rather than "Probationtext", so a binding to Probationtext is not
+        /// raises "Probationtext", so a binding to Probationtext is
         /// told when this value changes.
         /// </summary>
         public int Probationtext
@@ -250,7 +250,7 @@ namespace ObveRia.Pages.People_Directory
             set
             {
                 probationtext = value;
-                OnPropertyChanged("Probation");
+                OnPropertyChanged("Probationtext");
             }
         }
         /// <summary>
