@@ -100,10 +100,10 @@ namespace ObveRia.Pages.People_Directory
                 req_josn.Add("EmpID", App.EmpID);
                 req_josn.Add("TeamID", selectedTeamsID);
 
-                // .Result blocks until the call completes. If the response is empty, no alert is
+                // The call is awaited until it completes. If the response is empty, no alert is
                 // shown and the modal stays open.
-                string response = HttpGlobalFunction.HttpPostSharedApi("api", "PeopleDirectory", "UpdatePeopleDirectoryTeamList",
-                     req_josn, true).Result;
+                string response = await HttpGlobalFunction.HttpPostSharedApi("api", "PeopleDirectory", "UpdatePeopleDirectoryTeamList",
+                     req_josn, true);
 
                 if (response != string.Empty)
                 {
@@ -179,7 +179,7 @@ namespace ObveRia.Pages.People_Directory
             catch (Exception) { }
         }
 
-        public void LoadTeams()
+        public async void LoadTeams()
         {
             try
             {
@@ -200,8 +200,8 @@ namespace ObveRia.Pages.People_Directory
                 obj.Add("limitRow", 10);
                 obj.Add("EmployeeID", EmpID);
 
-                string GetPeopleDirectoryTeamList_Response = HttpGlobalFunction.HttpPostSharedApi("api", "PeopleDirectory",
-                                                                               "GetPeopleDirectoryTeamList", obj, true).Result;
+                string GetPeopleDirectoryTeamList_Response = await HttpGlobalFunction.HttpPostSharedApi("api", "PeopleDirectory",
+                                                                               "GetPeopleDirectoryTeamList", obj, true);
 
                 if (GetPeopleDirectoryTeamList_Response != string.Empty)
                 {
@@ -281,8 +281,8 @@ namespace ObveRia.Pages.People_Directory
             {
                 PeopleDirectoryViewModel.currentRow = 0;
                 LoadTeams();
-                // LoadTeams runs synchronously here, so the refresh indicator is ended after the
-                // data has been applied.
+                // LoadTeams continues asynchronously, so the refresh indicator is ended once the
+                // request has started.
                 ListViewPeopleDirectoryProduct.EndRefresh(false);
 
             }
