@@ -447,10 +447,10 @@ namespace ObveRia.Pages.People_Directory
             }
         }
         /// <summary>
-        /// Blocks on the request's Result, so the tap handler does not return until the server
-        /// answers.
+        /// Awaits the request, so the tap handler returns at once and the tab updates when the
+        /// server answers.
         /// </summary>
-        public void LoadAdditional()
+        public async void LoadAdditional()
         {
             try
             {
@@ -458,8 +458,8 @@ namespace ObveRia.Pages.People_Directory
                 // Sent as encryID, which is the val taken from the directory entry, not the
                 // numeric id.
                 request["EmployeeID"] = encryID;
-                var response = Util.HttpGlobalFunction.HttpPostSharedApi("api", "PeopleDirectory", "GetCustomDataForEdit",
-                    request, true).Result;
+                var response = await Util.HttpGlobalFunction.HttpPostSharedApi("api", "PeopleDirectory", "GetCustomDataForEdit",
+                    request, true);
                 // Only an empty-string response is skipped here. Anything else is parsed, and a
                 // missing data.data path throws into the catch before any tab state changes.
                 if (response != string.Empty)
