@@ -206,6 +206,7 @@ namespace ObveRia.Pages.People_Directory
             await PopupNavigation.Instance.PushAsync(new PeopleDirectorySortingPopUpPage());
             // The popup sends "OrderBy" with a dynamic argument that carries sortby, orderby and
             // sort. Its sortby value is also used as the resource key for the label text.
+            MessagingCenter.Unsubscribe<Pages.People_Directory.PeopleDirectorySortingPopUpPage, dynamic>(this, "OrderBy");
             MessagingCenter.Subscribe<Pages.People_Directory.PeopleDirectorySortingPopUpPage, dynamic>(this, "OrderBy", (objSender, arg) =>
             {
                 string sortby = arg.sortby;
