@@ -66,8 +66,8 @@ namespace ObveRia.Pages.People_Directory
                     PeopledirectoryViewModel.shift = filters.shift;
                     PeopledirectoryViewModel.fromdoe = filters.fromdoe;
                     PeopledirectoryViewModel.todoe = filters.todoe;
-                    PeopledirectoryViewModel.fromdor = filters.fromdoe;
-                    PeopledirectoryViewModel.todor = filters.todoe;
+                    PeopledirectoryViewModel.fromdor = filters.fromdor;
+                    PeopledirectoryViewModel.todor = filters.todor;
                     PeopledirectoryViewModel.includeresign = filters.includeresign;
                     PeopledirectoryViewModel.includeresignthismonth = filters.includeresignthismonth;
                     PeopledirectoryViewModel.includeactive = filters.includeactive;
@@ -96,8 +96,8 @@ namespace ObveRia.Pages.People_Directory
                     PeopledirectoryViewModel.shift = filters.shift;
                     PeopledirectoryViewModel.fromdoe = filters.fromdoe;
                     PeopledirectoryViewModel.todoe = filters.todoe;
-                    PeopledirectoryViewModel.fromdor = filters.fromdoe;
-                    PeopledirectoryViewModel.todor = filters.todoe;
+                    PeopledirectoryViewModel.fromdor = filters.fromdor;
+                    PeopledirectoryViewModel.todor = filters.todor;
                     PeopledirectoryViewModel.includeresign = filters.includeresign;
                     PeopledirectoryViewModel.includeresignthismonth = filters.includeresignthismonth;
                     PeopledirectoryViewModel.includeactive = filters.includeactive;
