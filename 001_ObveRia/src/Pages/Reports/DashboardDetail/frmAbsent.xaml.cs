@@ -125,6 +125,8 @@ namespace ObveRia.Pages.Reports.DashboardDetail
 					LoadingMessage = resmgr.GetString("Loading", ci);
 					UserDialogs.Instance.ShowLoading(LoadingMessage, MaskType.Black);
 
+					try
+					{
 					if (status1 != null && dashboard1 != null)
 					{
 						headers.Clear();
@@ -171,6 +173,10 @@ namespace ObveRia.Pages.Reports.DashboardDetail
 						ListAbsent.SeparatorColor = Color.Transparent;
 						lblabsentinfo.IsVisible = true;
 					}
+					}
+					catch (Exception exp)
+					{
+					}
 					UserDialogs.Instance.HideLoading();
 				});
 
@@ -206,11 +212,9 @@ namespace ObveRia.Pages.Reports.DashboardDetail
 					{
 						JObject newjson = new JObject();
 						newjson.Add("currentMonth", DateTime.Now.Date.ToString("MM-yyyy"));
-						// The raw response is stored as the shared cache before parsing, so a
-						// response without "data" stays cached and fails the same way on each
-						// later load.
-						App.DownloadedAttendanceList = await ObveRia.Util.HttpGlobalFunction.HttpPostMobileApi("Dashboard", "GetAttendanceDetail", newjson, true, headers);
-						respond_att = App.DownloadedAttendanceList;
+						// The raw response is stored as the shared cache only after it parses
+						// with "data", so a bad response is requested again on the next load.
+						respond_att = await ObveRia.Util.HttpGlobalFunction.HttpPostMobileApi("Dashboard", "GetAttendanceDetail", newjson, true, headers);
 					}
 					else
 					{
@@ -221,6 +225,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
 					att_json = JObject.Parse(respond_att);
 
 					List<AttendanceDetail> list1 = JsonConvert.DeserializeObject<List<AttendanceDetail>>(att_json["data"].ToString());
+					App.DownloadedAttendanceList = respond_att;
 					AttendanceLog = list1;
 					var absent = AttendanceLog.Where(x => x.Absent > 0).ToList();
 					if (absent.Count() == 0)
@@ -265,8 +270,8 @@ namespace ObveRia.Pages.Reports.DashboardDetail
 		}
 
 		/// <summary>
-		/// When the stack's root is frmDashboard, every page above it is removed except index 0,
-		/// leaving this page only if it is the root.
+		/// When the stack's root is frmDashboard, every page between index 0 and the top page is
+		/// removed, leaving the root and this page.
 		/// </summary>
 		public void ResetNavigationStack()
         {
@@ -278,9 +283,9 @@ namespace ObveRia.Pages.Reports.DashboardDetail
 					if (pageStack[0] is Dashboard.DashboardPage)
 					{
 						int pos = pageStack.Count - 1;
-						// Removal runs from the top index down to 1, so the indices still to be
+						// Removal runs from just below the top index down to 1, so the indices still to be
 						// removed stay valid as pages leave the stack.
-						for (int i = pos; i > 0; i--)
+						for (int i = pos - 1; i > 0; i--)
 						{
 							this.Navigation.RemovePage(pageStack[i]);
 						}

@@ -239,8 +239,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
                             // Requests the current month in "MM-yyyy" form, for example March 2024
                             // is sent as "03-2024".
                             att_data_placeholder.Add("currentMonth", DateTime.Now.Date.ToString("MM-yyyy"));
-                            App.DownloadedAttendanceList = await HttpGlobalFunction.HttpPostMobileApi("Dashboard", "GetAttendanceDetail", att_data_placeholder, true, headers);
-                            selectedResult = App.DownloadedAttendanceList;
+                            selectedResult = await HttpGlobalFunction.HttpPostMobileApi("Dashboard", "GetAttendanceDetail", att_data_placeholder, true, headers);
                         }
                         else
                         {
@@ -249,6 +248,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
                         att_json = JObject.Parse(selectedResult);
 
                         List<AttendanceDetail> llstr = JsonConvert.DeserializeObject<List<AttendanceDetail>>(att_json["data"].ToString());
+                        App.DownloadedAttendanceList = selectedResult;
                         AttendanceLog = llstr;
                         var wc_json2 = AttendanceLog.Where(x => x.EarlyOut > 0 && x.Holidays == 0 && x.OffDay == 0).ToList();
 

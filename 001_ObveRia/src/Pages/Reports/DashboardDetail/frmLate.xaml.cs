@@ -217,8 +217,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
 						{
 							JObject attdetail = new JObject();
 							attdetail.Add("currentMonth", DateTime.Now.Date.ToString("MM-yyyy"));
-							App.DownloadedAttendanceList = await HttpGlobalFunction.HttpPostMobileApi("Dashboard", "GetAttendanceDetail", attdetail, true, headers);
-							att_su = App.DownloadedAttendanceList;
+							att_su = await HttpGlobalFunction.HttpPostMobileApi("Dashboard", "GetAttendanceDetail", attdetail, true, headers);
 						}
 						else
 						{
@@ -227,6 +226,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
 						
 						att_json = JObject.Parse(att_su);
 						List<AttendanceDetail> AttendanceData = JsonConvert.DeserializeObject<List<AttendanceDetail>>(att_json["data"].ToString());
+						App.DownloadedAttendanceList = att_su;
 						AttendanceLog = AttendanceData;
 						var AttendanceLog1 = AttendanceLog.Where(x => x.Late > 0 && x.Holidays == 0 && x.OffDay == 0).ToList();
 						if (AttendanceLog1.Count() == 0)

@@ -257,9 +257,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
                         {
                             Newtonsoft.Json.Linq.JObject filters = new Newtonsoft.Json.Linq.JObject();
                             filters.Add("currentMonth", DateTime.Now.Date.ToString("MM-yyyy"));
-                            App.DownloadedAttendanceList = await Util.HttpGlobalFunction.HttpPostMobileApi("Dashboard", "GetAttendanceDetail", filters, true, headers);
-
-                            response = App.DownloadedAttendanceList;
+                            response = await Util.HttpGlobalFunction.HttpPostMobileApi("Dashboard", "GetAttendanceDetail", filters, true, headers);
                         }
                         else
                         {
@@ -271,6 +269,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
                         // is missing, an exception is thrown and caught below, so nothing is
                         // listed.
                         var worksheet_json = JsonConvert.DeserializeObject<List<AttendanceDetail>>(att_json["data"].ToString());
+                        App.DownloadedAttendanceList = response;
                         this.AttendanceLog = worksheet_json;
 
                         List<AttendanceDetail> leaveList = AttendanceLog.Where(x => x.LeaveDay > 0).ToList();

@@ -142,6 +142,8 @@ namespace ObveRia.Pages.Reports.DashboardDetail
                 {
                     LoadingMessage = resmgr.GetString("Loading", ci);
                     UserDialogs.Instance.ShowLoading(LoadingMessage, MaskType.Black);
+                    try
+                    {
                     if (status1 != null && dashboard1 != null)
                     {
                         headers.Clear();
@@ -164,9 +166,8 @@ namespace ObveRia.Pages.Reports.DashboardDetail
                         }
 
                         string result = await HttpGlobalFunction.HttpPostMobileApi("Dashboard", "GetAttendanceDetail", obj, true, headers);
-                        // A failure here escapes the delegate, and the catch around
-                        // BeginInvokeOnMainThread does not see it because the delegate runs later,
-                        // so HideLoading below is never reached.
+                        // A failure here is caught inside the delegate, so HideLoading below is
+                        // still reached.
                         att_json = JObject.Parse(result);
                         List<AttendanceDetail> list = JsonConvert.DeserializeObject<List<AttendanceDetail>>(att_json["data"].ToString());
                         AttendanceLog = list;
@@ -194,6 +195,10 @@ namespace ObveRia.Pages.Reports.DashboardDetail
                         Nodataicon.IsVisible = true;
                         ListOffday.SeparatorColor = Color.Transparent;
                         lbloffdayinfo.IsVisible = true;
+                    }
+                    }
+                    catch (Exception)
+                    {
                     }
                     UserDialogs.Instance.HideLoading();
                 });
@@ -229,8 +234,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
                         {
                             JObject obj = new JObject();
                             obj.Add("currentMonth", DateTime.Now.Date.ToString("MM-yyyy"));
-                            App.DownloadedAttendanceList = await HttpGlobalFunction.HttpPostMobileApi("Dashboard", "GetAttendanceDetail", obj, true, headers);
-                            result = App.DownloadedAttendanceList;
+                            result = await HttpGlobalFunction.HttpPostMobileApi("Dashboard", "GetAttendanceDetail", obj, true, headers);
                         }
                         else
                         {
@@ -242,6 +246,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
                         // loading dialog.
                         att_json = JObject.Parse(result);
                         List<AttendanceDetail> list = JsonConvert.DeserializeObject<List<AttendanceDetail>>(att_json["data"].ToString());
+                        App.DownloadedAttendanceList = result;
                         AttendanceLog = list;
                         List<AttendanceDetail> v_OffDay = AttendanceLog.Where(x => x.OffDay > 0 || x.Holidays > 0).ToList<AttendanceDetail>();
                         if (v_OffDay.Count() == 0)
