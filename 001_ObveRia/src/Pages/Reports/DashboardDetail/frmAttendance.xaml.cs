@@ -136,6 +136,8 @@ namespace ObveRia.Pages.Reports.DashboardDetail
                 {
                     LoadingMessage = resmgr.GetString("Loading", ci);
                     UserDialogs.Instance.ShowLoading(LoadingMessage, MaskType.None);
+                    try
+                    {
 
                     // With no status or dashboard, the request is skipped and only the empty state
                     // is shown.
@@ -183,6 +185,11 @@ namespace ObveRia.Pages.Reports.DashboardDetail
                         lblattinfo.IsVisible = true;
                     }
 
+                    }
+                    catch (Exception)
+                    {
+                    }
+
                     UserDialogs.Instance.HideLoading();
                 });
             }
@@ -220,7 +227,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
                             {
                                 {"currentMonth", DateTime.Now.Date.ToString("MM-yyyy")}
                             };
-                            data = App.DownloadedAttendanceList = await HttpGlobalFunction.HttpPostMobileApi("Dashboard",
+                            data = await HttpGlobalFunction.HttpPostMobileApi("Dashboard",
                                 "GetAttendanceDetail", attendancedetail, true, headers);
                         }
                         else
@@ -232,6 +239,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
                         List<AttendanceDetail> attendanceSummaryJson =
                             JsonConvert.DeserializeObject<List<AttendanceDetail>>(att_json["data"].ToString());
                         AttendanceLog = attendanceSummaryJson;
+                        App.DownloadedAttendanceList = data;
 
                         // Only days with AttendanceDay above zero are listed. If the server
                         // returns no such day, the empty-state views are shown instead.
