@@ -579,8 +579,8 @@ namespace ObveRia.Pages.Reports.DashboardDetail
                             att_json = JObject.Parse(att_result);
                             // The response must carry a "data" property holding an array of
                             // attendance rows; if it is missing, the indexer returns null and the
-                            // ToString call throws, which the catch below absorbs and leaves every
-                            // list empty with no message labels shown.
+                            // ToString call throws, which the catch below reports in an alert,
+                            // leaving every list empty with no message labels shown.
                             List<AttendanceDetail> AttendanceLogs = JsonConvert.DeserializeObject<List<AttendanceDetail>>(att_json["data"].ToString());
                             // The field is replaced only after deserialization succeeds, so a
                             // failed parse leaves the earlier empty list in place.
@@ -722,6 +722,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
                         }
                         catch (Exception e)
                         {
+                            await DisplayAlert("Error", "Unable to load attendance data. Please try again later.", "OK");
                         }
 
                     });
