@@ -141,6 +141,8 @@ namespace ObveRia.Pages.Reports.DashboardDetail
                     LoadingMessage = (string)resmgr.GetString("Loading", ci);
                     UserDialogs.Instance.ShowLoading(LoadingMessage, maskType: MaskType.None);
 
+                    try
+                    {
                     if (status1 != null && dashboard1 != null)
                     {
                         headers.Clear();
@@ -193,9 +195,13 @@ namespace ObveRia.Pages.Reports.DashboardDetail
                         ListEarlyout.SeparatorColor = Color.Transparent;
                         lblearlyoutinfo.IsVisible = true;
                     }
-                    // An exception inside this lambda escapes before HideLoading, so the loading
-                    // dialog can remain on screen; the surrounding try does not catch errors
-                    // raised in the dispatched lambda.
+                    }
+                    catch (Exception ex)
+                    {
+
+                    }
+                    // HideLoading sits outside the try block so the dialog closes even when the
+                    // request or parsing throws.
                     UserDialogs.Instance.HideLoading();
                 });
 
