@@ -134,6 +134,8 @@ namespace ObveRia.Pages.Reports.DashboardDetail
 				{
 					LoadingMessage = resmgr.GetString("Loading", ci);
 					UserDialogs.Instance.ShowLoading(LoadingMessage, Acr.UserDialogs.MaskType.None);
+					try
+					{
 					// When status or dashboard is null, no request is made and the empty-state
 					// message is shown instead.
 					if (this.status1 != null && this.dashboard1 != null)
@@ -183,6 +185,10 @@ namespace ObveRia.Pages.Reports.DashboardDetail
 						lbllateinfo.IsVisible = true;
 						ListLate.SeparatorColor = Color.Transparent;
 						Nodataicon.IsVisible = true;
+					}
+					}
+					catch (Exception ex)
+					{
 					}
 					UserDialogs.Instance.HideLoading();
 				});
