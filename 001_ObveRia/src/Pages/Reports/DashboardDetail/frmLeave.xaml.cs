@@ -182,6 +182,8 @@ namespace ObveRia.Pages.Reports.DashboardDetail
                             filters.Add("currentMonth", CustomDate);
                         }
 
+                        try
+                        {
                         string res3 = await Util.HttpGlobalFunction.HttpPostMobileApi("Dashboard", "GetAttendanceDetail", filters, true, headers);
                         att_json = JObject.Parse(res3);
                         var worksheet_json = JsonConvert.DeserializeObject<List<AttendanceDetail>>(att_json["data"].ToString());
@@ -203,6 +205,10 @@ namespace ObveRia.Pages.Reports.DashboardDetail
                         else
                         {
                             ListLeave.ItemsSource = leaveList;
+                        }
+                        }
+                        catch (Exception ex)
+                        {
                         }
                     }
                     else
