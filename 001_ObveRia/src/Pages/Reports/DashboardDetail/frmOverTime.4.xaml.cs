@@ -201,7 +201,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
 			if (which == DayOfWeek.Monday)
 				return now.AddDays(todayIs - (int)now.DayOfWeek).ToString("d-MMM-yyy");
 			else
-				return now.AddDays(todayIs - (int)now.DayOfWeek + 6).ToString("d-MMM-yyy");
+				return now.AddDays(todayIs - (int)now.DayOfWeek + 7).ToString("d-MMM-yyy");
 
 		}
 
@@ -226,6 +226,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
                     // here.
                     if (appTimesheet.PayGroups[i].Payitems.Count > 0)
                     {
+                        bool overtimeScanned = false;
                         for (var j = 0; j < appTimesheet.PayGroups[i].Payitems.Count; j++)
                         {
                             if (appTimesheet.PayGroups[i].Payitems[j].PayGroupName == "WAGES")
@@ -239,9 +240,11 @@ namespace ObveRia.Pages.Reports.DashboardDetail
                             {
                                 totalOT_Apply_Rate(Convert.ToDecimal(appTimesheet.PayGroups[i].Payitems[j].PayGroupCount), Convert.ToDecimal(appTimesheet.PayGroups[i].Payitems[j].PayGroupRate));
                                 totalOTWork = totalOTWork + Convert.ToDecimal(appTimesheet.PayGroups[i].Payitems[j].PayGroupCount);
-                                // Every pay item in the group is scanned again for each OVERTIME
-                                // item found. These sums grow once per OVERTIME entry, so a group
-                                // holding two OVERTIME items adds its wages twice.
+                                // The pay items in the group are scanned once, at the first
+                                // OVERTIME item found.
+                                if (!overtimeScanned)
+                                {
+                                overtimeScanned = true;
                                 foreach (PayItem payitem in appTimesheet.PayGroups[i].Payitems)
                                 {
                                     if (payitem.ParentPayCode == "OVERTIME")
@@ -277,6 +280,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
 
 									}
 								}
+                                }
                             }
                             else if (appTimesheet.PayGroups[i].Payitems[j].PayGroupName == "ALLOWANCE")
                             {
