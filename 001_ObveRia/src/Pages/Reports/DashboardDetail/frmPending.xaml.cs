@@ -126,7 +126,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
                 // is read; reading it too early can see the old stack.
                 await Task.Delay(500);
                 var page1 = Navigation.NavigationStack[0];
-                var page2 = Navigation.NavigationStack[1];
+                var page2 = Navigation.NavigationStack.ElementAtOrDefault(1);
                 ContentPage HomePage = new Dashboard.DashboardPage();
                 try
                 {
