@@ -39,14 +39,19 @@ namespace ObveRia.Pages.Reports
         /// </summary>
         string tmpDate = "";
         /// <summary>
-        /// Runs once scrolling has been idle for the debounce period. It clears the day header and
-        /// the entry list first, so entries from the old month are not shown while the new month
-        /// loads.
+        /// Runs once scrolling has been idle for the debounce period. When the displayed month is
+        /// not the loaded one, it clears the day header and the entry list first, so entries from
+        /// the old month are not shown while the new month loads.
         /// </summary>
         public void OnScrollFinished()
         {
             try
             {
+                var shownDate = calendar.DisplayDate;
+                if (tmpDate == shownDate.Year.ToString() + " " + shownDate.Month.ToString())
+                {
+                    return;
+                }
 
             daylabel.Text = "";
             SelectedList.Clear();
