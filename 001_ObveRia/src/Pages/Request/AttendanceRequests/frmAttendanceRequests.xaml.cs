@@ -142,14 +142,15 @@ namespace ObveRia.Pages.Request.AttendanceRequests
                 }
                 #endregion
 
-                // EndRefresh is called on the success path and in the catch block, so the spinner
-                // stops either way. Only the success path turns the list back on.
+                // EndRefresh is called and the list turned back on, on the success path and in the
+                // catch block alike.
                 ListViewAttendanceRequest.EndRefresh();
                 this.attendance_request_list.IsEnabled = true;
             }
             catch (Exception ex)
             {
                 ListViewAttendanceRequest.EndRefresh();
+                this.attendance_request_list.IsEnabled = true;
             }
 
         }
@@ -230,6 +231,7 @@ namespace ObveRia.Pages.Request.AttendanceRequests
                 catch (Exception ex)
                 {
                     ListViewAttendanceRequest.EndRefresh();
+                    this.attendance_request_list.IsEnabled = true;
                 }
             });
         }
@@ -330,6 +332,8 @@ namespace ObveRia.Pages.Request.AttendanceRequests
                 "AttendanceRequest",
                 "GetAttendanceRequestList",
                 attendancejson, true, value);
+            if (res == "false")
+                return;
             var att_req_jsonNew = JObject.Parse(res);
             List<AttendanceRequest> objList = JsonConvert.DeserializeObject<List<AttendanceRequest>>(att_req_jsonNew["data"].ToString());
 
@@ -362,7 +366,7 @@ namespace ObveRia.Pages.Request.AttendanceRequests
                 var i = (AttendanceRequest)e.Item;
                 // Reads the last item of the shared list. Because appended pages go into the same
                 // object, this is always the newest last row.
-                var j = lstOriginalList[lstOriginalList.Count - 1];
+                var j = lstOriginalList.Count > 0 ? lstOriginalList[lstOriginalList.Count - 1] : null;
                 try
                 {
                     if (i == j && !IsLoading)
