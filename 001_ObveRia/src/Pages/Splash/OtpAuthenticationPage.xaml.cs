@@ -107,6 +107,9 @@ namespace ObveRia.Pages.Splash
                     string result = await HttpGlobalFunction.HttpPostSharedApi("api", "publicrequest", "ChecktwoFactorOTP",
                                                                              pm, true, parameter);
 
+                    if (string.IsNullOrEmpty(result))
+                        ((VisualElement)Verify).IsEnabled = true;
+
 
                     if (!string.IsNullOrEmpty(result))
                     {
