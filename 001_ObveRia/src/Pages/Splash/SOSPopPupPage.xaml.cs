@@ -26,6 +26,7 @@ namespace ObveRia.Pages.Splash
             if (string.IsNullOrWhiteSpace(EmpCode.Text))
             {
                 DependencyService.Get<ToastReal>().Show(mustfill);
+                return;
             }else
             {
                 var EmployeeCode = EmpCode.Text.Trim();
@@ -34,8 +35,8 @@ namespace ObveRia.Pages.Splash
                 MessagingCenter.Send(this, "employeecode", EmployeeCode);
             }
           
-            // Runs on both branches, so an empty field shows the toast and still closes the
-            // pop-up. The returned task is not awaited, so any failure from the pop is not
+            // Runs only when a code was entered; an empty field shows the toast and keeps the
+            // pop-up open. The returned task is not awaited, so any failure from the pop is not
             // observed here.
             Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync();
            
