@@ -79,7 +79,7 @@ namespace ObveRia.Pages.VisitApprove
                 PageChangeButton.IsVisible = false;
             }
 
-            if (viewModel.VisitLog != null && viewModel.VisitLog.Count > 0)
+            if (viewModel.VisitLog != null && viewModel.VisitLog.Count > 0 && !customMap.Map.Layers.Any(l => l.Name == "Pins"))
             {
 
                 var layer = OpenStreetMap.CreateTileLayer();
@@ -251,6 +251,13 @@ namespace ObveRia.Pages.VisitApprove
 
         public async Task DrawMarker()
         {
+            customMap.Info -= Map_Info;
+            customMap.Info += Map_Info;
+            if (customMap.Map.Layers.Any(l => l.Name == "Pins"))
+            {
+                return;
+            }
+
             var layer = OpenStreetMap.CreateTileLayer();
             customMap.SkCanvasColor = Mapsui.Styles.Color.Transparent;
 
@@ -266,8 +273,6 @@ namespace ObveRia.Pages.VisitApprove
 
             customMap.Map.Layers.Add(CreatePinLayer());
             customMap.DrawMarkers();
-
-             customMap.Info += Map_Info;
 
         }
 
