@@ -110,7 +110,7 @@ namespace ObveRia.Pages.VisitApprove
             }
         }
 
-        private async void GetCurrentLocation()
+        private async System.Threading.Tasks.Task GetCurrentLocation()
         {
             try
             {
@@ -256,7 +256,7 @@ namespace ObveRia.Pages.VisitApprove
         /// showCheckout is on and the visit has CheckOutStatus. lat/lng end up holding the last pin
         /// placed, and the map is centred there afterwards.
         /// </summary>
-        void AddPins()
+        async void AddPins()
         {
             if (visitviewmodel.VisitPinList.Count > 0)
             {
@@ -397,13 +397,12 @@ namespace ObveRia.Pages.VisitApprove
             }
             else
             {
-                // Not awaited, so the location result can arrive after the map has already been
-                // moved.
-                GetCurrentLocation();
+                // The location lookup is awaited so the map is centred on the fetched position.
+                await GetCurrentLocation();
             }
 
-            // This centring runs even when the list is empty. In that case GetCurrentLocation is
-            // started without being awaited, so lat/lng still hold whatever they held before.
+            // This centring runs even when the list is empty. In that case lat/lng hold the
+            // current location obtained above.
             if (App._UseCustomOpenStreetMap)
             {
                 // Mapsui works in spherical mercator, so longitude goes first and the values are
