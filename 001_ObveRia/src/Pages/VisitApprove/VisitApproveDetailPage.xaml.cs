@@ -267,10 +267,13 @@ namespace ObveRia.Pages.VisitApprove
                                     }
                                     else
                                     {
-                                        // A blank entry hides the whole attachment section, even
-                                        // when an earlier entry already filled a slot; a later
-                                        // non-blank entry shows it again.
-                                        StkTestimonialImage.IsVisible = false;
+                                        // A blank entry hides the whole attachment section only
+                                        // while no preview is shown; a later non-blank entry shows
+                                        // it again.
+                                        if (!imgAttachFile1.IsVisible && !imgAttachFile2.IsVisible && !imgAttachFile3.IsVisible)
+                                        {
+                                            StkTestimonialImage.IsVisible = false;
+                                        }
                                     }
 
                                 }
