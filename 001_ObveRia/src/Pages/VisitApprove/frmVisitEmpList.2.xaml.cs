@@ -80,6 +80,9 @@ namespace ObveRia.Pages.VisitApprove
             // Clearing IsBusy lets load-on-demand fetch again after a previous search reached the
             // end of its results.
             model.IsBusy = false;
+            firstCountLoad = 0;
+            pageCount = 0;
+            searchVersion += 1;
             if (String.IsNullOrWhiteSpace(e.NewTextValue))//if the new value is empty
 
 
@@ -358,6 +361,10 @@ namespace ObveRia.Pages.VisitApprove
         /// and the no-data notice; the flag is put back to zero when a page returns no rows.
         /// </summary>
         int firstCountLoad = 0;
+        /// <summary>
+        /// Counts searches so that responses belonging to an earlier search are dropped.
+        /// </summary>
+        int searchVersion = 0;
         #region Functions
         /// <summary>
         /// Get emposcting list
@@ -370,7 +377,10 @@ namespace ObveRia.Pages.VisitApprove
             // The page index and size are appended as path segments after the list address, for
             // example ".../2/10" for page 2 of 10 rows.
             string url = (GlobalResource.GetVisitListSub + pagination.page_index + "/" + pagination.page_size);
+            int version = searchVersion;
             var result = await ServiceConnection.PostAsync(url, prettyJson);
+            if (version != searchVersion)
+                return;
             var visitList = JsonConvert.DeserializeObject<SubordinateDataModel>(result.Response);
 
             // The total is read only from the first response after a reset, so later pages do not
@@ -400,6 +410,13 @@ namespace ObveRia.Pages.VisitApprove
                 }
                 firstCountLoad += 1;
 
+            }
+
+            if (visitList == null)
+            {
+                BusyLoading.IsRunning = false;
+                model.IsBusy = false;
+                return;
             }
 
             // The bound source is replaced with just the latest page, while VisitList accumulates
@@ -523,8 +540,8 @@ namespace ObveRia.Pages.VisitApprove
                     Children =
                         {
                             new Grid{
-                                // The column widths are given as plain numbers, which convert to
-                                // star lengths, so the columns split about 9 to 1.
+                                // The column widths are given as star lengths, so the columns
+                                // split about 9 to 1.
                                 HorizontalOptions = LayoutOptions.FillAndExpand,
                                 RowDefinitions=
                                 {
@@ -532,8 +549,8 @@ namespace ObveRia.Pages.VisitApprove
                                 },
                                 ColumnDefinitions=
                                 {
-                                    new ColumnDefinition { Width = new OnPlatform<GridLength>(){ Android=9.1, iOS=9.2 } },
-                                    new ColumnDefinition { Width = new OnPlatform<GridLength>(){ Android=0.9, iOS=0.8 } },
+                                    new ColumnDefinition { Width = new OnPlatform<GridLength>(){ Android=new GridLength(9.1, GridUnitType.Star), iOS=new GridLength(9.2, GridUnitType.Star) } },
+                                    new ColumnDefinition { Width = new OnPlatform<GridLength>(){ Android=new GridLength(0.9, GridUnitType.Star), iOS=new GridLength(0.8, GridUnitType.Star) } },
                                 },
                                 Children={
                                      {
@@ -551,7 +568,7 @@ namespace ObveRia.Pages.VisitApprove
                                      {
                                       new StackLayout{
                                             HorizontalOptions=LayoutOptions.End,
-                                            Children={ new StackLayout{  BackgroundColor=Color.Transparent , Children={ searchIcon }  ,VerticalOptions = LayoutOptions.Center,HorizontalOptions = LayoutOptions.Center, Orientation=StackOrientation.Horizontal,}}
+                                            Children={ new StackLayout{  BackgroundColor=Color.Transparent , Children={ stkIcon }  ,VerticalOptions = LayoutOptions.Center,HorizontalOptions = LayoutOptions.Center, Orientation=StackOrientation.Horizontal,}}
                                       }
                                     },
                                  }
@@ -584,8 +601,8 @@ namespace ObveRia.Pages.VisitApprove
                                 },
                                 ColumnDefinitions=
                                 {
-                                    new ColumnDefinition { Width = new OnPlatform<GridLength>(){ Android=9.1, iOS=9.2 } },
-                                    new ColumnDefinition { Width = new OnPlatform<GridLength>(){ Android=0.9, iOS=0.8 } },
+                                    new ColumnDefinition { Width = new OnPlatform<GridLength>(){ Android=new GridLength(9.1, GridUnitType.Star), iOS=new GridLength(9.2, GridUnitType.Star) } },
+                                    new ColumnDefinition { Width = new OnPlatform<GridLength>(){ Android=new GridLength(0.9, GridUnitType.Star), iOS=new GridLength(0.8, GridUnitType.Star) } },
                                 },
                                 Children={
                                      {
@@ -603,7 +620,7 @@ namespace ObveRia.Pages.VisitApprove
                                      {
                                       new StackLayout{
                                             HorizontalOptions=LayoutOptions.End,
-                                            Children={ new StackLayout{  BackgroundColor=Color.Transparent , Children={ searchIcon }  ,VerticalOptions = LayoutOptions.Center,HorizontalOptions = LayoutOptions.Center, Orientation=StackOrientation.Horizontal,}}
+                                            Children={ new StackLayout{  BackgroundColor=Color.Transparent , Children={ stkIcon }  ,VerticalOptions = LayoutOptions.Center,HorizontalOptions = LayoutOptions.Center, Orientation=StackOrientation.Horizontal,}}
                                       }
                                     },
                                  }
