@@ -113,7 +113,7 @@ namespace ObveRia.Pages.VisitCheckInOut
                     visitViewModel.saveVisitObj.remark = txtRemark.Text;
                     // These keys go into visitViewModel.DailyTaskAssign with Add. JObject.Add
                     // throws on a duplicate key, so a second save on the same object would fail
-                    // and fall into the silent catch.
+                    // and fall into the catch below.
                     visitViewModel.DailyTaskAssign.Add("EmployeeID", visitViewModel.saveVisitObj.employeeid);
                     visitViewModel.DailyTaskAssign.Add("TaskGroupID", visitViewModel.saveVisitObj.taskgroupid);
                     visitViewModel.DailyTaskAssign.Add("TaskTypeID", visitViewModel.saveVisitObj.tasktypeid);
@@ -168,7 +168,14 @@ namespace ObveRia.Pages.VisitCheckInOut
             }
             catch (Exception ex)
             {
-
+                title = resmgr.GetString("TaskSetup", ci);
+                message = ex.Message;
+                if (App._IsSupportXF_Ios)
+                    await Acr.UserDialogs.UserDialogs.Instance.AlertAsync(message, title, "OK");
+                else if (App._IsSupportXF || global::Xamarin.Forms.Device.RuntimePlatform == Device.iOS)
+                    await XF.Material.Forms.UI.Dialogs.MaterialDialog.Instance.AlertAsync(message, title, "Ok", App.alertDialogWarningConfig);
+                else
+                    await DisplayAlert(title, message, "OK");
             }
             finally
             {
