@@ -35,6 +35,7 @@ namespace ObveRia.Pages.VisitCheckInOut
                     if (App.isUseInAppCamera)
                     {
                         await Navigation.PushModalAsync(new geoAttendance.CameraViewPage());
+                        MessagingCenter.Unsubscribe<CameraViewPage, string>(this, "appcamera_photo");
                         // The handler unsubscribes itself once it has run, so one modal camera
                         // session delivers exactly one photo. The compressed file keeps the same
                         // path and is passed on only after CompressImage has finished.
@@ -279,6 +280,12 @@ namespace ObveRia.Pages.VisitCheckInOut
                     else
                     {
                         var photo = await PickPhoto();
+                        if (photo == "Invalid_Type" || photo == "Invalid_Size")
+                        {
+                            message = photo == "Invalid_Type" ? "Invalid Photo Format! Please choose .jpge/.jpg/.png extension photo." : "Invalid Photo Size! Maximum photo size is 10 MB ";
+                            await MaterialDialog.Instance.AlertAsync(message, titleMessage, "Ok", App.alertDialogWarningConfig);
+                            return;
+                        }
                         SavePhoto(photo);
                     }
                 }
@@ -536,6 +543,7 @@ namespace ObveRia.Pages.VisitCheckInOut
                     // The modal is pushed before subscribing. The page only raises its message
                     // after the user takes a photo, so the subscription is in place by then.
                     await Navigation.PushModalAsync(new geoAttendance.CameraViewPage());
+                    MessagingCenter.Unsubscribe<CameraViewPage, string>(this, "appcamera_photo");
                     //subscribe to event raised by camera view
                     MessagingCenter.Subscribe<CameraViewPage, string>(this, "appcamera_photo", async (i, arg) =>
                     {
