@@ -364,6 +364,7 @@ namespace ObveRia.Pages.VisitCheckInOut
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
         //取得登入資料
