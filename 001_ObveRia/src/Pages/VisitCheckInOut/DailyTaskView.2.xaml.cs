@@ -360,7 +360,7 @@ namespace ObveRia.Pages.VisitCheckInOut
                 }
                 ObtainMyLocation();
 
-                if (lat > 0 && lng > 0)
+                if (lat != 0 || lng != 0)
                 {
                 }
                 else

@@ -987,10 +987,9 @@ namespace ObveRia.ViewModels.Visit
                         // order of the server list.
                         for (int i = (visit.Count - 1); -1 < i; i--)
                         {
-                            // Only visits with a positive check-in latitude and longitude become
-                            // pins. Coordinates of zero or below, including anything west of
-                            // Greenwich or south of the equator, are left off the map.
-                            if (visit[i].CheckInLat > 0 && visit[i].CheckInLon > 0)
+                            // Only visits with a check-in position other than 0,0 become pins;
+                            // 0,0 means the visit was not checked in with a position.
+                            if (visit[i].CheckInLat != 0 || visit[i].CheckInLon != 0)
                             {
                                 VisitPinList.Add(visit[i]);
                             }
@@ -1083,7 +1082,7 @@ namespace ObveRia.ViewModels.Visit
                     {
                         for (int i = (visit.Count - 1); -1 < i; i--)
                         {
-                            if (visit[i].CheckInLat > 0 && visit[i].CheckInLon > 0)
+                            if (visit[i].CheckInLat != 0 || visit[i].CheckInLon != 0)
                             {
                                 VisitPinList.Add(visit[i]);
                             }
@@ -1814,7 +1813,7 @@ namespace ObveRia.ViewModels.Visit
                     {
                         for (int i = (visit.Count - 1); -1 < i; i--)
                         {
-                            if (visit[i].CheckInLat > 0 && visit[i].CheckInLon > 0)
+                            if (visit[i].CheckInLat != 0 || visit[i].CheckInLon != 0)
                             {
                                 VisitPinList.Add(visit[i]);
                             }
