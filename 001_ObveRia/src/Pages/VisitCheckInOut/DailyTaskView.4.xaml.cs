@@ -105,6 +105,7 @@ namespace ObveRia.Pages.VisitCheckInOut
                             // sends "appcamera_photo". This method returns before that, so the
                             // result dialog and the list reload run inside the handler and not in
                             // the caller's await.
+                            MessagingCenter.Unsubscribe<CameraViewPage, string>(this, "appcamera_photo");
                             MessagingCenter.Subscribe<CameraViewPage, string>(this, "appcamera_photo", async (sender, arg) =>
                             {
                                 strPhotoPath = arg;

@@ -119,6 +119,7 @@ namespace ObveRia.Pages.VisitCheckInOut
                             // returns before the check-out finishes. That callback runs outside
                             // this try block, so exceptions raised in it do not reach the catch
                             // below.
+                            MessagingCenter.Unsubscribe<Pages.geoAttendance.CameraViewPage, string>(this, "appcamera_photo");
                             MessagingCenter.Subscribe<Pages.geoAttendance.CameraViewPage, string>(this, "appcamera_photo",
                                  async (sender, arg) =>
                                  {
