@@ -113,9 +113,9 @@ namespace ObveRia.Pages.VisitCheckInOut
                 // fills; this call does not wait for a fix, so the check below sees whatever was
                 // last stored.
                 ObtainMyLocation();
-                // A fix is treated as missing unless both coordinates are positive. The code does
-                // not return after this alert, so the area check still runs on the stored values.
-                if (!(lat > 0 && lng > 0))
+                // A fix is treated as missing only at 0,0. The code does not return after this
+                // alert, so the area check still runs on the stored values.
+                if (lat == 0 && lng == 0)
                 {
                     string waitTitle = resmgr.GetString("Tasks Assign", ci);
                     string waitMessage = resmgr.GetString("Waiting GPS Signal", ci);

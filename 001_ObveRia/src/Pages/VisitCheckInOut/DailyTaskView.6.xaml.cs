@@ -107,9 +107,9 @@ namespace ObveRia.Pages.VisitCheckInOut
             string errormessage = "";
             try
             {
-                // A fix counts only when both coordinates are positive, so positions with zero or
-                // negative latitude or longitude also take the no-signal path.
-                if (lat > 0 && lng > 0)
+                // A fix counts when either coordinate is non-zero; a position of 0,0 takes the
+                // no-signal path.
+                if (lat != 0 || lng != 0)
                 {
 
                     var request = new GeolocationRequest(GeolocationAccuracy.Medium, TimeSpan.FromSeconds(10));

@@ -260,9 +260,9 @@ namespace ObveRia.Pages.geoOvertime
                         }
                     }
 
-                    // Fixes with a zero or negative latitude or longitude are ignored. isMoved
-                    // keeps a repeated fix from moving the map again until the position changes.
-                    if (lat > 0 && lng > 0 && !isMoved)
+                    // Fixes at 0,0 are ignored. isMoved keeps a repeated fix from moving the map
+                    // again until the position changes.
+                    if ((lat != 0 || lng != 0) && !isMoved)
                     {
                         lastLat = lat;
                         lastLng = lng;
