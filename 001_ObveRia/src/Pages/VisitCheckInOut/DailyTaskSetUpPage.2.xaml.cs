@@ -303,10 +303,8 @@ namespace ObveRia.Pages.VisitCheckInOut
                                                 {
                                                     base64_testimonial1 = imgResult;
                                                     // The position in arr_base64_testimonial follows the
-                                                    // server index i, not the slot. A blank entry at
-                                                    // index 0 leaves position 0 empty while slot 1 is
-                                                    // filled.
-                                                    arr_base64_testimonial[i] = base64_testimonial1;
+                                                    // slot the image is shown in.
+                                                    arr_base64_testimonial[0] = base64_testimonial1;
                                                     byte[] bytes = Convert.FromBase64String(imgResult);
                                                     // The bytes are captured once, and the factory makes
                                                     // a new stream each time, so the image can be read
@@ -320,7 +318,7 @@ namespace ObveRia.Pages.VisitCheckInOut
                                                 else if (ImgTestimonial2.IsVisible == false)
                                                 {
                                                     base64_testimonial2 = imgResult;
-                                                    arr_base64_testimonial[i] = base64_testimonial2;
+                                                    arr_base64_testimonial[1] = base64_testimonial2;
                                                     byte[] bytes = Convert.FromBase64String(imgResult);
                                                     ImgTestimonial2.Source = ImageSource.FromStream(() => new MemoryStream(bytes));
                                                     ImgTestimonial2.IsVisible = true;
@@ -330,7 +328,7 @@ namespace ObveRia.Pages.VisitCheckInOut
                                                 else if (ImgTestimonial3.IsVisible == false)
                                                 {
                                                     base64_testimonial3 = imgResult;
-                                                    arr_base64_testimonial[i] = base64_testimonial3;
+                                                    arr_base64_testimonial[2] = base64_testimonial3;
                                                     byte[] bytes = Convert.FromBase64String(imgResult);
                                                     ImgTestimonial3.Source = ImageSource.FromStream(() => new MemoryStream(bytes));
                                                     ImgTestimonial3.IsVisible = true;

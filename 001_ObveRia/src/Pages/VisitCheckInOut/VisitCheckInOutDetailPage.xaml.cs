@@ -126,11 +126,10 @@ namespace ObveRia.Pages.VisitCheckInOut
                                     if (imgCamera.IsVisible == false)
                                     {
                                         base64_testimonial1 = testimonialImage;
-                                        // The stored image keeps its position from the server list
-                                        // in the upload array. It is shown in the first image that
-                                        // is still hidden. A null or blank entry is skipped and
-                                        // leaves its array position empty.
-                                        arr_base64_testimonial[i] = base64_testimonial1;
+                                        // The stored image is shown in the first image that is
+                                        // still hidden and kept at that slot's position in the
+                                        // upload array. A null or blank entry is skipped.
+                                        arr_base64_testimonial[0] = base64_testimonial1;
                                         byte[] imageAsBytes = Convert.FromBase64String(testimonialImage);
                                         // The lambda captures the decoded bytes, so each time the
                                         // image source asks for a stream it gets a fresh
@@ -142,7 +141,7 @@ namespace ObveRia.Pages.VisitCheckInOut
                                     else if (ImgTestimonial2.IsVisible == false)
                                     {
                                         base64_testimonial2 = testimonialImage;
-                                        arr_base64_testimonial[i] = base64_testimonial2;
+                                        arr_base64_testimonial[1] = base64_testimonial2;
                                         byte[] imageAsBytes = Convert.FromBase64String(testimonialImage);
                                         ImgTestimonial2.Source = ImageSource.FromStream(() => new MemoryStream(imageAsBytes));
                                         ImgTestimonial2.IsVisible = true;
@@ -151,7 +150,7 @@ namespace ObveRia.Pages.VisitCheckInOut
                                     else if (ImgTestimonial3.IsVisible == false)
                                     {
                                         base64_testimonial3 = testimonialImage;
-                                        arr_base64_testimonial[i] = base64_testimonial3;
+                                        arr_base64_testimonial[2] = base64_testimonial3;
                                         byte[] imageAsBytes = Convert.FromBase64String(testimonialImage);
                                         ImgTestimonial3.Source = ImageSource.FromStream(() => new MemoryStream(imageAsBytes));
                                         ImgTestimonial3.IsVisible = true;
@@ -365,6 +364,21 @@ namespace ObveRia.Pages.VisitCheckInOut
                 UserDialogs.Instance.HideLoading();
                 btnUpdate.IsEnabled = true;
                 VisitDetailPage.IsEnabled = true;
+
+                message = resmgr.GetString("UpdateFail", ci);
+
+                if (App._IsSupportXF_Ios)
+                {
+                    await UserDialogs.Instance.AlertAsync(message, titleMessage, "OK");
+                }
+                else if (App._IsSupportXF || (Device.RuntimePlatform == "iOS" && !App._IsSupportXF_Ios))
+                {
+                    await XF.Material.Forms.UI.Dialogs.MaterialDialog.Instance.AlertAsync(message, titleMessage, "Ok", App.alertDialogDangerConfig);
+                }
+                else
+                {
+                    await DisplayAlert(titleMessage, message, "OK");
+                }
             }
 
             VisitDetailPage.IsEnabled = true;
@@ -566,7 +580,7 @@ namespace ObveRia.Pages.VisitCheckInOut
                             arr_filepath_testimonial[1] = filepath_testimonial2;
                             this.ImgTestimonial2.Source = ImageSource.FromFile(filepath_testimonial2);
                             ImgTestimonial2.IsVisible = true;
-                            ImgTestimonial2.IsVisible = true;
+                            StkImgTestimonial2.IsVisible = true;
                             isEdit = false;
                         }
                         else if (ImgTestimonial3.IsVisible == false || isEdit && photoID == 3)
@@ -576,7 +590,7 @@ namespace ObveRia.Pages.VisitCheckInOut
                             arr_filepath_testimonial[2] = filepath_testimonial3;
                             this.ImgTestimonial3.Source = ImageSource.FromFile(filepath_testimonial3);
                             ImgTestimonial3.IsVisible = true;
-                            ImgTestimonial3.IsVisible = true;
+                            StkImgTestimonial3.IsVisible = true;
                             isEdit = false;
                         }
                     }
