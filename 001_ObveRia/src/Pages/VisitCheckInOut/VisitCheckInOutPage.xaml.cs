@@ -82,11 +82,6 @@ namespace ObveRia.Pages.VisitCheckInOut
 
             dailyTaskView.FilterUnSubscribe();
             dailyTaskView.LocationObtainedUnSubscribe();
-
-            if (dailyTaskView.IsCheckInOutWithCamera)
-            {
-                dailyTaskView.IsCheckInOutWithCamera = false;
-            }
         }
 
         async private void Filter_TapGestureRecognizer_Tapped(object sender, EventArgs e)
