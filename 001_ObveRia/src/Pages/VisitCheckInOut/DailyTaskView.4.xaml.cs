@@ -91,10 +91,9 @@ namespace ObveRia.Pages.VisitCheckInOut
                         };
 
                         // The file name is built from the coordinates with the "_Intime" suffix,
-                        // for example lat 13.75 and lng 100.5 give "13.75_100.5_Intime".
-                        // ToString() follows the current culture, so the decimal separator may not
-                        // be a dot.
-                        destFileName = lat.ToString().Replace(".", ".") + "_" + lng.ToString().Replace(".", ".") +
+                        // for example lat 13.75 and lng 100.5 give "13.75_100.5_Intime", with a
+                        // dot as the decimal separator whatever the phone's culture.
+                        destFileName = lat.ToString(System.Globalization.CultureInfo.InvariantCulture) + "_" + lng.ToString(System.Globalization.CultureInfo.InvariantCulture) +
                                             "_Intime";
                         // The in-app camera path is used only when both photo settings are on as
                         // well. Otherwise strPhotoPath already holds the path from

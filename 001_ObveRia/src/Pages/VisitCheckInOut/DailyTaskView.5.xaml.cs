@@ -108,7 +108,7 @@ namespace ObveRia.Pages.VisitCheckInOut
                         headers.Add("currentMenu", "Tasks Assign");
                         // The file name is built from the coordinates plus an "_Outtime" suffix.
                         // For example, lat 1.5 and lng 103.8 give "1.5_103.8_Outtime".
-                        String destFileName = lat.ToString().Replace(".", ".") + "_" + lng.ToString().Replace(".", ".") + "_Outtime";
+                        String destFileName = lat.ToString(System.Globalization.CultureInfo.InvariantCulture) + "_" + lng.ToString(System.Globalization.CultureInfo.InvariantCulture) + "_Outtime";
 
 
                         //if use inapp camera

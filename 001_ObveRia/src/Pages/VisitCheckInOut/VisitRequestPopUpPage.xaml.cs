@@ -18,6 +18,7 @@ using Xamarin.Forms.Xaml;
 using XF.Material.Forms.UI.Dialogs;
 
 using System.IO;
+using System.Globalization;
 using System.Threading.Tasks;
 using Telerik.XamarinForms.Input;
 using System.Resources;
@@ -290,10 +291,10 @@ namespace ObveRia.Pages.VisitCheckInOut
                         // alone does not assign them, so the check below may still see a value
                         // from an earlier fix.
                         await loc.ObtainMyLocation();//Invoke platform implementation
-                        // The upload runs only when both coordinates are strictly positive, so a
-                        // zero position (no fix yet) and any position with a negative latitude or
-                        // longitude fall through to the "Waiting GPS Signal" alert.
-                        if (lat > 0 && lng > 0)
+                        // The upload runs only when a position other than 0,0 is known, so a
+                        // zero position (no fix yet) falls through to the "Waiting GPS Signal"
+                        // alert.
+                        if (lat != 0 || lng != 0)
                         {
                             Position myLocation = new Position(lat, lng);
                             var parameters = new Dictionary<string, string> { { "currentMenu", "Daily Tasks" } };
@@ -303,7 +304,7 @@ namespace ObveRia.Pages.VisitCheckInOut
                                 // underscore-joined string, e.g. 1.5_103.8_my note_Intime. An
                                 // underscore typed into the remark adds an extra field to this
                                 // string.
-                                var lat_lng_remark_inorout = lat.ToString() + "_" + lng.ToString() + "_" + remark + "_Intime";
+                                var lat_lng_remark_inorout = lat.ToString(CultureInfo.InvariantCulture) + "_" + lng.ToString(CultureInfo.InvariantCulture) + "_" + remark + "_Intime";
                                 // strPhotoPath is null when no photo was taken or the photo was
                                 // deleted; the photo is optional, and the remark is the only
                                 // required input.
@@ -396,7 +397,7 @@ namespace ObveRia.Pages.VisitCheckInOut
                                 // the suffix is "__Intime" with two underscores, e.g.
                                 // 1.5_103.8_42_my note__Intime. Keep this layout in step with
                                 // whatever reads it on the server.
-                                var lat_lng_remark_inorout = lat.ToString().Replace(".", ".") + "_" + lng.ToString().Replace(".", ".") + "_" + assignID.ToString() + "_" + remark + "__Intime";
+                                var lat_lng_remark_inorout = lat.ToString(CultureInfo.InvariantCulture) + "_" + lng.ToString(CultureInfo.InvariantCulture) + "_" + assignID.ToString() + "_" + remark + "__Intime";
                                 string result = await HttpGlobalFunction.UploadPhoto("UploadVisitLogPhoto", strPhotoPath, 0, lat_lng_remark_inorout, true, parameters);
                                 titleMessage = resmgr.GetString("Daily Tasks", ci);
                                 if (result.Contains("Success"))
