@@ -237,9 +237,9 @@ namespace ObveRia.Pages.geoAttendance
                 else
                 {
                     objSelectedShift = (sender as Grid).BindingContext as Shift;
-                    // The tapped shift's dutyInShift is compared with today's dutyInShift to
+                    // The tapped shift's ShiftID is compared with today's dutyInShift to
                     // decide whether the warning is needed.
-                    var nCurrentShiftId = objSelectedShift.dutyInShift;
+                    var nCurrentShiftId = objSelectedShift.ShiftID;
 
                     if (ToDayShifts == null)
                     {
@@ -268,7 +268,7 @@ namespace ObveRia.Pages.geoAttendance
                             await Navigation.PopModalAsync();
                             return;
                         }
-                        else if (Device.RuntimePlatform == Device.WPF)
+                        else if (Device.RuntimePlatform == Device.WPF && ShiftType == "GeoAttendance")
                         {
                             // On WPF the confirmation runs inside Task.Run and the outer return
                             // does not wait for it, so IsBusy is cleared as soon as the task ends.
