@@ -141,6 +141,7 @@ namespace ObveRia.Pages.geoAttendance
                         // the photo path on "appcamera_photo". This method returns before that
                         // message arrives, so the handler resets IsIn and reloads the log again
                         // itself.
+                        MessagingCenter.Unsubscribe<CameraViewPage, string>(this, "appcamera_photo");
                         MessagingCenter.Subscribe<CameraViewPage, string>(this, "appcamera_photo", async (sender, arg) =>
                         {
                             strPhotoPath = arg;

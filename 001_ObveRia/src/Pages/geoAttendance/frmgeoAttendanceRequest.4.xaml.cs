@@ -130,6 +130,7 @@ namespace ObveRia.Pages.geoAttendance
                         // With the in-app camera, the upload waits until CameraViewPage sends the
                         // photo path. Passing a null source accepts the message from any
                         // CameraViewPage. The method itself returns right after subscribing.
+                        MessagingCenter.Unsubscribe<CameraViewPage, string>(this, "appcamera_photo");
                         MessagingCenter.Subscribe<CameraViewPage, string>(this, "appcamera_photo", async (sender, arg) =>
                         {
                             strPhotoPath = arg;
