@@ -211,7 +211,7 @@ namespace ObveRia.Pages.geoAttendance
                 var file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
                 {
                     Directory = "CheckIn",
-                    Name = String.Format("GPS_{0}.jpg", DateTime.UtcNow),
+                    Name = String.Format("GPS_{0:yyyyMMdd_HHmmss}.jpg", DateTime.UtcNow),
                     AllowCropping = false,
                     SaveToAlbum = true
                 });
