@@ -138,17 +138,20 @@ namespace ObveRia.Pages.geoAttendance
 
                         }
                     }
-                    EnableInOutButton();
-                    lblBluetoothStatus.IsVisible = false;
-                    if (Type == 0)
+                    Device.BeginInvokeOnMainThread(() =>
                     {
-                        CheckIn();
-                    }
-                    else
-                    {
+                        EnableInOutButton();
+                        lblBluetoothStatus.IsVisible = false;
+                        if (Type == 0)
+                        {
+                            CheckIn();
+                        }
+                        else
+                        {
 
-                        CheckOut();
-                    }
+                            CheckOut();
+                        }
+                    });
 
 
                 }
