@@ -447,7 +447,7 @@ namespace ObveRia.Pages.geoAttendance
                     {
                         if (App._UseCustomOpenStreetMap)
                         {
-                            foreach (var pin in MapSui.Pins)
+                            foreach (var pin in MapSui.Pins.ToList())
                                 MapSui.Pins.Remove(pin);
                         }
 
@@ -521,9 +521,9 @@ namespace ObveRia.Pages.geoAttendance
                     {
                         lat = CURRENT_LOCATION[0];
                         lng = CURRENT_LOCATION[1];
-                        // Here the buttons are enabled only for positive coordinates, so positions
-                        // with a negative latitude or longitude never enable them on this path.
-                        if (lat > 0 && lng > 0)
+                        // Here the buttons are enabled for any non-zero coordinates, as 0,0 is
+                        // treated as "no fix yet".
+                        if (lat != 0 && lng != 0)
                         {
                             btnInTime.IsEnabled = true;
                             btnOutTime.IsEnabled = true;
