@@ -45,6 +45,10 @@ namespace ObveRia.Pages.geoOvertime
         private double lastLat = 0.0;
         private double lastLng = 0.0;
         private bool _isfirsttimeNavigate = false;
+        private bool _isDetail = false;
+        private bool _timerRunning = false;
+        private bool _stopTimer = false;
+        private DateTime _pausedAt = DateTime.Now;
 
         private IGetLocation _getLocation;
         public frmgeoOvertimeRequest(string RequestID, bool Is_in, bool Detail)
@@ -64,6 +68,7 @@ namespace ObveRia.Pages.geoOvertime
                 btnOutTime.IsVisible = true;
             } 
 
+            _isDetail = Detail;
             if (Detail)
             {
                 btnInTime.IsEnabled = false;
@@ -82,6 +87,7 @@ namespace ObveRia.Pages.geoOvertime
                     IconImageSource = "map.png";
                 }
 
+                _timerRunning = true;
                 Device.StartTimer(TimeSpan.FromSeconds(1), OnTimerTick);
 
                 // The server time, the map reset and the GPS prompt are run after construction on
@@ -190,6 +196,14 @@ namespace ObveRia.Pages.geoOvertime
         protected override void OnAppearing()
         {
             base.OnAppearing();
+
+            _stopTimer = false;
+            if (!_timerRunning)
+            {
+                _servertime = _servertime.Add(DateTime.Now - _pausedAt);
+                _timerRunning = true;
+                Device.StartTimer(TimeSpan.FromSeconds(1), OnTimerTick);
+            }
      
             if (App._UseXamarinGPS)
             {
@@ -309,6 +323,7 @@ namespace ObveRia.Pages.geoOvertime
                         // page sends it. The handler unsubscribes itself so a later capture does
                         // not upload twice. Because of this, IsOvertimeIn is reset below before
                         // the upload happens.
+                        MessagingCenter.Unsubscribe<Pages.geoAttendance.CameraViewPage, string>(this, "appcamera_photo");
                         MessagingCenter.Subscribe<Pages.geoAttendance.CameraViewPage, string>(this, "appcamera_photo", async (a, arg) =>
                         {
                             string newFile = arg;
@@ -430,6 +445,7 @@ namespace ObveRia.Pages.geoOvertime
                     {
                         await Navigation.PushModalAsync(new Pages.geoAttendance.CameraViewPage());
 
+                        MessagingCenter.Unsubscribe<Pages.geoAttendance.CameraViewPage, string>(this, "appcamera_photo");
                         MessagingCenter.Subscribe<Pages.geoAttendance.CameraViewPage, string>(this, "appcamera_photo", async (a, arg) =>
                         {
                             string newFile = arg;
@@ -511,13 +527,18 @@ namespace ObveRia.Pages.geoOvertime
         }
 
         /// <summary>
-        /// Runs every second for as long as it returns true. It always does, so the timer keeps
-        /// running after the page disappears. The clock starts from the server time (or the device
+        /// Runs every second for as long as it returns true. It returns false once the page has
+        /// disappeared, and OnAppearing starts it again. The clock starts from the server time (or the device
         /// time if that fetch failed) and adds one second per tick, so it drifts if ticks are
         /// delayed.
         /// </summary>
         bool OnTimerTick()
         {
+            if (_stopTimer)
+            {
+                _timerRunning = false;
+                return false;
+            }
             Device.BeginInvokeOnMainThread(async () =>
             {
                 try
@@ -553,11 +574,11 @@ namespace ObveRia.Pages.geoOvertime
 
                         // The buttons follow the GPS state on every tick. This overrides the
                         // disabling done in the constructor when the user declines to open GPS,
-                        // and also the Detail flag.
+                        // but keeps the buttons disabled in detail mode.
                         if (loc.IsGPsEnabled())
                         {
-                            btnInTime.IsEnabled = true;
-                            btnOutTime.IsEnabled = true;
+                            btnInTime.IsEnabled = !_isDetail;
+                            btnOutTime.IsEnabled = !_isDetail;
                             lblGPS.IsVisible = false;
                         }
                         else {
@@ -720,6 +741,8 @@ namespace ObveRia.Pages.geoOvertime
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
+            _stopTimer = true;
+            _pausedAt = DateTime.Now;
             if (App._UseXamarinGPS)
             {
                 _getLocation.locationObtained -= GeoLocationObtained;
