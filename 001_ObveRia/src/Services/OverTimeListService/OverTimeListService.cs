@@ -51,11 +51,9 @@ namespace ObveRia.Services.OverTimeListService
         public async Task<IEnumerable<OverTimeModel>> OverTimeList()
         {
             Dictionary<string, string> Headers = new Dictionary<string, string>();
-            // Reading .Result blocks the calling thread until the request finishes, and a failed
-            // request rethrows as an AggregateException instead of the inner exception. The empty
-            // headers dictionary and true for AllowToken go to the request together with a null
-            // body.
-            string responce = ObveRia.Util.HttpGlobalFunction.HttpPostSharedApi("api", "myattendance", "GetOTApprovedListForDetail", null, true, Headers).Result;
+            // The empty headers dictionary and true for AllowToken go to the request together
+            // with a null body.
+            string responce = await ObveRia.Util.HttpGlobalFunction.HttpPostSharedApi("api", "myattendance", "GetOTApprovedListForDetail", null, true, Headers);
             JObject Objout = new JObject();
             // A body that is not a JSON object makes Parse throw; the new JObject from the line
             // before is never used.

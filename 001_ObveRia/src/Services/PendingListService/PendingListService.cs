@@ -36,7 +36,7 @@ namespace ObveRia.Services.PendingListService
             Dictionary<string, string> _dictPost = new Dictionary<string, string>() { };
             // Sends with a token and an empty header dictionary, with no body, to
             // myattendance/GetAttendancePendingDetailList.
-            var response = HttpGlobalFunction.HttpPostSharedApi("api", "myattendance", "GetAttendancePendingDetailList", null, true, _dictPost).Result;
+            var response = await HttpGlobalFunction.HttpPostSharedApi("api", "myattendance", "GetAttendancePendingDetailList", null, true, _dictPost);
             JObject _raw = new JObject();
             _raw = JObject.Parse(response);
 
