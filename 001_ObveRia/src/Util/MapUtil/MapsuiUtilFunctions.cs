@@ -106,10 +106,10 @@ namespace ObveRia.Util.MapUtil
                     if (!string.IsNullOrEmpty(pin.Label))
                     {
                         SKRect labelPaint;
-                        rightBottomTextPaint.GetTextPath(pin.Label, 0, 0).GetTightBounds(out labelPaint);
-                        // The x position depends on the label's own measured width. For example, a
-                        // 50 px label starts at width + 85.
-                        canvas.DrawText(pin.Label, width + 35 + (int)labelPaint.Width, 20, rightBottomTextPaint);
+                        rectPaint.GetTextPath(pin.Pin.Label, 0, 0).GetTightBounds(out labelPaint);
+                        // The x position follows the measured extent of pin.Pin.Label, so the label
+                        // is drawn right after it on the same line.
+                        canvas.DrawText(pin.Label, width + 10 + (int)labelPaint.Right, 20, rightBottomTextPaint);
 
                     }
                     canvas.DrawText(pin.Pin.Address, width + 10, 40, bottomTextPaint);
@@ -117,21 +117,10 @@ namespace ObveRia.Util.MapUtil
                     if (!string.IsNullOrEmpty(pin.Address))
                     {
                         SKRect addressRectPaint;
-
-                        SKPath tempPath;
-                        // When pin.Label is set, the address is offset by the label's width. The
-                        // address then starts in the same column as the label.
-                        if (pin.Label != null)
-                        {
-                            tempPath = rightBottomTextPaint.GetTextPath(pin.Label, 0, 0);
-                        }
-                        else
-                        {
-                            tempPath = rightBottomTextPaint.GetTextPath(pin.Address, 0, 0);
-                        }
-
-                        tempPath.GetTightBounds(out addressRectPaint);
-                        canvas.DrawText(pin.Address, width + 35 + (int)addressRectPaint.Width, 40, bottomTextPaint);
+                        bottomTextPaint.GetTextPath(pin.Pin.Address, 0, 0).GetTightBounds(out addressRectPaint);
+                        // The x position follows the measured extent of pin.Pin.Address, so the
+                        // address is drawn right after it on the same line.
+                        canvas.DrawText(pin.Address, width + 10 + (int)addressRectPaint.Right, 40, bottomTextPaint);
                     }
 
                     // Drawn with AddressColor through rightBottomTextPaint, not in black.
