@@ -101,7 +101,7 @@ namespace ObveRia.ViewModels.AnnouncementViewModel
                 string response = await Data_Client.GetListShare("api", "Announcement", "GetAnnouncement", Selected_Date, true, Headers);
 
                 // The service can return the literal text "false", an empty string or null; each
-                // counts as no data and only shows the no-records label.
+                // counts as no data, clears the list and shows the no-records label.
                 if (response != "false" && response != "" && response != null)
                 {
                     att_req_json = JObject.Parse(response);
@@ -130,6 +130,7 @@ namespace ObveRia.ViewModels.AnnouncementViewModel
                 }
                 else
                 {
+                    AnnouncementListSource.Clear();
                     LblNoRecordVisible = true;
                 }
                 BusyLoading = false;
