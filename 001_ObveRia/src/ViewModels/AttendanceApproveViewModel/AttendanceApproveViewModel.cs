@@ -30,6 +30,7 @@ namespace ObveRia.ViewModels.AttendanceApproveViewModel
     {
         private int lodTriggerCount;
         public ShiftInfoModel SelectedShiftObj = new ShiftInfoModel();
+        private string selectedShiftEmployeeId;
 
         private string _segStatus = "Pending";
         public string SegStatus
@@ -622,12 +623,14 @@ namespace ObveRia.ViewModels.AttendanceApproveViewModel
             }
             catch (Exception Ex)
             {
-                // The catch skips the reload. The same reset also runs again after finally, so the
-                // page is re-enabled on both paths.
+                // The catch shows an alert and reloads the list. The same reset also runs again after
+                // finally, so the page is re-enabled on both paths.
                 UserDialogs.Instance.HideLoading();
                 IsEnableWholePage = true;
                 IsEnabled = true;
                 IsBusy = false;
+                await UserDialogs.Instance.AlertAsync("Something Wrong", title: "Attendance Approve/Reject", okText: "OK");
+                Device.BeginInvokeOnMainThread(async () => { await ExecuteLoadItemCommand(); });
             }
             finally
             {
@@ -843,9 +846,9 @@ namespace ObveRia.ViewModels.AttendanceApproveViewModel
 
                 if (!string.IsNullOrEmpty(data))
                 {
-                    // If the shift held in memory is already for this date, the call returns after
-                    // the request is sent but before anything is updated.
-                    if (SelectedShiftObj.ShiftDate.Date == selectedDate)
+                    // If the shift held in memory is already for this employee and date, the call
+                    // returns after the request is sent but before anything is updated.
+                    if (SelectedShiftObj.ShiftDate.Date == selectedDate && selectedShiftEmployeeId == AttObj.val)
                         return;
 
                     data = JObject.Parse(data)["data"].ToString();
@@ -853,6 +856,7 @@ namespace ObveRia.ViewModels.AttendanceApproveViewModel
                     SelectedShiftObj = JsonConvert.DeserializeObject<List<ShiftInfoModel>>(data)[0];
 
                     SelectedShiftObj.ShiftDate = selectedDate;
+                    selectedShiftEmployeeId = AttObj.val;
 
 
                     actual_date_time = SelectedShiftObj.DutyIn;
