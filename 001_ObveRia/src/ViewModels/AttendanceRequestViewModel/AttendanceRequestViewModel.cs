@@ -328,8 +328,8 @@ namespace ObveRia.ViewModels.AttendanceRequestViewModel
             }
             finally
             {
-                // IsEnabled ends as false on every path.
-                IsEnabled = false;
+                // IsEnabled ends as true on every path.
+                IsEnabled = true;
 
                 UserDialogs.Instance.HideLoading();
             }

@@ -271,8 +271,8 @@ namespace ObveRia.ViewModels.OvertimeApproveViewModel
             }
             finally
             {
-                // IsEnabled is left false on every path, including success.
-                IsEnabled = false;
+                // IsEnabled ends as true on every path.
+                IsEnabled = true;
                 UserDialogs.Instance.HideLoading();
             }
         }
