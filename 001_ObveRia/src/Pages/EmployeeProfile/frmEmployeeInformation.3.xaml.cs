@@ -30,11 +30,10 @@ namespace ObveRia.Pages.EmployeeProfile
         /// </summary>
         private async void EditProfilePhoto_Tapped(object sender, EventArgs e)
         {
+            if (IsBusy)
+                return;
             try
             {
-                if (IsBusy)
-                    return;
-
                 IsBusy = true;
 
                 CameraorGalleryPopupPage formPage = new CameraorGalleryPopupPage();

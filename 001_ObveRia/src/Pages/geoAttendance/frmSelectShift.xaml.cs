@@ -216,11 +216,11 @@ namespace ObveRia.Pages.geoAttendance
         async void ShitList_ItemTapped(System.Object sender, System.EventArgs e)
         {
             Shift objSelectedShift;
+            // IsBusy stops a second tap from sending a second message while the first tap is
+            // still awaiting a dialog or navigation.
+            if (IsBusy) { return; }
             try
             {
-                // IsBusy stops a second tap from sending a second message while the first tap is
-                // still awaiting a dialog or navigation.
-                if (IsBusy) { return; }
                 IsBusy = true;
 
                 if (ShiftType == "AttendanceRequest" || ShiftType == "AttendanceApprove" || ShiftType == "BehalfAttendanceRequest")

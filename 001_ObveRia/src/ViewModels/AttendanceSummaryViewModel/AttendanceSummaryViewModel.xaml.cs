@@ -65,9 +65,9 @@ namespace ObveRia.ViewModels.AttendanceSummaryViewModel
         /// </summary>
         public async Task ExecuteAttendanceListCommand()
         {
+            if (IsBusy) { return; }
             try
             {
-                if (IsBusy) { return; }
                 IsBusy = true;
                 LoadingMessage = resmgr.GetString("Loading", ci);
                 UserDialogs.Instance.ShowLoading(LoadingMessage, MaskType.Black);

@@ -45,13 +45,12 @@ namespace ObveRia.ViewModels.OverTimeListViewModel
 
         public async Task InitializeAsync()
         {
+            // Guards against overlapping loads; IsBusy is cleared in finally even when parsing
+            // fails.
+            if (IsBusy)
+                return;
             try
             {
-                // Guards against overlapping loads; IsBusy is cleared in finally even when parsing
-                // fails.
-                if (IsBusy)
-                    return;
-
                 IsBusy = true;
 
 

@@ -36,10 +36,10 @@ namespace ObveRia.ViewModels.PendingListViewModel
         }
         public async Task InitializeAsync()
         {
+            if (IsBusy)
+                return;
             try
             {
-                if (IsBusy)
-                    return;
                 IsBusy = true;
                 Dictionary<string, string> AccessHeaders = new Dictionary<string, string>();
                 JObject reqstJson = new JObject();
