@@ -35,6 +35,7 @@ namespace ObveRia.ViewModels.DailyAttendanceDetailViewModel
         }
         public async Task ExecuteActualInOutCommand()
         {
+            var previous = DailyLogList;
             try
             {
                 var back = await _DailyAttendanceDetailService.GetList("File", "GetAttLogBySupervisor", PostDataObject, true);
@@ -74,6 +75,8 @@ namespace ObveRia.ViewModels.DailyAttendanceDetailViewModel
             }
             catch (Exception ex)
             {
+                DailyLogList = previous;
+                Acr.UserDialogs.UserDialogs.Instance.Alert(ex.Message);
             }
         }
     }
