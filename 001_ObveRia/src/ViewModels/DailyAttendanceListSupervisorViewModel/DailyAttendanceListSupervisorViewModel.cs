@@ -215,6 +215,7 @@ namespace ObveRia.ViewModels.DailyAttendanceListSupervisorViewModel
                 {
                     // On cancellation or any error the function returns null instead of an empty
                     // collection.
+                    DisableSegmentedControl = true;
                     return null;
                 }
             }
