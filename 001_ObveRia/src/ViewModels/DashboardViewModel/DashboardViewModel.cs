@@ -93,10 +93,25 @@ namespace ObveRia.ViewModels.DashboardViewModel
 
                     foreach (AttendanceData item in data)
                     {
-                        // Server rows are appended after the defaults and do not replace them, so
-                        // a category the server returns appears twice, once with 0 and once with
-                        // its count.
-                        RuleListDataSource.Add(item);
+                        // A server row replaces the default row with the same RuleName; rows
+                        // with no matching default are appended after the defaults.
+                        int existingIndex = -1;
+                        for (int i = 0; i < RuleListDataSource.Count; i++)
+                        {
+                            if (RuleListDataSource[i].RuleName == item.RuleName)
+                            {
+                                existingIndex = i;
+                                break;
+                            }
+                        }
+                        if (existingIndex >= 0)
+                        {
+                            RuleListDataSource[existingIndex] = item;
+                        }
+                        else
+                        {
+                            RuleListDataSource.Add(item);
+                        }
                     }
                 }
 
