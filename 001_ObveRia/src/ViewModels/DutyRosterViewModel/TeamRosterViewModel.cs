@@ -401,8 +401,8 @@ namespace ObveRia.ViewModels.DutyRosterViewModel
             }
             finally
             {
-                // The picker is left disabled on every exit path, including success.
-                IsEnabled = false;
+                // The picker is enabled again on every exit path, including success.
+                IsEnabled = true;
                 UserDialogs.Instance.HideLoading();
             }
 
