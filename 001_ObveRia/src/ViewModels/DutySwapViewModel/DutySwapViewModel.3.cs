@@ -134,7 +134,7 @@ namespace ObveRia.ViewModels.DutySwapViewModel
                 _jsonBody.Add("Remark", ApproverRemark);
                 var _ret_value = await Data_Client.GetListShare("api", "DutySwap", "SaveDutySwapApprove", _jsonBody, true, headers);
 
-                if (!string.IsNullOrEmpty(_ret_value))
+                if (_ret_value != "false" && !string.IsNullOrEmpty(_ret_value))
                 {
                     dutySwap_json = Newtonsoft.Json.Linq.JObject.Parse(_ret_value);
                     ret_object_team_member_list = Newtonsoft.Json.JsonConvert.DeserializeObject<DutySwap>(dutySwap_json["data"].ToString());
@@ -188,9 +188,8 @@ namespace ObveRia.ViewModels.DutySwapViewModel
             catch (Exception)
             {
                 UserDialogs.Instance.HideLoading();
-                // On an exception this pops a modal page instead of the pushed page, and no
-                // message is shown.
-                await Navigation.PopModalAsync();
+                // On an exception this pops the pushed page, and no message is shown.
+                await Navigation.PopAsync(true);
             }
         }
         #endregion

@@ -203,8 +203,8 @@ namespace ObveRia.ViewModels.DutySwapViewModel
             {
                 UserDialogs.Instance.HideLoading();
                 // Any exception here, including a failed parse or a failed dialog, hides the
-                // loader and pops a modal page. The success path uses PopAsync instead.
-                await Navigation.PopModalAsync();
+                // loader and shows the failure; the screen stays open with the edit.
+                await UserDialogs.Instance.AlertAsync("Fail!!!", str_title, "OK");
             }
         }
     }
