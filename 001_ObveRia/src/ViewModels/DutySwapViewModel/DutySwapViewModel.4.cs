@@ -193,8 +193,8 @@ namespace ObveRia.ViewModels.DutySwapViewModel
                 }
                 UserDialogs.Instance.HideLoading();
                 // Runs after both branches, so when the reply is empty, status still holds
-                // whatever an earlier call left in it. A stale 0 would close the screen.
-                if (status == 0)
+                // whatever an earlier call left in it. The reply check keeps a stale 0 from closing the screen.
+                if (!String.IsNullOrEmpty(result_string) && status == 0)
                 {
                     await Navigation.PopAsync();
                 }
