@@ -78,8 +78,8 @@ namespace ObveRia.ViewModels.FamilyPage
                     // loaded last.
                     ret_object = JsonConvert.DeserializeObject<List<Models.Local.FamilyModel>>(combo_req_json["data"].ToString());
 
-                    // Items are appended without clearing, so running the command again duplicates
-                    // the choices.
+                    // The list is cleared first, so running the command again replaces the choices.
+                    StatusTypeList.Clear();
                     foreach (var item in ret_object)
                     {
                         StatusTypeList.Add(item);
@@ -102,6 +102,7 @@ namespace ObveRia.ViewModels.FamilyPage
                     combo_req_json = JObject.Parse(result);
                     ret_object = JsonConvert.DeserializeObject<List<Models.Local.FamilyModel>>(combo_req_json["data"].ToString());
 
+                    FamilyTypeList.Clear();
                     foreach (var item in ret_object)
                     {
                         FamilyTypeList.Add(item);
@@ -147,7 +148,8 @@ namespace ObveRia.ViewModels.FamilyPage
                 IsBusy = true;
                 var FamilyResult1 = await _FamilyService.FamilyList();
                 List<ObveRia.Models.Local.FamilyModel> FamilyList = FamilyResult1.ToList();
-                // The list is appended without clearing, so a reload shows every member twice.
+                // The list is cleared first, so a reload shows every member once.
+                FamilyListModel.Clear();
                 foreach (var item in FamilyList)
                 {
                     // Gender false maps to the male image and true to the female image.
