@@ -102,8 +102,8 @@ namespace ObveRia.ViewModels.FilterforPagesViewModel
                 var result = await HttpGlobalFunction.HttpGetShareApi("api", "employeelistreport", "GetMobileFilter", true);
                 filter_req_json = JObject.Parse(result);
 
-                // A "data" value of "False" skips every assignment and leaves the loading dialog
-                // visible; only the success path hides it.
+                // A "data" value of "False" skips every assignment; the loading dialog is still
+                // hidden in that case.
                 if (filter_req_json["data"].ToString() != "False")
                 {
                     FilterList filterlist = JsonConvert.DeserializeObject<FilterList>(filter_req_json["data"].ToString());
@@ -118,8 +118,8 @@ namespace ObveRia.ViewModels.FilterforPagesViewModel
                     // companies
                     if (App.Companies.Count == 0)
                     {
-                        // A null list in the payload throws here, and the outer catch then leaves
-                        // the loading dialog showing.
+                        // A null list in the payload throws here, and the outer catch then hides
+                        // the loading dialog and clears the shared lists.
                         foreach (var item in filterlist.company)
                         {
                             App.Companies.Add(item);
@@ -176,10 +176,21 @@ namespace ObveRia.ViewModels.FilterforPagesViewModel
                     Acr.UserDialogs.UserDialogs.Instance.HideLoading();
                     
                 }
+                else
+                {
+                    Acr.UserDialogs.UserDialogs.Instance.HideLoading();
+                }
             }
             catch (Exception e)
             {
                 string error = e.Message;
+                App.Companies.Clear();
+                App.Departments.Clear();
+                App.Designations.Clear();
+                App.Locations.Clear();
+                App.Shifts.Clear();
+                Acr.UserDialogs.UserDialogs.Instance.HideLoading();
+                Acr.UserDialogs.UserDialogs.Instance.Alert(error);
             }
         }
     }
