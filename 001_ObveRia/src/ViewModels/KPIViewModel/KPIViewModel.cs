@@ -49,7 +49,9 @@ namespace ObveRia.ViewModels.KPIViewModel
                 string responseFilter = await HttpGlobalFunction.HttpGetShareApi("api", "employeelistreport", "GetMobileFilter");
                 filter_req_json = JObject.Parse(responseFilter);
                 // The server sends "False" in data when there is nothing to show; in that case the
-                // loading indicator is not hidden here.
+                // loading indicator is hidden here.
+                if (filter_req_json["data"].ToString() == "False")
+                    UserDialogs.Instance.HideLoading();
                 if (filter_req_json["data"].ToString() != "False")
                 {
                     var filterlist = JsonConvert.DeserializeObject<FilterList>(filter_req_json["data"].ToString());
@@ -95,9 +97,10 @@ namespace ObveRia.ViewModels.KPIViewModel
             }
             catch (Exception ex)
             {
-                // Any failure, including a missing data key or bad JSON, is swallowed here without
+                // Any failure, including a missing data key or bad JSON, is swallowed here after
                 // hiding the loading indicator.
                 string message = ex.Message;
+                UserDialogs.Instance.HideLoading();
             }
           
         }
