@@ -37,9 +37,8 @@ namespace ObveRia.ViewModels.LeaveApproveViewModel
                     _content.Add("FromDate", tmpLeaveObj.GetValue("FromDate"));
                     _content.Add("ToDate", tmpLeaveObj.GetValue("ToDate"));
                     _content.Add("LeaveRequestID", tmpLeaveObj.GetValue("LeaveRequestID"));
-                    // Unlike the list path, the status is forwarded from the detail object as it
-                    // stands rather than set to 1.
-                    _content.Add("ApproveStatus", tmpLeaveObj.GetValue("ApproveStatus"));
+                    // As in the list path, the status is set to 1 (approved).
+                    _content.Add("ApproveStatus", 1);
                     _content.Add("LeaveID", tmpLeaveObj.GetValue("LeaveID"));
                     _content.Add("LeaveType", tmpLeaveObj.GetValue("LeaveType"));
                     _content.Add("NormalView", true);//Normal View
