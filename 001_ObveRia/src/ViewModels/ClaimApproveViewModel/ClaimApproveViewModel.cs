@@ -159,8 +159,13 @@ namespace ObveRia.ViewModels.ClaimApproveViewModel
                     }
                 }
 
-                catch
+                catch (Exception e)
                 {
+                    // A failed page puts the row counter back, so the next request asks for it again.
+                    if (!(e is OperationCanceledException))
+                    {
+                        PostDataObject["Cur_Row"] = (int)PostDataObject["Cur_Row"] - 1;
+                    }
                     // Any failure, including cancellation, returns null in place of a list of
                     // items.
                     return null;

@@ -213,6 +213,11 @@ namespace ObveRia.ViewModels.DailyAttendanceListSupervisorViewModel
                 }
                 catch (Exception ex)
                 {
+                    // A failed page puts the page counter back, so the next request asks for it again.
+                    if (!(ex is OperationCanceledException))
+                    {
+                        PostDataObject["gridState"]["page"] = (int)PostDataObject["gridState"]["page"] - 1;
+                    }
                     // On cancellation or any error the function returns null instead of an empty
                     // collection.
                     DisableSegmentedControl = true;

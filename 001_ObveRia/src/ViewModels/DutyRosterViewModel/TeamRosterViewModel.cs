@@ -200,8 +200,13 @@ namespace ObveRia.ViewModels.DutyRosterViewModel
                     IsLoadOnDemand = true;
                     return data;
                 }
-                catch
+                catch (Exception e)
                 {
+                    // A failed page puts the page counter back, so the next request asks for it again.
+                    if (!(e is OperationCanceledException))
+                    {
+                        PostDataObject["pageNumber"] = (int)PostDataObject["pageNumber"] - 1;
+                    }
                     // Any failure, including a cancelled request, yields null instead of a page.
                     return null;
                 }

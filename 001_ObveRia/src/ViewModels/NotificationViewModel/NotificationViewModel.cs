@@ -131,6 +131,11 @@ namespace ObveRia.ViewModels.NotificationViewModel
                 catch (Exception e)
                 {
                     Console.WriteLine(e.Message);
+                    // A failed page puts the row counter back, so the next request asks for it again.
+                    if (!(e is OperationCanceledException))
+                    {
+                        PostDataObject["Cur_Row"] = (int)PostDataObject["Cur_Row"] - 1;
+                    }
                     // Any failure in fetching or parsing a page hands null back to the collection
                     // instead of a list.
                     return null;
