@@ -75,6 +75,7 @@ namespace ObveRia.ViewModels.OverTimeListViewModel
 
                 return_attsummary_object = JsonConvert.DeserializeObject<List<OverTimeModel>>(ot_req_json["data"].ToString());
 
+                OverTimeListModel.Clear();
                 TimeSpan duration = new TimeSpan();
                 TimeSpan duration2 = new TimeSpan();
 
@@ -82,8 +83,8 @@ namespace ObveRia.ViewModels.OverTimeListViewModel
                 {
                     foreach (OverTimeModel item in return_attsummary_object)
                     {
-                        // Items are appended without clearing the collection, so a second load
-                        // adds to the existing rows.
+                        // The collection is cleared before this loop, so a second load
+                        // replaces the existing rows.
                         OverTimeListModel.Add(item);
                         // Each DurationTime must be in TimeSpan.Parse format such as "02:30:00";
                         // one bad value throws and skips the total.
@@ -91,12 +92,13 @@ namespace ObveRia.ViewModels.OverTimeListViewModel
                         duration2 = duration2.Add(duration);
                     }
                 } 
-                // Days are folded into hours so totals past 24h stay whole; 1.02:05:00 shows as
-                // "26:5". Minutes are not zero-padded.
-                StrTotalOvertimeDuration = Convert.ToString(duration2.Days * 24 + duration2.Hours) + ":" + Convert.ToString(duration2.Minutes);
+                // Days are folded into hours so totals past 24h stay whole, and minutes are
+                // zero-padded; 1.02:05:00 shows as "26:05".
+                StrTotalOvertimeDuration = Convert.ToString(duration2.Days * 24 + duration2.Hours) + ":" + duration2.Minutes.ToString("00");
             }
             catch (Exception e)
             {
+                UserDialogs.Instance.Alert(e.Message);
             }
             finally
             {
