@@ -13,6 +13,7 @@ using Newtonsoft.Json;
 using Xamarin.Essentials;
 using System.IO;
 using System.Text;
+using System.Globalization;
 using Acr.UserDialogs;
 using OBVERIA.ViewModels;
 using ObveRia.Services.AttendanceRequestService;
@@ -117,7 +118,7 @@ namespace ObveRia.ViewModels.OvertimeApproveViewModel
                     DateTime date = System.Convert.ToDateTime(CheckInTime);
                     // Time of day is re-rendered through TimeSpan so it always has the "HH:mm:ss"
                     // shape before splitting.
-                    String datetime = date.Date.ToString("yyyy/MM/dd") + "/" + TimeSpan.Parse(date.ToString("HH:mm:ss")).ToString();
+                    String datetime = date.Date.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture) + "/" + TimeSpan.Parse(date.ToString("HH:mm:ss", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture).ToString();
 
 
                     // The split yields six tokens: year, month, day, hour, minute, second; e.g.
@@ -167,7 +168,7 @@ namespace ObveRia.ViewModels.OvertimeApproveViewModel
                 {
 
                     DateTime date = System.Convert.ToDateTime(CheckOutTime);
-                    String datetime = date.Date.ToString("yyyy/MM/dd") + "/" + TimeSpan.Parse(date.ToString("HH:mm:ss")).ToString();
+                    String datetime = date.Date.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture) + "/" + TimeSpan.Parse(date.ToString("HH:mm:ss", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture).ToString();
 
                     String[] token = datetime.Split(new Char[] { '/', ':', ' ' });
 
