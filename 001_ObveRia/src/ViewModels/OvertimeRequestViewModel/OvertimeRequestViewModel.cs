@@ -69,6 +69,8 @@ namespace ObveRia.ViewModels.OvertimeRequestViewModel
         public OvertimeRequestViewModel(Page myPage, double lat = 0, double lng = 0) : base(null)
         {
             this.myPage = myPage;
+            this.lat = lat;
+            this.lng = lng;
 
             LoadExecuteCommand = new Command( async () => await ExecuteLoadItemsCommand());
 
@@ -230,6 +232,7 @@ namespace ObveRia.ViewModels.OvertimeRequestViewModel
             }
             catch (Exception ea)
             {
+                await Acr.UserDialogs.UserDialogs.Instance.AlertAsync(ea.Message, "Error", "OK");
 
             }
 
@@ -396,7 +399,8 @@ namespace ObveRia.ViewModels.OvertimeRequestViewModel
             }
             catch (Exception ex)
             {
-
+                currentRow--;
+                IsLoadOnDemand = true;
             }
             finally
             {
