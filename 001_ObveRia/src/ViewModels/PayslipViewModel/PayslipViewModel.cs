@@ -196,6 +196,8 @@ namespace ObveRia.ViewModels.PayslipViewModel
                 // Hiding here as well keeps the loading overlay from staying up after an
                 // exception.
                 UserDialogs.Instance.HideLoading();
+                PDFString = null;
+                PDFExtension = null;
             }
 
 
