@@ -378,14 +378,24 @@ namespace ObveRia.ViewModels.PeopleDirectoryViewModel
             reqstJson.Add("Designation", designation);
 
             string result = await PeopledirectoryService.GetListShare("api", "PeopleDirectory", "GetPeopleDirectoryList", reqstJson, true);
+            if (result == null || result == "false")
+            {
+                UserDialogs.Instance.HideLoading();
+                BusyIndicator = false;
+                return;
+            }
 
             dir_req_json = JObject.Parse(result);
 
             if (dir_req_json["data"].ToString() != "False")
             {
-                // ret_object is replaced only when data is not False. Otherwise the count check
-                // and AddRange below see its earlier contents.
+                // ret_object is replaced with the data here, or with an empty list when data is
+                // False, so the count check and AddRange below never see earlier contents.
                 ret_object = JsonConvert.DeserializeObject<List<PeopleDirectory>>(dir_req_json["data"].ToString());
+            }
+            else
+            {
+                ret_object = new List<PeopleDirectory>();
             }
             if (ret_object.Count == 0)
             {
