@@ -957,7 +957,7 @@ namespace ObveRia.ViewModels.Visit
                 reqObject2.Add("selectedDate", CurrentDate);
                 reqObject2.Add("filter_value", Filter);
                 var return_string = await VisitService.GetListShare("api", "Visit", "GetVisitAssignLogList", reqObject2);
-                if (return_string != "false" || return_string != "" || return_string != null)
+                if (return_string != "false" && return_string != "" && return_string != null)
                 {
                     visit_json = JObject.Parse(return_string);
                     visit = JsonConvert.DeserializeObject<List<VisitModel>>(visit_json["data"].ToString());
@@ -1059,7 +1059,7 @@ namespace ObveRia.ViewModels.Visit
                 reqObject2.Add("selectedDate", CurrentDate);
                 reqObject2.Add("filter_value", Filter);
                 var return_string = await VisitService.GetListShare("api", "Visit", "GetVisitAssignLogList", reqObject2);
-                if (return_string != "false" || return_string != "" || return_string != null)
+                if (return_string != "false" && return_string != "" && return_string != null)
                 {
                     visit_json = JObject.Parse(return_string);
                     visit = JsonConvert.DeserializeObject<List<VisitModel>>(visit_json["data"].ToString());
@@ -1569,8 +1569,8 @@ namespace ObveRia.ViewModels.Visit
                     else if (item.status == 3)
                     {
                         item.statusImageName = "doingstatus";
-                        item.showInButton = true;
-                        item.showOutButton = true;
+                        item.showInButton = item.assignStatus != 2;
+                        item.showOutButton = item.assignStatus != 2;
                     }
 
                 }
@@ -1725,9 +1725,8 @@ namespace ObveRia.ViewModels.Visit
                 reqObject.Add("filterText", LocationName.Trim());
                 var return_string = await VisitService.GetListShare("api", "Visit", "GetTaskLocation", reqObject, true, headerNameValuePairs);
 
-                // These checks are joined with OR, so the condition is always true. A null
-                // response reaches JObject.Parse and throws, and the catch resets the page to 0.
-                if (return_string != "false" || return_string != "" || return_string != null)
+                // "false", an empty string or null means no data and leaves the list as it is.
+                if (return_string != "false" && return_string != "" && return_string != null)
                 {
                     JObject return_json = JObject.Parse(return_string);
                     taskLocationObj = JsonConvert.DeserializeObject<List<TaskLocation>>(return_json["data"].ToString());
@@ -1789,11 +1788,9 @@ namespace ObveRia.ViewModels.Visit
 
                 var return_string = await VisitService.GetListShare("api", "Visit", "GetReportVisitAssignLog", reqObject2);
 
-                // Parses before any check, so a null or non-JSON response goes straight to the
-                // catch.
-                visit_json = JObject.Parse(return_string);
-                if (return_string != "false" || return_string != "" || return_string != null)
+                if (return_string != "false" && return_string != "" && return_string != null)
                 {
+                    visit_json = JObject.Parse(return_string);
                     visit = JsonConvert.DeserializeObject<List<VisitModel>>(visit_json["data"].ToString());
                     if (visit.Count == 0)
                     {
