@@ -69,7 +69,7 @@ namespace ObveRia.ViewModels.VisitApproveViewModel
             {
                 IsEnabled = false;
                 BusyIndicator = true;
-                string Select_date = Selected_Date.ToString("MM/dd/yyyy");
+                string Select_date = Selected_Date.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                 JObject request_json = new JObject();
                 // currentRow is incremented before it is sent, so the first request after
                 // construction sends 1, then 2, 3 and so on. It counts pages, not rows.
@@ -120,9 +120,9 @@ namespace ObveRia.ViewModels.VisitApproveViewModel
             catch
             {
 
-                // Any failure resets paging to 0, so the next load asks for page 1 again. Items
-                // already in VisitListSource stay.
-                currentRow = 0;
+                // Any failure steps paging back one, so the next load asks for the same page again.
+                // Items already in VisitListSource stay.
+                currentRow--;
             }
             finally
             {
@@ -169,9 +169,8 @@ namespace ObveRia.ViewModels.VisitApproveViewModel
                             if (data != null)
                             {
                                 var imgvalue = json_Data["data"].ToString();
-                                Preferences.Set(EmpIDForWrite, imgvalue);
-
                                 byte[] imageBytes = Convert.FromBase64String(imgvalue);
+                                Preferences.Set(EmpIDForWrite, imgvalue);
 
                                 // The factory is called whenever the image is loaded, and each
                                 // call returns a new stream over the same decoded bytes.
