@@ -258,6 +258,8 @@ namespace ObveRia.ViewModels.geoAttendanceViewModel
             }
             catch (Exception ex)
             {
+                UserDialogs.Instance.Alert(message: "Intime Fail", title: "Mobile CheckIn/Out", okText: "OK");
+                await ExecuteLoadItemCommand();
             }
         }
         async Task ExecuteClickCheckOut()
@@ -296,6 +298,7 @@ namespace ObveRia.ViewModels.geoAttendanceViewModel
             }
             catch (Exception ex)
             {
+                UserDialogs.Instance.Alert(message: "Outtime Fail", title: "Mobile CheckIn/Out", okText: "OK");
             }
         }
 
@@ -340,9 +343,9 @@ namespace ObveRia.ViewModels.geoAttendanceViewModel
                     }
                     var date_dutyin = Convert.ToDateTime(dutyin);
                     // "hh" is the 12-hour clock, so 14:30 becomes "02:30" with AMPM "PM";
-                    // CurrentShiftTime therefore never exceeds 12:59.
+                    // CurrentShiftTime holds the 24-hour time of day.
                     SelectedShiftTime = date_dutyin.ToString("hh:mm");
-                    CurrentShiftTime = TimeSpan.Parse(SelectedShiftTime);
+                    CurrentShiftTime = new TimeSpan(date_dutyin.Hour, date_dutyin.Minute, 0);
                     ShiftColor = ShiftObj.Color;
                     AMPM = date_dutyin.ToString("tt");
                     CurrentShiftName = ShiftObj.Description + " (" + ShiftObj.DutyIn + "-" + ShiftObj.DutyOut + ")";
@@ -480,7 +483,7 @@ namespace ObveRia.ViewModels.geoAttendanceViewModel
                 ShiftObj.ShiftDate = selectedDate;
                 DateTime date_dutyin = Convert.ToDateTime(ShiftObj.DutyIn);
                 SelectedShiftTime = date_dutyin.ToString("hh:mm");
-                CurrentShiftTime = TimeSpan.Parse(SelectedShiftTime);
+                CurrentShiftTime = new TimeSpan(date_dutyin.Hour, date_dutyin.Minute, 0);
                 ShiftColor = ShiftObj.Color;
                 AMPM = date_dutyin.ToString("tt");
                 CurrentShiftName = ShiftObj.Description + " (" + ShiftObj.DutyIn + "-" + ShiftObj.DutyOut + ")";
