@@ -129,6 +129,8 @@ namespace ObveRia.Views
                     {
                         // An empty page ends paging until the next search re-enables it.
                         _IsLoadOnDemandLabel = false;
+                        if (_CurrentRowLabel == 1)
+                            LabelCollection.Clear();
                         // The empty-state message is only shown when nothing at all was loaded,
                         // never on the last empty page of a longer list.
                         if (LabelCollection.Count == 0)
@@ -139,6 +141,7 @@ namespace ObveRia.Views
                     else
                     {
                         _IsLoadOnDemandLabel = true;
+                        NoLabelStk.IsVisible = false;
                         if (_CurrentRowLabel == 1)
                             LabelCollection.Clear();
                         LabelCollection.AddRange(LabelList);
