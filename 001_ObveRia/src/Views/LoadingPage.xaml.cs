@@ -59,6 +59,7 @@ namespace ObveRia.Views
                         else
                         {
                             _DEVICE_ID = "";
+                            break;
                         }
                     }
                 }
@@ -277,6 +278,10 @@ namespace ObveRia.Views
                             Application.Current.MainPage = new AppShell();
                         }
                     }
+                    else
+                    {
+                        Application.Current.MainPage = new SplashPage();
+                    }
                 }
                 else
                 {
@@ -358,6 +363,7 @@ namespace ObveRia.Views
                                         else
                                         {
                                             deviceid = "";
+                                            break;
                                         }
                                     }
                                 }
@@ -403,21 +409,27 @@ namespace ObveRia.Views
                             }
                             catch
                             {
-                                return;
+                                Application.Current.MainPage = new SplashPage();
                             }
                         }
                         else
-                        { return; }
+                        { Application.Current.MainPage = new SplashPage(); }
                     }
                     catch (Exception ex)
                     {
                         Console.WriteLine(ex.Message);
-                        return;
+                        Application.Current.MainPage = new SplashPage();
                     }
+                }
+                else
+                {
+                    Application.Current.MainPage = new SplashPage();
                 }
             }
             catch
-            { }
+            {
+                Application.Current.MainPage = new SplashPage();
+            }
         }
     }
 }
