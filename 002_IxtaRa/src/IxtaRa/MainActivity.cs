@@ -155,57 +155,46 @@ namespace IxtaRa
 					Manifest.Permission.ReadExternalStorage
 				};
 
-                // Each missing permission triggers its own request for the full set, using a
-                // request code from 0 to 5. Only code 3 is handled specially in
-                // OnRequestPermissionsResult.
+                // Only the first missing permission triggers one request for the full set, using a
+                // request code from 0 to 5. OnRequestPermissionsResult reads ReadPhoneState from
+                // index 3 whatever the code.
                 if (ContextCompat.CheckSelfPermission(this, Manifest.Permission.AccessFineLocation) != Permission.Granted)
                 {
                     RequestPermissions(MY_PERMISSIONS, 0);
                 }
 
-                if (ContextCompat.CheckSelfPermission(this, Manifest.Permission.AccessCoarseLocation) != Permission.Granted)
+                else if (ContextCompat.CheckSelfPermission(this, Manifest.Permission.AccessCoarseLocation) != Permission.Granted)
                 {
                     RequestPermissions(MY_PERMISSIONS, 1);
                 }
 
-				if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.Camera) != Permission.Granted)
+				else if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.Camera) != Permission.Granted)
                 {
                     RequestPermissions(MY_PERMISSIONS, 2);
                 }
                 
 
-                if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.ReadPhoneState) != Permission.Granted)
+                else if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.ReadPhoneState) != Permission.Granted)
                 {
                     RequestPermissions(MY_PERMISSIONS, 3);
                 }
 
-                if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) != Permission.Granted)
+                else if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) != Permission.Granted)
                 {
                     RequestPermissions(MY_PERMISSIONS, 4);
                 }
 
-                if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.ReadExternalStorage) != Permission.Granted)
+                else if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.ReadExternalStorage) != Permission.Granted)
                 {
                     RequestPermissions(MY_PERMISSIONS, 5);
+                }
+                else
+                {
+                    ObveRia.App._DEVICE_ID = GetIdentifier();
                 }
             }
 
             CrossCurrentActivity.Current.Activity = this;
-#pragma warning disable CS0618 // Type or member is obsolete
-            try
-            {
-                // If fetching the token fails, _NOTI_TOKEN keeps its earlier value. The error is
-                // swallowed so that startup continues.
-                string deviceToken = (await FirebaseInstanceId.Instance.GetInstanceId().AsAsync<IInstanceIdResult>()).Token;
-                Log.Debug(TAG, "InstanceID token: " + deviceToken);
-
-                ObveRia.App._NOTI_TOKEN = deviceToken;
-            }
-            catch (Exception ex)
-            {
-
-           }
-#pragma warning restore CS0618 // Type or member is obsolete
             ObveRia.App._PAGE = "";
             ObveRia.App._PAGE_ID = 0;
 
@@ -235,6 +224,21 @@ namespace IxtaRa
             LoadApplication(new ObveRia.App());
             // Set after LoadApplication so the startup drawable appears behind the Forms content.
             Window.DecorView.Background = Resources.GetDrawable(Resource.Drawable.Startup);
+#pragma warning disable CS0618 // Type or member is obsolete
+            try
+            {
+                // If fetching the token fails, _NOTI_TOKEN keeps its earlier value. The error is
+                // swallowed so that startup continues.
+                string deviceToken = (await FirebaseInstanceId.Instance.GetInstanceId().AsAsync<IInstanceIdResult>()).Token;
+                Log.Debug(TAG, "InstanceID token: " + deviceToken);
+
+                ObveRia.App._NOTI_TOKEN = deviceToken;
+            }
+            catch (Exception ex)
+            {
+
+           }
+#pragma warning restore CS0618 // Type or member is obsolete
 
 
         }
@@ -375,11 +379,11 @@ namespace IxtaRa
                 if (grantResults.Length > 0)
                 {
 
-                    if (requestCode == 3)
+                    if (grantResults.Length > 3 && permissions[3] == Android.Manifest.Permission.ReadPhoneState)
                     {
-                        // Every request passes the whole MY_PERMISSIONS array, so the results
-                        // follow that order and index 3 is ReadPhoneState, whatever request code
-                        // was used.
+                        // The app's own requests pass the whole MY_PERMISSIONS array, so the
+                        // results follow that order and index 3 is ReadPhoneState, whatever request
+                        // code was used.
                         if (grantResults[3] == Permission.Granted)
                         {
 
