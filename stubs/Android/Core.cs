@@ -280,8 +280,9 @@ namespace Android.OS
 
         public sealed class WakeLock : Java.Lang.Object
         {
-            public void Acquire() { }
-            public void Release() { }
+            public bool IsHeld { get; private set; }
+            public void Acquire() { IsHeld = true; }
+            public void Release() { IsHeld = false; }
         }
     }
 

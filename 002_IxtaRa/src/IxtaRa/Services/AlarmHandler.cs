@@ -12,10 +12,11 @@ namespace IxtaRa.Services
     {
         public override void OnReceive(Context context, Intent intent)
         {
+            PowerManager.WakeLock wakeLock = null;
             try
             {
                 PowerManager pm = (PowerManager)context.GetSystemService(Context.PowerService);
-                PowerManager.WakeLock wakeLock = pm.NewWakeLock(WakeLockFlags.Partial, "BackgroundReceiver");
+                wakeLock = pm.NewWakeLock(WakeLockFlags.Partial, "BackgroundReceiver");
                 wakeLock.Acquire();
 
                 if (intent?.Extras != null)
@@ -37,8 +38,8 @@ namespace IxtaRa.Services
                         var localNotificationService = LocalNotificationService.Instance ?? new LocalNotificationService();
                         localNotificationService.Show(title, message, alarmID, customSound, alarmType);
 
-                        // Type 0 repeats daily and type 3 weekly; any other type is rescheduled at
-                        // the same time, which is already past.
+                        // Type 0 repeats daily and type 3 weekly; any other type is not
+                        // rescheduled.
                         if (alarmType == 0)
                         {
                             alarmTime = alarmTime.AddDays(1);
@@ -65,7 +66,11 @@ namespace IxtaRa.Services
                         var pendingIntent = PendingIntent.GetBroadcast(Application.Context, alarmID, intent2, PendingIntentFlags.UpdateCurrent);
                         var alarmManager = Application.Context.GetSystemService(Context.AlarmService) as AlarmManager;
 
-                        if ((int)Build.VERSION.SdkInt >= 23)
+                        if (alarmType != 0 && alarmType != 3)
+                        {
+                            alarmManager.Cancel(pendingIntent);
+                        }
+                        else if ((int)Build.VERSION.SdkInt >= 23)
                         {
                             alarmManager.SetExactAndAllowWhileIdle(AlarmType.RtcWakeup, notifyTime, pendingIntent);
                         }
@@ -76,12 +81,16 @@ namespace IxtaRa.Services
                     }
                 }
 
-                // If an exception is thrown before this line, the wake lock is not released.
+                // If an exception is thrown before this line, the wake lock is released in the catch.
                 wakeLock.Release();
             }
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                if (wakeLock != null && wakeLock.IsHeld)
+                {
+                    wakeLock.Release();
+                }
             }
         }
 
