@@ -22,6 +22,8 @@ namespace IxtaRa.Services
             {               
                     // A MiniKind thumbnail is at most 512x384.
                     var bitmap = ThumbnailUtils.CreateImageThumbnail(Folderpath, ThumbnailKind.MiniKind);
+                    if (bitmap == null)
+                        return Task.CompletedTask;
 
                     using (System.IO.FileStream fs = new System.IO.FileStream(Folderpath, System.IO.FileMode.Create))
                     {
