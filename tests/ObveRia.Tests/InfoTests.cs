@@ -60,6 +60,13 @@ public class InfoTests
         await Screen.Tap("save_posts");
         await app.OnMain(() => true);
         Assert.True((bool)JObject.Parse(await AppSession.Server("api/Announcement/GetDetailByAnnounceID", "{\"AnnouncementID\":2}", "emp01"))["data"]["IsSave"]);
+        // A second tap unsaves it, a third saves it again.
+        await Screen.Tap("save_posts");
+        await app.OnMain(() => true);
+        Assert.False((bool)JObject.Parse(await AppSession.Server("api/Announcement/GetDetailByAnnounceID", "{\"AnnouncementID\":2}", "emp01"))["data"]["IsSave"]);
+        await Screen.Tap("save_posts");
+        await app.OnMain(() => true);
+        Assert.True((bool)JObject.Parse(await AppSession.Server("api/Announcement/GetDetailByAnnounceID", "{\"AnnouncementID\":2}", "emp01"))["data"]["IsSave"]);
 
         // The period filter: last month lists the older post, Saved Posts only the one saved.
         await Screen.Back();
