@@ -196,7 +196,11 @@ public class ProfileTests
         await Screen.Type("confirmpassword", "Sl1pSecret!");
         await Screen.Tap("btnChange");
         Assert.Contains("incorrect", (await app.Shown("[alert] Change")).ToLowerInvariant());
+        // A confirmation that differs keeps Change off, also when the current password is typed last.
+        await Screen.Type("confirmpassword", "Sl1pSecret?");
         await Screen.Type("currentpassword", "Passw0rd!");
+        await Assert.ThrowsAsync<InvalidOperationException>(() => Screen.Tap("btnChange"));
+        await Screen.Type("confirmpassword", "Sl1pSecret!");
         await Screen.Tap("btnChange");
         await app.Page("frmMoreMenu");
         var check = JObject.Parse(await AppSession.Server("mobile/EmployeeProfile/ValidatePayslipPassword", "{\"Password\":\"Sl1pSecret!\"}", "emp01"));
