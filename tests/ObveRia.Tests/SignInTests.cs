@@ -206,6 +206,20 @@ public class SignInTests
     }
 
     [Fact]
+    public async Task AForgottenPasswordTakesTheRegisteredEmailWrittenWithCapitals()
+    {
+        await using var app = await LoginPage();
+        await Screen.Type("txtCustomerCode", "demo");
+        await Screen.Type("txtUserID", "fgt01");
+        await Screen.Tap("lblForgotPassword");
+        var page = await app.Page("forgotpasswordpage");
+        for (var until = DateTime.UtcNow.AddSeconds(20); await app.OnMain(() => page.FindByName<Entry>("emailValue").Placeholder) == null && DateTime.UtcNow < until; await Task.Delay(50)) { }
+        await Screen.Type("emailValue", "Fgt01@Demo.example");
+        await Screen.Tap("recover");
+        await app.Page("VerificationPage");
+    }
+
+    [Fact]
     public async Task ChangePasswordFromMoreRefusesAWrongCurrentPasswordThenTheNewOneSignsIn()
     {
         await using var app = await AppSession.SignedIn("chg01");
