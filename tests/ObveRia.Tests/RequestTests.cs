@@ -158,6 +158,11 @@ public class RequestTests
         await Screen.Tap("Label");
         await Screen.Type("SearchBar", "Leave");
         await Row<ObveRia.Models.Local.LabelModel>(app, "TelerikLabelList", l => l.LabelName == "Leave from OT");
+        // A search that finds no label empties the list.
+        await Screen.Type("SearchBar", "No such label");
+        await Until(() => !Items(Find<Element>("TelerikLabelList")).Any());
+        await Screen.Type("SearchBar", "Leave");
+        await Row<ObveRia.Models.Local.LabelModel>(app, "TelerikLabelList", l => l.LabelName == "Leave from OT");
         await Screen.Tap("Leave from OT");
         await Screen.Type("ClaimValue", "1.5");
         await Screen.Type("txtReason", "J21 extra hours");
