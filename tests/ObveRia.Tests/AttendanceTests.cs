@@ -127,6 +127,16 @@ public class AttendanceTests
         Assert.Contains("Attendance", await Select(late));
         Assert.Equal("Absent", await Select(days.First(d => Num(d["Absent"]) == 1)));
         Assert.Contains("Off Day", await Select(days.First(d => Num(d["OffDay"]) > 0)));  // a check-in made that day shows too
+
+        // Last month: a chosen day's entries stay listed while the user reads them.
+        var lastMonth = DateTime.Today.AddMonths(-1);
+        var before = (JArray)await Data("mobile/FrmAttendanceDetail/GetfrmAttendanceDetailList", new JObject { ["CurrentMonth"] = lastMonth.ToString("yyyy-MM-01") }, "emp01");
+        await Screen.Type("calendar", lastMonth.ToString("yyyy-MM"));
+        await Until(app, () => calendar.AppointmentsSource?.Cast<object>().Count(a => DateTime.Parse(Prop(a, "StartDate")).Month == lastMonth.Month) ?? 0, n => n > 0);
+        var shown = await Select(before.First(d => Num(d["Absent"]) == 1));
+        Assert.Equal("Absent", shown);
+        await Task.Delay(2500);
+        Assert.Equal(shown, string.Join(",", await app.OnMain(() => Rows(Named(page, "listView")).Select(r => Prop(r, "Title")))));
     }
 
     [Fact]
