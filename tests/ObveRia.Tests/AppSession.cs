@@ -19,6 +19,17 @@ namespace ObveRia.Tests;
 public sealed class AppSession : IAsyncDisposable
 {
     static readonly Lazy<string> server = new(StartServer);
+
+    /// <summary>The test phone's clock (and the server's) stands in a zone where it is midday,
+    /// inside the seeded day shifts' check-in hours, whatever the hour of the run: the check-in
+    /// page refuses a check-in before the shift's earliest in-time.</summary>
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void MiddayClock()
+    {
+        var hours = 12 - DateTime.UtcNow.Hour;
+        Environment.SetEnvironmentVariable("TZ", "Etc/GMT" + (hours > 0 ? "-" : "+") + Math.Abs(hours));
+        TimeZoneInfo.ClearCachedData();
+    }
     public static string ServerUrl => server.Value;
 
     public IxtaRa.MainActivity Activity { get; private set; }
