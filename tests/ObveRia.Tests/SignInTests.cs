@@ -213,7 +213,7 @@ public class SignInTests
         await Screen.Type("txtUserID", "fgt01");
         await Screen.Tap("lblForgotPassword");
         var page = await app.Page("forgotpasswordpage");
-        for (var until = DateTime.UtcNow.AddSeconds(20); await app.OnMain(() => page.FindByName<Entry>("emailValue").Placeholder) == null && DateTime.UtcNow < until; await Task.Delay(50)) { }
+        await app.Until(() => page.FindByName<Entry>("emailValue").Placeholder != null);
         await Screen.Type("emailValue", "Fgt01@Demo.example");
         await Screen.Tap("recover");
         await app.Page("VerificationPage");
