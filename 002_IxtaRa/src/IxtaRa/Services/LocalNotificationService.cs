@@ -27,6 +27,8 @@ namespace IxtaRa.Services
 
         List<Android.App.PendingIntent> intentArray = new List<Android.App.PendingIntent>();
 
+        private List<Android.App.PendingIntent> savedIntents;
+
         public event EventHandler NotificationReceived;
 
         /// <summary>
@@ -380,8 +382,8 @@ namespace IxtaRa.Services
         }
 
         /// <summary>
-        /// Replaces any saved "Intent" entry with the in-memory list. It is async void, so callers
-        /// cannot await it or catch its exceptions.
+        /// Keeps the in-memory list for DeleteNotification and drops any saved "Intent" entry. It is
+        /// async void, so callers cannot await it or catch its exceptions.
         /// </summary>
         public async void SaveAlarmIntentGlobal()
         {
@@ -390,9 +392,16 @@ namespace IxtaRa.Services
                 Xamarin.Forms.Application.Current.Properties.Remove("Intent");
             }
 
-            // Remove then Add is needed because Properties.Add throws when the key already exists.
-            Xamarin.Forms.Application.Current.Properties.Add("Intent", intentArray);
-            await Xamarin.Forms.Application.Current.SavePropertiesAsync();
+            // Pending intents cannot be serialized by the properties store, so the list is kept in memory only.
+            savedIntents = intentArray;
+            try
+            {
+                await Xamarin.Forms.Application.Current.SavePropertiesAsync();
+            }
+            catch
+            {
+
+            }
         }
 
         /// <summary>
@@ -402,6 +411,10 @@ namespace IxtaRa.Services
         {
             try
             {
+                if (savedIntents != null)
+                {
+                    return savedIntents;
+                }
                 if (Xamarin.Forms.Application.Current.Properties.ContainsKey("Intent"))
                 {
                     return Xamarin.Forms.Application.Current.Properties["Intent"];
