@@ -107,8 +107,9 @@ namespace Google.Android.Material.Snackbar
     {
         public const int LengthShort = -1;
         readonly string text;
-        Snackbar(string text) { this.text = text; }
-        public static Snackbar Make(global::Android.Views.View view, string text, int duration) => new Snackbar(text);
+        Snackbar(global::Android.Views.View parent, string text) { View = new global::Android.Views.View(parent.Context); this.text = text; }
+        public global::Android.Views.View View { get; }
+        public static Snackbar Make(global::Android.Views.View view, string text, int duration) => new Snackbar(view, text);
         public void Show() => HostUser.HostLog.Write("snackbar", text);
     }
 }

@@ -20,10 +20,10 @@ namespace ObveRia.Droid
         public void ShowSnackbar(string message, string Color)
         {
             var view = CrossCurrentActivity.Current.Activity.FindViewById(Android.Resource.Id.Content);
-            // This recolours the activity's root content view, not the snackbar, and the colour
-            // stays after the snackbar hides.
-            view.SetBackgroundColor(Android.Graphics.Color.ParseColor(Color));
-            Google.Android.Material.Snackbar.Snackbar.Make(view, message, Google.Android.Material.Snackbar.Snackbar.LengthShort).Show();
+            // This recolours only the snackbar's own view.
+            var snackbar = Google.Android.Material.Snackbar.Snackbar.Make(view, message, Google.Android.Material.Snackbar.Snackbar.LengthShort);
+            snackbar.View.SetBackgroundColor(Android.Graphics.Color.ParseColor(Color));
+            snackbar.Show();
            
         }
     }
