@@ -82,9 +82,10 @@ namespace ObveRia.Pages.AttendanceRequests
                 string loginData = GlobalFunctions.PreferencesGetLoginData();
                 if (!string.IsNullOrEmpty(loginData))
                 {
-                    RestrictedSelectShift = ((dynamic)Newtonsoft.Json.JsonConvert.DeserializeObject(loginData)).RestrictedSelectShift;
+                    dynamic login = Newtonsoft.Json.JsonConvert.DeserializeObject(loginData);
+                    RestrictedSelectShift = login.RestrictedSelectShift;
                     // "1": the request is not saved without a reason.
-                    ReasonMandatory = ((dynamic)Newtonsoft.Json.JsonConvert.DeserializeObject(loginData)).ReasonMandatory;
+                    ReasonMandatory = login.ReasonMandatory;
                 }
 
                 // The freshly created request is discarded at once; the field ends up null when no

@@ -57,10 +57,6 @@ namespace ObveRia.Pages.MoreMenu
 
             InitializeComponent();
 
-            // These locals hide the fields of the same names. They are built from the same
-            // resource id and current culture, so lookups give the same strings.
-            ResourceManager resmgr = new ResourceManager(ResourceId, typeof(TranslateExtension).GetTypeInfo().Assembly);
-            CultureInfo ci = CrossMultilingual.Current.CurrentCultureInfo;
             BindingContext = DutySwapViewModel = new DutySwapViewModel(Navigation);
 
             dutySwapRequest = tab_request;
@@ -74,22 +70,7 @@ namespace ObveRia.Pages.MoreMenu
             approveBtn.WidthRequest = width / 3; // Width space of 1 Button 
             rejectBtn.WidthRequest = width / 3; // Width space of 1 Button 
 
-            DutySwapDate.Text = Convert.ToDateTime(dutySwapRequest.DutySwapDate).ToString("dd MMM yyyy, dddd");
-            RequesterName.Text = dutySwapRequest.RequesterName;
-            RequesterDesignation.Text = dutySwapRequest.RequesterDesignation;
-            txt_requester_reason.Text = dutySwapRequest.Reason;
-            txt_approver_comment.Text = dutySwapRequest.ApproverRemark;
-            ApproverName.Text = dutySwapRequest.ApproverName;
-            ApproverDesignation.Text = dutySwapRequest.ApproverDesignation;
-
-            if (dutySwapRequest.RequestType == (int)JobRequirementType.JobRequirement)
-            {
-                lblRequestType.Text = resmgr.GetString("Job Requirement", ci);
-            }
-            else
-            {
-                lblRequestType.Text = resmgr.GetString("Personal", ci);
-            }
+            ShowRequest();
 
             // The shift names are loaded before the three shift IDs are set, so the pickers can
             // resolve each ID against a loaded list.
@@ -162,6 +143,28 @@ namespace ObveRia.Pages.MoreMenu
             }
         }
         /// <summary>
+        /// Shows the request's date, requester, approver, remarks and request type.
+        /// </summary>
+        void ShowRequest()
+        {
+            DutySwapDate.Text = Convert.ToDateTime(dutySwapRequest.DutySwapDate).ToString("dd MMM yyyy, dddd");
+            RequesterName.Text = dutySwapRequest.RequesterName;
+            RequesterDesignation.Text = dutySwapRequest.RequesterDesignation;
+            txt_requester_reason.Text = dutySwapRequest.Reason;
+            txt_approver_comment.Text = dutySwapRequest.ApproverRemark;
+            ApproverName.Text = dutySwapRequest.ApproverName;
+            ApproverDesignation.Text = dutySwapRequest.ApproverDesignation;
+
+            if (dutySwapRequest.RequestType == (int)JobRequirementType.JobRequirement)
+            {
+                lblRequestType.Text = resmgr.GetString("Job Requirement", ci);
+            }
+            else
+            {
+                lblRequestType.Text = resmgr.GetString("Personal", ci);
+            }
+        }
+        /// <summary>
         /// Wired as an event handler, not as an override of ContentPage.OnAppearing. Any exception
         /// is swallowed, so the page simply keeps whatever the constructor set.
         /// </summary>
@@ -193,14 +196,7 @@ namespace ObveRia.Pages.MoreMenu
                         {
                             dutySwapRequest = multilevellst[0];
                             IsMultilevel = dutySwapRequest.ismultilevelapprover;
-                            DutySwapDate.Text = Convert.ToDateTime(dutySwapRequest.DutySwapDate).ToString("dd MMM yyyy, dddd");
-                            RequesterName.Text = dutySwapRequest.RequesterName;
-                            RequesterDesignation.Text = dutySwapRequest.RequesterDesignation;
-                            txt_requester_reason.Text = dutySwapRequest.Reason;
-                            txt_approver_comment.Text = dutySwapRequest.ApproverRemark;
-                            ApproverName.Text = dutySwapRequest.ApproverName;
-                            ApproverDesignation.Text = dutySwapRequest.ApproverDesignation;
-                            lblRequestType.Text = dutySwapRequest.RequestType == (int)JobRequirementType.JobRequirement ? resmgr.GetString("Job Requirement", ci) : resmgr.GetString("Personal", ci);
+                            ShowRequest();
                         }
                     }
 

@@ -107,9 +107,6 @@ namespace ObveRia.Pages.Splash
                     string result = await HttpGlobalFunction.HttpPostSharedApi("api", "publicrequest", "ChecktwoFactorOTP",
                                                                              pm, true, parameter);
 
-                    if (string.IsNullOrEmpty(result))
-                        ((VisualElement)Verify).IsEnabled = true;
-
 
                     if (!string.IsNullOrEmpty(result))
                     {
@@ -149,6 +146,10 @@ namespace ObveRia.Pages.Splash
 
                         }
 
+                    }
+                    else
+                    {
+                        ((VisualElement)Verify).IsEnabled = true;
                     }
                     
 

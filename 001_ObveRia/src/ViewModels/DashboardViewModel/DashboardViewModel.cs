@@ -5,6 +5,7 @@ using Newtonsoft.Json.Linq;
 using Plugin.Connectivity.Abstractions;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using System.Runtime.CompilerServices;
@@ -95,18 +96,10 @@ namespace ObveRia.ViewModels.DashboardViewModel
                     {
                         // A server row replaces the default row with the same RuleName; rows
                         // with no matching default are appended after the defaults.
-                        int existingIndex = -1;
-                        for (int i = 0; i < RuleListDataSource.Count; i++)
+                        AttendanceData existing = RuleListDataSource.FirstOrDefault(row => row.RuleName == item.RuleName);
+                        if (existing != null)
                         {
-                            if (RuleListDataSource[i].RuleName == item.RuleName)
-                            {
-                                existingIndex = i;
-                                break;
-                            }
-                        }
-                        if (existingIndex >= 0)
-                        {
-                            RuleListDataSource[existingIndex] = item;
+                            RuleListDataSource[RuleListDataSource.IndexOf(existing)] = item;
                         }
                         else
                         {

@@ -49,9 +49,7 @@ namespace ObveRia.ViewModels.KPIViewModel
                 string responseFilter = await HttpGlobalFunction.HttpGetShareApi("api", "employeelistreport", "GetMobileFilter");
                 filter_req_json = JObject.Parse(responseFilter);
                 // The server sends "False" in data when there is nothing to show; in that case the
-                // loading indicator is hidden here.
-                if (filter_req_json["data"].ToString() == "False")
-                    UserDialogs.Instance.HideLoading();
+                // loading indicator is hidden below.
                 if (filter_req_json["data"].ToString() != "False")
                 {
                     var filterlist = JsonConvert.DeserializeObject<FilterList>(filter_req_json["data"].ToString());
@@ -90,6 +88,10 @@ namespace ObveRia.ViewModels.KPIViewModel
                     }
                     
                     
+                }
+                else
+                {
+                    UserDialogs.Instance.HideLoading();
                 }
 
                
