@@ -7,7 +7,7 @@ using Xunit;
 
 namespace ObveRia.Tests;
 
-/// <summary>The Android head (J47-J53): push messages, reminders, device id, photo compression,
+/// <summary>The Android head: push messages, reminders, device id, photo compression,
 /// location and the head's registrations, on the Android stand-in from the program's start.</summary>
 public class AndroidHeadTests
 {

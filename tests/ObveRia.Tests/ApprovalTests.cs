@@ -37,41 +37,41 @@ public class ApprovalTests
     public async Task SupervisorApprovesOneAttendanceRequestAndRejectsAnotherOnTheDetailPage()
     {
         await FileForEmp01("api/AttendanceRequest/SaveAttendanceRequest",
-            d => new JObject { ["AttendanceFromDate"] = d, ["AttendanceType"] = 0, ["RequestFrom"] = "08:55:00", ["Reason"] = "J22 forgot to punch in" }, "true");
+            d => new JObject { ["AttendanceFromDate"] = d, ["AttendanceType"] = 0, ["RequestFrom"] = "08:55:00", ["Reason"] = "forgot to punch in" }, "true");
         await FileForEmp01("api/AttendanceRequest/SaveAttendanceRequest",
-            d => new JObject { ["AttendanceFromDate"] = d, ["AttendanceType"] = 3, ["Reason"] = "J22 on duty" }, "true");
+            d => new JObject { ["AttendanceFromDate"] = d, ["AttendanceType"] = 3, ["Reason"] = "on duty" }, "true");
 
         await using var app = await AppSession.SignedIn("sup01");
         await Screen.Tap("approved");
         await app.Page("frmAttendanceApprove");
-        await TapWhenShown("J22 forgot to punch in");
+        await TapWhenShown("forgot to punch in");
         var detail = await app.Page("AttendanceApproveDetailPage");
         await app.Until(() => detail.FindByName<Label>("txtStatus").Text == "P");
-        await Screen.Type("txtReasonApprove", "J22 seen on camera");
+        await Screen.Type("txtReasonApprove", "seen on camera");
         HostUser.UserAnswers.Queue(true);
         await Screen.Tap("ApproveBtn");
         await app.Shown("[alert] Attendance Approve: Approved successfully.");
         await app.Page("frmAttendanceApprove");
 
-        await TapWhenShown("J22 on duty");
+        await TapWhenShown("on duty");
         await app.Page("AttendanceApproveDetailPage");
         HostUser.UserAnswers.Queue(true);
         await Screen.Tap("RejectBtn");
         await app.Page("frmAttendanceApprove");
 
         const string mine = "{\"pageNumber\":1,\"pageSize\":100,\"Status\":\"All\",\"Filter\":\"\"}";
-        var approved = await Emp01Sees("api/AttendanceRequest/GetAttendanceRequestList", mine, "Reason", "J22 forgot to punch in");
+        var approved = await Emp01Sees("api/AttendanceRequest/GetAttendanceRequestList", mine, "Reason", "forgot to punch in");
         Assert.Equal("Approved", (string)approved["Status"]);
-        Assert.Equal("J22 seen on camera", (string)approved["ApproveReason"]);
-        Assert.Equal("Rejected", (string)(await Emp01Sees("api/AttendanceRequest/GetAttendanceRequestList", mine, "Reason", "J22 on duty"))["Status"]);
+        Assert.Equal("seen on camera", (string)approved["ApproveReason"]);
+        Assert.Equal("Rejected", (string)(await Emp01Sees("api/AttendanceRequest/GetAttendanceRequestList", mine, "Reason", "on duty"))["Status"]);
     }
 
     [Fact]
     public async Task SupervisorApprovesAttendanceRequestsBySwipingARowAndSeveralAtOnce()
     {
         await FileForEmp01("api/AttendanceRequest/SaveAttendanceRequest",
-            d => new JObject { ["AttendanceFromDate"] = d, ["AttendanceType"] = 5, ["Reason"] = "J22 swiped" }, "true");
-        foreach (var reason in new[] { "J22 held", "J22 tapped" })
+            d => new JObject { ["AttendanceFromDate"] = d, ["AttendanceType"] = 5, ["Reason"] = "swiped row" }, "true");
+        foreach (var reason in new[] { "held row", "tapped row" })
             await FileForEmp01("api/AttendanceRequest/SaveAttendanceRequest",
                 d => new JObject { ["AttendanceFromDate"] = d, ["AttendanceType"] = 3, ["Reason"] = reason }, "true", "emp02");
 
@@ -80,25 +80,25 @@ public class ApprovalTests
         await app.Page("frmAttendanceApprove");
         // A long press starts multi-select, a tap adds a row, approving the selection decides
         // both, and the cancel returns to the list where a tap opens a request.
-        await TapWhenShown("J22 held", Screen.Hold);
-        await Screen.Tap("J22 tapped");
+        await TapWhenShown("held row", Screen.Hold);
+        await Screen.Tap("tapped row");
         Assert.Contains("2 items selected", await app.OnMain(Screen.Describe));
         HostUser.UserAnswers.Queue(true);
         await Screen.Tap("Approve");
-        await app.Until(() => !Screen.Describe().Contains("J22 tapped"));
+        await app.Until(() => !Screen.Describe().Contains("tapped row"));
         await Screen.Tap("cross.png");
-        await Screen.Tap("J22 swiped");
+        await Screen.Tap("swiped row");
         await app.Page("AttendanceApproveDetailPage");
         await Screen.Back();
         await app.Page("frmAttendanceApprove");
 
         HostUser.UserAnswers.Queue(true);
-        await TapWhenShown("J22 swiped", row => Screen.Swipe(row, "approve.png"));
+        await TapWhenShown("swiped row", row => Screen.Swipe(row, "approve.png"));
         await app.Shown("[alert] Attendance Approve: Approved successfully.");
 
         const string mine = "{\"pageNumber\":1,\"pageSize\":100,\"Status\":\"All\",\"Filter\":\"\"}";
-        Assert.Equal("Approved", (string)(await Emp01Sees("api/AttendanceRequest/GetAttendanceRequestList", mine, "Reason", "J22 swiped"))["Status"]);
-        foreach (var reason in new[] { "J22 held", "J22 tapped" })
+        Assert.Equal("Approved", (string)(await Emp01Sees("api/AttendanceRequest/GetAttendanceRequestList", mine, "Reason", "swiped row"))["Status"]);
+        foreach (var reason in new[] { "held row", "tapped row" })
             Assert.Equal("Approved", (string)(await Emp01Sees("api/AttendanceRequest/GetAttendanceRequestList", mine, "Reason", reason, "emp02"))["Status"]);
     }
 
@@ -106,14 +106,14 @@ public class ApprovalTests
     public async Task ARequestDecidedElsewhereWhileItsDetailIsOpenIsNotApprovedAndThePageStays()
     {
         await FileForEmp01("api/AttendanceRequest/SaveAttendanceRequest",
-            d => new JObject { ["AttendanceFromDate"] = d, ["AttendanceType"] = 1, ["RequestFrom"] = "18:05:00", ["Reason"] = "J22 forgot to punch out" }, "true");
+            d => new JObject { ["AttendanceFromDate"] = d, ["AttendanceType"] = 1, ["RequestFrom"] = "18:05:00", ["Reason"] = "forgot to punch out" }, "true");
         const string mine = "{\"pageNumber\":1,\"pageSize\":100,\"Status\":\"All\",\"Filter\":\"\"}";
-        var id = (string)(await Emp01Sees("api/AttendanceRequest/GetAttendanceRequestList", mine, "Reason", "J22 forgot to punch out"))["AttendanceRequestIDval"];
+        var id = (string)(await Emp01Sees("api/AttendanceRequest/GetAttendanceRequestList", mine, "Reason", "forgot to punch out"))["AttendanceRequestIDval"];
 
         await using var app = await AppSession.SignedIn("sup01");
         await Screen.Tap("approved");
         await app.Page("frmAttendanceApprove");
-        await TapWhenShown("J22 forgot to punch out");
+        await TapWhenShown("forgot to punch out");
         await app.Page("AttendanceApproveDetailPage");
         // sup01 rejects it on another device meanwhile.
         await AppSession.Server("api/AttendanceApprove/SaveAttendanceApprove", new JObject { ["AttendanceRequestIDval"] = id, ["IsApprove"] = 2 }.ToString(), "sup01");
@@ -121,17 +121,17 @@ public class ApprovalTests
         await Screen.Tap("ApproveBtn");
         await app.Shown("[alert] Attendance Approve: Approval failed.");
         await app.Page("AttendanceApproveDetailPage");
-        Assert.Equal("Rejected", (string)(await Emp01Sees("api/AttendanceRequest/GetAttendanceRequestList", mine, "Reason", "J22 forgot to punch out"))["Status"]);
+        Assert.Equal("Rejected", (string)(await Emp01Sees("api/AttendanceRequest/GetAttendanceRequestList", mine, "Reason", "forgot to punch out"))["Status"]);
     }
 
     [Fact]
     public async Task SupervisorApprovesLeaveFromTheMultiLeaveListThroughItsOffDaysAndRejectsAnother()
     {
         Func<string, int, Func<DateTime, DateTime>, Func<DateTime, JObject>> leave = (remark, type, to) => d => new JObject { ["FromDate"] = d, ["ToDate"] = to(d), ["LeaveID"] = type, ["LeaveType"] = "2", ["Remark"] = remark, ["NeedAttFile"] = 0 };
-        var from = await FileForEmp01("api/LeaveRequest/SaveLeaveRequest", leave("J23 family matter", 2, d => d.AddDays(2)), "\"color\":0");
-        await FileForEmp01("api/LeaveRequest/SaveLeaveRequest", leave("J23 trip", 2, d => d), "\"color\":0");
+        var from = await FileForEmp01("api/LeaveRequest/SaveLeaveRequest", leave("family matter", 2, d => d.AddDays(2)), "\"color\":0");
+        await FileForEmp01("api/LeaveRequest/SaveLeaveRequest", leave("trip", 2, d => d), "\"color\":0");
         // Medical leave counts off days: a Friday and the Saturday after it.
-        await FileForEmp01("api/LeaveRequest/SaveLeaveRequest", leave("J23 sick", 3, d => d.AddDays(d.DayOfWeek == DayOfWeek.Friday ? 1 : -1)), "\"color\":0");
+        await FileForEmp01("api/LeaveRequest/SaveLeaveRequest", leave("sick", 3, d => d.AddDays(d.DayOfWeek == DayOfWeek.Friday ? 1 : -1)), "\"color\":0");
 
         await using var app = await AppSession.SignedIn("sup01");
         await Screen.Tap("approved");
@@ -139,7 +139,7 @@ public class ApprovalTests
         await Screen.Tap("Leave");
         await app.Page("frmLeaveApprove");
         // emp01's pending leaves show as one row that opens the multi-leave list.
-        foreach (var (row, remark) in new[] { ("3 leave requests", "J23 family matter"), ("2 leave requests", "J23 sick") })
+        foreach (var (row, remark) in new[] { ("3 leave requests", "family matter"), ("2 leave requests", "sick") })
         {
             await TapWhenShown(row);
             await app.Page("frmMultiLeaveList");
@@ -147,7 +147,7 @@ public class ApprovalTests
             await app.Page("frmLeaveRequestDetail");
             HostUser.UserAnswers.Queue(true);
             await TapWhenShown("Approve");
-            if (remark == "J23 family matter") await app.Page("frmLeaveApprove");
+            if (remark == "family matter") await app.Page("frmLeaveApprove");
         }
         await app.Page("frmConfirmOffDayLeaveRequest");
         await app.Until(() => Screen.Describe().Contains("Medical Leave"));
@@ -155,7 +155,7 @@ public class ApprovalTests
         await Screen.Tap("btnApprove");
         await app.Page("frmLeaveApprove");
 
-        await TapWhenShown("J23 trip");
+        await TapWhenShown("trip");
         await app.Page("frmLeaveRequestDetail");
         HostUser.UserAnswers.Queue(true);
         await TapWhenShown("Reject");
@@ -163,46 +163,46 @@ public class ApprovalTests
 
         // A long press starts multi-select (its bar and count), another adds a row, approving
         // the selection decides both, and the cancel returns to the dated list.
-        await FileForEmp01("api/LeaveRequest/SaveLeaveRequest", leave("J23 errand", 2, d => d), "\"color\":0");
-        await FileForEmp01("api/LeaveRequest/SaveLeaveRequest", leave("J23 moving house", 2, d => d), "\"color\":0", "emp02");
+        await FileForEmp01("api/LeaveRequest/SaveLeaveRequest", leave("errand", 2, d => d), "\"color\":0");
+        await FileForEmp01("api/LeaveRequest/SaveLeaveRequest", leave("moving house", 2, d => d), "\"color\":0", "emp02");
         await Screen.Refresh();
-        await TapWhenShown("J23 moving house", Screen.Hold);
-        await TapWhenShown("J23 errand", Screen.Hold);
+        await TapWhenShown("moving house", Screen.Hold);
+        await TapWhenShown("errand", Screen.Hold);
         Assert.Contains("2 items selected", await app.OnMain(Screen.Describe));
         HostUser.UserAnswers.Queue(true);
         await Screen.Tap("Approve");
-        await app.Until(() => !Screen.Describe().Contains("J23 moving house"));
+        await app.Until(() => !Screen.Describe().Contains("moving house"));
         await Screen.Tap("close.png");
         Assert.Contains("dpDatePicker", await app.OnMain(Screen.Describe));
 
         const string mine = "{\"Cur_Row\":1,\"pageSize\":100,\"Status\":\"All\",\"Filter\":\"\"}";
-        var family = await Emp01Sees("api/LeaveRequest/GetLeaveRequest", mine, "Remark", "J23 family matter");
+        var family = await Emp01Sees("api/LeaveRequest/GetLeaveRequest", mine, "Remark", "family matter");
         Assert.Equal("Approved", (string)family["Status"]);
         Assert.Equal(from.AddDays(2), (DateTime)family["ToDate"]);
-        Assert.Equal("Approved", (string)(await Emp01Sees("api/LeaveRequest/GetLeaveRequest", mine, "Remark", "J23 sick"))["Status"]);
-        Assert.Equal("Rejected", (string)(await Emp01Sees("api/LeaveRequest/GetLeaveRequest", mine, "Remark", "J23 trip"))["Status"]);
-        Assert.Equal("Approved", (string)(await Emp01Sees("api/LeaveRequest/GetLeaveRequest", mine, "Remark", "J23 errand"))["Status"]);
-        Assert.Equal("Approved", (string)(await Emp01Sees("api/LeaveRequest/GetLeaveRequest", mine, "Remark", "J23 moving house", "emp02"))["Status"]);
+        Assert.Equal("Approved", (string)(await Emp01Sees("api/LeaveRequest/GetLeaveRequest", mine, "Remark", "sick"))["Status"]);
+        Assert.Equal("Rejected", (string)(await Emp01Sees("api/LeaveRequest/GetLeaveRequest", mine, "Remark", "trip"))["Status"]);
+        Assert.Equal("Approved", (string)(await Emp01Sees("api/LeaveRequest/GetLeaveRequest", mine, "Remark", "errand"))["Status"]);
+        Assert.Equal("Approved", (string)(await Emp01Sees("api/LeaveRequest/GetLeaveRequest", mine, "Remark", "moving house", "emp02"))["Status"]);
     }
 
     [Fact]
     public async Task SupervisorApprovesAnOvertimeRequestOnTheDetailPage()
     {
         await FileForEmp01("api/OTRequest/SaveOTRequestWebandMobile",
-            d => new JObject { ["AttendanceFromDate"] = d, ["RequestFrom"] = "17:00:00", ["RequestTo"] = "19:30:00", ["Reason"] = "J24 stock count", ["RequestType"] = 1 }, "\"status_color\":0");
+            d => new JObject { ["AttendanceFromDate"] = d, ["RequestFrom"] = "17:00:00", ["RequestTo"] = "19:30:00", ["Reason"] = "stock count", ["RequestType"] = 1 }, "\"status_color\":0");
 
         await using var app = await AppSession.SignedIn("sup01");
         await Screen.Tap("approved");
         await app.Page("frmAttendanceApprove");
         await Screen.Tap("Overtime");
         await app.Page("frmOvertimeApprove");
-        await TapWhenShown("J24 stock count");
+        await TapWhenShown("stock count");
         await app.Page("frmOvertimeApproveDetail");
         HostUser.UserAnswers.Queue(true);
         await Screen.Tap("Approve");
         await app.Page("frmOvertimeApprove");
 
-        var mine = await Emp01Sees("api/OTRequest/GetOTRequestList", "{\"RType\":\"1\",\"pageNumber\":1,\"pageSize\":100,\"Status\":\"All\",\"Filter\":\"\"}", "Reason", "J24 stock count");
+        var mine = await Emp01Sees("api/OTRequest/GetOTRequestList", "{\"RType\":\"1\",\"pageNumber\":1,\"pageSize\":100,\"Status\":\"All\",\"Filter\":\"\"}", "Reason", "stock count");
         Assert.Equal("Approved", (string)mine["Status"]);
         Assert.Equal("17:00:00", (string)mine["ApproveFrom"]);
         Assert.Equal("19:30:00", (string)mine["ApproveTo"]);
@@ -213,36 +213,36 @@ public class ApprovalTests
     {
         // A claim needs approved overtime to claim against.
         await FileForEmp01("api/OTRequest/SaveOTRequestWebandMobile",
-            d => new JObject { ["AttendanceFromDate"] = d, ["RequestFrom"] = "18:00:00", ["RequestTo"] = "21:00:00", ["Reason"] = "J25 overtime", ["RequestType"] = 1 }, "\"status_color\":0");
-        var ot = await Emp01Sees("api/OTRequest/GetOTRequestList", "{\"RType\":\"1\",\"pageNumber\":1,\"pageSize\":100,\"Status\":\"All\",\"Filter\":\"\"}", "Reason", "J25 overtime");
+            d => new JObject { ["AttendanceFromDate"] = d, ["RequestFrom"] = "18:00:00", ["RequestTo"] = "21:00:00", ["Reason"] = "overtime to be paid", ["RequestType"] = 1 }, "\"status_color\":0");
+        var ot = await Emp01Sees("api/OTRequest/GetOTRequestList", "{\"RType\":\"1\",\"pageNumber\":1,\"pageSize\":100,\"Status\":\"All\",\"Filter\":\"\"}", "Reason", "overtime to be paid");
         await AppSession.Server("api/OTApprove/SaveOTApprove", new JObject { ["IsApprove"] = 1, ["AttendanceRequestIDval"] = ot["AttendanceRequestIDval"] }.ToString(), "sup01");
         await FileForEmp01("api/ClaimRequest/SaveClaimRequest",
-            d => new JObject { ["ClaimDate"] = d, ["RequestType"] = 1, ["ClaimType"] = 1, ["LabelIDval"] = "2", ["ClaimValue"] = "1.5", ["Reason"] = "J25 claim" }, "\"statusColor\":1");
+            d => new JObject { ["ClaimDate"] = d, ["RequestType"] = 1, ["ClaimType"] = 1, ["LabelIDval"] = "2", ["ClaimValue"] = "1.5", ["Reason"] = "overtime payment claim" }, "\"statusColor\":1");
 
         await using var app = await AppSession.SignedIn("sup01");
         await app.More("ClaimApprove");
         await app.Page("frmClaimApprove");
-        await TapWhenShown("J25 claim");
+        await TapWhenShown("overtime payment claim");
         var detail = await app.Page("ClaimApproveDetailPage");
         await app.Until(() => detail.FindByName<Label>("txtEmpName").Text == "Aung Min");
-        Assert.Equal(new[] { "1.5", "J25 claim", "OT Payment" }, await app.OnMain(() => new[] {
+        Assert.Equal(new[] { "1.5", "overtime payment claim", "OT Payment" }, await app.OnMain(() => new[] {
             detail.FindByName<Entry>("ClaimValue").Text, detail.FindByName<Editor>("txtReason").Text, detail.FindByName<Label>("selectedClaimLbl").Text }));
-        await Screen.Type("LeaderRemark", "J25 checked the timesheet");
+        await Screen.Type("LeaderRemark", "checked the timesheet");
         HostUser.UserAnswers.Queue(true);
         await Screen.Tap("Approve");
         await app.Page("frmClaimApprove");
 
-        var mine = await Emp01Sees("api/ClaimRequest/GetClaimRequestList", "{\"Cur_Row\":1,\"pageSize\":100,\"Status\":\"All\"}", "Reason", "J25 claim");
+        var mine = await Emp01Sees("api/ClaimRequest/GetClaimRequestList", "{\"Cur_Row\":1,\"pageSize\":100,\"Status\":\"All\"}", "Reason", "overtime payment claim");
         Assert.Equal("Approved", (string)mine["Status"]);
-        Assert.Equal("J25 checked the timesheet", (string)mine["ApproverRemark"]);
+        Assert.Equal("checked the timesheet", (string)mine["ApproverRemark"]);
     }
 
     [Fact]
     public async Task SupervisorDashboardCountsTheTeamAndItsGaugeListsThem()
     {
         // sup01 files Kyaw Zin's on-duty day today and approves it.
-        await AppSession.Server("api/AttendanceRequest/SaveAttendanceRequest", new JObject { ["AttendanceFromDate"] = DateTime.Today, ["AttendanceType"] = 3, ["EmployeeId"] = "3", ["Reason"] = "J26 site visit" }.ToString(), "sup01");
-        var onDuty = JObject.Parse(await AppSession.Server("api/AttendanceApprove/GetAttendanceApproveList", "{\"limitRow\":100}", "sup01"))["data"].First(r => (string)r["Reason"] == "J26 site visit");
+        await AppSession.Server("api/AttendanceRequest/SaveAttendanceRequest", new JObject { ["AttendanceFromDate"] = DateTime.Today, ["AttendanceType"] = 3, ["EmployeeId"] = "3", ["Reason"] = "site visit" }.ToString(), "sup01");
+        var onDuty = JObject.Parse(await AppSession.Server("api/AttendanceApprove/GetAttendanceApproveList", "{\"limitRow\":100}", "sup01"))["data"].First(r => (string)r["Reason"] == "site visit");
         await AppSession.Server("api/AttendanceApprove/SaveAttendanceApprove", new JObject { ["AttendanceRequestIDval"] = onDuty["AttendanceRequestIDval"], ["IsApprove"] = 1 }.ToString(), "sup01");
         await using var app = await AppSession.SignedIn("sup01");
         await Screen.Tap("supervisorButton");
@@ -270,7 +270,7 @@ public class ApprovalTests
     public async Task SupervisorMonthlySummaryCountsTheTeamsRequestsAndOpensTheirApprovals()
     {
         await FileForEmp01("api/AttendanceRequest/SaveAttendanceRequest",
-            d => new JObject { ["AttendanceFromDate"] = d, ["AttendanceType"] = 4, ["Reason"] = "J27 travel" }, "true");
+            d => new JObject { ["AttendanceFromDate"] = d, ["AttendanceType"] = 4, ["Reason"] = "travel" }, "true");
         var month = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
         var server = JObject.Parse(await AppSession.Server("mobile/SupervisorDashboard/GetAttendanceListForSupervisor", new JObject { ["FromDate"] = month }.ToString(), "sup01"))["data"]
             .Single(r => (string)r["Type"] == "Attendance");
@@ -289,7 +289,7 @@ public class ApprovalTests
         // The left arrow moves to last month (filed more requests than this one), which the summary reloads for.
         var lastMonth = month.AddMonths(-1);
         for (var i = 0; i <= (int)server["Total"]; i++)
-            await AppSession.Server("api/AttendanceRequest/SaveAttendanceRequest", new JObject { ["AttendanceFromDate"] = lastMonth.AddDays(i), ["AttendanceType"] = 4, ["Reason"] = "J27 last month" }.ToString(), "emp01");
+            await AppSession.Server("api/AttendanceRequest/SaveAttendanceRequest", new JObject { ["AttendanceFromDate"] = lastMonth.AddDays(i), ["AttendanceType"] = 4, ["Reason"] = "last month" }.ToString(), "emp01");
         var before = JObject.Parse(await AppSession.Server("mobile/SupervisorDashboard/GetAttendanceListForSupervisor", new JObject { ["FromDate"] = lastMonth }.ToString(), "sup01"))["data"]
             .Single(r => (string)r["Type"] == "Attendance");
         await Screen.Tap("left_arrow.png");
@@ -300,7 +300,7 @@ public class ApprovalTests
 
         await Screen.Tap("Attendance");
         await app.Page("frmAttendanceApprove");
-        await TapWhenShown("J27 travel");
+        await TapWhenShown("travel");
         await app.Page("AttendanceApproveDetailPage");
 
         // The month's Leave and Overtime rows open their approval lists.

@@ -283,13 +283,13 @@ public class AttendanceTests
         await Screen.Type("dtpFrom", day.ToString("yyyy-MM-dd"));
         await Task.Delay(500);
         await Screen.Type("ShiftTime", "08:55");
-        await Screen.Type("txtReason", "J17 forgot to punch in");
+        await Screen.Type("txtReason", "forgot to punch in");
         await Screen.Tap("saveIcon");
         await app.Page("StatusPopUpPage");
         await Screen.Tap("OK");
         await app.Page("frmAttendanceRequests");
 
-        JToken Stored(JToken all) => all.FirstOrDefault(r => (string)r["Reason"]?.ToString() is string s && s.StartsWith("J17") && DateTime.Parse((string)r["AttendanceFromDate"]).Date == day);
+        JToken Stored(JToken all) => all.FirstOrDefault(r => (string)r["Reason"]?.ToString() is string s && s.StartsWith("forgot to punch in") && DateTime.Parse((string)r["AttendanceFromDate"]).Date == day);
         var saved = Stored(await Data("api/AttendanceRequest/GetAttendanceRequestList", Mine, "emp02"));
         Assert.NotNull(saved);
         Assert.Equal(0, (int)saved["AttendanceType"]);
@@ -302,11 +302,11 @@ public class AttendanceTests
         var edit = await app.Page("AttendanceRequestPage");
         // Their own request: no row for an employee it was made on behalf of.
         Assert.False(await app.OnMain(() => ((View)Named(edit, "stkEmployeeName")).IsVisible));
-        await Screen.Type("txtReason", "J17 forgot to punch in, badge left at home");
+        await Screen.Type("txtReason", "forgot to punch in, badge left at home");
         await Screen.Tap("editIcon");
         await app.Shown("Updated successfully");
         await app.Page("frmAttendanceRequests");
-        Assert.Equal("J17 forgot to punch in, badge left at home", (string)Stored(await Data("api/AttendanceRequest/GetAttendanceRequestList", Mine, "emp02"))["Reason"]);
+        Assert.Equal("forgot to punch in, badge left at home", (string)Stored(await Data("api/AttendanceRequest/GetAttendanceRequestList", Mine, "emp02"))["Reason"]);
 
         // Deleted after the user confirms.
         await Until(app, () => Rows(Named(list, "ListViewAttendanceRequest")).Count(r => Prop(r, "AttendanceRequestIDval") == (string)saved["AttendanceRequestIDval"]), n => n == 1);

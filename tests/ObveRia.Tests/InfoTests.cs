@@ -6,7 +6,7 @@ using Xunit;
 
 namespace ObveRia.Tests;
 
-/// <summary>Information and settings (J41-J46) and the More menu: announcements, the bell's
+/// <summary>Information and settings and the More menu: announcements, the bell's
 /// notifications, check-in reminders, theme / language / local settings, the KPI portal, terms,
 /// help and the local check-in log.</summary>
 public class InfoTests
@@ -94,13 +94,13 @@ public class InfoTests
     public async Task BellListsTheServersNotificationsOpensOneAndDeletesIt()
     {
         // emp02's out-time request, rejected by the supervisor (no punch is made), gives emp02 a notification.
-        var reason = "J42 " + Guid.NewGuid().ToString("N")[..8];
+        var reason = "reviewed " + Guid.NewGuid().ToString("N")[..8];
         await AppSession.Server("api/AttendanceRequest/SaveAttendanceRequest",
             new JObject { ["AttendanceFromDate"] = DateTime.Today.AddDays(-2), ["AttendanceType"] = 1, ["RequestFrom"] = "18:05:00", ["Reason"] = reason }.ToString(), "emp02");
         var requests = JObject.Parse(await AppSession.Server("api/AttendanceRequest/GetAttendanceRequestList", "{\"pageNumber\":1,\"pageSize\":100}", "emp02"))["data"];
         var requestId = (string)requests.First(r => (string)r["Reason"] == reason)["AttendanceRequestIDval"];
         Assert.Equal("1", (string)JObject.Parse(await AppSession.Server("api/AttendanceApprove/SaveAttendanceApprove",
-            new JObject { ["AttendanceRequestIDval"] = requestId, ["IsApprove"] = 0, ["ApproveReason"] = "J42" }.ToString(), "sup01"))["data"]);
+            new JObject { ["AttendanceRequestIDval"] = requestId, ["IsApprove"] = 0, ["ApproveReason"] = "reviewed" }.ToString(), "sup01"))["data"]);
         var noti = Notifications(await AppSession.Server("mobile/RetrieveNotificationData/RetrieveActiveNotificationData", "{\"Cur_Row\":1,\"limitRow\":30}", "emp02"))
             .First(n => (string)n["IDVal"] == requestId);
         var message = (string)noti["Message"];

@@ -4,10 +4,10 @@ using Xunit;
 
 namespace ObveRia.Tests;
 
-/// <summary>Leave, overtime and claim requests: J18 to J21.</summary>
+/// <summary>Leave, overtime and claim requests.</summary>
 public class RequestTests
 {
-    /// <summary>J18: a new leave request is saved, listed, changed and deleted.</summary>
+    /// <summary>A new leave request is saved, listed, changed and deleted.</summary>
     [Fact]
     public async Task LeaveRequestIsSavedListedUpdatedAndDeleted()
     {
@@ -25,33 +25,33 @@ public class RequestTests
         var day = await FreeLeaveDay("emp02");
         await Screen.Type("dtpFrom", day.ToString("yyyy-MM-dd"));
         await Screen.Type("dtpTo", day.ToString("yyyy-MM-dd"));
-        await Screen.Type("txtReason", "J18 family visit");
+        await Screen.Type("txtReason", "family visit");
         await Screen.Tap("Save");
         await app.Shown("[alert] Leave Request: Your leave request has been saved.");
         await app.Page("frmLeaveRequests");
-        var row = await Row<ObveRia.Models.Local.LeaveRequest>(app, "ListViewLeaveRequest", r => r.Remark == "J18 family visit");
+        var row = await Row<ObveRia.Models.Local.LeaveRequest>(app, "ListViewLeaveRequest", r => r.Remark == "family visit");
         Assert.Equal("Annual Leave", row.LeaveName);
         Assert.Equal(day, row.FromDate);
 
-        await Screen.Tap("J18 family visit");
+        await Screen.Tap("family visit");
         await app.Page("frm_LeaveRequest");
-        await Screen.Type("txtReason", "J18 family visit, changed");
+        await Screen.Type("txtReason", "family visit, changed");
         await Screen.Tap("Update");
         await app.Shown("Your leave request has been updated.");
         await app.Page("frmLeaveRequests");
-        Assert.Contains("J18 family visit, changed", await LeaveStore("emp02"));
+        Assert.Contains("family visit, changed", await LeaveStore("emp02"));
 
-        await Row<ObveRia.Models.Local.LeaveRequest>(app, "ListViewLeaveRequest", r => r.Remark == "J18 family visit, changed");
-        await Screen.Tap("J18 family visit, changed");
+        await Row<ObveRia.Models.Local.LeaveRequest>(app, "ListViewLeaveRequest", r => r.Remark == "family visit, changed");
+        await Screen.Tap("family visit, changed");
         await app.Page("frm_LeaveRequest");
         HostUser.UserAnswers.Queue(true);
         await Screen.Tap("Delete");
         await app.Shown("Your leave request has been deleted.");
         await app.Page("frmLeaveRequests");
-        Assert.DoesNotContain("J18 family visit", await LeaveStore("emp02"));
+        Assert.DoesNotContain("family visit", await LeaveStore("emp02"));
     }
 
-    /// <summary>J19: a new overtime request is saved, listed, changed and deleted.</summary>
+    /// <summary>A new overtime request is saved, listed, changed and deleted.</summary>
     [Fact]
     public async Task OvertimeRequestIsSavedListedUpdatedAndDeleted()
     {
@@ -65,41 +65,41 @@ public class RequestTests
         await Screen.Type("dtpOvertime", day.ToString("yyyy-MM-dd"));
         await Screen.Type("tpRequestFrom", "18:00");
         await Screen.Type("tpRequestTo", "20:30");
-        await Screen.Type("txtReason", "J19 stock count");
+        await Screen.Type("txtReason", "stock count");
         await Screen.Tap("Save");
         await Popup(app, "Overtime request saved successfully.");
         await app.Page("frmOvertimeRequests");
-        var row = await Row<ObveRia.Models.Local.OvertimeRequest>(app, "ListViewOvertimeRequest", r => r.Reason == "J19 stock count");
+        var row = await Row<ObveRia.Models.Local.OvertimeRequest>(app, "ListViewOvertimeRequest", r => r.Reason == "stock count");
         Assert.Equal(day, row.OtFromDate);
         Assert.Equal("06:00 PM", row.RequestFrom);
 
-        await Screen.Tap("J19 stock count");
+        await Screen.Tap("stock count");
         await app.Page("frmOvertimeRequest");
         await Until(() => Find<Button>("btnUpdate").IsVisible);
-        await Screen.Type("txtReason", "J19 stock count, changed");
+        await Screen.Type("txtReason", "stock count, changed");
         await Screen.Tap("Update");
         await app.Shown("Overtime request updated successfully.");
         await app.Page("frmOvertimeRequests");
         var stored = await OtStore("emp02");
-        Assert.Contains("J19 stock count, changed", stored);
+        Assert.Contains("stock count, changed", stored);
         Assert.Contains("\"RequestTo\":\"20:30:00\"", stored);
 
-        await Row<ObveRia.Models.Local.OvertimeRequest>(app, "ListViewOvertimeRequest", r => r.Reason == "J19 stock count, changed");
-        await Screen.Tap("J19 stock count, changed");
+        await Row<ObveRia.Models.Local.OvertimeRequest>(app, "ListViewOvertimeRequest", r => r.Reason == "stock count, changed");
+        await Screen.Tap("stock count, changed");
         await app.Page("frmOvertimeRequest");
         await Until(() => Find<Button>("btnDelete").IsVisible);
         HostUser.UserAnswers.Queue(true);
         await Screen.Tap("Delete");
         await app.Page("frmOvertimeRequests");
-        Assert.DoesNotContain("J19 stock count", await OtStore("emp02"));
+        Assert.DoesNotContain("stock count", await OtStore("emp02"));
     }
 
-    /// <summary>J20: an approved overtime request is checked in and out from its row, with the
+    /// <summary>An approved overtime request is checked in and out from its row, with the
     /// place and a photo.</summary>
     [Fact]
     public async Task ApprovedOvertimeIsCheckedInAndOutWithPlaceAndPhoto()
     {
-        var id = await ApprovedOt("emp02", DateTime.Today, "J20 server move");
+        var id = await ApprovedOt("emp02", DateTime.Today, "server move");
         var photo = Path.Combine(Path.GetTempPath(), "j20-photo.jpg");
         using (var bitmap = new SkiaSharp.SKBitmap(64, 48))
         using (var file = File.Create(photo))
@@ -117,10 +117,10 @@ public class RequestTests
                 await Screen.Tap("Overtime");
                 await app.Page("frmOvertimeRequests");
                 await Screen.Tap("Approved");
-                await Row<ObveRia.Models.Local.OvertimeRequest>(app, "ListViewOvertimeRequest", r => r.Reason == "J20 server move" && r.Status == "Approved");
+                await Row<ObveRia.Models.Local.OvertimeRequest>(app, "ListViewOvertimeRequest", r => r.Reason == "server move" && r.Status == "Approved");
                 // The row's swipe panel shows only the button the row allows: check-in, then check-out.
-                await Assert.ThrowsAsync<InvalidOperationException>(() => Screen.Swipe("J20 server move", other));
-                await Screen.Swipe("J20 server move", side);
+                await Assert.ThrowsAsync<InvalidOperationException>(() => Screen.Swipe("server move", other));
+                await Screen.Swipe("server move", side);
                 await app.Page("frmgeoOvertimeRequest");
                 // The map follows the phone to where it is (the warehouse) before the user taps.
                 await Until(() => Find<Button>("btnInTime").IsEnabled && Math.Abs(Find<Xamarin.Forms.Maps.Map>("customMap").VisibleRegion.Center.Latitude - 16.8409) < 0.001);
@@ -144,11 +144,11 @@ public class RequestTests
         finally { Environment.SetEnvironmentVariable("OBVERIA_LOCATION", null); }
     }
 
-    /// <summary>J21: a claim against approved overtime is saved, listed, changed and deleted.</summary>
+    /// <summary>A claim against approved overtime is saved, listed, changed and deleted.</summary>
     [Fact]
     public async Task ClaimIsSavedListedUpdatedAndDeleted()
     {
-        await ApprovedOt("emp02", await FreeOtDay("emp02"), "J21 overtime to claim");
+        await ApprovedOt("emp02", await FreeOtDay("emp02"), "overtime to claim");
         await using var app = await AppSession.SignedIn("emp02");
         await app.More("ClaimRequest");
         await app.Page("frmClaimRequests");
@@ -165,14 +165,14 @@ public class RequestTests
         await Row<ObveRia.Models.Local.LabelModel>(app, "TelerikLabelList", l => l.LabelName == "Leave from OT");
         await Screen.Tap("Leave from OT");
         await Screen.Type("ClaimValue", "1.5");
-        await Screen.Type("txtReason", "J21 extra hours");
+        await Screen.Type("txtReason", "extra hours");
         await Screen.Tap("Save");
         await Popup(app, "Claim request saved successfully.");
         await app.Page("frmClaimRequests");
-        var row = await Row<ObveRia.Models.Local.ClaimRequest>(app, "ListViewClaimRequest", r => r.Reason == "J21 extra hours");
+        var row = await Row<ObveRia.Models.Local.ClaimRequest>(app, "ListViewClaimRequest", r => r.Reason == "extra hours");
         Assert.Equal("Leave from OT", row.LabelName);
 
-        await Screen.Tap("J21 extra hours");
+        await Screen.Tap("extra hours");
         await app.Page("frm_ClaimRequest");
         await Until(() => Find<Button>("btnUpdate").IsVisible);
         await Screen.Type("ClaimValue", "1");
@@ -181,30 +181,30 @@ public class RequestTests
         await app.Page("frmClaimRequests");
         Assert.Contains("\"ClaimValue\":\"1\"", await ClaimStore("emp02"));
 
-        await Row<ObveRia.Models.Local.ClaimRequest>(app, "ListViewClaimRequest", r => r.Reason == "J21 extra hours" && r.ClaimValue.ToString() == "1");
-        await Screen.Tap("J21 extra hours");
+        await Row<ObveRia.Models.Local.ClaimRequest>(app, "ListViewClaimRequest", r => r.Reason == "extra hours" && r.ClaimValue.ToString() == "1");
+        await Screen.Tap("extra hours");
         await app.Page("frm_ClaimRequest");
         await Until(() => Find<Button>("btnDelete").IsVisible);
         HostUser.UserAnswers.Queue(true);
         await Screen.Tap("Delete");
         await app.Shown("Claim request deleted successfully.");
         await app.Page("frmClaimRequests");
-        Assert.DoesNotContain("J21 extra hours", await ClaimStore("emp02"));
+        Assert.DoesNotContain("extra hours", await ClaimStore("emp02"));
 
         // Leave from OT asks no label nor hours: a full day takes the day's shift hours (8).
-        await ApprovedOt("emp02", await FreeOtDay("emp02"), "J21 long overtime", "13:00:00");
+        await ApprovedOt("emp02", await FreeOtDay("emp02"), "long overtime", "13:00:00");
         await Screen.Tap("plus.png");
         await Screen.Tap("LeaveFromOtFlBtn");
         await app.Page("frm_ClaimRequest");
         await Screen.Tap("checkboxFullDayLeave");
-        await Screen.Type("txtReason", "J21 day off");
+        await Screen.Type("txtReason", "day off");
         await Screen.Tap("Save");
         await Popup(app, "Claim request saved successfully.");
-        var leave = Newtonsoft.Json.Linq.JObject.Parse(await ClaimStore("emp02"))["data"].First(r => (string)r["Reason"] == "J21 day off");
+        var leave = Newtonsoft.Json.Linq.JObject.Parse(await ClaimStore("emp02"))["data"].First(r => (string)r["Reason"] == "day off");
         Assert.Equal((0, 2, "8"), ((int)leave["RequestType"], (int)leave["ClaimType"], (string)leave["ClaimValue"]));
     }
 
-    /// <summary>J18, J19: once the supervisor has approved a leave or an overtime request, its
+    /// <summary>Once the supervisor has approved a leave or an overtime request, its
     /// form shows it read-only: no update, no delete.</summary>
     [Fact]
     public async Task ApprovedLeaveAndOvertimeCanNoLongerBeChanged()
@@ -212,11 +212,11 @@ public class RequestTests
         var day = await FreeLeaveDay("emp02");
         Assert.Contains("saved", await AppSession.Server("api/LeaveRequest/SaveLeaveRequest", new Newtonsoft.Json.Linq.JObject
         {
-            ["FromDate"] = day.ToString("yyyy-MM-dd"), ["ToDate"] = day.ToString("yyyy-MM-dd"), ["LeaveID"] = 2, ["LeaveType"] = "2", ["Remark"] = "J18 decided",
+            ["FromDate"] = day.ToString("yyyy-MM-dd"), ["ToDate"] = day.ToString("yyyy-MM-dd"), ["LeaveID"] = 2, ["LeaveType"] = "2", ["Remark"] = "decided leave",
         }.ToString(), "emp02"));
-        var leaveId = (string)Newtonsoft.Json.Linq.JObject.Parse(await LeaveStore("emp02"))["data"].First(r => (string)r["Remark"] == "J18 decided")["LeaveRequestIdval"];
+        var leaveId = (string)Newtonsoft.Json.Linq.JObject.Parse(await LeaveStore("emp02"))["data"].First(r => (string)r["Remark"] == "decided leave")["LeaveRequestIdval"];
         Assert.Contains("approved", await AppSession.Server("api/LeaveApprove/SaveLeaveApprover", $"{{\"LeaveRequestIdval\":\"{leaveId}\",\"ApproveStatus\":1}}", "sup01"));
-        await ApprovedOt("emp02", await FreeOtDay("emp02"), "J19 decided");
+        await ApprovedOt("emp02", await FreeOtDay("emp02"), "decided overtime");
 
         await using var app = await AppSession.SignedIn("emp02");
         await Screen.Tap("requested");
@@ -224,8 +224,8 @@ public class RequestTests
         await app.Page("frmLeaveRequests");
         await Until(() => !Find<ListView>("ListViewLeaveRequest").IsRefreshing);  // the first (Pending) load is done
         await Screen.Tap("Approved");
-        await Row<ObveRia.Models.Local.LeaveRequest>(app, "ListViewLeaveRequest", r => r.Remark == "J18 decided");
-        await Screen.Tap("J18 decided");
+        await Row<ObveRia.Models.Local.LeaveRequest>(app, "ListViewLeaveRequest", r => r.Remark == "decided leave");
+        await Screen.Tap("decided leave");
         await app.Page("frm_LeaveRequest");
         Assert.False(await app.OnMain(() => Find<Button>("btnUpdate").IsEnabled || Find<Button>("btnDelete").IsEnabled || Find<Button>("btnSave").IsVisible));
 
@@ -234,8 +234,8 @@ public class RequestTests
         await Screen.Tap("Overtime");
         await app.Page("frmOvertimeRequests");
         await Screen.Tap("Approved");
-        await Row<ObveRia.Models.Local.OvertimeRequest>(app, "ListViewOvertimeRequest", r => r.Reason == "J19 decided");
-        await Screen.Tap("J19 decided");
+        await Row<ObveRia.Models.Local.OvertimeRequest>(app, "ListViewOvertimeRequest", r => r.Reason == "decided overtime");
+        await Screen.Tap("decided overtime");
         await app.Page("frmOvertimeRequest");
         await Until(() => Find<Label>("lblApprovedMessage").IsVisible);
         Assert.False(await app.OnMain(() => Find<Button>("btnUpdate").IsVisible || Find<Button>("btnDelete").IsVisible || Find<Button>("btnSave").IsVisible));
