@@ -45,7 +45,7 @@ namespace ObveRia.Pages.FilterforPages
             return layout;
         }
 
-        private sealed partial class axq
+        private sealed partial class LocationItemTemplateLoader
         {
             internal object LoadDataTemplate()
             {

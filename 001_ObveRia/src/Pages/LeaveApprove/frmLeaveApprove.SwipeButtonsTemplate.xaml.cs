@@ -23,7 +23,7 @@ namespace ObveRia.Pages.LeaveApprove
 {
     public partial class frmLeaveApprove : ContentPage
     {
-        private sealed partial class atd
+        private sealed partial class ItemSwipeContentTemplateLoader
         {
             /// <summary>
             /// Builds the per-item side panel for a pending leave request; each call returns a new

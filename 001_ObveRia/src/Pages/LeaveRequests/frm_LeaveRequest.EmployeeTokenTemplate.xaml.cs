@@ -13,7 +13,7 @@ namespace ObveRia.Pages.LeaveRequests
 {
     public partial class frm_LeaveRequest : ContentPage
 	{
-		private sealed partial class ars
+		private sealed partial class EmployeeTokenTemplateLoader
 		{
 			/// <summary>
 			/// Builds one removable tag per data item. A new visual tree is made each call, so
@@ -83,7 +83,7 @@ namespace ObveRia.Pages.LeaveRequests
 			}
 		}
 
-		private sealed partial class art
+		private sealed partial class EmployeeTokenTemplateContext
 		{
 			internal object[] parentValues;
 

@@ -9,7 +9,7 @@ namespace ObveRia.Pages.VisitApprove
 {
     public partial class EmpVisitDetail : ContentPage
     {
-        private sealed partial class tt
+        private sealed partial class VisitItemTemplateLoader
         {
             /// <summary>
             /// Resolves a localization key through the same markup extension the XAML pages use, so

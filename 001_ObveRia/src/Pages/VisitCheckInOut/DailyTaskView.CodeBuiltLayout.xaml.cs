@@ -61,7 +61,7 @@ namespace ObveRia.Pages.VisitCheckInOut
             twoButton.Setters.Add(new Setter { Property = View.VerticalOptionsProperty, Value = LayoutOptions.Center });
             twoButton.Setters.Add(new Setter { Property = Button.FontFamilyProperty, Value = "OpenSans_Regular" });
 
-            var visitItemTemplate = new DataTemplate(new sb().LoadDataTemplate);
+            var visitItemTemplate = new DataTemplate(new VisitItemTemplateLoader().LoadDataTemplate);
 
             var resources = new ResourceDictionary();
             resources.Add("cornerRadiusForButton", cornerRadiusForButton);

@@ -9,7 +9,7 @@ namespace ObveRia.Pages.VisitCheckInOut {
     /// </summary>
     public partial class DailyTaskView : global::Xamarin.Forms.ContentView {
 
-        private sealed partial class sb {
+        private sealed partial class VisitItemTemplateLoader {
 
             /// <summary>
             /// Builds one list row as a Telerik ListViewTemplateCell; every binding path is

@@ -6,7 +6,7 @@ namespace ObveRia.Pages.geoAttendance
 {
     public partial class frmgeoAttendanceRequest : ContentPage
     {
-        private sealed partial class awk
+        private sealed partial class CheckInLogItemTemplateLoader
         {
             /// <summary>
             /// Builds one history row per call; each call returns a new cell, so rows never share

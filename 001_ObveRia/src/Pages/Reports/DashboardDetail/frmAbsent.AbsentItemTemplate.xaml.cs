@@ -3,7 +3,7 @@ using Xamarin.Forms.Internals;
 
 namespace ObveRia.Pages.Reports.DashboardDetail {
     public partial class frmAbsent : ContentPage {
-        private sealed partial class yk {
+        private sealed partial class AbsentItemTemplateLoader {
             internal frmAbsent root;
             /// <summary>
             /// Builds one row of the absent-days list: weekday and date on the left, a spacer, then

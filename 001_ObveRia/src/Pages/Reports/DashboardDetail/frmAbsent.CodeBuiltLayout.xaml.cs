@@ -99,7 +99,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
             ListAbsent.SetDynamicResource(VisualElement.BackgroundColorProperty, "SecondaryBackgroundColor");
             ListAbsent.SetDynamicResource(ListView.SeparatorColorProperty, "SeperatorWhiteColor");
             ListAbsent.ItemTapped += TapAbsent;
-            ListAbsent.ItemTemplate = new DataTemplate(new yk { root = this }.LoadDataTemplate);
+            ListAbsent.ItemTemplate = new DataTemplate(new AbsentItemTemplateLoader { root = this }.LoadDataTemplate);
             ListLayout.Children.Add(ListAbsent);
 
             listFrame.Content = ListLayout;

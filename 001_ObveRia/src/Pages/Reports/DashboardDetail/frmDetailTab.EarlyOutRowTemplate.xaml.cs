@@ -12,7 +12,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
     /// </summary>
     public partial class frmDetailTab : TabbedPage
     {
-        private sealed partial class abu
+        private sealed partial class EarlyOutRowTemplateLoader
         {
             /// <summary>
             /// Builds one list row by hand: weekday and date on the left, early-out minutes above

@@ -140,7 +140,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
             ListEarlyout.ItemTapped += TapEarlyout;
             ListEarlyout.SetDynamicResource(ListView.SeparatorColorProperty, "SeperatorWhiteColor");
 
-            var templateLoader = new acm { root = this };
+            var templateLoader = new EarlyOutItemTemplateLoader { root = this };
             var earlyoutTemplate = new DataTemplate(templateLoader.LoadDataTemplate);
             templateLoader.parentValues = new object[] { earlyoutTemplate, ListEarlyout, contentLayout, frame, Cover5, mainlayout, this };
             ListEarlyout.ItemTemplate = earlyoutTemplate;

@@ -7,7 +7,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
 {
 	public partial class frmEarlyout : ContentPage
 	{
-		private sealed partial class acm
+		private sealed partial class EarlyOutItemTemplateLoader
 		{
 			internal frmEarlyout root;
 			internal object[] parentValues;

@@ -135,7 +135,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
             ListLate.IsPullToRefreshEnabled = false;
             ListLate.ItemTapped += TapLate;
             ListLate.SetDynamicResource(ListView.SeparatorColorProperty, "SeperatorWhiteColor");
-            ListLate.ItemTemplate = new DataTemplate(new adc { root = this }.LoadDataTemplate);
+            ListLate.ItemTemplate = new DataTemplate(new LateItemTemplateLoader { root = this }.LoadDataTemplate);
             FrameContent4.Children.Add(ListLate);
 
             Frame4.Content = FrameContent4;

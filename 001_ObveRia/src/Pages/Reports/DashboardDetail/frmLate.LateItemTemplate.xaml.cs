@@ -8,7 +8,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
 {
     public partial class frmLate : ContentPage
     {
-        private sealed partial class adc
+        private sealed partial class LateItemTemplateLoader
         {
             internal frmLate root;
             /// <summary>

@@ -107,7 +107,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
             ListLeave.ItemTapped += TapLeave;
             ListLeave.SetDynamicResource(ListView.SeparatorColorProperty, "SeperatorWhiteColor");
 
-            var leaveTemplateLoader = new adt { root = this };
+            var leaveTemplateLoader = new LeaveItemTemplateLoader { root = this };
             var leaveTemplate = new DataTemplate(leaveTemplateLoader.LoadDataTemplate);
             leaveTemplateLoader.parentValues = new object[] { leaveTemplate, ListLeave, frameContent, coverFrame, Cover3, mainlayout, this };
             ListLeave.ItemTemplate = leaveTemplate;

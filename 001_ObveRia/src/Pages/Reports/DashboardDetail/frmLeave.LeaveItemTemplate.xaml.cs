@@ -8,7 +8,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
 {
     public partial class frmLeave : ContentPage
     {
-        private sealed partial class adt
+        private sealed partial class LeaveItemTemplateLoader
         {
             internal frmLeave root;
             internal object[] parentValues;

@@ -276,7 +276,7 @@ namespace ObveRia.Pages.Request.OvertimeRequests
 
         // The list row and its swipe panel: the row is built by the nested template class in .4,
         // the check-in/check-out panel by LoadSideButtonTemplate in .6.
-        object LoadOvertimeRequestItemTemplate() => new we().LoadDataTemplate();
+        object LoadOvertimeRequestItemTemplate() => new OvertimeItemTemplateLoader().LoadDataTemplate();
 
         object LoadOvertimeRequestSwipeTemplate() => LoadSideButtonTemplate();
 

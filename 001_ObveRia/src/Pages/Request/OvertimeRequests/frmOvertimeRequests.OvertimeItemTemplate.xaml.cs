@@ -7,7 +7,7 @@ namespace ObveRia.Pages.Request.OvertimeRequests
 {
     public partial class frmOvertimeRequests
     {
-        private sealed partial class we
+        private sealed partial class OvertimeItemTemplateLoader
         {
             /// <summary>
             /// Builds one row of the overtime request list in code; every binding path resolves
