@@ -101,7 +101,7 @@ namespace Android.OS
 
         internal void Remove(object token)
         {
-            lock (queue) queue.RemoveAll(m => Equals((object)m.seq, token));
+            lock (queue) queue.RemoveAll(m => Equals(m.seq, token));
         }
 
         public void Post(Action action) => Post(action, DateTime.MinValue);

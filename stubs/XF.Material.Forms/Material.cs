@@ -87,7 +87,7 @@ namespace XF.Material.Forms.UI.Dialogs
         {
             var ok = confirmingText ?? okButtonText ?? "Ok";
             var cancel = dismissiveText ?? cancelButtonText ?? "Cancel";
-            bool? answer = UserAnswers.Take() is bool b ? b : (bool?)null;
+            bool? answer = UserAnswers.Take() is bool b ? b : null;
             HostLog.Write("confirm", $"{Title(title)}{message} [{ok} | {cancel}] -> {(answer == null ? "dismissed" : answer.Value ? ok : cancel)}");
             return Task.FromResult(answer);
         }

@@ -46,17 +46,17 @@ namespace ObveRia.Models.Local
                     if(Type.ToLower()== "overtime")
                     {
                         var data = resmgr.GetString("no OverTime", ci);
-                        return (string) data;
+                        return data;
                     }
                     else if(Type.ToLower()== "attendance")
                     {
                         var data = resmgr.GetString("no attendance", ci);
-                        return (string)data;
+                        return data;
                     }
                     else if (Type.ToLower() == "leave")
                     {
                         var data = resmgr.GetString("no leave", ci);
-                        return (string)data;
+                        return data;
                     }
                     else
                     {

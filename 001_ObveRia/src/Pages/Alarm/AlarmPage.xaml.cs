@@ -100,7 +100,7 @@ namespace ObveRia.Pages.Alarm
         {
             // The loading text comes from the app resources in the culture chosen through the
             // multilingual plugin, not the device culture.
-            LoadingMessage =((dynamic)resmgr).GetString("Loading",(System.Globalization.CultureInfo)ci);
+            LoadingMessage =((dynamic)resmgr).GetString("Loading",ci);
             Acr.UserDialogs.UserDialogs.Instance.ShowLoading(LoadingMessage, Acr.UserDialogs.MaskType.Black);
             try
             {

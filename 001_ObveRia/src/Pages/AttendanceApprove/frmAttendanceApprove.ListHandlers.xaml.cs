@@ -188,19 +188,19 @@ namespace ObveRia.Pages.AttendanceApprove
         {
             // When every loaded item is already selected, this tap deselects all; otherwise it
             // selects all.
-            if (((ObservableCollection<object>)AttendanceSelectedItems.SelectedItems).Count() == AttendanceApproveSource.Count() && ListViewAttendanceRequest.SelectionGesture == SelectionGesture.Tap)
+            if (AttendanceSelectedItems.SelectedItems.Count() == AttendanceApproveSource.Count() && ListViewAttendanceRequest.SelectionGesture == SelectionGesture.Tap)
             {
                 //CheckAll/UnCheckall
                 AttendanceSelectedItems.SelectedItems.Clear();
                 ImgSelectAll.Source = "SelectionAllGray.png";
                 // After a clear the count is always 0, so the singular label is used here.
-                if (((ObservableCollection<object>)AttendanceSelectedItems.SelectedItems).Count().ToString() == "0" || ((ObservableCollection<object>)AttendanceSelectedItems.SelectedItems).Count().ToString() == "1")
+                if (AttendanceSelectedItems.SelectedItems.Count().ToString() == "0" || AttendanceSelectedItems.SelectedItems.Count().ToString() == "1")
                 {
-                    lblAttendanceRequestCount.Text = ((ObservableCollection<object>)AttendanceSelectedItems.SelectedItems).Count().ToString() + " item selected";
+                    lblAttendanceRequestCount.Text = AttendanceSelectedItems.SelectedItems.Count().ToString() + " item selected";
                 }
                 else
                 {
-                    lblAttendanceRequestCount.Text = ((ObservableCollection<object>)AttendanceSelectedItems.SelectedItems).Count().ToString() + " items selected";
+                    lblAttendanceRequestCount.Text = AttendanceSelectedItems.SelectedItems.Count().ToString() + " items selected";
                 }
 
             }
@@ -212,7 +212,7 @@ namespace ObveRia.Pages.AttendanceApprove
                     AttendanceSelectedItems.SelectedItems.Clear();
                     foreach (var item in AttendanceApproveSource)
                     {
-                        ((ObservableCollection<object>)AttendanceSelectedItems.SelectedItems).Add(item);
+                        AttendanceSelectedItems.SelectedItems.Add(item);
                     }
                     // Right after a cancel the count label is left as it is for this one pass;
                     // AfterCancel is then reset so later taps update it.
@@ -220,13 +220,13 @@ namespace ObveRia.Pages.AttendanceApprove
                     {
                         // A count of 0 or 1 uses "item", anything larger uses "items", e.g. 3
                         // gives "3 items selected".
-                        if (((ObservableCollection<object>)AttendanceSelectedItems.SelectedItems).Count().ToString() == "0" || ((ObservableCollection<object>)AttendanceSelectedItems.SelectedItems).Count().ToString() == "1")
+                        if (AttendanceSelectedItems.SelectedItems.Count().ToString() == "0" || AttendanceSelectedItems.SelectedItems.Count().ToString() == "1")
                         {
-                            lblAttendanceRequestCount.Text = ((ObservableCollection<object>)AttendanceSelectedItems.SelectedItems).Count().ToString() + " item selected";
+                            lblAttendanceRequestCount.Text = AttendanceSelectedItems.SelectedItems.Count().ToString() + " item selected";
                         }
                         else
                         {
-                            lblAttendanceRequestCount.Text = ((ObservableCollection<object>)AttendanceSelectedItems.SelectedItems).Count().ToString() + " items selected";
+                            lblAttendanceRequestCount.Text = AttendanceSelectedItems.SelectedItems.Count().ToString() + " items selected";
                         }
 
                     }

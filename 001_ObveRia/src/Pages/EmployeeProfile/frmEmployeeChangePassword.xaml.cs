@@ -36,7 +36,7 @@ namespace ObveRia.Pages.EmployeeProfile
                     // Any language other than these two keeps the size set in XAML.
                     if (LanguageCode == "Myanmar")
                     {
-                        title.FontSize = (double)(16);
+                        title.FontSize = 16;
                     }
                     else if (LanguageCode == "English")
                     {

@@ -128,9 +128,9 @@ namespace ObveRia.Pages.EmployeeProfile
                     if (responseLoginObject != "false" && !responseLoginObject.ToLower().Contains("error") && responseLoginObject != null && responseLoginObject != "")
                     {
                         JObject mObj = JObject.Parse(responseLoginObject);
-                        if ((object)mObj["data"] != null)
+                        if (mObj["data"] != null)
                         {
-                            string data = ((object)mObj["data"]).ToString();
+                            string data = mObj["data"].ToString();
 
 
                             // The new photo is cached before decoding, so the next constructor
@@ -224,7 +224,7 @@ namespace ObveRia.Pages.EmployeeProfile
                         {
                             data = JObject.Parse(mResult);
 
-                            EmployeeProfileInfo = JsonConvert.DeserializeObject<EmployeeProfileInformation>(((object)data["data"]).ToString());
+                            EmployeeProfileInfo = JsonConvert.DeserializeObject<EmployeeProfileInformation>(data["data"].ToString());
                             try
                             {
                                 // Convert.ToDateTime uses the current culture, so the DOB string

@@ -341,7 +341,7 @@ namespace ObveRia.Pages.LeaveApprove
                             LeaveRequestItemsList = true;
                         }
                         else {
-                            ObveRia.Models.Local.LeaveRequest item = (ObveRia.Models.Local.LeaveRequest)IsLeaveDateBetweenHoliday_result[i].LeaveDateList[j];
+                            ObveRia.Models.Local.LeaveRequest item = IsLeaveDateBetweenHoliday_result[i].LeaveDateList[j];
                             var appendItem = new List<ObveRia.Models.Local.LeaveRequest>();
                             appendItem.Add(item);
                             _LeaveSelectedItems.AddRange(appendItem);

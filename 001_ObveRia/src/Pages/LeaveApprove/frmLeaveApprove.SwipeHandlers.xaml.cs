@@ -29,10 +29,10 @@ namespace ObveRia.Pages.LeaveApprove
         {
             try
             {
-                ConfirmTitle = ((dynamic)resmgr).GetString("Confirmation", ci);
-                Yes = ((dynamic)resmgr).GetString("Reject", ci);
-                No = ((dynamic)resmgr).GetString("Cancel", ci);
-                ConfirmMessage = ((dynamic)resmgr).GetString("Are you sure you want to reject this request?", ci);
+                ConfirmTitle = resmgr.GetString("Confirmation", ci);
+                Yes = resmgr.GetString("Reject", ci);
+                No = resmgr.GetString("Cancel", ci);
+                ConfirmMessage = resmgr.GetString("Are you sure you want to reject this request?", ci);
 
                 if (await DisplayAlert(ConfirmTitle, ConfirmMessage, Yes, No))
                 {
@@ -60,10 +60,10 @@ namespace ObveRia.Pages.LeaveApprove
         {
             try
             {
-                ConfirmTitle = ((dynamic)resmgr).GetString("Confirmation", ci);
-                Yes = ((dynamic)resmgr).GetString("Approve", ci);
-                No = ((dynamic)resmgr).GetString("Cancel", ci);
-                ConfirmMessage = ((dynamic)resmgr).GetString("Are you sure you want to approve this request?", ci);
+                ConfirmTitle = resmgr.GetString("Confirmation", ci);
+                Yes = resmgr.GetString("Approve", ci);
+                No = resmgr.GetString("Cancel", ci);
+                ConfirmMessage = resmgr.GetString("Are you sure you want to approve this request?", ci);
 
                 if (await DisplayAlert(ConfirmTitle, ConfirmMessage, Yes, No))
                 {

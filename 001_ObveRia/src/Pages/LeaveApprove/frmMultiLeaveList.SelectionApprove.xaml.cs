@@ -74,7 +74,7 @@ namespace ObveRia.Pages.LeaveApprove
                                     // The server returns the subset of requests that fall on off
                                     // days or holidays. An empty list means none do, so the batch
                                     // is approved directly.
-                                    List<ObveRia.Models.Local.LeaveRequest> dataResponse = JsonConvert.DeserializeObject<List<ObveRia.Models.Local.LeaveRequest>>((string)obj["data"].ToString());
+                                    List<ObveRia.Models.Local.LeaveRequest> dataResponse = JsonConvert.DeserializeObject<List<ObveRia.Models.Local.LeaveRequest>>(obj["data"].ToString());
                                     // The loading mask is hidden before either branch, so the
                                     // approve command or the pushed confirmation page starts with
                                     // no mask showing.

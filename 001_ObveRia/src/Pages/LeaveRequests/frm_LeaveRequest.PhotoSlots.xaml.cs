@@ -15,7 +15,7 @@ namespace ObveRia.Pages.LeaveRequests
             {
                 if (id == 1)
                 {
-                    ((Xamarin.Forms.VisualElement)imgCamera).IsVisible = false;
+                    imgCamera.IsVisible = false;
                     StkImgTestimonial1.IsVisible = false;
                     // Nulling path, base64 and file name together keeps the slot fully empty;
                     // leaving one set would make the slot look partly filled.
@@ -25,7 +25,7 @@ namespace ObveRia.Pages.LeaveRequests
                 }
                 else if (id == 2)
                 {
-                    ((Xamarin.Forms.VisualElement)ImgTestimonial2).IsVisible = false;
+                    ImgTestimonial2.IsVisible = false;
                     ImgTestimonial2.IsVisible = false;
                     StkImgTestimonial2.IsVisible = false;
                     arr_filepath_testimonial[1] = null;
@@ -34,7 +34,7 @@ namespace ObveRia.Pages.LeaveRequests
                 }
                 else if (id == 3)
                 {
-                    ((Xamarin.Forms.VisualElement)ImgTestimonial3).IsVisible = false;
+                    ImgTestimonial3.IsVisible = false;
                     ImgTestimonial3.IsVisible = false;
                     StkImgTestimonial3.IsVisible = false;
                     arr_filepath_testimonial[2] = null;

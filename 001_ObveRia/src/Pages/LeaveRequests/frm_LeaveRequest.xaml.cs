@@ -196,7 +196,7 @@ namespace ObveRia.Pages.LeaveRequests
 
                                         string apikey = "";
                                        
-                                        string filename_reponseval = await ObveRia.Util.HttpGlobalFunction.UploadPhoto(url_uploadimage, filepath, (int)0,apikey,true);
+                                        string filename_reponseval = await ObveRia.Util.HttpGlobalFunction.UploadPhoto(url_uploadimage, filepath, 0,apikey,true);
                                         // Any response text containing "Fail" is treated as an
                                         // upload failure. The whole save stops at the first failed
                                         // file, and files already uploaded are not rolled back.
@@ -318,7 +318,7 @@ namespace ObveRia.Pages.LeaveRequests
                             {
                                 for (int i = 0; i < str_list[0].LeaveDateList.Count(); i++)
                                 {
-                                    LeaveDeductOnDate = LeaveDeductOnDate + "  " + Convert.ToDateTime((object)str_list[0].LeaveDateList[i].LeaveDate).ToString(@"dd-MMM-yyy") + ",";
+                                    LeaveDeductOnDate = LeaveDeductOnDate + "  " + Convert.ToDateTime(str_list[0].LeaveDateList[i].LeaveDate).ToString(@"dd-MMM-yyy") + ",";
                                 }
 
                                 if (LeaveDeductOnDate != "")

@@ -60,22 +60,22 @@ namespace ObveRia.Pages.Notification
                         dialog = App.alertDialogDangerConfig;
                         // On failure the item is still removed from the list, just as on success;
                         // only the message and dialog style differ.
-                        int indexFail = (NotificationViewModel.NotificationSource as Collection<object>).IndexOf(obj);
+                        int indexFail = NotificationViewModel.NotificationSource.IndexOf(obj);
                         // IndexOf returns -1 when the item is no longer in the list, so nothing is
                         // removed in that case.
                         if (indexFail >= 0)
                         {
-                            (NotificationViewModel.NotificationSource as Collection<object>).RemoveAt(indexFail);
+                            NotificationViewModel.NotificationSource.RemoveAt(indexFail);
                             this.NotificationSource = NotificationViewModel.NotificationSource;
                         }
                         break;
                     case "1":
                         message = this.resmgr.GetString("DeleteSuccess", ci);
                         dialog = App.alertDialogSuccessConfig;
-                        int index0 = (NotificationViewModel.NotificationSource as Collection<object>).IndexOf(obj);
+                        int index0 = NotificationViewModel.NotificationSource.IndexOf(obj);
                         if (index0 >= 0)
                         {
-                            (NotificationViewModel.NotificationSource as Collection<object>).RemoveAt(index0);
+                            NotificationViewModel.NotificationSource.RemoveAt(index0);
 
                             // The item is removed from the shared collection first and the page's
                             // source is reassigned only after this one-second pause.

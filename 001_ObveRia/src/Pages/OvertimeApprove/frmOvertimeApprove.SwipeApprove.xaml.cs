@@ -118,7 +118,7 @@ namespace ObveRia.Pages.OvertimeApprove
                         {
                             await Acr.UserDialogs.UserDialogs.Instance.AlertAsync(message: message, title: titleMessage, acceptText: "OK");
                         }
-                        else if (App._IsSupportXF || (Device.RuntimePlatform == (string)Device.iOS && !App._IsSupportXF_Ios))
+                        else if (App._IsSupportXF || (Device.RuntimePlatform == Device.iOS && !App._IsSupportXF_Ios))
                         {
                             await MaterialDialog.Instance.AlertAsync(message: message, title: titleMessage, acknowledgementText: "Ok", configuration: App_alertDialogConfig);
                         }

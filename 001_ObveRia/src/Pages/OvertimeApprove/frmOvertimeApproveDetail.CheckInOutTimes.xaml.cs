@@ -50,8 +50,8 @@ namespace ObveRia.Pages.OvertimeApprove
                     {
                         // Missing times become string.Empty, which btnGPS_Approve_Click's null
                         // checks do not catch.
-                        this.attendanceInTime = ((dynamic)dataClassObj).AttendanceInTime == null ? string.Empty : ((dynamic)dataClassObj).AttendanceInTime;
-                        this.attendanceOutTime = ((dynamic)dataClassObj).AttendanceOutTime == null ? string.Empty : ((dynamic)dataClassObj).AttendanceOutTime;
+                        this.attendanceInTime = dataClassObj.AttendanceInTime == null ? string.Empty : dataClassObj.AttendanceInTime;
+                        this.attendanceOutTime = dataClassObj.AttendanceOutTime == null ? string.Empty : dataClassObj.AttendanceOutTime;
 
                         // An empty or unparsable check-in makes Convert.ToDateTime throw after the
                         // rows were made visible, leaving the check-in labels as they were.

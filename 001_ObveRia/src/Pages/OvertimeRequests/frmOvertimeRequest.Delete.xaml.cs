@@ -74,7 +74,7 @@ namespace ObveRia.Pages.OvertimeRequests
                     // The style is chosen again in every switch branch, so this starting value is
                     // always replaced.
                     dynamic AlertConfig = App.alertDialogWarningConfig;
-                    switch(((string)data_val.ToString()).ToLower())
+                    switch(data_val.ToString().ToLower())
                     {
                         case "2":
                             message = resmgr.GetString("NotificationMail", ci);

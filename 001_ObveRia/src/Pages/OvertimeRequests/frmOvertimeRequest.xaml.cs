@@ -173,8 +173,8 @@ namespace ObveRia.Pages.OvertimeRequests
                     Checkinlbl.WidthRequest = devicewidth;
                     // Both widths come from the hidden PickerWidthTest control so the check-in and
                     // check-out fields line up with the pickers.
-                    CheckIn.WidthRequest = (int)Convert.ToInt32(PickerWidthTest.Width);
-                    CheckOutlbl.WidthRequest = (int)Convert.ToInt32(PickerWidthTest.Width);
+                    CheckIn.WidthRequest = Convert.ToInt32(PickerWidthTest.Width);
+                    CheckOutlbl.WidthRequest = Convert.ToInt32(PickerWidthTest.Width);
 
                     #region [If OT is Update]
 
@@ -259,7 +259,7 @@ namespace ObveRia.Pages.OvertimeRequests
                         // Convert.ToDateTime with only the date part.
                         if (par_ot.ApproveFrom != null || par_ot.ApproveTo != null)
                         {
-                            dtpOvertime.Date = (DateTime)par_ot.OtFromDate.Value.Date;
+                            dtpOvertime.Date = par_ot.OtFromDate.Value.Date;
 
                             // The time string is joined to the request date and parsed back as a
                             // full date so any accepted time format becomes HH:mm:ss; for example
@@ -272,7 +272,7 @@ namespace ObveRia.Pages.OvertimeRequests
                         }
                         else
                         {
-                            dtpOvertime.Date = (DateTime)par_ot.OtFromDate.Value.Date;
+                            dtpOvertime.Date = par_ot.OtFromDate.Value.Date;
 
                             string ToDateTime = Convert.ToDateTime(par_ot.OtFromDate.Value.ToString("yyyy/MM/dd") + " " + par_ot.RequestTo).ToString("HH:mm:ss");
                             tpRequestTo.Time = TimeSpan.Parse(ToDateTime);

@@ -433,7 +433,7 @@ namespace ObveRia.Pages.People_Directory
                 else
                 {
                     employeecode.BackgroundColor = (Color)Application.Current.Resources["PrimaryButtonBackgroundColor"];
-                    employeecode.TextColor = (Color)Color.FromHex("#919AA3");
+                    employeecode.TextColor = Color.FromHex("#919AA3");
                     employeecodeselect = false;
                 }
                 Interlocked.Exchange(ref throttleCts, new CancellationTokenSource()).Cancel();
@@ -461,7 +461,7 @@ namespace ObveRia.Pages.People_Directory
                 else
                 {
                     nrc.BackgroundColor = (Color)Application.Current.Resources["PrimaryButtonBackgroundColor"];
-                    nrc.TextColor = (Color)Color.FromHex("#919AA3");
+                    nrc.TextColor = Color.FromHex("#919AA3");
                     nrcselect = false;
                     PeopledirectoryViewModel.searchwith.Replace("nrc", "");
                 }
@@ -490,7 +490,7 @@ namespace ObveRia.Pages.People_Directory
                 else
                 {
                     PhoneNumber.BackgroundColor = (Color)Application.Current.Resources["PrimaryButtonBackgroundColor"];
-                    PhoneNumber.TextColor = (Color)Color.FromHex("#919AA3");
+                    PhoneNumber.TextColor = Color.FromHex("#919AA3");
                     phoenumberselect = false;
                     PeopledirectoryViewModel.searchwith.Replace("phonenumber", "");
                 }

@@ -7,7 +7,7 @@ namespace ObveRia.Pages.People_Directory
     {
         private void OnSearchClosed(Task task)
         {
-            ((VisualElement)this.searchbarfilter).IsVisible = false;
+            this.searchbarfilter.IsVisible = false;
             this.searchbar.Unfocus();
             // Re-runs the page's appearing logic by direct call so the screen reloads as it does
             // on first display.
@@ -18,7 +18,7 @@ namespace ObveRia.Pages.People_Directory
         {
             // Empties the shown list before the new search refills it.
             this.PeopledirectoryViewModel.employeeList.Clear();
-            ((VisualElement)this.searchbarfilter).IsVisible = true;
+            this.searchbarfilter.IsVisible = true;
             this.PerformSearch();
         }
     }

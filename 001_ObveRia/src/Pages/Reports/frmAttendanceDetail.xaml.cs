@@ -518,7 +518,7 @@ namespace ObveRia.Pages.Reports
                     // attendanceList is kept, so the old entries are built again.
                     if (data != "false")
                     {
-                        objAttendance = (JObject)JObject.Parse(data);
+                        objAttendance = JObject.Parse(data);
                         List<AttendanceDetail> AttendanceDetailList = JsonConvert.DeserializeObject<List<AttendanceDetail>>(objAttendance["data"].ToString());
 
                         attendanceList = AttendanceDetailList;
@@ -714,7 +714,7 @@ namespace ObveRia.Pages.Reports
 
                     if (data != "false")
                     {
-                        objAttendance = (JObject)JObject.Parse(data);
+                        objAttendance = JObject.Parse(data);
                         List<AttendanceDetail> AttendanceDetailList = JsonConvert.DeserializeObject<List<AttendanceDetail>>(objAttendance["data"].ToString());
 
                         attendanceList = AttendanceDetailList;

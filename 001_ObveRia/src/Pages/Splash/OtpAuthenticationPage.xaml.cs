@@ -39,7 +39,7 @@ namespace ObveRia.Pages.Splash
             IsAutoLogin = isAutoLogin;
             // In auto-login mode the back button is hidden. Otherwise the arrow image is picked to
             // match the current theme.
-            if (IsAutoLogin) { ((VisualElement)BackButtonStk).IsVisible = false; }
+            if (IsAutoLogin) { BackButtonStk.IsVisible = false; }
             else {
                 if (App.isDarkMode)
                     LeftArrow.Source = "leftarrow_white";
@@ -63,7 +63,7 @@ namespace ObveRia.Pages.Splash
             try
             {
 
-                ((VisualElement)Verify).IsEnabled = false;
+                Verify.IsEnabled = false;
 
                 if (string.IsNullOrEmpty(OTP.Text))
                 {
@@ -80,7 +80,7 @@ namespace ObveRia.Pages.Splash
                     {
                         await this.DisplayAlert(titleMessage, message, "OK");
                     }
-                    ((VisualElement)Verify).IsEnabled = true;
+                    Verify.IsEnabled = true;
                       
                 }
                 else
@@ -142,14 +142,14 @@ namespace ObveRia.Pages.Splash
                             {
                                 await this.DisplayAlert(titleMessage, Message, "OK");
                             }
-                            ((VisualElement)Verify).IsEnabled = true;
+                            Verify.IsEnabled = true;
 
                         }
 
                     }
                     else
                     {
-                        ((VisualElement)Verify).IsEnabled = true;
+                        Verify.IsEnabled = true;
                     }
                     
 
@@ -159,7 +159,7 @@ namespace ObveRia.Pages.Splash
             }
             catch (Exception)
             {
-                ((VisualElement)Verify).IsEnabled = true;
+                Verify.IsEnabled = true;
             }
         }
 
@@ -173,7 +173,7 @@ namespace ObveRia.Pages.Splash
             try
             {
                 this.Resend.TextColor = Color.Gray;
-                ((VisualElement)Resend).IsEnabled = false;
+                Resend.IsEnabled = false;
                 // The countdown starts before the request is sent, so the link stays disabled for
                 // 60 seconds whether or not the send succeeds.
                 CountTime();
@@ -316,7 +316,7 @@ namespace ObveRia.Pages.Splash
                     {
                         this.seconds.Text = "";
                         this.Resend.TextColor = Color.FromHex("#00B8E9");
-                        ((VisualElement)Resend).IsEnabled = true;
+                        Resend.IsEnabled = true;
                         // Returning false stops Device.StartTimer, so each resend tap starts
                         // exactly one new timer.
                         return false;

@@ -212,7 +212,7 @@ namespace ObveRia.Pages.geoAttendance
                             // The day's logs are reloaded after every upload outcome, including
                             // failures.
                             LoadGpsLogs();
-                        }, (CameraViewPage)null);
+                        }, null);
                     }
                     else
                     {

@@ -190,7 +190,7 @@ namespace ObveRia.ViewModels.AttendanceRequestViewModel
                 if (!string.IsNullOrEmpty(getToken))
                     if (getToken != null)
                     {
-                        var getToken2 = ((JObject)JObject.Parse(getToken))["data"];
+                        var getToken2 = JObject.Parse(getToken)["data"];
                         getToken = getToken2.ToString();
                         // Only the first shift in the returned list is used; an empty list throws
                         // and is reported through the catch.
@@ -246,7 +246,7 @@ namespace ObveRia.ViewModels.AttendanceRequestViewModel
                 var response = await AttendanceReqService.PostCheckUser(pdata);
                 if (response != null && response != "false")
                 {
-                    var result = ((JObject)JObject.Parse(response))["data"];
+                    var result = JObject.Parse(response)["data"];
                     response = result.ToString();
                     if (response != "0")
                     {

@@ -29,7 +29,7 @@ namespace ObveRia.ViewModels.DailyAttendanceDetailViewModel
         }
         public DailyAttendanceDetailViewModel() : base()
         {
-            _DailyAttendanceDetailService = DependencyService.Get<IDailyAttendanceDetailService>() as IDailyAttendanceDetailService;
+            _DailyAttendanceDetailService = DependencyService.Get<IDailyAttendanceDetailService>();
             PostDataObject = new JObject();
             DailyLogList = new ObservableCollection<DailyAttendanceMap>();
         }

@@ -165,7 +165,7 @@ namespace ObveRia.ViewModels.DailyAttendanceListSupervisorViewModel
         #region Constructor
         public DailyAttendanceListSupervisorViewModel() : base()
         {
-            _DataClient = DependencyService.Get<IDailyAttendanceListSupervisorService>() as IDailyAttendanceListSupervisorService;
+            _DataClient = DependencyService.Get<IDailyAttendanceListSupervisorService>();
             //Initializing the collection in the constructor after specifying the LoadingFunction constructor argument 
             this.DailyAttendanceListSource = new ListViewLoadOnDemandCollection(cancelationToken =>
             {
@@ -286,35 +286,35 @@ namespace ObveRia.ViewModels.DailyAttendanceListSupervisorViewModel
                         // unchanged from the previous load.
                         if (SegStatus == "All" || SegStatus == "")
                         {
-                            LblnoRecordText = resmgr.GetString("You have no Employee", (System.Globalization.CultureInfo)ci);
+                            LblnoRecordText = resmgr.GetString("You have no Employee", ci);
                         }
                         else if (SegStatus == "AttendanceOnly")
                         {
-                            LblnoRecordText = resmgr.GetString("You have no ATTENDANCE", (System.Globalization.CultureInfo)ci);
+                            LblnoRecordText = resmgr.GetString("You have no ATTENDANCE", ci);
                         }
                         else if(SegStatus == "Leave")
                         {
-                            LblnoRecordText = resmgr.GetString("You have no LEAVE", (System.Globalization.CultureInfo)ci);
+                            LblnoRecordText = resmgr.GetString("You have no LEAVE", ci);
                         }
                         else if (SegStatus == "Off Day")
                         {
-                            LblnoRecordText = resmgr.GetString("You have no off day", (System.Globalization.CultureInfo)ci);
+                            LblnoRecordText = resmgr.GetString("You have no off day", ci);
                         }
                         else if (SegStatus == "Absent")
                         {
-                            LblnoRecordText = resmgr.GetString("You have no absent", (System.Globalization.CultureInfo)ci);
+                            LblnoRecordText = resmgr.GetString("You have no absent", ci);
                         }
                         else if (SegStatus == "EarlyOut")
                         {
-                            LblnoRecordText = resmgr.GetString("You have no earlyout", (System.Globalization.CultureInfo)ci);
+                            LblnoRecordText = resmgr.GetString("You have no earlyout", ci);
                         }
                         else if (SegStatus == "Late")
                         {
-                            LblnoRecordText = resmgr.GetString("You have no dailyLate", (System.Globalization.CultureInfo)ci);
+                            LblnoRecordText = resmgr.GetString("You have no dailyLate", ci);
                         }
                         else if (SegStatus == "Onduty")
                         {
-                            LblnoRecordText = resmgr.GetString("You have no Onduty", (System.Globalization.CultureInfo)ci);
+                            LblnoRecordText = resmgr.GetString("You have no Onduty", ci);
                         }
 
 

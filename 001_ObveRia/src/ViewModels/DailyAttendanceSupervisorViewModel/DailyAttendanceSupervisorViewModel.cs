@@ -197,7 +197,7 @@ namespace ObveRia.ViewModels.DailyAttendanceSupervisorViewModel
         #region Constructor
         public DailyAttendanceSupervisorViewModel() : base()
         {
-            _DataClient = DependencyService.Get<IDailyAttendanceSupervisorService>() as IDailyAttendanceSupervisorService;
+            _DataClient = DependencyService.Get<IDailyAttendanceSupervisorService>();
             LoadItemsCommand = new Command(async () =>
             {
                 await ExecuteLoadItemCommand();

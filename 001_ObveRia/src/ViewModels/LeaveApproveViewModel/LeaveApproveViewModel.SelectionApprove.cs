@@ -62,7 +62,7 @@ namespace ObveRia.ViewModels.LeaveApproveViewModel
                     {
                         // The selection is serialized as a whole collection, so the server gets a
                         // JSON array. Removed items are already gone from it by this point.
-                        var useapprovalr = JsonConvert.SerializeObject((ObservableCollection<object>)LeaveSelectedItems.SelectedItems);
+                        var useapprovalr = JsonConvert.SerializeObject(LeaveSelectedItems.SelectedItems);
                         Dictionary<string, string> eventParam = new Dictionary<string, string>
                                 {
                                     { "currentMenu", "Leave Approve" }

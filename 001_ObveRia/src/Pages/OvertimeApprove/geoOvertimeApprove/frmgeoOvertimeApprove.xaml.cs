@@ -316,7 +316,7 @@ namespace ObveRia.Pages.OvertimeApprove.geoOvertimeApprove
                     {
                         Pin = openStreetMapPin,
                         Base64StringImg = pin.Base64StringImg,
-                        AddressColor = new SKColor((byte)1, (byte)1, (byte)1)
+                        AddressColor = new SKColor(1, 1, 1)
                     };
                     _OpenStreetPin.CallOut = new CustomCallOut
                     {

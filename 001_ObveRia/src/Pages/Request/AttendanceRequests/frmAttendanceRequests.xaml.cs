@@ -254,7 +254,7 @@ namespace ObveRia.Pages.Request.AttendanceRequests
         private async void btnNew_Click(System.Object sender, System.EventArgs e)
         {
             // The page is pushed without animation.
-            await Navigation.PushAsync(new AttendanceRequestPage((string)null), false);
+            await Navigation.PushAsync(new AttendanceRequestPage(null), false);
         }
 
         /// <summary>

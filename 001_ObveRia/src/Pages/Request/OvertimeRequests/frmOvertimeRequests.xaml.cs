@@ -457,7 +457,7 @@ namespace ObveRia.Pages.Request.OvertimeRequests
             // A new subscription is added each time the popup is opened.
             MessagingCenter.Subscribe<OvertimeFilterPopUpPage, string>(this, "SelectedDate", (objSender, arg) =>
             {
-                this.SelectedDate = (string)arg;
+                this.SelectedDate = arg;
                 overtimerequest_filter.Text = resmgr.GetString(arg, ci);
 
                 // selected_date holds the range last loaded, so picking the same range again does
