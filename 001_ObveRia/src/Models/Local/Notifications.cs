@@ -43,8 +43,7 @@ namespace ObveRia.Models.Local
             {
                 // Keeps the text before the first '-'; "Approved-2" gives "Approved", text without
                 // '-' comes back whole. Throws if LeaveStatus is null.
-                string trimDate = LeaveStatus.Split(new char[] { '-' })[0];
-                return trimDate;
+                return LeaveStatus.Split(new char[] { '-' })[0];
             }
 
             
@@ -76,8 +75,7 @@ namespace ObveRia.Models.Local
             {
                 // Same split as LeaveStatus1: "Pending-x" gives "Pending". A null AttStatus throws
                 // here and in AttStatusbool.
-                string trimDate = AttStatus.Split(new char[] { '-' })[0];
-                return trimDate;
+                return AttStatus.Split(new char[] { '-' })[0];
             }
 
 
@@ -106,8 +104,7 @@ namespace ObveRia.Models.Local
             get
             {
                 // Text before the first '-'; a null LeaveStatusForApprove throws.
-                string trimDate = LeaveStatusForApprove.Split(new char[] { '-' })[0];
-                return trimDate;
+                return LeaveStatusForApprove.Split(new char[] { '-' })[0];
             }
 
 
@@ -136,8 +133,7 @@ namespace ObveRia.Models.Local
             get
             {
                 // Text before the first '-'; a null AttStatusForApprove throws.
-                string trimDate = AttStatusForApprove.Split(new char[] { '-' })[0];
-                return trimDate;
+                return AttStatusForApprove.Split(new char[] { '-' })[0];
             }
 
 

@@ -77,8 +77,7 @@ namespace ObveRia.Models.Local
             {
                 // "5:30 PM" parses to a DateTime and is reformatted as "17:30:00", giving 17h30m.
                 // The date part is dropped.
-                var time = TimeSpan.Parse(Convert.ToDateTime(DutyIn).ToString("HH:mm:ss"));
-                return time;
+                return TimeSpan.Parse(Convert.ToDateTime(DutyIn).ToString("HH:mm:ss"));
             }
         }
     }

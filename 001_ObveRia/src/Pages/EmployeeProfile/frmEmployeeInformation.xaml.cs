@@ -88,8 +88,7 @@ namespace ObveRia.Pages.EmployeeProfile
                 // reloaded without reusing a disposed stream; the decoded bytes are captured once.
                 imgLoginUserPhoto.Source = ImageSource.FromStream(() =>
                 {
-                    MemoryStream stream = new MemoryStream(imageBytes);
-                    return stream;
+                    return new MemoryStream(imageBytes);
                 });
             }
 
@@ -140,8 +139,7 @@ namespace ObveRia.Pages.EmployeeProfile
                             byte[] imageBytes = Convert.FromBase64String(data);
                             imgLoginUserPhoto.Source = ImageSource.FromStream(() =>
                             {
-                                MemoryStream stream = new MemoryStream(imageBytes);
-                                return stream;
+                                return new MemoryStream(imageBytes);
                             });
                         }
                         else
