@@ -62,7 +62,7 @@ namespace Launcher
                 case SearchBar bar: bar.Text = text; bar.OnSearchButtonPressed(); break;
                 case DatePicker date: date.Date = DateTime.Parse(text).Date; break;
                 case TimePicker time: time.Time = DateTime.Parse(text).TimeOfDay; break;
-                case Telerik.XamarinForms.Input.RadTimePicker time: time.Time = text == "" ? (TimeSpan?)null : DateTime.Parse(text).TimeOfDay; break;
+                case Telerik.XamarinForms.Input.RadTimePicker time: time.Time = text == "" ? null : DateTime.Parse(text).TimeOfDay; break;
                 case Telerik.XamarinForms.Input.RadCalendar calendar:
                     var day = DateTime.Parse(text);
                     if (calendar.DisplayDate.Year != day.Year || calendar.DisplayDate.Month != day.Month) calendar.DisplayDate = day.Date;

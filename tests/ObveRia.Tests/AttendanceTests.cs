@@ -289,7 +289,7 @@ public class AttendanceTests
         await Screen.Tap("OK");
         await app.Page("frmAttendanceRequests");
 
-        JToken Stored(JToken all) => all.FirstOrDefault(r => (string)r["Reason"]?.ToString() is string s && s.StartsWith("forgot to punch in") && DateTime.Parse((string)r["AttendanceFromDate"]).Date == day);
+        JToken Stored(JToken all) => all.FirstOrDefault(r => r["Reason"]?.ToString() is string s && s.StartsWith("forgot to punch in") && DateTime.Parse((string)r["AttendanceFromDate"]).Date == day);
         var saved = Stored(await Data("api/AttendanceRequest/GetAttendanceRequestList", Mine, "emp02"));
         Assert.NotNull(saved);
         Assert.Equal(0, (int)saved["AttendanceType"]);

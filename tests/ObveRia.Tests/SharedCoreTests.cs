@@ -3,7 +3,6 @@ using CrossFAB.Controls;
 using ObveRia.Helpers;
 using Plugin.Multilingual;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 using Xunit;
 
 namespace ObveRia.Tests;
@@ -17,17 +16,17 @@ public class SharedCoreTests
         try
         {
             CrossMultilingual.Current.CurrentCultureInfo = new CultureInfo("en");
-            Assert.Equal("OK", ((IMarkupExtension)new TranslateExtension { Text = "txt_GeneralBtnOk" }).ProvideValue(null));
+            Assert.Equal("OK", new TranslateExtension { Text = "txt_GeneralBtnOk" }.ProvideValue(null));
             Assert.Equal("No connection", TranslateExtension.GetValueFromDic("NetworkConnection_Alert_Title", "x"));
             Assert.Equal("Welcome", TranslateExtension.welcome);
 
             // Myanmar has no translations yet: the English text shows.
             CrossMultilingual.Current.CurrentCultureInfo = new CultureInfo("my");
-            Assert.Equal("Leave Request", ((IMarkupExtension)new TranslateExtension { Text = "Leave Request" }).ProvideValue(null));
+            Assert.Equal("Leave Request", new TranslateExtension { Text = "Leave Request" }.ProvideValue(null));
 
             // A key the resources lack: the default, or the key itself in XAML.
             Assert.Equal("fallback", TranslateExtension.GetValueFromDic("NoSuchKey", "fallback"));
-            Assert.Equal("NoSuchKey", ((IMarkupExtension)new TranslateExtension { Text = "NoSuchKey" }).ProvideValue(null));
+            Assert.Equal("NoSuchKey", new TranslateExtension { Text = "NoSuchKey" }.ProvideValue(null));
         }
         finally
         {

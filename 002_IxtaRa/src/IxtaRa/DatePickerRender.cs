@@ -23,7 +23,7 @@ namespace IxtaRa
 
             // The cast assumes the native control is a TextView, which it is for the stock date
             // picker renderer.
-            TextView text = (TextView)Control;
+            TextView text = Control;
             text.TextAlignment = Android.Views.TextAlignment.Center;
 
             if (App.isDarkMode)

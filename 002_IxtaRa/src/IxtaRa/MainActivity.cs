@@ -415,7 +415,7 @@ namespace IxtaRa
         {
             try
             {
-                TelephonyManager mTelephonyMgr = (TelephonyManager)Android.Runtime.Extensions.JavaCast<TelephonyManager>(Xamarin.Forms.Forms.Context.GetSystemService(Context.TelephonyService));
+                TelephonyManager mTelephonyMgr = Android.Runtime.Extensions.JavaCast<TelephonyManager>(Xamarin.Forms.Forms.Context.GetSystemService(Context.TelephonyService));
                 var deviceID = "";
 
                 var deviceID2 = "";

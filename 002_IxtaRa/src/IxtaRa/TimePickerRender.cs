@@ -27,7 +27,7 @@ namespace IxtaRa
             {
                 (Control).SetBackgroundColor(Android.Graphics.Color.ParseColor("#FAFAFA"));
                 // Only the light branch enlarges the text, matching the date picker.
-                TextView text = (TextView)Control;
+                TextView text = Control;
                 text.TextSize = (14);
             }
         }
