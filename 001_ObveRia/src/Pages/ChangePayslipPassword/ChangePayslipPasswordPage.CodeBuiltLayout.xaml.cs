@@ -258,7 +258,7 @@ namespace ObveRia.Pages.ChangePayslipPassword
         {
             // ProvideValue is given no service provider, so the extension must not depend on one;
             // the result is cast straight to string.
-            return (string)(new TranslateExtension { Text = text }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = text }.ProvideValue(null);
         }
 
         private static Label CreateFieldLabel(string text)

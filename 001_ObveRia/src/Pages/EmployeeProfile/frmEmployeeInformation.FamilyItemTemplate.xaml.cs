@@ -36,7 +36,7 @@ namespace ObveRia.Pages.EmployeeProfile
                 // as a plain string fixed when the template is built.
                 string Translate(string text)
                 {
-                    return (string)(new Helpers.TranslateExtension { Text = text }).ProvideValue(null);
+                    return (string)new Helpers.TranslateExtension { Text = text }.ProvideValue(null);
                 }
 
                 // Star widths 4.45 + 0.1 + 4.45 sum to 9, so in the 200 wide grid each button

@@ -34,7 +34,7 @@ namespace ObveRia.Pages.EmployeeProfile
 				{
 					FontSize = 16,
 					HorizontalTextAlignment = Xamarin.Forms.TextAlignment.Center,
-					Text = (string)(new TranslateExtension { Text = "Select Relationship" }).ProvideValue(null),
+					Text = (string)new TranslateExtension { Text = "Select Relationship" }.ProvideValue(null),
 					VerticalTextAlignment = Xamarin.Forms.TextAlignment.Center
 				};
 				// Dynamic resources follow theme changes at runtime, where a fixed colour would be

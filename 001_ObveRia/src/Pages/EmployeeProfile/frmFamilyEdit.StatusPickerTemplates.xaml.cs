@@ -29,7 +29,7 @@ namespace ObveRia.Pages.EmployeeProfile
 				{
 					FontSize = 16,
 					HorizontalTextAlignment = TextAlignment.Center,
-					Text = (string)(new TranslateExtension { Text = "Select Status" }).ProvideValue(null)
+					Text = (string)new TranslateExtension { Text = "Select Status" }.ProvideValue(null)
 				};
 				// Theme colours are set as dynamic resources so a theme change repaints existing
 				// views without rebuilding them.

@@ -60,7 +60,7 @@ namespace ObveRia.Pages.Notification
             BusyLoading = new ActivityIndicator();
 
             #region :::: All Labels And Image Binding ::::
-            this.Title = (string)(new TranslateExtension { Text = "TitleNotification" }).ProvideValue(null);
+            this.Title = (string)new TranslateExtension { Text = "TitleNotification" }.ProvideValue(null);
             this.SetDynamicResource(BackgroundColorProperty, "PrimaryBackgroundColor");
             MainFrame.SetDynamicResource(VisualElement.BackgroundColorProperty, "SecondaryBackgroundColor");
             MainFrame.SetDynamicResource(Frame.BorderColorProperty, "BorderColor");
@@ -109,7 +109,7 @@ namespace ObveRia.Pages.Notification
             BtnDelete.HeightRequest = 44;
             BtnDelete.HorizontalOptions = LayoutOptions.CenterAndExpand;
             BtnDelete.IsVisible = true;
-            BtnDelete.Text = (string)(new TranslateExtension { Text = "Delete" }).ProvideValue(null);
+            BtnDelete.Text = (string)new TranslateExtension { Text = "Delete" }.ProvideValue(null);
             BtnDelete.SetDynamicResource(Button.TextColorProperty, "PrimaryTextColor");
             BtnDelete.VerticalOptions = LayoutOptions.StartAndExpand;
             StkDeleteButton.Children.Add(BtnDelete);
@@ -181,7 +181,7 @@ namespace ObveRia.Pages.Notification
 
             lblNoData.FontSize = Convert.ToDouble(new FontSizeConverter().ConvertFromInvariantString("17"));
             lblNoData.IsVisible = true;
-            lblNoData.Text = (string)(new TranslateExtension { Text = "There is no notification..." }).ProvideValue(null);
+            lblNoData.Text = (string)new TranslateExtension { Text = "There is no notification..." }.ProvideValue(null);
             lblNoData.SetDynamicResource(Label.TextColorProperty, "LabelTextGrayColor");
             lblNoData.FontFamily = (string)new OnPlatform<string>
             {

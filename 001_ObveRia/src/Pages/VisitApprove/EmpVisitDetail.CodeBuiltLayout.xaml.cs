@@ -150,7 +150,7 @@ namespace ObveRia.Pages.VisitApprove
                 CornerRadius = 15,
                 HeightRequest = 30,
                 Style = twoButton,
-                Text = (string)(new TranslateExtension { Text = "LOG LIST" }).ProvideValue(null),
+                Text = (string)new TranslateExtension { Text = "LOG LIST" }.ProvideValue(null),
                 VerticalOptions = LayoutOptions.End
             };
             Grid.SetRow(loglistButton, 0);
@@ -165,7 +165,7 @@ namespace ObveRia.Pages.VisitApprove
                 CornerRadius = 15,
                 HeightRequest = 30,
                 Style = twoButton,
-                Text = (string)(new TranslateExtension { Text = "LOG MAP" }).ProvideValue(null),
+                Text = (string)new TranslateExtension { Text = "LOG MAP" }.ProvideValue(null),
                 VerticalOptions = LayoutOptions.End
             };
             Grid.SetRow(logmapButton, 0);
@@ -295,7 +295,7 @@ namespace ObveRia.Pages.VisitApprove
             var checkOutLabel = new Label
             {
                 Margin = new Thickness(0, 15, 0, 0),
-                Text = (string)(new TranslateExtension { Text = "Show Check Out" }).ProvideValue(null),
+                Text = (string)new TranslateExtension { Text = "Show Check Out" }.ProvideValue(null),
                 VerticalTextAlignment = TextAlignment.Center
             };
             Grid.SetRow(checkOutLabel, 0);

@@ -28,7 +28,7 @@ namespace ObveRia.Pages.VisitCheckInOut
 
             static View Action(string key, EventHandler tapped)
             {
-                var label = new Label { Text = (string)(new Helpers.TranslateExtension { Text = key }).ProvideValue(null), VerticalOptions = LayoutOptions.Center };
+                var label = new Label { Text = (string)new Helpers.TranslateExtension { Text = key }.ProvideValue(null), VerticalOptions = LayoutOptions.Center };
                 var tap = new TapGestureRecognizer();
                 tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
                 tap.Tapped += tapped;

@@ -153,7 +153,7 @@ namespace ObveRia.Pages.ClaimRequests.Filter
         {
             // Runs the XAML translate extension from code with no service provider, so the
             // extension must not need one to resolve the key.
-            return (string)(new TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
 
         private static Label CreateSectionLabel(string text)

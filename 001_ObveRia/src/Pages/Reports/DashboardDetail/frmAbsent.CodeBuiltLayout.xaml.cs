@@ -141,7 +141,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
         {
             // Calls the TranslateExtension directly instead of through XAML, so no service
             // provider is passed and ProvideValue gets null.
-            return (string)(new TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
 
         private static string RobotoRegular()

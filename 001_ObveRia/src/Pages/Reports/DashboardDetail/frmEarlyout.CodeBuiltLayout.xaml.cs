@@ -231,7 +231,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
         /// </summary>
         private static string TranslateText(string key)
         {
-            return (string)(new TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
 
     }

@@ -166,7 +166,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
         /// </summary>
         private static string Translate(string key)
         {
-            return (string)(new TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
 
         /// <summary>

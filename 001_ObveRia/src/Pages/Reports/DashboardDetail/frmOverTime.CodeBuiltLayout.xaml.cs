@@ -273,7 +273,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
         {
             // ProvideValue is given null in place of a service provider. The result is cast to
             // string, so the extension must return plain text.
-            return (string)(new TranslateExtension { Text = text }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = text }.ProvideValue(null);
         }
 
         #endregion Layout

@@ -218,7 +218,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
         {
             // Resolves the key once, at build time, into a plain string. Text set this way does
             // not follow a later change of language.
-            return (string)(new TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
 
         private static string RobotoRegular()

@@ -46,7 +46,7 @@ namespace ObveRia.Pages.Request.AttendanceRequests
         /// </summary>
         private void InitializeComponent()
         {
-            string Translate(string key) => (string)(new TranslateExtension { Text = key }).ProvideValue(null);
+            string Translate(string key) => (string)new TranslateExtension { Text = key }.ProvideValue(null);
 
             stkAttReq = new StackLayout();
             InsideStack = new StackLayout();

@@ -97,7 +97,7 @@ namespace ObveRia.Pages.Request.OvertimeRequests
             {
                 FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)),
                 HorizontalOptions = LayoutOptions.Center,
-                Text = (string)(new TranslateExtension { Text = textKey }).ProvideValue(null)
+                Text = (string)new TranslateExtension { Text = textKey }.ProvideValue(null)
             };
             label.SetDynamicResource(Label.TextColorProperty, textColorKey);
             label.GestureRecognizers.Add(CreateTap(tapped));
