@@ -73,6 +73,15 @@ public class AttendanceTests
         Assert.True(counts["Attendance"] > 0);
         Assert.Equal(data["Rule"].Select(r => (string)r["FormulaName"] + "=" + (string)r["AllowValueString"]),
             rules.Select(r => Prop(r, "FormulaName") + "=" + Prop(r, "AllowValueString")));
+
+        // The day card, stepped back to the last working day with both punches, shows them.
+        var days = (JArray)data["objresponse"];
+        var worked = days.Last(d => (string)d["InTime"] != "" && (string)d["OutTime"] != "" && Num(d["OffDay"]) == 0 && Num(d["Holidays"]) == 0);
+        for (var i = days.IndexOf(worked); i < days.Count - 1; i++)
+            await app.OnMain(() => { Screen.Tap("move_left.png"); return true; });
+        var card = await Until(app, Screen.Describe, s => s.Contains($"  {DateTime.Parse((string)worked["AttDate"]).Day} ,"));
+        Assert.Contains("  " + DateTime.Parse((string)worked["InTime"]).ToString("h:mm") + "\n", card);
+        Assert.Contains("  " + DateTime.Parse((string)worked["OutTime"]).ToString("h:mm") + "\n", card);
     }
 
     [Fact]
@@ -89,6 +98,21 @@ public class AttendanceTests
         var attendance = await app.Page("frmAttendance");
         var rows = await Until(app, () => Rows(Named(attendance, "ListAttendance")), r => r.Count > 0);
         Assert.Equal(Dates(days.Where(d => Num(d["AttendanceDay"]) > 0)), Shown(rows));
+        // Its menu's Earlyout opens the early-out report, as the overtime report's does.
+        await Screen.Tap("add_new_rounted_blue.png");
+        await Screen.Tap("MenuNewEarly.png");
+        await app.Page("frmEarlyout");
+        await Screen.Back();
+        await app.Page("frmAttendance");
+        await Screen.Back();
+        await app.Page("DashboardPage");
+        await Screen.Tap("Overtime");
+        await app.Page("frmOverTime");
+        await Screen.Tap("add_new_rounted_blue.png");
+        await Screen.Tap("MenuNewEarly.png");
+        await app.Page("frmEarlyout");
+        await Screen.Back();
+        await app.Page("frmOverTime");
         await Screen.Back();
 
         await app.Page("DashboardPage");

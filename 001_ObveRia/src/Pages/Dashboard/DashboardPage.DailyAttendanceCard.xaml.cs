@@ -391,13 +391,18 @@ namespace ObveRia.Pages.Dashboard
                             var shiftOut = Convert.ToString(objDashboardDetail[index]["ShiftOut"]);
                             if (!String.IsNullOrEmpty(shiftOut))
                             {
-                                // Unlike the check-in path, this split is not wrapped in its own
-                                // try. A ShiftOut with no space throws here and falls through to
-                                // the outer catch, which shows the error alert instead of the
-                                // card.
-                                var TimeinDayNotation = shiftOut.Split(' ');
-                                outTimeData.Text = TimeinDayNotation[0];
-                                outTimeDataPM.Text = TimeinDayNotation[1];
+                                // As on the check-in path, a ShiftOut with no space makes index 1
+                                // throw; the catch reports it and keeps the card.
+                                try
+                                {
+                                    var TimeinDayNotation = shiftOut.Split(' ');
+                                    outTimeData.Text = TimeinDayNotation[0];
+                                    outTimeDataPM.Text = TimeinDayNotation[1];
+                                }
+                                catch (Exception ex)
+                                {
+                                    GlobalFunctions.SendToAppCenter(ex);
+                                }
                             }
                         }
                         else
@@ -765,23 +770,23 @@ namespace ObveRia.Pages.Dashboard
                         };
                         stackFooterData.Children.Add(holidayStackView);
                     }
-                    // On a holiday or off day, any recorded punch hides the middle block. Without
-                    // a punch it stays visible, but the two blocks below then replace it with a
-                    // text label. On a normal day, visibility is set to false here.
+                    // On a holiday or off day, a recorded punch shows the middle block with its
+                    // times. Without a punch it is hidden, and the two blocks below replace it with
+                    // a text label. On a normal day it shows the check-in and check-out times.
                     if ((Double)(objDashboardDetail[index]["Holidays"]) > 0 || (Double)(objDashboardDetail[index]["OffDay"]) > 0)
                     {
                         if (!string.IsNullOrEmpty((string)objDashboardDetail[index]["InTime"]) || !string.IsNullOrEmpty((string)objDashboardDetail[index]["OutTime"]))
                         {
-                            holidayOffday.IsVisible = false;
+                            holidayOffday.IsVisible = true;
                         }
                         else
                         {
-                            holidayOffday.IsVisible = true;
+                            holidayOffday.IsVisible = false;
                         }
                     }
                     else
                     {
-                        holidayOffday.IsVisible = false;
+                        holidayOffday.IsVisible = true;
                     }
                     // A holiday with no punches replaces the middle block with the Gazette text.
                     // It is built as a new layout, so the IsVisible setting above does not carry

@@ -102,7 +102,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
                 {
                     MenuButton.Collapse(200);
                     Cover.Opacity = 1;
-                    await Navigation.PushAsync(new frmAbsent(status1, dashboard1));
+                    await Navigation.PushAsync(new frmEarlyout(status1, dashboard1));
                 });
 
                 MenuNewPending.OnClickCommand = new Command(async () =>

@@ -92,7 +92,7 @@ namespace ObveRia.Pages.Reports.DashboardDetail
             {
                 MenuButton5.Collapse(200);
                 Cover5.Opacity = 1;
-                await Navigation.PushAsync(new frmOffDay(status1, dashboard1));
+                await Navigation.PushAsync(new frmEarlyout(status1, dashboard1));
             });
             MenuNewPending5.OnClickCommand = new Command(async () =>
             {
