@@ -33,6 +33,27 @@ public class TeamTests
     }
 
     [Fact]
+    public async Task PeopleDirectoryFilterNarrowsTheListAndReopensWithItsChoices()
+    {
+        await using var app = await AppSession.SignedIn("sup01");
+        await app.More("People Directory");
+        await app.Page("Peopledirectorypage");
+        await app.Until(() => Screen.Describe().Contains("Kyaw Zin"));
+        await Screen.Tap("filter.png");
+        await app.Page("frmFilterforPages");
+        await Screen.Type("servicemonthstatus", "Under");
+        await Screen.Tap("female.png");
+        await Screen.Tap("Done");
+        await app.Page("Peopledirectorypage");
+        await app.Until(() => !Screen.Describe().Contains("Kyaw Zin") && Screen.Describe().Contains("Su Su Hlaing"));
+
+        // Opened again, the panel shows the range chosen.
+        await Screen.Tap("filter.png");
+        var filter = await app.Page("frmFilterforPages");
+        Assert.Equal("Under", await app.OnMain(() => filter.FindByName<StackLayout>("filterforpagescontent").Children[0].FindByName<Picker>("servicemonthstatus").Title));
+    }
+
+    [Fact]
     public async Task DutyRosterShowsMyMonthAndMyTeamsDay()
     {
         await using var app = await AppSession.SignedIn("sup01");

@@ -40,12 +40,12 @@ namespace ObveRia.Pages.FilterforPages {
 		}
 		void ServiceMonth_SelectedIndexChanged(object sender, EventArgs e) {
 			var itemSelected = (sender as Picker).SelectedItem;
-			// "Under" maps to 2, "Over" to 1, and any other item, null included, maps to 3,
+			// "Under" maps to 1, "Over" to 2, and any other item, null included, maps to 3,
 			// meaning match both.
 			if (Equals(itemSelected, "Under")) {
-				serviceMstatus = 2;
-			} else if (Equals(itemSelected, "Over")) {
 				serviceMstatus = 1;
+			} else if (Equals(itemSelected, "Over")) {
+				serviceMstatus = 2;
 			} else {
 				serviceMstatus = 3;
 			}

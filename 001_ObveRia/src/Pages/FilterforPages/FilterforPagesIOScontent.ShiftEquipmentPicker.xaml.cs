@@ -57,13 +57,15 @@ namespace ObveRia.Pages.FilterforPages
       if (Device.RuntimePlatform.Equals(Device.iOS))
       {
         // Once ScrollY reaches 180, the view is pulled up by the same 180. For example, at ScrollY
-        // 200 the top margin becomes -180. Scrolling back does not restore the margin here.
+        // 200 the top margin becomes -180. Scrolling back above it restores the top margin.
         if(sv.ScrollY >= 180) sv.Margin = new Thickness(13, -180, 13, 0);  
+        else sv.Margin = new Thickness(sv.Margin.Left, 0, sv.Margin.Right, 0);
       }
       else
       {
         // Non-iOS platforms use 165 for both the threshold and the offset.
         if (sv.ScrollY >= 165) sv.Margin = new Thickness(13, -165, 13, 0);
+        else sv.Margin = new Thickness(sv.Margin.Left, 0, sv.Margin.Right, 0);
       }
     }
     #region Equi_select_List

@@ -30,9 +30,10 @@ namespace ObveRia.Pages.FilterforPages
         /// <summary>
         /// This is built in Click_Done as an anonymous object and read by the receiving screens as
         /// dynamic, so its property names are the contract; renaming a field renames a property the
-        /// receivers look up.
+        /// receivers look up. It is sent typed as object, the argument type the receivers subscribe
+        /// with.
         /// </summary>
-        public dynamic filters;
+        public object filters;
         public bool includeresign;
         public bool includeresignmonthlonly;
         public bool includeactive;
@@ -797,7 +798,8 @@ namespace ObveRia.Pages.FilterforPages
 
         #endregion
         /// <summary>
-        /// Any title other than "Under" or "Over", including "Between", stores 3.
+        /// "Under" stores 1 and "Over" 2, the codes the panel restores; any other title,
+        /// including "Between", stores 3.
         /// </summary>
         private void ServiceMonth_SelectedIndexChanged(object sender, EventArgs e)
         {
@@ -806,11 +808,11 @@ namespace ObveRia.Pages.FilterforPages
 
             if (selectedValue == "Under")
             {
-                serviceMstatus = 2;
+                serviceMstatus = 1;
             }
             else if (selectedValue == "Over")
             {
-                serviceMstatus = 1;
+                serviceMstatus = 2;
             }
             else
                 serviceMstatus = 3;
