@@ -206,6 +206,18 @@ public class ApprovalTests
         Assert.Equal("Approved", (string)mine["Status"]);
         Assert.Equal("17:00:00", (string)mine["ApproveFrom"]);
         Assert.Equal("19:30:00", (string)mine["ApproveTo"]);
+
+        // A request for an overtime type, opened from its notification, shows the type in place of the times.
+        var day = await FileForEmp01("api/OTRequest/SaveOTRequestWebandMobile",
+            d => new JObject { ["AttendanceFromDate"] = d, ["OTType"] = 1, ["Reason"] = "holiday duty" }, "\"status_color\":0");
+        await Screen.Tap("dashbord");
+        await app.Page("DashboardPage");
+        await Screen.Tap("notification.png");
+        await app.Page("frmNotification");
+        await TapWhenShown($"Aung Min requested overtime on {day:dd MMM yyyy}.");
+        var typed = await app.Page("frmOvertimeApproveDetail");
+        await app.Until(() => typed.FindByName<StackLayout>("stkMain").IsVisible);
+        Assert.True(await app.OnMain(() => typed.FindByName<StackLayout>("stkOtType").IsVisible && !typed.FindByName<StackLayout>("stkRequestTime").IsVisible));
     }
 
     [Fact]

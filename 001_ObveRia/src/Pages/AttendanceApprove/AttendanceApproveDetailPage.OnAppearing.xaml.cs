@@ -67,8 +67,8 @@ namespace ObveRia.Pages.AttendanceApprove
 
 
                 // Everything below runs asynchronously. Any exception inside it is caught by the
-                // inner handler, which only hides the loading dialog, so the outer catch never
-                // sees these failures.
+                // inner handler, which shows the page and hides the loading dialog, so the outer
+                // catch never sees these failures.
                 Device.BeginInvokeOnMainThread(async () => {
                     try
                     {
@@ -556,9 +556,9 @@ namespace ObveRia.Pages.AttendanceApprove
                             StkLocation.IsVisible = false;
                         }
 
-                        // A null Reason or Location passes these checks. Reason.Replace would then
-                        // throw, and Location would be assigned as null.
-                        if (par_request.Reason != "")
+                        // A request without a reason leaves the reason box empty. A null Location
+                        // passes its check and is assigned as null.
+                        if (!string.IsNullOrEmpty(par_request.Reason))
                         {
                             txtReason.Text = par_request.Reason.Replace("\n","");
                         }
@@ -579,6 +579,8 @@ namespace ObveRia.Pages.AttendanceApprove
                     }
                     catch (Exception)
                     {
+                        // As in the catch below, the page is shown even though loading failed.
+                        stkMain.IsVisible = true;
                         UserDialogs.Instance.HideLoading();
                     }
                 });

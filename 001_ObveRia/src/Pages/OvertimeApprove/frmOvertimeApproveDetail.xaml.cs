@@ -59,9 +59,8 @@ namespace ObveRia.Pages.OvertimeApprove
 
         /// <summary>
         /// Runs every time the page appears, so each return to it repeats all the calls below. The
-        /// loading dialog opened here is hidden by the catch blocks and at the end of the
-        /// main-thread block. The early return on a failed detail call is the one path that does
-        /// not hide it.
+        /// loading dialog opened here is hidden by the catch blocks, by the early return on a
+        /// failed detail call, and at the end of the main-thread block.
         /// </summary>
         protected async override void OnAppearing()
         {
@@ -93,29 +92,6 @@ namespace ObveRia.Pages.OvertimeApprove
                 }
             }
 
-            // par_ot is the request passed to the constructor, or an empty OvertimeRequest when
-            // the page was opened by ID. A request with an OvertimeType shows the type section;
-            // otherwise the request time and relieving sections are shown instead.
-            if (par_ot.OvertimeType != null)
-            {
-                stkOtType.IsVisible = true;
-                stkRequestTime.IsVisible = false;
-                stkRelieving.IsVisible = false;
-                stkSubstitute.IsVisible = false;
-            }
-            else
-            {
-                stkOtType.IsVisible = false;
-                stkRequestTime.IsVisible = true;
-                stkRelieving.IsVisible = true;
-                // The substitute section is shown only when the app-wide substituteLeave flag is
-                // "1".
-                if ("1".Equals(App.substituteLeave))
-                {
-                    stkSubstitute.IsVisible = true;
-                }
-            }
-
             try
             {
                 // Only the ID constructor sets _OT_REQUESTID. In that case the request is fetched
@@ -127,6 +103,7 @@ namespace ObveRia.Pages.OvertimeApprove
                     string getApiData = await HttpGlobalFunction.HttpPostSharedApi("api", "OTApprove", "GetOvertimeRequestDetail", sendParam, true);
                     if (getApiData == "false")
                     {
+                        UserDialogs.Instance.HideLoading();
                         return;
                     }
                     JObject json_obj = JObject.Parse(getApiData);
@@ -209,6 +186,29 @@ namespace ObveRia.Pages.OvertimeApprove
             }
             catch (Exception ex)
             {
+            }
+
+            // par_ot is the request passed to the constructor, or the one fetched above when the
+            // page was opened by ID. A request with an OvertimeType shows the type section;
+            // otherwise the request time and relieving sections are shown instead.
+            if (par_ot.OvertimeType != null)
+            {
+                stkOtType.IsVisible = true;
+                stkRequestTime.IsVisible = false;
+                stkRelieving.IsVisible = false;
+                stkSubstitute.IsVisible = false;
+            }
+            else
+            {
+                stkOtType.IsVisible = false;
+                stkRequestTime.IsVisible = true;
+                stkRelieving.IsVisible = true;
+                // The substitute section is shown only when the app-wide substituteLeave flag is
+                // "1".
+                if ("1".Equals(App.substituteLeave))
+                {
+                    stkSubstitute.IsVisible = true;
+                }
             }
 
             try
@@ -360,7 +360,7 @@ namespace ObveRia.Pages.OvertimeApprove
                             }
                             else
                             {
-                                if (request != null)
+                                if (request != null && request != "false")
                                 {
                                     ot_app_json = JObject.Parse(request);
                                     if (ot_app_json["data"].Count() > 0)
@@ -493,9 +493,8 @@ namespace ObveRia.Pages.OvertimeApprove
                             // when it is null.
                             txtOvertimeDate.Text = par_ot.AttendanceFromDate.Value.Date.ToString("dd-MMM-yyyy");
                             dtpOvertime.Date = par_ot.AttendanceFromDate.Value.Date;
-                            // Reason is compared only against "", so a null Reason fails on
-                            // Replace and ends this block through the catch.
-                            if (par_ot.Reason != "")
+                            // A request without a reason leaves the reason box empty.
+                            if (!string.IsNullOrEmpty(par_ot.Reason))
                             {
                                 txtReason.Text = par_ot.Reason.Replace("\n", "");
                             }
