@@ -92,6 +92,15 @@ public class RequestTests
         await Screen.Tap("Delete");
         await app.Page("frmOvertimeRequests");
         Assert.DoesNotContain("stock count", await OtStore("emp02"));
+
+        // Filed on another device meanwhile, a request shows once the list is pulled down.
+        await Until(() => !Items(Find<Element>("ListViewOvertimeRequest")).OfType<ObveRia.Models.Local.OvertimeRequest>().Any(r => r.Reason.StartsWith("stock count")));
+        Assert.Contains("saved", await AppSession.Server("api/OTRequest/SaveOTRequestWebandMobile", new Newtonsoft.Json.Linq.JObject
+        {
+            ["AttendanceFromDate"] = (await FreeOtDay("emp02")).ToString("yyyy-MM-dd"), ["RequestFrom"] = "06:00:00", ["RequestTo"] = "07:00:00", ["Reason"] = "filed on the web",
+        }.ToString(), "emp02"));
+        await Screen.Refresh();
+        await Row<ObveRia.Models.Local.OvertimeRequest>(app, "ListViewOvertimeRequest", r => r.Reason == "filed on the web");
     }
 
     /// <summary>An approved overtime request is checked in and out from its row, with the

@@ -331,7 +331,6 @@ namespace ObveRia.Pages.Request.OvertimeRequests
         {
             Device.BeginInvokeOnMainThread(async () =>
             {
-                IsLoading = false;
                 var item = e.Item;
                 var lastitem = OvertimeRequestSource[OvertimeRequestSource.Count - 1];
 
@@ -339,8 +338,11 @@ namespace ObveRia.Pages.Request.OvertimeRequests
                 {
                     // Comparing against the last row means this fires once per page end, not for
                     // every row that appears.
+                    // IsLoading is set while a page is fetched, so a row appearing meanwhile
+                    // does not start another fetch.
                     if (item == lastitem && !IsLoading && CurrentSegmentedControl == 0)
                     {
+                        IsLoading = true;
                         CurrentPageNumber += 1;
 
                         Dictionary<string, string> paramlist = new Dictionary<string, string>();
@@ -370,11 +372,12 @@ namespace ObveRia.Pages.Request.OvertimeRequests
                             IsLoadOnDemand = false;
                         }
 
-                        IsLoading = true;
+                        IsLoading = false;
                     }
                 }
                 catch (Exception)
                 {
+                    IsLoading = false;
                 }
             });
         }
@@ -386,12 +389,13 @@ namespace ObveRia.Pages.Request.OvertimeRequests
         {
             try
             {
-                // After two seconds this resets paging to page 1 and ends the pull-to-refresh
-                // indicator. It returns false so the timer fires only once. It does not reload the
-                // list itself.
+                // After two seconds this resets paging to page 1, reloads that page in place of the
+                // list and ends the pull-to-refresh indicator. It returns false so the timer fires
+                // only once.
                 Device.StartTimer(new TimeSpan(0, 0, 2), () =>
                 {
                     CurrentPageNumber = 1;
+                    LoadOvertimeAttendanceRequests();
                     ListViewOvertimeRequest.EndRefresh(true);
                     return false;
                 });
