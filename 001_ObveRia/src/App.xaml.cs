@@ -60,7 +60,7 @@ namespace ObveRia
             {
                 CrossMultilingual.Current.CurrentCultureInfo = new System.Globalization.CultureInfo("en");
             }
-            AppResources.Culture = CrossMultilingual.Current.DeviceCultureInfo;
+            AppResources.Culture = CrossMultilingual.Current.CurrentCultureInfo;
 
             _ = DeviceDisplay.MainDisplayInfo;
 
@@ -214,10 +214,8 @@ namespace ObveRia
             if (pagename != typeof(Pages.Alarm.AlarmListPage).FullName)
                 return;
 
-            // This assumes the current MainPage is a NavigationPage. With any other root page the
-            // cast throws.
-            NavigationPage p = (NavigationPage)MainPage;
-            _ = p.Navigation.PushAsync(new AlarmListPage());
+            // The alarm list opens in the shell; a tap while another main page is shown is ignored.
+            _ = Shell.Current?.Navigation.PushAsync(new AlarmListPage());
         }
 
         /// <summary>

@@ -141,7 +141,11 @@ namespace ObveRia.Pages.People_Directory
                     await Shell.Current.Navigation.PopModalAsync();
                 }
             }
-            catch (Exception) { }
+            catch (Exception)
+            {
+                // A failed or unreadable save shows the failure and leaves the modal open.
+                await DisplayAlert(resmgr.GetString("Update Team", ci), resmgr.GetString("Update Team Fail", ci), "OK");
+            }
         }
 
         private Task DisplayAlert(string titleMessage, string message, string v)

@@ -26,12 +26,16 @@ namespace ObveRia.Pages.VisitCheckInOut
             {
                 try
                 {
-                    // Only the expected path is built here; the file itself is not read or
-                    // checked, so the caller receives the path even if nothing is ever written
-                    // there.
-                    await Navigation.PushModalAsync(new geoAttendance.CameraViewPage());
-                    string text = string.Concat("IMG_", fileName, ".jpg");
-                    return Path.Combine(FileSystem.CacheDirectory, text);
+                    // The path is the one the camera page sends once its photo is saved; a camera
+                    // page closed without saving gives null.
+                    var camera = new geoAttendance.CameraViewPage();
+                    var saved = new TaskCompletionSource<string>();
+                    MessagingCenter.Subscribe<geoAttendance.CameraViewPage, string>(saved, "appcamera_photo", (sender, path) => saved.TrySetResult(path), camera);
+                    camera.Disappearing += (sender, args) => saved.TrySetResult(null);
+                    await Navigation.PushModalAsync(camera);
+                    str = await saved.Task;
+                    MessagingCenter.Unsubscribe<geoAttendance.CameraViewPage, string>(saved, "appcamera_photo");
+                    return str;
                 }
                 catch (Exception)
                 {

@@ -31,11 +31,15 @@ namespace ObveRia.Pages.geoAttendance
 
                 if (App.isUseInAppCamera)
                 {
-                    // PushModalAsync completes once the page is shown, not when a photo is taken,
-                    // so the path returned below is built before any file exists there.
-                    await Navigation.PushModalAsync(new CameraViewPage());
-                    var filecustomName = $"IMG_{liststamp}.jpg";
-                    string customPath = System.IO.Path.Combine(Xamarin.Essentials.FileSystem.CacheDirectory, filecustomName);
+                    // The path is the one the camera page sends once its photo is saved; a camera
+                    // page closed without saving gives null.
+                    var camera = new CameraViewPage();
+                    var saved = new TaskCompletionSource<string>();
+                    MessagingCenter.Subscribe<CameraViewPage, string>(saved, "appcamera_photo", (sender, path) => saved.TrySetResult(path), camera);
+                    camera.Disappearing += (sender, args) => saved.TrySetResult(null);
+                    await Navigation.PushModalAsync(camera);
+                    string customPath = await saved.Task;
+                    MessagingCenter.Unsubscribe<CameraViewPage, string>(saved, "appcamera_photo");
 
                     return customPath;
                 }

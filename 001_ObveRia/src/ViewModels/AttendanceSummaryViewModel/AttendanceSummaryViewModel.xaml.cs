@@ -73,10 +73,11 @@ namespace ObveRia.ViewModels.AttendanceSummaryViewModel
                 UserDialogs.Instance.ShowLoading(LoadingMessage, MaskType.Black);
                 JObject pdata = new JObject();
                 string sID = Util.GlobalFunctions.PreferencesGetLoginData();
-                // Without stored login data there is no employee to query, so the splash page is
-                // pushed instead; the loading dialog is not hidden on this path.
+                // Without stored login data there is no employee to query, so the loading dialog
+                // is hidden and the splash page is pushed instead.
                 if (string.IsNullOrEmpty(sID))
                 {
+                    UserDialogs.Instance.HideLoading();
                     await Navigation.PushModalAsync(new ObveRia.Pages.Splash.SplashPage());
                     return;
                 }
@@ -136,6 +137,7 @@ namespace ObveRia.ViewModels.AttendanceSummaryViewModel
             }
             catch
             {
+                UserDialogs.Instance.HideLoading();
                 return;
             }
             finally
