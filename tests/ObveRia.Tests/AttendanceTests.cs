@@ -78,7 +78,7 @@ public class AttendanceTests
         var days = (JArray)data["objresponse"];
         var worked = days.Last(d => (string)d["InTime"] != "" && (string)d["OutTime"] != "" && Num(d["OffDay"]) == 0 && Num(d["Holidays"]) == 0);
         for (var i = days.IndexOf(worked); i < days.Count - 1; i++)
-            await app.OnMain(() => { Screen.Tap("move_left.png"); return true; });
+            await Screen.Tap("move_left.png");
         var card = await Until(app, Screen.Describe, s => s.Contains($"  {DateTime.Parse((string)worked["AttDate"]).Day} ,"));
         Assert.Contains("  " + DateTime.Parse((string)worked["InTime"]).ToString("h:mm") + "\n", card);
         Assert.Contains("  " + DateTime.Parse((string)worked["OutTime"]).ToString("h:mm") + "\n", card);
