@@ -313,7 +313,7 @@ namespace ObveRia.Pages.Alarm
                 // Load-more fires only when the appearing item is the last item of
                 // lstOriginalList, the first page. Items appended later are not in that list, so
                 // reaching their end triggers nothing.
-                AlarmModel lastitem = lstOriginalList[lstOriginalList.Count - 1];
+                AlarmModel lastitem = lstOriginalList.LastOrDefault();
                 try
                 {
                     if (itemmodel == lastitem)

@@ -419,9 +419,9 @@ namespace ObveRia.Pages.VisitApprove
                 return;
             }
 
-            // The bound source is replaced with just the latest page, while VisitList accumulates
-            // every page.
-            model.VisitListSource = visitList.VISITLIST;
+            // The bound source holds the rows already in VisitList followed by the latest page, so
+            // earlier pages stay in the list.
+            model.VisitListSource = model.VisitList.Concat(visitList.VISITLIST).ToList();
             normalListTemp.AddRange(visitList.VISITLIST);
             model._normalClaimListClone = normalListTemp;
 

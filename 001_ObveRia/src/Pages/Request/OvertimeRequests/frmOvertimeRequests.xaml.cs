@@ -332,7 +332,7 @@ namespace ObveRia.Pages.Request.OvertimeRequests
             Device.BeginInvokeOnMainThread(async () =>
             {
                 var item = e.Item;
-                var lastitem = OvertimeRequestSource[OvertimeRequestSource.Count - 1];
+                var lastitem = OvertimeRequestSource.LastOrDefault();
 
                 try
                 {
